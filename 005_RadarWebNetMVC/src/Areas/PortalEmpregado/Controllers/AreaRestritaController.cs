@@ -1,0 +1,52 @@
+using System;
+using System.Web.Mvc;
+using RadarWebNetMVC.Areas.PortalEmpregado.Helpers;
+using RadarWebNetMVC.Atributos;
+using RadarWebNetMVC.Areas.PortalEmpregado.Models;
+
+namespace RadarWebNetMVC.Areas.PortalEmpregado.Controllers
+{
+	[SessionValid]
+	[ControllerAutorizado]
+	public class AreaRestritaController : Controller
+	{
+		public ViewResult Index()
+		{
+			if (!PortalEmpregadoHelper.FuncionarioPodeCadastrarAcessoRestrito())
+				ViewBag.ErroSemDocumentos = "Não é possível utilizar a Área restrita por funcionários sem CPF/RG cadastrados.";
+
+			return View("PrimeiroCadastro");
+		}
+
+		[HttpPost]
+		public ActionResult Index(AreaRestritaModel model)
+		{
+			var result = PortalEmpregadoHelper.RegistraSenhaRestrita(model);
+
+			if (!result)
+			{
+				ModelState.AddModelError("", "Dados incorretos");
+				return View("PrimeiroCadastro", model);
+			}
+
+			Session["acessoRestrito"] = true;
+
+			return new RedirectResult(HttpContext.Request.UrlReferrer.AbsoluteUri);
+		}
+
+		[HttpPost]
+		public ActionResult Login(LoginRestritoModel model)
+		{
+			bool result = PortalEmpregadoHelper.LogarUsuarioRestrito(model);
+
+			if (result)
+			{
+				Session["acessoRestrito"] = true;
+				return new RedirectResult(HttpContext.Request.UrlReferrer.AbsoluteUri);
+			}
+
+			ModelState.AddModelError("", "Dados incorretos");
+			return View(model);
+		}
+	}
+}

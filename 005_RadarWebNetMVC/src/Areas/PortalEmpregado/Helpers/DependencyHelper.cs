@@ -1,0 +1,84 @@
+using System;
+using System.Collections.Generic;
+using WK.Radar;
+using WK.Radar.Biz;
+using WK.Radar.Folha.Biz;
+using WK.Radar.Ponto.Biz;
+
+namespace RadarWebNetMVC.Areas.PortalEmpregado.Helpers
+{
+	public class DependencyHelper
+	{
+		private static BuscaInfoApuracaoBiz buscaInfoApuracaoBiz;
+		private static CalculoBiz calculoBiz;
+		private static FolhaFuncionarioBiz folhaFuncionarioBiz;
+		private static EventoBiz eventoBiz;
+		private static FilialBiz filialBiz;
+		private static FilialFolhaBiz filialFolhaBiz;
+		private static FilialPontoBiz filialPontoBiz;
+		private static MunicipioBiz municipioBiz;
+		private static CargoBiz cargoBiz;
+		private static DepartamentoBiz departamentoBiz;
+		private static AbreEmpresaResult empresa;
+		private static ResponsavelBiz responsavelBiz;
+		private static FuncionarioBiz funcionarioBiz;
+		private static SindicatoWebBiz sindicatoWebBiz;
+
+		private static readonly Dictionary<Type, BaseBiz> Services = new Dictionary<Type, BaseBiz>
+		{
+			{ typeof(BuscaInfoApuracaoBiz), buscaInfoApuracaoBiz },
+			{ typeof(CalculoBiz), calculoBiz },
+			{ typeof(FolhaFuncionarioBiz), folhaFuncionarioBiz },
+			{ typeof(EventoBiz), eventoBiz },
+			{ typeof(FilialBiz), filialBiz },
+			{ typeof(FilialFolhaBiz), filialFolhaBiz },
+			{ typeof(FilialPontoBiz), filialPontoBiz },
+			{ typeof(MunicipioBiz), municipioBiz },
+			{ typeof(CargoBiz), cargoBiz },
+			{ typeof(DepartamentoBiz), departamentoBiz },
+			{ typeof(ResponsavelBiz), responsavelBiz },
+			{ typeof(FuncionarioBiz), funcionarioBiz },
+			{ typeof(SindicatoWebBiz), sindicatoWebBiz }
+		};
+
+		public static AbreEmpresaResult GetInstance(string nomeEmpresa)
+		{
+			if (empresa == null || empresa.Empresa != nomeEmpresa)
+			{
+				empresa = new AbreEmpresaResult(nomeEmpresa, ushort.MaxValue, false);
+				empresa.SetBuscarFiliaisAtivas();
+			}
+
+			return empresa;
+		}
+
+		public static T GetInstance<T>() where T : BaseBiz, new()
+		{
+			if (!Services.ContainsKey(typeof(T)))
+				return default(T);
+
+			BaseBiz servico = Services[typeof(T)];
+			if (servico == null)
+			{
+				servico = new T();
+				servico.Empresa = empresa;
+				Services[typeof(T)] = servico;
+				return (T)servico;
+			}
+
+			if (!ReferenceEquals(servico.Empresa, empresa))
+			{
+				servico.Empresa = empresa;
+				Services[typeof(T)] = servico;
+			}
+
+			return (T)servico;
+		}
+
+		public static void InvalidaCache<T>() where T : BaseBiz
+		{
+			if (Services.ContainsKey(typeof(T)))
+				Services[typeof(T)] = null;
+		}
+	}
+}

@@ -1,0 +1,98 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using RadarWebNetMVC.Areas.PortalEmpregado.Servicos;
+using ELDETEC.Radar;
+using ELDETEC.Radar.Folha.Biz;
+using System.Web;
+using ELDETEC.Radar.Objetos;
+using RadarWebNetMVC.Areas.PortalEmpregado.Models;
+using ELDETEC.Radar.Folha.Biz.Helpers;
+using ELDETEC.Radar.Biz;
+using ELDETEC.Radar.Folha.Objetos;
+
+namespace RadarWebNetMVC.Areas.PortalEmpregado.Helpers
+{
+    public static class FolhaHelper
+    {
+        private static ReciboService reciboService;
+        private static ComprovanteRendimentosService comprovanteRendimentosService;
+        private static FilialFolhaBiz filialFolhaBiz;
+        public static void ConstruirServicosFolha(AbreEmpresaResult empresa)
+        {
+            filialFolhaBiz = DependencyHelper.GetInstance<FilialFolhaBiz>();
+            FolhaFuncionarioBiz folhaFuncionarioBiz = DependencyHelper.GetInstance<FolhaFuncionarioBiz>();
+            EventoBiz eventoBiz = DependencyHelper.GetInstance<EventoBiz>();
+            FilialBiz filialBiz = DependencyHelper.GetInstance<FilialBiz>();
+            MunicipioBiz municipioBiz = DependencyHelper.GetInstance<MunicipioBiz>();
+            CargoBiz cargoBiz = DependencyHelper.GetInstance<CargoBiz>();
+            DepartamentoBiz departamentoBiz = DependencyHelper.GetInstance<DepartamentoBiz>();
+            ResponsavelBiz responsavelBiz = DependencyHelper.GetInstance<ResponsavelBiz>();
+            CalculoBiz calculoBiz = DependencyHelper.GetInstance<CalculoBiz>();
+            comprovanteRendimentosService = new ComprovanteRendimentosService(responsavelBiz, empresa, filialFolhaBiz, new EmpresaHierarquiaHelper(empresa));
+            reciboService = new ReciboService(calculoBiz, folhaFuncionarioBiz, filialBiz, municipioBiz, cargoBiz, departamentoBiz, eventoBiz, new FuncionarioFolhaHelper(empresa));
+        }
+
+        public static bool EncaminharComprovante(uint ano, string de, string para, string assunto, string mensagem)
+        {
+            return comprovanteRendimentosService.EncaminhaEmail(ano, de, para, assunto, mensagem);
+        }
+        
+        public static ComprovanteRendimentosModel BuscarComprovante(DateTime dateTime)
+        {
+            return comprovanteRendimentosService.BuscarComprovante(dateTime);
+        }
+        public static ReciboModel ObterRecibo(uint idCalculo)
+        {
+            return reciboService.ObterRecibo(idCalculo);
+            
+        }
+        public static bool EncaminharRecibo(uint idCalculo, string de, string para, string assunto, string mensagem)
+        {
+            return reciboService.EncaminharEmail(idCalculo, de, para, assunto, mensagem);
+        }
+        public static Calculo[] BuscaCalculos()
+        {
+            return reciboService.BuscaCalculos();
+        }
+        public static bool FuncionarioPossuiRole(string roleName)
+        {
+            return RolesDoFuncionario().Contains(roleName);
+        }
+        public static IEnumerable<string> RolesDoFuncionario()
+        {
+            Funcionario funcionario = (Funcionario)HttpContext.Current.Session["funcionario"];
+            if (filialFolhaBiz != null)
+            {
+                FilialFolha filial = filialFolhaBiz.Le(funcionario.IdFilial);
+                if (filial != null)
+                {
+                    if (filial.LiberadoComprovante)
+                    {
+                        yield return "COMPROVANTE_RENDIMENTOS";
+                    }
+                    if (filial.LiberadoRecibo)
+                    {
+                        yield return "RECIBO_PAGAMENTO";
+                    }
+                    if (filial.LiberadoDadosPessoais)
+                    {
+                        yield return "DADOS_PESSOAIS";
+                    }
+                    if (filial.LiberadoDocumentos)
+                    {
+                        yield return "DOCUMENTOS";
+                    }
+                    if (filial.LiberadoEndereco)
+                    {
+                        yield return "ENDERECO";
+                    }
+                    if (filial.LiberadoDependentes)
+                    {
+                        yield return "DEPENDENTES";
+                    }
+                }
+            }
+        }
+    }
+}

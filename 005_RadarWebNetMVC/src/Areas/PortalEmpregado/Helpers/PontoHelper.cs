@@ -1,0 +1,109 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Web;
+using RadarWebNetMVC.Areas.PortalEmpregado.Models;
+using RadarWebNetMVC.Areas.PortalEmpregado.Servicos;
+using WK.Radar;
+using WK.Radar.Biz;
+using WK.Radar.Objetos;
+using WK.Radar.Ponto;
+using WK.Radar.Ponto.Biz;
+using WK.Radar.Ponto.Objetos;
+
+namespace RadarWebNetMVC.Areas.PortalEmpregado.Helpers
+{
+	public static class PontoHelper
+	{
+		private static ConsultaPontoService consultaPontoService;
+		private static FilialPontoBiz filialPontoBiz;
+		private static BuscaInfoApuracaoBiz buscaInfoApuracaoBiz;
+		private static SindicatoWebBiz sindicatoWebBiz;
+
+		public static void ConstruirServicosPonto(AbreEmpresaResult empresa)
+		{
+			var cBiz = DependencyHelper.GetInstance<CalculoBiz>();
+			buscaInfoApuracaoBiz = DependencyHelper.GetInstance<BuscaInfoApuracaoBiz>();
+			filialPontoBiz = DependencyHelper.GetInstance<FilialPontoBiz>();
+			sindicatoWebBiz = DependencyHelper.GetInstance<SindicatoWebBiz>();
+
+			consultaPontoService = new ConsultaPontoService(buscaInfoApuracaoBiz, empresa, cBiz);
+		}
+
+		#region Delegação consulta pontos para o service
+		public static MarcacoesApuradasModel ObterMarcacoes(DateTime dataInicial, DateTime dataFinal)
+		{
+			return consultaPontoService.ObterMarcacoes(dataInicial, dataFinal);
+		}
+
+		public static DateTime DataInicial()
+		{
+			return consultaPontoService.DataInicial();
+		}
+
+		public static DateTime DataFinal()
+		{
+			return consultaPontoService.DataFinal();
+		}
+		#endregion
+
+		public static DateTime Marcar(DateTime hora)
+		{
+			return consultaPontoService.Marcar(hora);
+		}
+
+		public static bool FuncionarioPossuiRole(string roleName)
+        {
+            return RolesDoFuncionario().Contains(roleName);
+        }
+
+        public static IEnumerable<string> RolesDoFuncionario()
+        {
+            Funcionario funcionario = (Funcionario)HttpContext.Current.Session["funcionario"];
+
+            if (filialPontoBiz != null)
+            {
+                FilialPonto filial = filialPontoBiz.Le(funcionario.IdFilial);
+                if (filial != null)
+                {
+                    if (filial.PermissoesWeb.HasFlag(PermissoesWeb.ConsultaPonto))
+                        yield return "CONSULTA_PONTO";
+                    if (filial.PermissoesWeb.HasFlag(PermissoesWeb.DadosPessoais))
+                        yield return "DADOS_PESSOAIS";
+                    if (filial.PermissoesWeb.HasFlag(PermissoesWeb.Documentos))
+                        yield return "DOCUMENTOS";
+                    if (filial.PermissoesWeb.HasFlag(PermissoesWeb.Endereco))
+                        yield return "ENDERECO";
+                }
+            }
+        }
+
+		public static bool LiberadaMarcacaoWeb(DateTime data)
+		{
+			if (filialPontoBiz == null)
+				return false;
+
+            Funcionario funcionario = (Funcionario)HttpContext.Current.Session["funcionario"];
+            if (funcionario == null)
+                return false;
+
+            FilialPonto filial = filialPontoBiz.Le(funcionario.IdFilial);
+			if (filial == null)
+				return false;
+
+			if (!filial.SindicatosWeb.Any())
+				return false;
+
+			var rsSindicatosWeb = filial.SindicatosWeb
+				.Select(x => sindicatoWebBiz.Le(x.Key))
+				.Where(x => x != null);
+
+			var rsVigentes = rsSindicatosWeb.Where(x => x.InicioPeriodo <= data && x.FimPeriodo >= data).ToList();
+
+			if (!rsVigentes.Any())
+				return false;
+
+			return rsVigentes.Any(x => !filial.SindicatosWeb[x.Id]);
+		}
+	}
+}

@@ -1,0 +1,118 @@
+using System.Collections.Generic;
+using System.Linq;
+using RadarWebNetMVC.Areas.PortalEmpregado.Models;
+using RadarWebNetMVC.Areas.PortalEmpregado.Servicos;
+using WK.Radar;
+using WK.Radar.Biz;
+using WK.Radar.Folha.Biz;
+using WK.Radar.Objetos;
+using WK.Radar.Ponto;
+using WK.Radar.Ponto.Biz;
+
+namespace RadarWebNetMVC.Areas.PortalEmpregado.Helpers
+{
+	public static class PortalEmpregadoHelper
+	{
+		private static TrocarSenhaService trocarSenhaService;
+		private static RecursosDisponiveisService recursosDisponiveisService;
+		private static AcessoRestritoService acessoRestritoService;
+		private static MeusDadosService meusDadosService;
+
+		public static void Init(string nomeEmpresa)
+		{
+			DisposeServices();
+			var empresa = DependencyHelper.GetInstance(nomeEmpresa);
+			Construir(empresa);
+
+			if (empresa.PossuiModulo(Modulo.Folha))
+				FolhaHelper.ConstruirServicosFolha(empresa);
+
+			if (empresa.PossuiModulo(Modulo.Ponto))
+				PontoHelper.ConstruirServicosPonto(empresa);
+		}
+
+		private static void Construir(AbreEmpresaResult empresa)
+		{
+			var fBiz = DependencyHelper.GetInstance<FuncionarioBiz>();
+			var mBiz = DependencyHelper.GetInstance<MunicipioBiz>();
+
+			acessoRestritoService = new AcessoRestritoService(fBiz);
+			recursosDisponiveisService = new RecursosDisponiveisService(empresa);
+			trocarSenhaService = new TrocarSenhaService(fBiz);
+			meusDadosService = new MeusDadosService(mBiz);
+		}
+
+		public static bool FuncionarioPodeCadastrarAcessoRestrito()
+		{
+			return acessoRestritoService.FuncionarioPodeCadastrarAcessoRestrito();
+		}
+
+		public static bool RegistraSenhaRestrita(AreaRestritaModel model)
+		{
+			return acessoRestritoService.RegistraSenhaRestrita(model);
+		}
+
+		public static bool LogarUsuarioRestrito(LoginRestritoModel model)
+		{
+			return acessoRestritoService.LogarUsuarioRestrito(model);
+		}
+
+		public static IEnumerable<DefinicaoRecursoDisponivel> ObterRecursosDisponiveis()
+		{
+			return recursosDisponiveisService.ObterRecursosDisponiveis();
+		}
+
+		public static bool FuncionarioPossuiSenhaAcessoRestrito()
+		{
+			return acessoRestritoService.FuncionarioPossuiSenhaAcessoRestrito();
+		}
+
+		public static bool AlterarSenha(string senhaAtual, string novaSenha)
+		{
+			return trocarSenhaService.AlterarSenha(senhaAtual, novaSenha);
+		}
+
+		public static bool AlterarSenhaAcessoRestrito(string senhaAtual, string novaSenha)
+		{
+			return trocarSenhaService.AlterarSenhaAcessoRestrito(senhaAtual, novaSenha);
+		}
+
+		public static bool FuncionarioPossuiRole(string roleName)
+		{
+			return PontoHelper.FuncionarioPossuiRole(roleName) || FolhaHelper.FuncionarioPossuiRole(roleName);
+		}
+
+		public static string[] RolesDoFuncionario()
+		{
+			return PontoHelper.RolesDoFuncionario().Concat(FolhaHelper.RolesDoFuncionario()).ToArray();
+		}
+
+		public static DadosPessoaisModel BuscarDadosPessoais()
+		{
+			return meusDadosService.BuscarDadosPessoais();
+		}
+
+		public static DocumentosModel BuscarDocumentos()
+		{
+			return meusDadosService.BuscarDocumentos();
+		}
+
+		public static EnderecoModel BuscarEndereco()
+		{
+			return meusDadosService.BuscarEndereco();
+		}
+
+		public static IEnumerable<DependenteModel> BuscarDependentes()
+		{
+			return meusDadosService.BuscarDependentes();
+		}
+
+		private static void DisposeServices()
+		{
+			acessoRestritoService = null;
+			recursosDisponiveisService = null;
+			trocarSenhaService = null;
+			meusDadosService = null;
+		}
+	}
+}

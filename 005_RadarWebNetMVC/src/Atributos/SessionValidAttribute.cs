@@ -1,0 +1,30 @@
+using System;
+using System.Web;
+using System.Web.Mvc;
+using ELDETEC.Radar;
+using ELDETEC.Radar.Objetos;
+
+namespace RadarWebNetMVC.Atributos
+{
+    /// <summary>
+    /// Runs after the action. If the session is missing or holds no employee, the result is
+    /// replaced with a redirect to the portal login. The action has already executed by then.
+    /// </summary>
+    public class SessionValidAttribute : ActionFilterAttribute
+    {
+        public override void OnActionExecuted(ActionExecutedContext filterContext)
+        {
+            var sessao = filterContext.Controller.HttpContext.Session;
+            var session = sessao == null ? null : sessao["funcionario"] as Funcionario;
+            if (session != null) return;
+            filterContext.Result = new RedirectToRouteResult(
+                new System.Web.Routing.RouteValueDictionary
+                {
+                    {"action", "Index"},
+                    {"controller", "Login"},
+                    {"area", "PortalEmpregado"},
+                }
+            );
+        }
+    }
+}

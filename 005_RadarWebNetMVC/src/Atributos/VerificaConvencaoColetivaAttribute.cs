@@ -1,0 +1,28 @@
+using System;
+using System.Web.Mvc;
+using System.Web.Routing;
+using RadarWebNetMVC.Areas.PortalEmpregado.Helpers;
+using WK.Radar.Objetos;
+
+namespace RadarWebNetMVC.Atributos
+{
+	public class VerificaConvencaoColetivaAttribute : ActionFilterAttribute
+	{
+		public override void OnActionExecuted(ActionExecutedContext filterContext)
+		{
+			if (filterContext.HttpContext.Session["funcionario"] is Funcionario)
+			{
+				if (!PontoHelper.LiberadaMarcacaoWeb(DateTime.Now))
+				{
+                    var rvd = new RouteValueDictionary {
+                                                        { "action", "Index" },
+                                                        { "controller", "Login" },
+                                                        { "area", "PortalEmpregado" }
+                                                    };
+                    
+                    filterContext.Result = new RedirectToRouteResult(rvd);
+                }
+			}
+		}
+	}
+}
