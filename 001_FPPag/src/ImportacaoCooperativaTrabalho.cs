@@ -1,11 +1,11 @@
 using System.Collections.Generic;
 using System.Linq;
-using WK;
-using WK.Importacao;
-using WK.Radar.Importacao;
-using WK.Radar.Folha.Objetos;
-using WK.Radar.Folha.Biz;
-using WK.Radar.Objetos;
+using ELDETEC;
+using ELDETEC.Importacao;
+using ELDETEC.Radar.Importacao;
+using ELDETEC.Radar.Folha.Objetos;
+using ELDETEC.Radar.Folha.Biz;
+using ELDETEC.Radar.Objetos;
 
 namespace FPPag
 {
@@ -38,7 +38,7 @@ namespace FPPag
         /// <param name="objeto">Objeto.</param>
         /// <param name="campo">Campo que será atribuido o valor.</param>
         /// <param name="valor">Valor a ser atribuido ao campo.</param>
-        protected override void SetValorReflection(object objeto, WK.Importacao.CampoDisponivelReflection campo, object valor)
+        protected override void SetValorReflection(object objeto, ELDETEC.Importacao.CampoDisponivelReflection campo, object valor)
         {
             // The base call stores the raw value first, so later steps read the field already on
             // the object, for example pagto.IdTerceiro for field 3.
@@ -100,7 +100,7 @@ namespace FPPag
         {
             // A new TerceiroBiz bound to the current company is created on each call, so the
             // lookup is always made against EmpresaAtual.
-            TerceiroBiz terceiroBiz = new TerceiroBiz(WK.Radar.RadarInstance.EmpresaAtual);
+            TerceiroBiz terceiroBiz = new TerceiroBiz(ELDETEC.Radar.RadarInstance.EmpresaAtual);
             this.Cooperativa = terceiroBiz.Le(idTerceiro) as CooperativaTrabalho;
         }
 

@@ -1,8 +1,8 @@
-using WK;
-using WK.Importacao;
-using WK.Radar.Importacao;
-using WK.Radar.Folha.Objetos;
-using WK.Radar.Folha.Biz;
+using ELDETEC;
+using ELDETEC.Importacao;
+using ELDETEC.Radar.Importacao;
+using ELDETEC.Radar.Folha.Objetos;
+using ELDETEC.Radar.Folha.Biz;
 
 namespace FPPag
 {
@@ -35,7 +35,7 @@ namespace FPPag
         /// <param name="objeto">Objeto.</param>
         /// <param name="campo">Campo que será atribuido o valor.</param>
         /// <param name="valor">Valor a ser atribuido ao campo.</param>
-        protected override void SetValorReflection(object objeto, WK.Importacao.CampoDisponivelReflection campo, object valor)
+        protected override void SetValorReflection(object objeto, ELDETEC.Importacao.CampoDisponivelReflection campo, object valor)
         {
             // The base call must run first so that pagto.IdTerceiro holds the imported id before
             // it is used below.
@@ -64,7 +64,7 @@ namespace FPPag
         /// <param name="idTerceiro">Código do Terceiro</param>
         public void SetProdutor(ushort idTerceiro)
         {
-            TerceiroBiz terceiroBiz = new TerceiroBiz(WK.Radar.RadarInstance.EmpresaAtual);
+            TerceiroBiz terceiroBiz = new TerceiroBiz(ELDETEC.Radar.RadarInstance.EmpresaAtual);
             // The "as" cast leaves Produtor null when the third party read is not a ProdutorRural.
             this.Produtor = terceiroBiz.Le(idTerceiro) as ProdutorRural;
         }

@@ -1,6 +1,6 @@
 namespace FPService
 {
-    using WK.Radar;
+    using ELDETEC.Radar;
 
     internal static class Program
     {

@@ -1,5 +1,5 @@
 using System.Collections.Generic;
-using WK.Radar.Objetos;
+using ELDETEC.Radar.Objetos;
 using FPService.Dominio;
 
 namespace FPService.Interfaces

@@ -2,7 +2,7 @@ using System.Linq;
 using System.Web.Mvc;
 using System.Web.Routing;
 using RadarWebNetMVC.Areas.PortalEmpregado.Helpers;
-using WK.Radar;
+using ELDETEC.Radar;
 
 namespace RadarWebNetMVC.Atributos
 {

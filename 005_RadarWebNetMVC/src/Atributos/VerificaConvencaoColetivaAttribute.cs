@@ -2,7 +2,7 @@ using System;
 using System.Web.Mvc;
 using System.Web.Routing;
 using RadarWebNetMVC.Areas.PortalEmpregado.Helpers;
-using WK.Radar.Objetos;
+using ELDETEC.Radar.Objetos;
 
 namespace RadarWebNetMVC.Atributos
 {

@@ -1,11 +1,11 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using WK.Extensions;
-using WK.Radar;
-using WK.Radar.Folha.Objetos;
+using ELDETEC.Extensions;
+using ELDETEC.Radar;
+using ELDETEC.Radar.Folha.Objetos;
 using FPService.Interfaces;
-using DateTimeHelper = WK.DateTimeHelper;
+using DateTimeHelper = ELDETEC.DateTimeHelper;
 
 namespace FPService.Servicos.Processadores
 {

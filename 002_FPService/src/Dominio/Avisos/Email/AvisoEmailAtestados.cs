@@ -1,6 +1,6 @@
 using System.Collections.Generic;
 using FPService.Dominio.Ocorrencias;
-using WK.Radar;
+using ELDETEC.Radar;
 
 namespace FPService.Dominio.Avisos.Email
 {

@@ -1,8 +1,8 @@
 using System.Web;
 using System.Web.Mvc;
 using RadarWebNetMVC.Areas.PortalEmpregado.Models;
-using WK.Radar.Biz;
-using WK.Radar.Objetos;
+using ELDETEC.Radar.Biz;
+using ELDETEC.Radar.Objetos;
 using RadarWebNetMVC.Areas.PortalEmpregado.Helpers;
 using RadarWebNetMVC.Extensions;
 

@@ -10,8 +10,8 @@ namespace RadarWebNetMVC.Areas.PortalEmpregado.Controllers
     using Helpers;
     using RadarWebNetMVC.Helpers;
     using Models;
-    using WK.Radar;
-    using WK.Radar.Objetos;
+    using ELDETEC.Radar;
+    using ELDETEC.Radar.Objetos;
 
     public class LoginController : Controller
     {

@@ -5,8 +5,8 @@ namespace RadarWebNetMVC.Areas.PortalEmpregado.Controllers
     using System.Web.Mvc;
     using Helpers;
     using RadarWebNetMVC.Atributos;
-    using WK.Radar;
-    using WK.Radar.Objetos;
+    using ELDETEC.Radar;
+    using ELDETEC.Radar.Objetos;
 
     /// <summary>
     /// Punching needs the attendance module, a valid session and an authorized controller, all

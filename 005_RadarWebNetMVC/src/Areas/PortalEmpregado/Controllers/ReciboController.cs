@@ -7,9 +7,9 @@ using RadarWebNetMVC.Areas.PortalEmpregado.Helpers;
 using RadarWebNetMVC.Areas.PortalEmpregado.Interfaces;
 using RadarWebNetMVC.Atributos;
 using RadarWebNetMVC.Extensions;
-using WK;
-using WK.Radar;
-using WK.Radar.Objetos;
+using ELDETEC;
+using ELDETEC.Radar;
+using ELDETEC.Radar.Objetos;
 
 namespace RadarWebNetMVC.Areas.PortalEmpregado.Controllers
 {

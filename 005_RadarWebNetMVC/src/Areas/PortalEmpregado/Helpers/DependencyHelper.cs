@@ -1,9 +1,9 @@
 using System;
 using System.Collections.Generic;
-using WK.Radar;
-using WK.Radar.Biz;
-using WK.Radar.Folha.Biz;
-using WK.Radar.Ponto.Biz;
+using ELDETEC.Radar;
+using ELDETEC.Radar.Biz;
+using ELDETEC.Radar.Folha.Biz;
+using ELDETEC.Radar.Ponto.Biz;
 
 namespace RadarWebNetMVC.Areas.PortalEmpregado.Helpers
 {

@@ -4,12 +4,12 @@ using System.Linq;
 using System.Web;
 using RadarWebNetMVC.Areas.PortalEmpregado.Models;
 using RadarWebNetMVC.Areas.PortalEmpregado.Servicos;
-using WK.Radar;
-using WK.Radar.Biz;
-using WK.Radar.Objetos;
-using WK.Radar.Ponto;
-using WK.Radar.Ponto.Biz;
-using WK.Radar.Ponto.Objetos;
+using ELDETEC.Radar;
+using ELDETEC.Radar.Biz;
+using ELDETEC.Radar.Objetos;
+using ELDETEC.Radar.Ponto;
+using ELDETEC.Radar.Ponto.Biz;
+using ELDETEC.Radar.Ponto.Objetos;
 
 namespace RadarWebNetMVC.Areas.PortalEmpregado.Helpers
 {

@@ -2,12 +2,12 @@ using System.Collections.Generic;
 using System.Linq;
 using RadarWebNetMVC.Areas.PortalEmpregado.Models;
 using RadarWebNetMVC.Areas.PortalEmpregado.Servicos;
-using WK.Radar;
-using WK.Radar.Biz;
-using WK.Radar.Folha.Biz;
-using WK.Radar.Objetos;
-using WK.Radar.Ponto;
-using WK.Radar.Ponto.Biz;
+using ELDETEC.Radar;
+using ELDETEC.Radar.Biz;
+using ELDETEC.Radar.Folha.Biz;
+using ELDETEC.Radar.Objetos;
+using ELDETEC.Radar.Ponto;
+using ELDETEC.Radar.Ponto.Biz;
 
 namespace RadarWebNetMVC.Areas.PortalEmpregado.Helpers
 {

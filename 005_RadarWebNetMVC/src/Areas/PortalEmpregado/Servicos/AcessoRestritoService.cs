@@ -1,7 +1,7 @@
 using System.Web;
 using RadarWebNetMVC.Areas.PortalEmpregado.Models;
-using WK.Radar.Biz;
-using WK.Radar.Objetos;
+using ELDETEC.Radar.Biz;
+using ELDETEC.Radar.Objetos;
 
 namespace RadarWebNetMVC.Areas.PortalEmpregado.Servicos
 {

@@ -5,12 +5,12 @@ using System.Linq;
 using System.Web;
 using RadarWebNetMVC.Areas.PortalEmpregado.Models;
 using RadarWebNetMVC.Extensions;
-using WK;
-using WK.Objetos;
-using WK.Radar;
-using WK.Radar.Biz;
-using WK.Radar.Folha.Objetos;
-using WK.Radar.Objetos;
+using ELDETEC;
+using ELDETEC.Objetos;
+using ELDETEC.Radar;
+using ELDETEC.Radar.Biz;
+using ELDETEC.Radar.Folha.Objetos;
+using ELDETEC.Radar.Objetos;
 
 namespace RadarWebNetMVC.Areas.PortalEmpregado.Servicos
 {

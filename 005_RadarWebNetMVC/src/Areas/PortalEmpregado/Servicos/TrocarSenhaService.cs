@@ -1,5 +1,5 @@
-using WK.Radar.Biz;
-using WK.Radar.Objetos;
+using ELDETEC.Radar.Biz;
+using ELDETEC.Radar.Objetos;
 using System.Web;
 
 namespace RadarWebNetMVC.Areas.PortalEmpregado.Servicos

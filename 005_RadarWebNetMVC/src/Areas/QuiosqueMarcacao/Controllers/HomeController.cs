@@ -6,7 +6,7 @@ using RadarWebNetMVC.Areas.PortalEmpregado.Helpers;
 using RadarWebNetMVC.Helpers;
 using RadarWebNetMVC.Areas.QuiosqueMarcacao.Models;
 
-using WK.Radar;
+using ELDETEC.Radar;
 
 namespace RadarWebNetMVC.Areas.QuiosqueMarcacao.Controllers
 {

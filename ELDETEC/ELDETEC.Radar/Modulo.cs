@@ -1,0 +1,11 @@
+namespace ELDETEC.Radar
+{
+    public enum Modulo
+    {
+        Empresa,
+        Folha,
+        Ponto,
+        PortalPromotions,
+        VisaoGerente
+    }
+}
