@@ -1,0 +1,10 @@
+using System;
+
+namespace ELDETEC.Radar.Folha.Objetos
+{
+    [Flags]
+    public enum TipoOpcaoVencimento
+    {
+        Documento = 1
+    }
+}
