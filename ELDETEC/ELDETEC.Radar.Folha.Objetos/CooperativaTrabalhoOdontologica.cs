@@ -1,0 +1,10 @@
+namespace ELDETEC.Radar.Folha.Objetos
+{
+    public class CooperativaTrabalhoOdontologica : CooperativaTrabalho
+    {
+        public override TipoTerceiro GetTipoTerceiro()
+        {
+            return TipoTerceiro.CooperativaTrabalhoOdontologica;
+        }
+    }
+}

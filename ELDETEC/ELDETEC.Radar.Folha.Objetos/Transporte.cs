@@ -1,0 +1,10 @@
+namespace ELDETEC.Radar.Folha.Objetos
+{
+    public class Transporte : PrestadorServico
+    {
+        public override TipoTerceiro GetTipoTerceiro()
+        {
+            return TipoTerceiro.Transporte;
+        }
+    }
+}

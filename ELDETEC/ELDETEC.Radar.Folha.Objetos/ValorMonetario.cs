@@ -1,0 +1,7 @@
+namespace ELDETEC.Radar.Folha.Objetos
+{
+    public class ValorMonetario
+    {
+        public decimal Vlr { get; set; }
+    }
+}
