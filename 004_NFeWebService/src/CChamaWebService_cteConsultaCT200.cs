@@ -9,6 +9,8 @@ using System.Xml;
 /// </summary>
 internal class CChamaWebService_cteConsultaCT200 : CChamaWebService_cte
 {
+	public CChamaWebService_cteConsultaCT200(CChamaWebServiceParam param) : base(param) {}
+
 	protected override XmlNode OnChamarStatico(string sVersaoDados_CabecMsg, int iUF_CabecMsg, XmlNode xmlDadoscMsg)
 	{
 		CChamaWebServiceParam param = m_param;

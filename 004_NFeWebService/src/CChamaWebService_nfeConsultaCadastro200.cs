@@ -4,6 +4,8 @@ using System.Xml;
 
 internal class CChamaWebService_nfeConsultaCadastro200 : CChamaWebService_nfe
 {
+	public CChamaWebService_nfeConsultaCadastro200(CChamaWebServiceParam param) : base(param) {}
+
 	/// <summary>
 	/// Always returns null: this service has no fixed proxy here.
 	/// </summary>

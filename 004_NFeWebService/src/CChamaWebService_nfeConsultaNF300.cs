@@ -5,6 +5,8 @@ using System.Xml;
 
 internal class CChamaWebService_nfeConsultaNF300 : CChamaWebService_nfe
 {
+	public CChamaWebService_nfeConsultaNF300(CChamaWebServiceParam param) : base(param) {}
+
 	protected override XmlNode OnChamarStatico(string sVersaoDados_CabecMsg, int iUF_CabecMsg, XmlNode xmlDadoscMsg)
 	{
 		// Production is m_cAmbiente 1; within each environment, m_ltpSEFAZ 3 picks the SCAN proxy

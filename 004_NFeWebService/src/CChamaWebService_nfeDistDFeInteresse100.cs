@@ -4,6 +4,8 @@ using System.Xml;
 
 internal class CChamaWebService_nfeDistDFeInteresse100 : CChamaWebService_nfe
 {
+	public CChamaWebService_nfeDistDFeInteresse100(CChamaWebServiceParam param) : base(param) {}
+
 	/// <summary>
 	/// Always returns null, so there is no fixed proxy for this service.
 	/// </summary>

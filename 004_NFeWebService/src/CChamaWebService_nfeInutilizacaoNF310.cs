@@ -4,6 +4,8 @@ using System.Windows.Forms;
 
 internal class CChamaWebService_nfeInutilizacaoNF310 : CChamaWebService_nfe
 {
+	public CChamaWebService_nfeInutilizacaoNF310(CChamaWebServiceParam param) : base(param) {}
+
 	protected override string OnGetServiceName(string sVersaoDados_CabecMsg, ushort iUF)
 	{
 		// This follows the same rule as the query service: mode 0, state 41 or 29, and a version

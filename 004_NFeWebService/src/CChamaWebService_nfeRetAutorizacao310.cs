@@ -1,5 +1,7 @@
 internal class CChamaWebService_nfeRetAutorizacao310 : CChamaWebService_nfe
 {
+	public CChamaWebService_nfeRetAutorizacao310(CChamaWebServiceParam param) : base(param) {}
+
 	protected override string OnGetServiceName(string sVersaoDados_CabecMsg, ushort iUF)
 	{
 		if (m_param.m_ltpSEFAZ == 0u && iUF == 41)

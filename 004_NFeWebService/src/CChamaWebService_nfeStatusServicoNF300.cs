@@ -5,6 +5,8 @@ using System.Xml;
 
 internal class CChamaWebService_nfeStatusServicoNF300 : CChamaWebService_nfe
 {
+	public CChamaWebService_nfeStatusServicoNF300(CChamaWebServiceParam param) : base(param) {}
+
 	protected override XmlNode OnChamarStatico(string sVersaoDados_CabecMsg, int iUF_CabecMsg, XmlNode xmlDadoscMsg)
 	{
 		// The branches are laid out as in the NF-e query: m_cAmbiente 1 means production, and

@@ -482,7 +482,7 @@ partial class Module1
     {
         System.Xml.XmlNode node = null;
         if (ctrl != null)
-            node = ert(ctrl.m_xmlDoc, "NFe", dpb(), "/descendant::NFe:infNFe/NFe:ide/NFe:mod");
+            node = ert(ctrl.m_xmlDoc, "NFe", NameSpaceNFe(), "/descendant::NFe:infNFe/NFe:ide/NFe:mod");
         if (node != null)
         {
             if (node.InnerText == "65")

@@ -257,7 +257,7 @@ using System.Windows.Forms;
 	 {
 		// dtf returning null or a type of 0 means the document could not be classified, and that
 		// leads to the exception below.
-		CNFE_TipoXML oServico = dtf(c, xmlElement);
+		CNFE_TipoXML oServico = Get_TipoXML(*c, xmlElement);
 
 	if (oServico != null && oServico.m_iTipo != 0)
 	{
@@ -300,7 +300,7 @@ using System.Windows.Forms;
 	 	
 	 	{
         XmlNode Node;
-		CNFE_TipoXML oServicoRet = dtf(c, xmlElement);
+		CNFE_TipoXML oServicoRet = Get_TipoXML(*c, xmlElement);
 		if (oServicoRet != null && oServicoRet.m_iTipo != 0) 	 
 	 
         {

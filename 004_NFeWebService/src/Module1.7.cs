@@ -14,7 +14,7 @@ internal unsafe partial class Module1
         try
         {
             XmlNode xmlNode;
-            CNFE_TipoXML cNFe_TipoXML = dtf(c, xmlElement);
+            CNFE_TipoXML cNFe_TipoXML = Get_TipoXML(*c, xmlElement);
             // A null result or type 0 means the schema could not be identified. The throw is
             // caught below, so the caller sees the error through the exception handler and no
             // field is written.

@@ -62,7 +62,7 @@ internal partial class Module1
 			// The record is handled as raw bytes so the offsets above can be added directly.
 			byte* pReg = (byte*)pReg_nfe_ret;
 			string nfeNamespace = "http://www.portalfiscal.inf.br/nfe";
-			CNFE_TipoXML cnfe_TipoXML = Module1.dtf(c, xmlElement);
+			CNFE_TipoXML cnfe_TipoXML = Module1.Get_TipoXML(*c, xmlElement);
 			// Without a recognised schema type nothing is read, and the throw below sends the
 			// failure to the shared handler.
 			if (cnfe_TipoXML != null && cnfe_TipoXML.m_iTipo != 0)
@@ -436,7 +436,7 @@ internal partial class Module1
 			System.Xml.XmlNode xmlNode;
 			byte* pReg = (byte*)pReg_nfe_ret;
 			string nfeNamespace = "http://www.portalfiscal.inf.br/nfe";
-			CNFE_TipoXML cnfe_TipoXML = Module1.dtf(c, xmlElement);
+			CNFE_TipoXML cnfe_TipoXML = Module1.Get_TipoXML(*c, xmlElement);
 			if (cnfe_TipoXML != null && cnfe_TipoXML.m_iTipo != 0)
 			{
 				// Versions 2.x and every other version read the same paths into the same offsets.

@@ -21,7 +21,7 @@ internal unsafe partial class Module1
             System.Xml.XmlNode node;
             // The schema and version must be identified before anything is read. An unknown schema
             // is thrown as an exception, which the catch below turns into a recorded error.
-            CNFE_TipoXML tipoXML = dtf(c, xmlElement);
+            CNFE_TipoXML tipoXML = Get_TipoXML(*c, xmlElement);
 
             if (tipoXML != null && tipoXML.m_iTipo != Evento.EventoNFe.TpSchema.schNone)
             {
@@ -274,7 +274,7 @@ internal unsafe partial class Module1
         try
         {
             System.Xml.XmlNode node;
-            CNFE_TipoXML tipoXML = dtf(c, xmlElement);
+            CNFE_TipoXML tipoXML = Get_TipoXML(*c, xmlElement);
 
             if (tipoXML != null && tipoXML.m_iTipo != Evento.EventoNFe.TpSchema.schNone)
             {
@@ -354,7 +354,7 @@ internal unsafe partial class Module1
         try
         {
             System.Xml.XmlNode node;
-            CNFE_TipoXML tipoXML = dtf(c, xmlElement);
+            CNFE_TipoXML tipoXML = Get_TipoXML(*c, xmlElement);
 
             if (tipoXML != null && tipoXML.m_iTipo != Evento.EventoNFe.TpSchema.schNone)
             {
@@ -541,7 +541,7 @@ internal unsafe partial class Module1
     internal static unsafe void due(CConexaoWebServiceNFeBase* c, System.Xml.XmlDocument xmlDoc, System.Xml.XmlElement xmlElement, tagREG_EVENTOCT_PROCEVENTOCTE_NFSNFEPS* pRegprocEventoCTe)
     {
         System.Xml.XmlNode node;
-        CNFE_TipoXML tipoXML = dtf(c, xmlElement);
+        CNFE_TipoXML tipoXML = Get_TipoXML(*c, xmlElement);
 
         if (tipoXML != null && tipoXML.m_iTipo != Evento.EventoNFe.TpSchema.schNone)
         {
@@ -582,7 +582,7 @@ internal unsafe partial class Module1
         try
         {
             System.Xml.XmlNode node;
-            CNFE_TipoXML tipoXML = dtf(c, xmlElement);
+            CNFE_TipoXML tipoXML = Get_TipoXML(*c, xmlElement);
 
             if (tipoXML != null && tipoXML.m_iTipo != Evento.EventoNFe.TpSchema.schNone)
             {

@@ -318,7 +318,7 @@ internal partial class Module1
 		controlDocument.Load(sArquivo);
 		try
 		{
-			if (Module1.chd((CConexaoNFSe*)self, controlDocument) != 0)
+			if (Module1.ValidarLote((CConexaoNFSe*)self, controlDocument) != 0)
 			{
 				return 1;
 			}
@@ -352,7 +352,7 @@ internal partial class Module1
 
 	internal unsafe static int cci(CConexaoCaxiasBase* self, string sArquivoControle, XmlDocument docControle)
 	{
-		string cnpjPrestador = Module1.chn(sArquivoControle, "CNPJPrestador");
+		string cnpjPrestador = Module1.ObterCampoExtensao(sArquivoControle, "CNPJPrestador");
 		string mensagemEnvio = Module1.ccf(self, sArquivoControle, cnpjPrestador);
 		string resposta = Module1.dbm((CConexaoNFSeBase*)self, mensagemEnvio);
 		if (string.IsNullOrEmpty(resposta))
@@ -400,7 +400,7 @@ internal partial class Module1
 		// cLote is read from the DadosLote that cci stored in the control file, so a successful
 		// send must already have been recorded.
 		XmlNode cLoteNode = Module1.dbw((CConexaoNFSeBase*)self, "cLote", docControle, 0, "", true);
-		string cnpjPrestador = Module1.chn(sArquivoControle, "CNPJPrestador");
+		string cnpjPrestador = Module1.ObterCampoExtensao(sArquivoControle, "CNPJPrestador");
 		XmlNode consultouNode = Module1.dbw((CConexaoNFSeBase*)self, "ConseguiuConsultarNFSe", docControle, 0, "", true);
 		string mensagemEnvio = Module1.cce(self, cLoteNode.InnerText, cnpjPrestador);
 		string resposta = Module1.dbn((CConexaoNFSeBase*)self, mensagemEnvio);
@@ -410,7 +410,7 @@ internal partial class Module1
 		if (string.IsNullOrEmpty(resposta))
 		{
 			consultouNode.InnerText = "";
-			if (Module1.che((CConexaoNFSe*)self, docControle) == 0)
+			if (Module1.ValidarRetorno((CConexaoNFSe*)self, docControle) == 0)
 			{
 				throw new CNFSAUTOException("O Web Service não retornou uma resposta plausível.", 0);
 			}
@@ -448,7 +448,7 @@ internal partial class Module1
 			return 0;
 		}
 		consultouNode.InnerText = "";
-		if (Module1.che((CConexaoNFSe*)self, docControle) == 0)
+		if (Module1.ValidarRetorno((CConexaoNFSe*)self, docControle) == 0)
 		{
 			throw new CNFSAUTOException("O Web Service não retornou uma resposta plausível.", 0);
 		}

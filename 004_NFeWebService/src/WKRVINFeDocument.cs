@@ -85,50 +85,50 @@ var nodeEnviosSefaz = m_docWKRadarRVINFe
    .GetElementsByTagName("EnviosSefaz")
    .Item(0);
 
-var retEventosSelected = NFItemRep.GetDescendantNodesByName(
+var retEventosSelected = Module1.eru(
    m_docWKRadarRVINFe,
    (System.Xml.XmlElement)nodeRetornosSefaz,
    "NFe",
-   NFeStrConstants.GetnmsNFe(),
+   Module1.NameSpaceNFe(),
    string.Format("./NFe:retEnvEvento/NFe:retEvento[NFe:infEvento/NFe:tpEvento = {0}]", iTipoEvento));
 
 // Fallback for when no direct event return exists: the event may only appear inside a status query
 // answer (retConsSitNFe/procEventoNFe).
 if (retEventosSelected.Count == 0) {
-   retEventosSelected = NFItemRep.GetDescendantNodesByName(
+   retEventosSelected = Module1.eru(
       m_docWKRadarRVINFe,
       (System.Xml.XmlElement)nodeRetornosSefaz,
       "NFe",
-      NFeStrConstants.GetnmsNFe(),
+      Module1.NameSpaceNFe(),
       string.Format("./NFe:retConsSitNFe/NFe:procEventoNFe/NFe:retEvento[NFe:infEvento/NFe:tpEvento = {0}]", iTipoEvento));
 }
 
-var envEventosSelected = NFItemRep.GetDescendantNodesByName(
+var envEventosSelected = Module1.eru(
    m_docWKRadarRVINFe,
    (System.Xml.XmlElement)nodeEnviosSefaz,
    "NFe",
-   NFeStrConstants.GetnmsNFe(),
+   Module1.NameSpaceNFe(),
    string.Format("./NFe:envEvento/NFe:evento[NFe:infEvento/NFe:tpEvento = {0}]", iTipoEvento));
 
 // The fallback searches RetornosSefaz, not EnviosSefaz, because in a status query answer the sent
 // event is embedded in the returned procEventoNFe.
 if (envEventosSelected.Count == 0) {
-   envEventosSelected = NFItemRep.GetDescendantNodesByName(
+   envEventosSelected = Module1.eru(
       m_docWKRadarRVINFe,
       (System.Xml.XmlElement)nodeRetornosSefaz,
       "NFe",
-      NFeStrConstants.GetnmsNFe(),
+      Module1.NameSpaceNFe(),
       string.Format("./NFe:retConsSitNFe/NFe:procEventoNFe/NFe:evento[NFe:infEvento/NFe:tpEvento = {0}]", iTipoEvento));
 }
 
 var retEventoTmp = "";
 var maxNSeqEvento = 0;
 foreach (System.Xml.XmlNode retEventSelected in retEventosSelected) {            
-    var nodeGet = NFItemRep.GetNodeByNameInDescendant(
+    var nodeGet = Module1.ert(
     m_docWKRadarRVINFe,
     (System.Xml.XmlElement)retEventSelected,
     "NFe",
-    NFeStrConstants.GetnmsNFe(),
+    Module1.NameSpaceNFe(),
     "./NFe:infEvento/NFe:nSeqEvento");
 
     if (nodeGet == null)
@@ -145,11 +145,11 @@ foreach (System.Xml.XmlNode retEventSelected in retEventosSelected) {
 
 var envEventoTmp = "";
 foreach (System.Xml.XmlNode envEventSelected in envEventosSelected) {            
-    var nodeGet = NFItemRep.GetNodeByNameInDescendant(
+    var nodeGet = Module1.ert(
     m_docWKRadarRVINFe,
     (System.Xml.XmlElement)envEventSelected,
     "NFe",
-    NFeStrConstants.GetnmsNFe(),
+    Module1.NameSpaceNFe(),
     "./NFe:infEvento/NFe:nSeqEvento");
 
     if (nodeGet == null)
@@ -196,14 +196,14 @@ public System.Xml.XmlDocument Monta_procNFe() {
         if  (nodeProcessada is System.Xml.XmlNode) {
             // Pode ser retConsSitNFe ou retConsReciNFe ou retEnviNFe
             if  (string.Compare(nodeProcessada.Name,"retConsReciNFe") == 0) {
-                nodeTmp = NFItemRep.GetNodeByNameInDescendant(m_docWKRadarRVINFe, (System.Xml.XmlElement)nodeProcessada, "NFe",
-                   NFeStrConstants.GetnmsNFe(), "./NFe:protNFe/NFe:infProt/NFe:cStat");
+                nodeTmp = Module1.ert(m_docWKRadarRVINFe, (System.Xml.XmlElement)nodeProcessada, "NFe",
+                   Module1.NameSpaceNFe(), "./NFe:protNFe/NFe:infProt/NFe:cStat");
                 // cStat must be numeric, or Convert.ToInt32 throws FormatException; a missing
                 // cStat just skips this return.
                 if (nodeTmp != null && (NFFunctions.stbNFAutorizada_1(System.Convert.ToInt32(nodeTmp.InnerText)) ||
                                         NFFunctions.stbNFe_NFAutorizada_e_DenegadaOuUsoDenegado(System.Convert.ToInt32(nodeTmp.InnerText)))) {
-                    nodeTmp = NFItemRep.GetNodeByNameInDescendant(m_docWKRadarRVINFe, (System.Xml.XmlElement)nodeProcessada, "NFe",
-                        NFeStrConstants.GetnmsNFe(), "./NFe:protNFe");
+                    nodeTmp = Module1.ert(m_docWKRadarRVINFe, (System.Xml.XmlElement)nodeProcessada, "NFe",
+                        Module1.NameSpaceNFe(), "./NFe:protNFe");
                     if (nodeTmp != null) {
                         pstrProtNFe = nodeTmp.OuterXml;
                         // Sair do laço
@@ -213,15 +213,15 @@ public System.Xml.XmlDocument Monta_procNFe() {
             }
             else
             if  (string.Compare(nodeProcessada.Name, "retConsSitNFe") == 0) {
-                System.Xml.XmlNode nodeteste = NFItemRep.GetNodeByNameInDescendant(m_docWKRadarRVINFe, (System.Xml.XmlElement)nodeProcessada, "NFe",
-                    NFeStrConstants.GetnmsNFe(), "./NFe:protNFe/NFe:infProt/NFe:cStat");
+                System.Xml.XmlNode nodeteste = Module1.ert(m_docWKRadarRVINFe, (System.Xml.XmlElement)nodeProcessada, "NFe",
+                    Module1.NameSpaceNFe(), "./NFe:protNFe/NFe:infProt/NFe:cStat");
                 if (nodeteste != null) {
                     if  (NFFunctions.stbNFAutorizada_1(System.Convert.ToInt32(nodeteste.InnerText)) || 
                          NFFunctions.stbNFe_NFAutorizada_e_DenegadaOuUsoDenegado(System.Convert.ToInt32(nodeteste.InnerText))) {
 
-                        nodeTmp = NFItemRep.GetNodeByNameInDescendant(m_docWKRadarRVINFe, (System.Xml.XmlElement)nodeProcessada,
+                        nodeTmp = Module1.ert(m_docWKRadarRVINFe, (System.Xml.XmlElement)nodeProcessada,
                        "NFe",
-                       NFeStrConstants.GetnmsNFe(), "./NFe:protNFe[1]");
+                       Module1.NameSpaceNFe(), "./NFe:protNFe[1]");
                         if (nodeTmp != null) {
                            pstrProtNFe = nodeTmp.OuterXml;
                            // Sair do laço
@@ -232,13 +232,13 @@ public System.Xml.XmlDocument Monta_procNFe() {
             }
             else
             if  (string.Compare(nodeProcessada.Name, "retEnviNFe") == 0) {
-                System.Xml.XmlNode nodeTeste2 = NFItemRep.GetNodeByNameInDescendant(m_docWKRadarRVINFe,
-                    (System.Xml.XmlElement)nodeProcessada, "NFe", NFeStrConstants.GetnmsNFe(), "./NFe:protNFe/NFe:infProt/NFe:cStat");
+                System.Xml.XmlNode nodeTeste2 = Module1.ert(m_docWKRadarRVINFe,
+                    (System.Xml.XmlElement)nodeProcessada, "NFe", Module1.NameSpaceNFe(), "./NFe:protNFe/NFe:infProt/NFe:cStat");
                 if (nodeTeste2 !=null ) {
                     if (NFFunctions.stbNFAutorizada_1(System.Convert.ToInt32(nodeTeste2.InnerText)) ||
                      NFFunctions.stbNFe_NFAutorizada_e_DenegadaOuUsoDenegado(System.Convert.ToInt32(nodeTeste2.InnerText))) {
-                     nodeTmp = NFItemRep.GetNodeByNameInDescendant(m_docWKRadarRVINFe, 
-                                (System.Xml.XmlElement)nodeProcessada, "NFe", NFeStrConstants.GetnmsNFe(), "./NFe:protNFe[1]");
+                     nodeTmp = Module1.ert(m_docWKRadarRVINFe, 
+                                (System.Xml.XmlElement)nodeProcessada, "NFe", Module1.NameSpaceNFe(), "./NFe:protNFe[1]");
                      if (nodeTmp != null) {
                         pstrProtNFe = nodeTmp.OuterXml;
                         // Sair do laço
@@ -395,8 +395,8 @@ public System.Xml.XmlDocument Monta_retConsSitNFe(string sStat) {
  else {
      nodeRetorno = null;
  }
- foreach (System.Xml.XmlNode nodeProcessada in NFItemRep.GetDescendantNodesByName(m_docWKRadarRVINFe, (System.Xml.XmlElement)nodeRetorno, "NFe",
-     NFeStrConstants.GetnmsNFe(), string.Format("./NFe:retConsSitNFe[NFe:cStat = {0}]", sStat))) {
+ foreach (System.Xml.XmlNode nodeProcessada in Module1.eru(m_docWKRadarRVINFe, (System.Xml.XmlElement)nodeRetorno, "NFe",
+     Module1.NameSpaceNFe(), string.Format("./NFe:retConsSitNFe[NFe:cStat = {0}]", sStat))) {
      System.Xml.XmlNode retorno = nodeProcessada;
      string pstrRetNFe;
      pstrRetNFe = string.Format("<?xml version='1.0' encoding='UTF-8' ?>{0}", retorno.OuterXml);

@@ -3,8 +3,6 @@
 using System.Runtime.InteropServices;
 
 internal unsafe struct CNFeWKBase { }
-[StructLayout(LayoutKind.Explicit, Size = 12416)]
-internal unsafe struct CEmissaoNFeServico { }
 [StructLayout(LayoutKind.Explicit, Size = 12296)]
 internal unsafe struct CDistribuicaoNFeServico { }
 [StructLayout(LayoutKind.Explicit, Size = 9564)]
@@ -30,11 +28,8 @@ internal unsafe struct CWKDmaUSHORT { }
 internal unsafe struct CWKMa { }
 internal unsafe struct CWKMaUSHORT { }
 internal unsafe struct REG_WKDMA { }
-internal unsafe struct CWKConfigFactory { }
-internal unsafe struct CWKCN_EmpStringRetener { }
 internal unsafe struct IWKCN_Filial { }
 internal unsafe struct CWKInicializador { }
-internal unsafe struct CNFeDistribuirBasicoDados { }
 internal unsafe struct CNFeParametrosNFSDWS { }
 internal unsafe struct CONFIGURACOES_COMERCIAIS_NFSNFEPS { }
 internal unsafe struct CONFIG_CORP_FRANQ_RETAG_TELEMKT_NFSNFEPS { }

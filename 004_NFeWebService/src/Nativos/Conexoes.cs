@@ -53,4 +53,3 @@ internal unsafe struct CConexaoSaoLeopoldo { }
 internal unsafe struct CConexaoSaoLuis { }
 internal unsafe struct CConexaoSaoPaulo { }
 internal unsafe struct CConexaoVilaVelha { }
-internal unsafe struct CConexaoWebServiceNFeBase { }

@@ -2,20 +2,9 @@
 // repository: the managed code only points at them. Sizes are those that the code's offsets imply (x86).
 using System.Runtime.InteropServices;
 
-internal unsafe struct CArchive { }
 internal unsafe struct CFile { }
-internal unsafe struct CPtrList { }
-internal unsafe struct CObArray { }
-internal unsafe struct CDWordArray { }
-internal unsafe struct __POSITION { }
-internal unsafe struct CDumbContainer2 { }
-internal unsafe struct CDumbContainer3 { }
-internal unsafe struct CDumbContainer5 { }
 internal unsafe struct bs { }
 internal unsafe struct cy { }
-internal unsafe struct dx { }
-internal unsafe struct dy { }
-internal unsafe struct dz { }
 internal unsafe struct ea { }
 internal unsafe struct eb { }
 internal unsafe struct ec { }

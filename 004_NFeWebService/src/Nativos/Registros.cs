@@ -2,24 +2,14 @@
 // repository: the managed code only points at them. Sizes are those that the code's offsets imply (x86).
 using System.Runtime.InteropServices;
 
-[StructLayout(LayoutKind.Explicit, Size = 3320)]
-internal unsafe struct tagREG_BASE_RET_NFSNFEPS { }
 internal unsafe struct tagREG_CTECONSULTACT_RET_NFSNFEPS { }
 [StructLayout(LayoutKind.Explicit, Size = 1520)]
 internal unsafe struct tagREG_CTECONSULTACT_RET_PROTCTE_NFSNFEPS { }
 [StructLayout(LayoutKind.Explicit, Size = 1520)]
 internal unsafe struct tagREG_CTECONSULTACT_RET_RETCANCCTE_NFSNFEPS { }
-internal unsafe struct tagREG_CTESTATUSSERVICOCT_RET_NFSNFEPS { }
 internal unsafe struct tagREG_EVENTOCT_DETEVENTO_CCE_NFSNFEPS { }
 [StructLayout(LayoutKind.Explicit, Size = 550)]
 internal unsafe struct tagREG_EVENTOCT_DETEVENTO_CCE_INFCORRECAO_NFSNFEPS { }
-internal unsafe struct tagREG_EVENTOCT_INFEVENTO_NFSNFEPS { }
-internal unsafe struct tagREG_EVENTOCT_PROCEVENTOCTE_NFSNFEPS { }
-internal unsafe struct tagREG_EVENTOCT_RETEVENTO_NFSNFEPS { }
-internal unsafe struct tagREG_EVENTONF_INFEVENTO_NFSNFEPS { }
-internal unsafe struct tagREG_EVENTONF_PROCEVENTONFE_NFSNFEPS { }
-[StructLayout(LayoutKind.Explicit, Size = 2426)]
-internal unsafe struct tagREG_EVENTONF_RETEVENTO_NFSNFEPS { }
 internal unsafe struct tagREG_GERADANFE_NFSNFEPS { }
 internal unsafe struct tagREG_GERADANFE_NFE_NFSNFEPS { }
 internal unsafe struct tagREG_MESTRE_ARRAY_WEBSERVICE_NFSNFEPS { }
@@ -35,14 +25,8 @@ internal unsafe struct tagREG_NFECONSULTANF_RET_NFSNFEPS { }
 internal unsafe struct tagREG_NFECONSULTANF_RET_PROTNFE_NFSNFEPS { }
 [StructLayout(LayoutKind.Explicit, Size = 1520)]
 internal unsafe struct tagREG_NFECONSULTANF_RET_RETCANCNFE_NFSNFEPS { }
-internal unsafe struct tagREG_NFEDISTDFEINTERESSE_RET_NFSNFEPS { }
 [StructLayout(LayoutKind.Explicit, Size = 1801)]
 internal unsafe struct tagREG_NFEDPEC_RECEPCAO_RESUMONFE_NFSNFEPS { }
-[StructLayout(LayoutKind.Explicit, Size = 4864)]
-internal unsafe struct tagREG_NFEDPEC_RECEPCAO_RET_NFSNFEPS { }
-internal unsafe struct tagREG_NFEINUTILIZACAO_RET_NFSNFEPS { }
-internal unsafe struct tagREG_NFERECEPCAOLOTE_RET_NFSNFEPS { }
-internal unsafe struct tagREG_NFESTATUSSERVICONF_RET_NFSNFEPS { }
 [StructLayout(LayoutKind.Explicit, Size = 2700)]
 internal unsafe struct tagREG_NFE_DIRETORIOS_NFSNFEPS { }
 internal unsafe struct tagREG_NFE_MESTRENFE_CONTINGENCIA_NFSNFEPS { }
@@ -50,11 +34,8 @@ internal unsafe struct tagREG_NFE_MESTRENFE_CONTINGENCIA_NFSNFEPS { }
 internal unsafe struct tagREG_NFE_MESTRENFE_DESTINATARIOS_NFSNFEPS { }
 internal unsafe struct tagREG_NFE_MESTRENFE_FILIAL_NFSNFEPS { }
 public unsafe struct tagREG_NFE_MESTRE_NFSNFEPS { }
-internal unsafe struct tagREG_NFE_MESTRENFSE_NFSNFEPS { }
 [StructLayout(LayoutKind.Explicit, Size = 2700)]
 internal unsafe struct tagREG_RAIZ_DIRETORIOS_NFSNFEPS { }
-[StructLayout(LayoutKind.Explicit, Size = 308)]
-internal unsafe struct tagREG_DADOS_CONTROLE { }
 [StructLayout(LayoutKind.Explicit, Size = 512)]
 internal unsafe struct tagREG_DF_CERTIFICADO_INFOPS { }
 [StructLayout(LayoutKind.Explicit, Size = 12)]
