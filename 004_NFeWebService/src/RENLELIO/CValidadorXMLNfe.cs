@@ -26,6 +26,12 @@ namespace RENLELIO
             m_bTeveErro = false;
         }
 
+        /// Texto dos erros da última validação (vazio quando passou).
+        public string Erros
+        {
+            get { return m_Erros; }
+        }
+
         public bool Faca(XmlElement xmlElement, string sArquivoXSD, string sNamespace)
         {
             return Faca(new StringReader(xmlElement.OuterXml), sArquivoXSD, sNamespace);
