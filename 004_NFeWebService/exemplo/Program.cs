@@ -36,8 +36,7 @@ namespace NFLNFe.Exemplo
                     case "montar" when args.Length >= 4:
                         return Montar(args[1], args[2], args.Length == 5 ? args[3] : null, args[args.Length - 1]);
                     case "email" when args.Length >= 4:
-                        Console.WriteLine(new CInterpretaEmail(args.Length == 5 ? args[4] : null, args[3]).InterpretaEmail(args[1], args[2]));
-                        return 0;
+                        return Email(args[1], args[2], args[3], args.Length == 5 ? args[4] : null);
                 }
                 Console.Error.WriteLine("uso: validar <xml>\n     assinar <xml> <pfx> <senha> <saída.xml>\n     montar <log RVINFe.xml> nfeProc|procEventoNFe|procCancNFe|procInutNFe|retConsSitNFe [tpEvento|cStat] <saída.xml>\n     email <NFS-e.xml> <modelo.eml> <pasta temporária> [namespace]");
                 return 2;
@@ -76,6 +75,15 @@ namespace NFLNFe.Exemplo
             var assinatura = new SignedXml(doc);
             assinatura.LoadXml((XmlElement)doc.GetElementsByTagName("Signature", SignedXml.XmlDsigNamespaceUrl)[0]);
             Console.WriteLine("assinado por " + certificado.Subject + "; assinatura confere: " + assinatura.CheckSignature(certificado, true));
+            return 0;
+        }
+
+        /// <summary>The host hands the library a temporary copy of the NFS-e, which the library deletes.</summary>
+        private static int Email(string arquivoNFSe, string modelo, string pastaTemp, string sNamespace)
+        {
+            string copia = Path.Combine(pastaTemp, Path.GetFileName(arquivoNFSe));
+            File.Copy(arquivoNFSe, copia, true);
+            Console.WriteLine(new CInterpretaEmail(sNamespace, pastaTemp).InterpretaEmail(copia, modelo));
             return 0;
         }
 
