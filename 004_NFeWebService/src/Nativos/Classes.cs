@@ -11,6 +11,7 @@ internal unsafe struct CImpressaoNFeServico { }
 internal unsafe struct CWKPortalArmazenamento { }
 internal unsafe struct CAutoRun { }
 internal unsafe struct CAutoFreeNFeMestre { }
+[StructLayout(LayoutKind.Explicit, Size = 36)]
 internal unsafe struct CGeradorRel { }
 internal unsafe struct CGeradorRelCCe { }
 internal unsafe struct CGeradorRelDANFE { }
@@ -34,5 +35,7 @@ internal unsafe struct CNFeParametrosNFSDWS { }
 internal unsafe struct CONFIGURACOES_COMERCIAIS_NFSNFEPS { }
 internal unsafe struct CONFIG_CORP_FRANQ_RETAG_TELEMKT_NFSNFEPS { }
 internal unsafe struct DADOS_PLANORETAG_NFSNFEPS { }
+[StructLayout(LayoutKind.Explicit, Size = 480)]
 internal unsafe struct _RegCFRT { }
+[StructLayout(LayoutKind.Explicit, Size = 3214)]
 internal unsafe struct _RegGeral { }

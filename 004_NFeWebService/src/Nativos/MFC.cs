@@ -3,26 +3,44 @@
 using System.Runtime.InteropServices;
 
 internal unsafe struct CFile { }
+[StructLayout(LayoutKind.Explicit, Size = 20)]
 internal unsafe struct bs { }
+[StructLayout(LayoutKind.Explicit, Size = 20)]
 internal unsafe struct cy { }
+[StructLayout(LayoutKind.Explicit, Size = 20)]
 internal unsafe struct ea { }
+[StructLayout(LayoutKind.Explicit, Size = 20)]
 internal unsafe struct eb { }
+[StructLayout(LayoutKind.Explicit, Size = 20)]
 internal unsafe struct ec { }
+[StructLayout(LayoutKind.Explicit, Size = 20)]
 internal unsafe struct ed { }
+[StructLayout(LayoutKind.Explicit, Size = 20)]
 internal unsafe struct ee { }
+[StructLayout(LayoutKind.Explicit, Size = 20)]
 internal unsafe struct ef { }
+[StructLayout(LayoutKind.Explicit, Size = 20)]
 internal unsafe struct eg { }
+[StructLayout(LayoutKind.Explicit, Size = 20)]
 internal unsafe struct eh { }
+[StructLayout(LayoutKind.Explicit, Size = 20)]
 internal unsafe struct ej { }
+[StructLayout(LayoutKind.Explicit, Size = 20)]
 internal unsafe struct ek { }
+[StructLayout(LayoutKind.Explicit, Size = 20)]
 internal unsafe struct el { }
+[StructLayout(LayoutKind.Explicit, Size = 20)]
 internal unsafe struct em { }
+[StructLayout(LayoutKind.Explicit, Size = 20)]
 internal unsafe struct en { }
+[StructLayout(LayoutKind.Explicit, Size = 20)]
 internal unsafe struct fx { }
 internal unsafe struct gc { }
 internal unsafe struct gl { }
 internal unsafe struct gm { }
+[StructLayout(LayoutKind.Explicit, Size = 20)]
 internal unsafe struct hf { }
+[StructLayout(LayoutKind.Explicit, Size = 20)]
 internal unsafe struct hu { }
 internal unsafe struct HINSTANCE__ { }
 [StructLayout(LayoutKind.Explicit, Size = 8)]
@@ -31,8 +49,11 @@ internal unsafe struct PostRawDllMain { }
 
 namespace ATL
 {
+[StructLayout(LayoutKind.Explicit, Size = 4)]
 internal unsafe struct u { }
+[StructLayout(LayoutKind.Explicit, Size = 4)]
 internal unsafe struct bm { }
+[StructLayout(LayoutKind.Explicit, Size = 4)]
 internal unsafe struct CComBSTR { }
 internal unsafe struct ct { }
 internal unsafe struct cv { }
@@ -53,11 +74,13 @@ internal unsafe struct ht { }
 
 namespace std
 {
+[StructLayout(LayoutKind.Explicit, Size = 20)]
 internal unsafe struct cq { }
 }
 
 namespace std.tr1
 {
+[StructLayout(LayoutKind.Explicit, Size = 3408)]
 internal unsafe struct cw { }
 }
 

@@ -10,6 +10,7 @@ internal unsafe struct tagREG_CTECONSULTACT_RET_RETCANCCTE_NFSNFEPS { }
 internal unsafe struct tagREG_EVENTOCT_DETEVENTO_CCE_NFSNFEPS { }
 [StructLayout(LayoutKind.Explicit, Size = 550)]
 internal unsafe struct tagREG_EVENTOCT_DETEVENTO_CCE_INFCORRECAO_NFSNFEPS { }
+[StructLayout(LayoutKind.Explicit, Size = 5252)]
 internal unsafe struct tagREG_GERADANFE_NFSNFEPS { }
 internal unsafe struct tagREG_GERADANFE_NFE_NFSNFEPS { }
 internal unsafe struct tagREG_MESTRE_ARRAY_WEBSERVICE_NFSNFEPS { }
@@ -17,6 +18,7 @@ internal unsafe struct tagREG_MESTRE_ARRAY_WEBSERVICE_NFSNFEPS { }
 internal unsafe struct tagREG_MESTRE_WEBSERVICE_NFSNFEPS { }
 [StructLayout(LayoutKind.Explicit, Size = 1202)]
 internal unsafe struct tagREG_MESTRE_WEBSERVICE_UF_NFSNFEPS { }
+[StructLayout(LayoutKind.Explicit, Size = 5145)]
 internal unsafe struct tagREG_NFECANCELAMENTO_RET_NFSNFEPS { }
 [StructLayout(LayoutKind.Explicit, Size = 6900)]
 internal unsafe struct tagREG_NFECONSULTACADASTRO_INFOCAD_NFSNFEPS { }
@@ -32,7 +34,9 @@ internal unsafe struct tagREG_NFE_DIRETORIOS_NFSNFEPS { }
 internal unsafe struct tagREG_NFE_MESTRENFE_CONTINGENCIA_NFSNFEPS { }
 [StructLayout(LayoutKind.Explicit, Size = 800)]
 internal unsafe struct tagREG_NFE_MESTRENFE_DESTINATARIOS_NFSNFEPS { }
+[StructLayout(LayoutKind.Explicit, Size = 5295)]
 internal unsafe struct tagREG_NFE_MESTRENFE_FILIAL_NFSNFEPS { }
+[StructLayout(LayoutKind.Explicit, Size = 3101)]
 public unsafe struct tagREG_NFE_MESTRE_NFSNFEPS { }
 [StructLayout(LayoutKind.Explicit, Size = 2700)]
 internal unsafe struct tagREG_RAIZ_DIRETORIOS_NFSNFEPS { }
@@ -42,10 +46,13 @@ internal unsafe struct tagREG_DF_CERTIFICADO_INFOPS { }
 internal unsafe struct tagREG_NFE_MONTADOCUMENTO_DOCUMENTOPS { }
 [StructLayout(LayoutKind.Explicit, Size = 58)]
 internal unsafe struct tagREG_NFSE_RPSPS { }
+[StructLayout(LayoutKind.Explicit, Size = 4682)]
 internal unsafe struct tagREG_NOTA_FISCALPS { }
 [StructLayout(LayoutKind.Explicit, Size = 32)]
 internal unsafe struct tagREG_RATEIO_CONTAS_EMPRESARIAIS_NF { }
+[StructLayout(LayoutKind.Explicit, Size = 11)]
 internal unsafe struct tagREG_STATUS_NFSE_CONTROLE { }
+[StructLayout(LayoutKind.Explicit, Size = 3728)]
 internal unsafe struct tagREG_STATUS_NFSE_NFPS { }
 
 /// <summary>
