@@ -1,10 +1,10 @@
 // Event arguments of the legacy NFe2 proxies' lone completion delegates (their Reference.cs files hold
 // only the delegates), shaped as NfeCancelamento2's.
 
-namespace NFeWebService.NFe2.DPECConsulta {
-    public class sceConsultaDPECCompletedEventArgs : System.ComponentModel.AsyncCompletedEventArgs {
+namespace NFeWebService.NFe2 {
+    public abstract class XmlNodeCompletedEventArgs : System.ComponentModel.AsyncCompletedEventArgs {
         private object[] results;
-        internal sceConsultaDPECCompletedEventArgs(object[] results, System.Exception exception, bool cancelled, object userState) : base(exception, cancelled, userState) {
+        internal XmlNodeCompletedEventArgs(object[] results, System.Exception exception, bool cancelled, object userState) : base(exception, cancelled, userState) {
             this.results = results;
         }
         public System.Xml.XmlNode Result {
@@ -13,65 +13,35 @@ namespace NFeWebService.NFe2.DPECConsulta {
                 return ((System.Xml.XmlNode)(this.results[0]));
             }
         }
+    }
+}
+
+namespace NFeWebService.NFe2.DPECConsulta {
+    public class sceConsultaDPECCompletedEventArgs : XmlNodeCompletedEventArgs {
+        internal sceConsultaDPECCompletedEventArgs(object[] results, System.Exception exception, bool cancelled, object userState) : base(results, exception, cancelled, userState) { }
     }
 }
 
 namespace NFeWebService.NFe2.DPECRecepcao {
-    public class sceRecepcaoDPECCompletedEventArgs : System.ComponentModel.AsyncCompletedEventArgs {
-        private object[] results;
-        internal sceRecepcaoDPECCompletedEventArgs(object[] results, System.Exception exception, bool cancelled, object userState) : base(exception, cancelled, userState) {
-            this.results = results;
-        }
-        public System.Xml.XmlNode Result {
-            get {
-                this.RaiseExceptionIfNecessary();
-                return ((System.Xml.XmlNode)(this.results[0]));
-            }
-        }
+    public class sceRecepcaoDPECCompletedEventArgs : XmlNodeCompletedEventArgs {
+        internal sceRecepcaoDPECCompletedEventArgs(object[] results, System.Exception exception, bool cancelled, object userState) : base(results, exception, cancelled, userState) { }
     }
 }
 
 namespace NFeWebService.NFe2.NfeRecepcao {
-    public class nfeRecepcaoLote2CompletedEventArgs : System.ComponentModel.AsyncCompletedEventArgs {
-        private object[] results;
-        internal nfeRecepcaoLote2CompletedEventArgs(object[] results, System.Exception exception, bool cancelled, object userState) : base(exception, cancelled, userState) {
-            this.results = results;
-        }
-        public System.Xml.XmlNode Result {
-            get {
-                this.RaiseExceptionIfNecessary();
-                return ((System.Xml.XmlNode)(this.results[0]));
-            }
-        }
+    public class nfeRecepcaoLote2CompletedEventArgs : XmlNodeCompletedEventArgs {
+        internal nfeRecepcaoLote2CompletedEventArgs(object[] results, System.Exception exception, bool cancelled, object userState) : base(results, exception, cancelled, userState) { }
     }
 }
 
 namespace NFeWebService.NFe2.NfeRecepcaoEvento {
-    public class nfeRecepcaoEventoCompletedEventArgs : System.ComponentModel.AsyncCompletedEventArgs {
-        private object[] results;
-        internal nfeRecepcaoEventoCompletedEventArgs(object[] results, System.Exception exception, bool cancelled, object userState) : base(exception, cancelled, userState) {
-            this.results = results;
-        }
-        public System.Xml.XmlNode Result {
-            get {
-                this.RaiseExceptionIfNecessary();
-                return ((System.Xml.XmlNode)(this.results[0]));
-            }
-        }
+    public class nfeRecepcaoEventoCompletedEventArgs : XmlNodeCompletedEventArgs {
+        internal nfeRecepcaoEventoCompletedEventArgs(object[] results, System.Exception exception, bool cancelled, object userState) : base(results, exception, cancelled, userState) { }
     }
 }
 
 namespace NFeWebService.NFe2.NfeRetRecepcao {
-    public class nfeRetRecepcao2CompletedEventArgs : System.ComponentModel.AsyncCompletedEventArgs {
-        private object[] results;
-        internal nfeRetRecepcao2CompletedEventArgs(object[] results, System.Exception exception, bool cancelled, object userState) : base(exception, cancelled, userState) {
-            this.results = results;
-        }
-        public System.Xml.XmlNode Result {
-            get {
-                this.RaiseExceptionIfNecessary();
-                return ((System.Xml.XmlNode)(this.results[0]));
-            }
-        }
+    public class nfeRetRecepcao2CompletedEventArgs : XmlNodeCompletedEventArgs {
+        internal nfeRetRecepcao2CompletedEventArgs(object[] results, System.Exception exception, bool cancelled, object userState) : base(results, exception, cancelled, userState) { }
     }
 }
