@@ -163,7 +163,7 @@ namespace ServidorWebService
                     E("mot", n.Cancelada ? "NFS-e cancelada" : "NFS-e autorizada"))).ToArray()), d.Name.Namespace);
         }
 
-        static string ChaveNFSe(string cnpj, NotaNFSe n) => "43" + DateTime.Now.ToString("yyMM") + (cnpj ?? "").PadLeft(14, '0') + "99" + n.Numero.PadLeft(9, '0') + n.Codigo.Substring(0, 8);
+        static string ChaveNFSe(string cnpj, NotaNFSe n) => "43" + DateTime.Now.ToString("yyMM") + (cnpj ?? "").PadLeft(14, '0') + "99" + n.Numero.PadLeft(9, '0') + (Convert.ToUInt32(n.Codigo, 16) % 100000000).ToString("D8");
 
         // ---- IPM: multipart file <nfse> -> <retorno> ----
 

@@ -174,7 +174,7 @@ namespace ServidorWebService
                 protocolo = m_Protocolos[chave] = Protocolo("protCTe", "chCTe", chave, Versao(d), null, (100, "Autorizado o uso do CT-e"));
             rejeicao = rejeicao ?? (protocolo == null ? (217, "Rejeicao: " + documento + " nao consta na base de dados da SEFAZ")
                 : m_Canceladas.Contains(chave) ? (101, "Cancelamento de " + documento + " homologado") : ((int, string)?)null);
-            var (cStat, xMotivo) = rejeicao ?? (100, "Autorizado o uso da " + documento);
+            var (cStat, xMotivo) = rejeicao ?? (100, cte ? "Autorizado o uso do CT-e" : "Autorizado o uso da NF-e");
             return Ret(d, Amb(), Ver(), E("cStat", cStat), E("xMotivo", xMotivo), E("cUF", chave?.Length >= 2 ? chave.Substring(0, 2) : null),
                 cte ? null : E("dhRecbto", Agora(d)), cte ? null : E("chNFe", chave), protocolo);
         }

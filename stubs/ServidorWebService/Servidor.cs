@@ -188,6 +188,8 @@ namespace ServidorWebService
                 throw new FalhaSoap("Não é um envelope SOAP");
             soap12 = ns == Soap12;
             var cabecalho = envelope.Element(ns + "Header");
+            if (acao.Length == 0)
+                acao = cabecalho?.Element(Enderecamento + "Action")?.Value ?? "";
             var operacao = envelope.Element(ns + "Body")?.Elements().FirstOrDefault() ?? throw new FalhaSoap("Corpo SOAP vazio");
             string nomeOperacao = operacao.Name.LocalName;
             string segmento = acao.Contains('/') ? acao.Substring(acao.LastIndexOf('/') + 1) : acao;
