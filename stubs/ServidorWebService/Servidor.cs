@@ -198,7 +198,7 @@ namespace ServidorWebService
             if (nomeOperacao.EndsWith("DadosMsg"))
             {
                 var dados = operacao.Elements().FirstOrDefault() ?? throw new FalhaSoap(nomeOperacao + " vazio");
-                string nome = segmento.Length > 0 ? segmento : Wsdl.Operacao(Path.GetFileName(caminho)) ?? throw new FalhaSoap("Operação não identificada");
+                string nome = segmento.Length > 0 ? segmento : Wsdl.Operacao(Path.GetFileNameWithoutExtension(caminho)) ?? throw new FalhaSoap("Operação não identificada");
                 resultado = new XElement(operacao.Name.Namespace + (nome + "Result"), RespostaDocumento(dados, cabecalho) ?? throw Desconhecido(dados));
             }
             else if ((resultado = RespostaDocumento(operacao, cabecalho)) == null && (resultado = RespostaPortal(operacao)) == null)
