@@ -175,10 +175,9 @@ namespace ServidorWebService
         /// Routes by the first element of the SOAP body:
         /// - nfeDadosMsg/cteDadosMsg (NF-e, CT-e): the reply document goes in {operation}Result, the
         ///   operation being the last segment of the action (or the service's, from the path);
-        /// - a known request document itself (raw POST, Betha): the reply document goes in the body;
-        /// - an operation wrapper (asmx, RPC, portal WCF): the parameter holding escaped XML is answered
-        ///   as escaped XML in {op}Response/{op}Result, or in "return" when the parameters are unqualified
-        ///   (RPC literal); the portal operations are answered by name.
+        /// - the portal operations, by name;
+        /// - an operation wrapper whose parameter holds escaped XML (asmx, RPC): see RespostaParametro;
+        /// - a known request document itself (raw POST, Betha): the reply document goes in the body.
         /// </summary>
         string RespostaSoap(string texto, string acao, string caminho, ref bool soap12)
         {
@@ -201,16 +200,10 @@ namespace ServidorWebService
                 string nome = segmento.Length > 0 ? segmento : Wsdl.Operacao(Path.GetFileNameWithoutExtension(caminho)) ?? throw new FalhaSoap("Operação não identificada");
                 resultado = new XElement(operacao.Name.Namespace + (nome + "Result"), RespostaDocumento(dados, cabecalho) ?? throw Desconhecido(dados));
             }
-            else if ((resultado = RespostaDocumento(operacao, cabecalho)) == null && (resultado = RespostaPortal(operacao)) == null)
-            {
-                var parametro = operacao.Elements().LastOrDefault(e => e.Value.TrimStart().StartsWith("<")) ?? throw Desconhecido(operacao);
-                var documento = XElement.Parse(parametro.Value);
-                string retorno = (RespostaDocumento(documento, cabecalho) ?? throw Desconhecido(documento)).ToString(SaveOptions.DisableFormatting);
-                var nsOperacao = operacao.Name.Namespace;
-                resultado = parametro.Name.Namespace == XNamespace.None
-                    ? new XElement(nsOperacao + (nomeOperacao + "Response"), new XAttribute(XNamespace.Xmlns + "ns2", nsOperacao.NamespaceName), new XElement("return", retorno))
-                    : new XElement(nsOperacao + (nomeOperacao + "Response"), new XElement(nsOperacao + (nomeOperacao + "Result"), retorno));
-            }
+            else if ((resultado = RespostaPortal(operacao)) == null
+                && (resultado = RespostaParametro(operacao, cabecalho)) == null
+                && (resultado = RespostaDocumento(operacao, cabecalho)) == null)
+                throw Desconhecido(operacao);
 
             var cabecalhoResposta = new XElement(ns + "Header");
             var idMensagem = cabecalho?.Element(Enderecamento + "MessageID");
@@ -220,6 +213,32 @@ namespace ServidorWebService
                 cabecalhoResposta.Add(new XElement(Enderecamento + "RelatesTo", idMensagem.Value));
             }
             return Envelope(ns, cabecalhoResposta, resultado);
+        }
+
+        /// <summary>
+        /// An operation wrapper whose parameter holds escaped XML (asmx, RPC; several parameters: the last
+        /// one). Reply wrapper {op}Response, or with "Envio" in its name, "Resposta" in its place; the
+        /// member: "return" when the parameters are unqualified (RPC/literal), "Outputxml" for the
+        /// ".Execute" services (Canoas), the reply document's name for the "...Envio" wrappers (Recife),
+        /// else {op}Result; Recife's two other names are as its proxy declares them.
+        /// </summary>
+        XElement RespostaParametro(XElement operacao, XElement cabecalho)
+        {
+            var parametro = operacao.Elements().LastOrDefault(e => !e.HasElements && e.Value.TrimStart().StartsWith("<"));
+            if (parametro == null)
+                return null;
+            var documento = XElement.Parse(parametro.Value);
+            var resposta = RespostaDocumento(documento, cabecalho) ?? throw Desconhecido(documento);
+            string nome = operacao.Name.LocalName, nomeResposta = nome.EndsWith("Envio") ? nome.Replace("Envio", "Resposta") : nome + "Response";
+            var ns = operacao.Name.Namespace;
+            if (parametro.Name.Namespace == XNamespace.None)
+                return new XElement(ns + nomeResposta, new XAttribute(XNamespace.Xmlns + "ns2", ns.NamespaceName), new XElement("return", resposta.ToString(SaveOptions.DisableFormatting)));
+            string membro = nome.EndsWith(".Execute") ? "Outputxml" : nome.EndsWith("Envio") ? resposta.Name.LocalName : nome + "Result";
+            if (nome == "ConsultarSituacaoLoteRpsEnvio")
+                nomeResposta = "ConsultarSituacaoLoteRpsNfseResposta";
+            else if (nome == "ConsultarLoteRpsEnvio")
+                membro = "ConsultarLoteRpsRpsResposta";
+            return new XElement(ns + nomeResposta, new XElement(ns + membro, resposta.ToString(SaveOptions.DisableFormatting)));
         }
 
         static FalhaSoap Desconhecido(XElement e) => new FalhaSoap("Documento ou operação desconhecida: " + e.Name);
