@@ -7,7 +7,7 @@ using System.IO;
 
 namespace ServidorWebService
 {
-    static class Wsdl
+    public static class Wsdl
     {
         static readonly Dictionary<string, string> Operacoes = new Dictionary<string, string>
         {
