@@ -128,8 +128,8 @@ namespace ServidorWebService
         XElement CancelamentoDSF(XElement d)
         {
             var pedidos = d.Descendants().Where(e => e.Name.LocalName == "NumeroNota" || e.Name.LocalName == "NumeroNFe").ToList();
-            var notas = pedidos.Select(p => AcharNota(n => n.Numero == p.Value && !n.Cancelada)).ToList();
-            string erro = pedidos.Count == 0 ? "NumeroNota ausente" : notas.Contains(null) ? "NFS-e nao encontrada ou ja cancelada" : null;
+            var notas = pedidos.Select(p => AcharNota(n => n.Numero == p.Value && !n.Cancelada && (V(p.Parent, "CodigoVerificacao") ?? n.Codigo) == n.Codigo)).ToList();
+            string erro = pedidos.Count == 0 ? "NumeroNota ausente" : notas.Contains(null) ? "NFS-e nao encontrada, ja cancelada ou CodigoVerificacao diferente" : null;
             if (erro == null)
                 notas.ForEach(n => n.Cancelada = true);
             return Dsf(d, erro, null, erro != null ? null : E("NotasCanceladas", notas.Select(n => E("Nota", E("NumeroNota", n.Numero), E("CodigoVerificacao", n.Codigo)))));
