@@ -438,6 +438,7 @@ namespace FPTerc
 		{
 			LimpaCampos();
 			treeView.Nodes.Clear();
+			treeView.PopulateTree();
 		}
 
 		private void treeView_AfterSelect(object sender, TerceiroTreeViewEventArgs e)
@@ -462,7 +463,7 @@ namespace FPTerc
 				{
 					// A new mask rewrites every classification in the tree and saves each changed
 					// record, then reloads the grid and resets the editor to adding.
-					this.TrocaClassificacaoTree(this.treeView.TopNode, mainForm.Mascara);
+					this.TrocaClassificacaoTree(this.treeView.Nodes.Count > 0 ? this.treeView.Nodes[0] : null, mainForm.Mascara);
 					System.Collections.IList lista = new System.Collections.ArrayList();
 					if (treeView.SelectedNode != null)
 					foreach (TreeNode nodeFilho in treeView.SelectedNode.Nodes)
@@ -471,6 +472,7 @@ namespace FPTerc
 					}
 					wkGrid.DataSource = lista;
 					wkGrid.Reload();
+					this.treeView.PopulateTree();
 
                     this.Editor.OnInclusao();
 
@@ -513,7 +515,7 @@ namespace FPTerc
 		private void dataCEIValidatorValidator_CustomValidation(object sender, CustomValidationEventArgs e)
 		{
 			// A CEI registration needs its date; DateTime.MinValue means the date was left blank.
-			e.IsValid = (TipoInscricao)tipoInscricaoComboBox.SelectedEnumValue != TipoInscricao.Cei || CEIDataTextBox.Data != DateTime.MinValue;
+			e.IsValid = (TipoInscricao)tipoInscricaoComboBox.SelectedEnumValue != TipoInscricao.Cei || CEIDataTextBox.Data != DateTime.MinValue || grupoRadioButton.Checked;
 		}
 		#region -- Validator do registro editor --
 		//Validador para o ClassificacaoTextBox usado na tabela de terceiros.

@@ -1,0 +1,8 @@
+using System.Collections.ObjectModel;
+
+namespace ELDETEC.Objetos
+{
+    public class RegistroCollection : Collection<Registro>
+    {
+    }
+}

@@ -1,0 +1,11 @@
+using System;
+
+namespace ELDETEC.Radar.Objetos
+{
+    [Flags]
+    public enum TipoCaracteristicaConta
+    {
+        Normal = 1,
+        Dependente = 2
+    }
+}
