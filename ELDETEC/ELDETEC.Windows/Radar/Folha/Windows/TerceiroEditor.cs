@@ -114,6 +114,8 @@ namespace ELDETEC.Radar.Folha.Windows
                 if (validador.Enabled && validador.ControlToValidate != null && validador.ControlToValidate.FindForm() != null && !validador.Validate())
                     Erros.Add(validador.Mensagem);
             }
+            if (Erros.Count > 0)
+                return false;
 
             var anterior = RegistroAtual as TerceiroBase;
             TerceiroBase terceiro = anterior != null && anterior.GetType() == RegistroType ? anterior.Clone() : (TerceiroBase)Activator.CreateInstance(RegistroType);
