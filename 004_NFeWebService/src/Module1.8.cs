@@ -15,6 +15,7 @@ internal partial class Module1
 	private const int RetConsReciCUFOffset = 4852;
 	private const int RetConsReciCMsgOffset = 3952;
 	private const int RetConsReciXMsgOffset = 4252;
+	private const int RetConsReciNRecOffset = 5452;
 	private const int RetConsReciProtIdOffset = 5753;
 	private const int RetConsReciProtTpAmbOffset = 7553;
 	private const int RetConsReciProtVerAplicOffset = 6053;
@@ -95,7 +96,7 @@ internal partial class Module1
 					xmlNode = Module1.ert(xmlDoc, xmlElement, "NFe", nfeNamespace, "/descendant::NFe:retConsReciNFe/NFe:nRec");
 					if (xmlNode != null)
 					{
-						Module1.erd(xmlNode.InnerText, (sbyte*)(pReg + RetConsReciVerAplicOffset), 300u);
+						Module1.erd(xmlNode.InnerText, (sbyte*)(pReg + RetConsReciNRecOffset), 300u);
 					}
 					
 					xmlNode = Module1.ert(xmlDoc, xmlElement, "NFe", nfeNamespace, "/descendant::NFe:retConsReciNFe/NFe:cStat");
@@ -214,7 +215,7 @@ internal partial class Module1
 					xmlNode = Module1.ert(xmlDoc, xmlElement, "NFe", nfeNamespace, "/descendant::NFe:retConsReciNFe/NFe:nRec");
 					if (xmlNode != null)
 					{
-						Module1.erd(xmlNode.InnerText, (sbyte*)(pReg + RetConsReciVerAplicOffset), 300u);
+						Module1.erd(xmlNode.InnerText, (sbyte*)(pReg + RetConsReciNRecOffset), 300u);
 					}
 					xmlNode = Module1.ert(xmlDoc, xmlElement, "NFe", nfeNamespace, "/descendant::NFe:retConsReciNFe/NFe:cStat");
 					if (xmlNode != null)
@@ -328,7 +329,7 @@ internal partial class Module1
 					xmlNode = Module1.ert(xmlDoc, xmlElement, "NFe", nfeNamespace, "/descendant::NFe:retConsReciNFe/NFe:nRec");
 					if (xmlNode != null)
 					{
-						Module1.erd(xmlNode.InnerText, (sbyte*)(pReg + RetConsReciVerAplicOffset), 300u);
+						Module1.erd(xmlNode.InnerText, (sbyte*)(pReg + RetConsReciNRecOffset), 300u);
 					}
 					xmlNode = Module1.ert(xmlDoc, xmlElement, "NFe", nfeNamespace, "/descendant::NFe:retConsReciNFe/NFe:cStat");
 					if (xmlNode != null)

@@ -2,9 +2,6 @@
 // repository: the managed code only points at them. Sizes are those that the code's offsets imply (x86).
 using System.Runtime.InteropServices;
 
-internal unsafe struct tagREG_CTECONSULTACT_RET_NFSNFEPS { }
-[StructLayout(LayoutKind.Explicit, Size = 1520)]
-internal unsafe struct tagREG_CTECONSULTACT_RET_PROTCTE_NFSNFEPS { }
 [StructLayout(LayoutKind.Explicit, Size = 1520)]
 internal unsafe struct tagREG_CTECONSULTACT_RET_RETCANCCTE_NFSNFEPS { }
 internal unsafe struct tagREG_EVENTOCT_DETEVENTO_CCE_NFSNFEPS { }
@@ -17,12 +14,6 @@ internal unsafe struct tagREG_MESTRE_ARRAY_WEBSERVICE_NFSNFEPS { }
 internal unsafe struct tagREG_MESTRE_WEBSERVICE_NFSNFEPS { }
 [StructLayout(LayoutKind.Explicit, Size = 1202)]
 internal unsafe struct tagREG_MESTRE_WEBSERVICE_UF_NFSNFEPS { }
-internal unsafe struct tagREG_NFECANCELAMENTO_RET_NFSNFEPS { }
-[StructLayout(LayoutKind.Explicit, Size = 6900)]
-internal unsafe struct tagREG_NFECONSULTACADASTRO_INFOCAD_NFSNFEPS { }
-internal unsafe struct tagREG_NFECONSULTANF_RET_NFSNFEPS { }
-[StructLayout(LayoutKind.Explicit, Size = 1520)]
-internal unsafe struct tagREG_NFECONSULTANF_RET_PROTNFE_NFSNFEPS { }
 [StructLayout(LayoutKind.Explicit, Size = 1520)]
 internal unsafe struct tagREG_NFECONSULTANF_RET_RETCANCNFE_NFSNFEPS { }
 [StructLayout(LayoutKind.Explicit, Size = 1801)]
