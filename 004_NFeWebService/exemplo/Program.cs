@@ -35,6 +35,8 @@ namespace NFLNFe.Exemplo
                         return Assinar(conexao, args[1], args[2], args[3], args[4]);
                     case "montar" when args.Length >= 4:
                         return Montar(args[1], args[2], args.Length == 5 ? args[3] : null, args[args.Length - 1]);
+                    case "sefaz":
+                        return WebServices.Executar(conexao, args);
                     case "email" when args.Length >= 4:
                         Console.WriteLine(new CInterpretaEmail(args.Length == 5 ? args[4] : null, args[3]).InterpretaEmail(args[1], args[2]));
                         return 0;
