@@ -16,10 +16,10 @@ namespace NFLNFe.Exemplo
     internal static unsafe class WebServices
     {
         private const string Uso = "uso: sefaz <url> <serviço> [argumentos] [--pfx arquivo --senha senha] [--ca ca.crt] [--wsdl] [--uf 43] [--ambiente 2] [--tentativas 3] [--pasta saída]\n" +
-            "     serviços: status | autorizar <nfe.xml> <idLote> | recibo <nRec> | consultar <chNFe> | inutilizar <ano> <CNPJ> <mod> <série> <nIni> <nFin> <justificativa>\n" +
+            "     serviços: status | autorizar <nfe.xml> <idLote> [sinc] | recibo <nRec> | consultar <chNFe> | inutilizar <ano> <CNPJ> <mod> <série> <nIni> <nFin> <justificativa>\n" +
             "               cancelar <chNFe> <nProt> <justificativa> | cadastro <UF> <CNPJ> | distribuir <CNPJ> <ultNSU> | cce <chNFe> <CNPJ> <correção>\n" +
             "               evcancelar <chNFe> <CNPJ> <nProt> <justificativa> | manifestar <chNFe> <CNPJ> <tpEvento> | destinadas <CNPJ> <ultNSU>\n" +
-            "               baixar <CNPJ> <chNFe> | cte-status | cte-consultar <chCTe>";
+            "               baixar <CNPJ> <chNFe> | cte-status | cte-consultar <chCTe> | cte-cancelar <chCTe> <CNPJ> <nProt> <justificativa>";
 
         private static readonly Dictionary<string, string> Wsdl = new Dictionary<string, string>
         {
@@ -66,12 +66,12 @@ namespace NFLNFe.Exemplo
                 case "status":
                     return Registro<tagREG_NFESTATUSSERVICONF_RET_NFSNFEPS>(p => sefaz.StatusServicoNF(iUF, "3.10", p),
                         p => Mostrar(&p->m_pOpRetBase, p->cStat, new string(p->xMotivo), "versao=" + p->versao + " tMed=" + p->tMed + " dhRecbto=" + new string(p->dhRecbto)));
-                case "autorizar" when a.Length == 2:
+                case "autorizar" when a.Length >= 2:
                 case "recibo" when a.Length == 1:
                     return Registro<tagREG_NFERECEPCAOLOTE_RET_NFSNFEPS>(p =>
                     {
                         if (servico == "recibo") sefaz.ConsultarRecibo(iUF, "3.10", a[0], p);
-                        else sefaz.AutorizarLote(iUF, "3.10", a[1], true, new[] { a[0] }, p);
+                        else sefaz.AutorizarLote(iUF, "3.10", a[1], a.Length == 3 && a[2] == "sinc", new[] { a[0] }, p);
                     }, p => Mostrar(&p->m_pOpRetBase, p->Versionamento.req_ced_orgao_erro, new string(&p->xDescErro),
                         "nRec=" + new string(&p->Versionamento.xNomeTAGDescRespostaErroRecife) + " protNFe: cStat=" + p->Versionamento.itgna_ced_orgao_erro +
                         " nProt=" + p->Versionamento.req_centro_custo + " chNFe=" + new string(&p->dfe_id.cTMPerio) + " xMotivo=" + new string(&p->dfe_id.cDigito2)));
@@ -118,15 +118,11 @@ namespace NFLNFe.Exemplo
                     return Registro<tagREG_CTESTATUSSERVICOCT_RET_NFSNFEPS>(p => sefaz.StatusServicoCT(iUF, "2.00", p),
                         p => Mostrar(&p->m_pOpRetBase, p->ul_codigoReposta, new string(p->msg_mensagemResposta), "tMed=" + p->ul_tempoMedio + " dhRecbto=" + new string(p->dt_respostaData)));
                 case "cte-consultar" when a.Length == 1:
-                    var eventos = (tagREG_EVENTOCT_PROCEVENTOCTE_NFSNFEPS*)Marshal.AllocHGlobal(10 * sizeof(tagREG_EVENTOCT_PROCEVENTOCTE_NFSNFEPS));
-                    try
-                    {
-                        int n = 0;
-                        return Registro<tagREG_CTECONSULTACT_RET_NFSNFEPS>(p => n = sefaz.ConsultarSituacaoCT(iUF, "2.00", a[0], p, eventos, 10),
-                            p => Mostrar(&p->m_pOpRetBase, p->cStat, new string(p->xMotivo), "protCTe: cStat=" + p->protCTe.cStat + " nProt=" + p->protCTe.nProt +
-                                string.Concat(Enumerable.Range(0, n).Select(i => "\nevento: tpEvento=" + eventos[i].eventoCTe.ul_tpEvento + " cStat=" + eventos[i].rregretEvento.ul_cStat + " nProt=" + eventos[i].rregretEvento.ll_numeroRegistroEvento))));
-                    }
-                    finally { Marshal.FreeHGlobal((IntPtr)eventos); }
+                    return Registro<tagREG_CTECONSULTACT_RET_NFSNFEPS>(p => sefaz.ConsultarSituacaoCT(iUF, "2.00", a[0], p),
+                        p => Mostrar(&p->m_pOpRetBase, p->cStat, new string(p->xMotivo), "protCTe: cStat=" + p->protCTe.cStat + " nProt=" + p->protCTe.nProt + " chCTe=" + new string(p->protCTe.chCTe)));
+                case "cte-cancelar" when a.Length == 4:
+                    return Registro<tagREG_EVENTOCT_PROCEVENTOCTE_NFSNFEPS>(p => sefaz.CancelarCTe(iUF, "2.00", a[0], a[1], a[2], a[3], p),
+                        p => Mostrar(null, p->rregretEvento.ul_cStat, new string(p->rregretEvento.em_MotivocStat), "nProt=" + p->rregretEvento.ll_numeroRegistroEvento + " tpEvento=" + p->eventoCTe.ul_tpEvento + " evento Id=" + new string(p->eventoCTe.msg_Id)));
             }
             Console.Error.WriteLine(Uso);
             return 2;

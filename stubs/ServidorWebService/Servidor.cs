@@ -140,7 +140,7 @@ namespace ServidorWebService
                 string acao = soap12 ? ParametroAcao(tipo) : Cabecalho("SOAPAction").Trim('"');
                 try
                 {
-                    resposta = RespostaSoap(Encoding.UTF8.GetString(corpo), acao, caminho, ref soap12);
+                    resposta = RespostaSoap(Encoding.UTF8.GetString(corpo).TrimStart((char)0xFEFF), acao, caminho, ref soap12);
                 }
                 catch (Exception ex)
                 {

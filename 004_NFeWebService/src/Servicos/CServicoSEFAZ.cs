@@ -266,17 +266,30 @@ internal unsafe class CServicoSEFAZ
 		Module1.dub(m_c, ret, ret.DocumentElement, pRet);
 	}
 
-	/// <summary>CT-e query by access key (consSitCTe); its events (procEventoCTe) go to pEventos through due. Returns their count.</summary>
-	public int ConsultarSituacaoCT(int iUF, string sVersao, string sChaveAcesso, tagREG_CTECONSULTACT_RET_NFSNFEPS* pRet, tagREG_EVENTOCT_PROCEVENTOCTE_NFSNFEPS* pEventos, int nMaxEventos)
+	/// <summary>CT-e query by access key (consSitCTe): status and protocol.</summary>
+	public void ConsultarSituacaoCT(int iUF, string sVersao, string sChaveAcesso, tagREG_CTECONSULTACT_RET_NFSNFEPS* pRet)
 	{
 		XmlDocument pedido = Documento(string.Format("<consSitCTe xmlns='{0}' versao='{1}'><tpAmb>{2}</tpAmb><xServ>CONSULTAR</xServ><chCTe>{3}</chCTe></consSitCTe>", NsCTe, sVersao, Ambiente, sChaveAcesso));
 		XmlDocument ret = Chamar(new CChamaWebService_cteConsultaCT200(Parametros()), sVersao, iUF, pedido,
 			Module1.GetArquivoPedSitCTe(*m_c, sChaveAcesso), Module1.GetArquivoSitCTe(*m_c, sChaveAcesso));
 		Module1.LerRetConsSitCTe(m_c, ret, ret.DocumentElement, pRet);
-		int n = 0;
-		foreach (XmlElement proc in Module1.eru(ret, ret.DocumentElement, "CTe", NsCTe, "./CTe:procEventoCTe"))
-			if (n < nMaxEventos)
-				Module1.due(m_c, ret, proc, pEventos + n++);
-		return n;
+	}
+
+	/// <summary>
+	/// CT-e cancellation event (eventoCTe 110111, signed): writes {Id}-procEventoCTe.xml (eventoCTe +
+	/// retEventoCTe) and parses it with due.
+	/// </summary>
+	public void CancelarCTe(int iUF, string sVersao, string sChaveAcesso, string sCNPJ, string sProtocolo, string sJustificativa, tagREG_EVENTOCT_PROCEVENTOCTE_NFSNFEPS* pRet)
+	{
+		string sId = "ID110111" + sChaveAcesso + "01";
+		XmlDocument pedido = Documento(string.Format("<eventoCTe xmlns='{0}' versao='{1}'><infEvento Id='{2}'><cOrgao>{3}</cOrgao><tpAmb>{4}</tpAmb><CNPJ>{5}</CNPJ><chCTe>{6}</chCTe><dhEvento>{7}</dhEvento><tpEvento>110111</tpEvento><nSeqEvento>1</nSeqEvento>" +
+			"<detEvento versaoEvento='{1}'><evCancCTe><descEvento>Cancelamento</descEvento><nProt>{8}</nProt><xJust>{9}</xJust></evCancCTe></detEvento></infEvento></eventoCTe>",
+			NsCTe, sVersao, sId, iUF, Ambiente, sCNPJ, sChaveAcesso, Module1.GetDataHoraAtual(true, false), sProtocolo, Module1.duk(sJustificativa, false, true)));
+		Module1.dto(m_c, pedido, pedido.DocumentElement, "infEvento", NsCTe, Certificado());
+		XmlDocument ret = Chamar(new CWSDL_SEFAZ_CteRecepcaoEvento(), sVersao, iUF, pedido,
+			Path.Combine(PastaTemp, sId + "-eventoCTe.xml"), Path.Combine(PastaTemp, sId + "-retEventoCTe.xml"));
+		XmlDocument proc = Documento(string.Format("<procEventoCTe xmlns='{0}' versao='{1}'>{2}{3}</procEventoCTe>", NsCTe, sVersao, pedido.DocumentElement.OuterXml, ret.DocumentElement.OuterXml));
+		proc.Save(Path.Combine(PastaTemp, sId + "-procEventoCTe.xml"));
+		Module1.due(m_c, proc, proc.DocumentElement, pRet);
 	}
 }
