@@ -259,10 +259,17 @@ namespace NFeWebService.Tests
         }
 
         [Fact]
-        public void ManifestacaoDoDestinatario()
+        public void ManifestacaoDoDestinatarioELoteRejeitado()
         {
             using (var a = new Ambiente())
+            {
                 Evento(a, Module1.MensagemEvento(a.Dados.Conexao, "3", "ID210200" + ChaveNFe + "01", 91, 2, 1, "98765432000198", ChaveNFe, "2026-12-14T10:00:00-03:00", "210200", "1", "Confirmacao da Operacao", null, "1.00"), 135, 210200);
+                var r = Novo<tagREG_EVENTONF_PROCEVENTONFE_NFSNFEPS>();
+                a.Sefaz("RecepcaoEvento").EnviarEvento(43, Module1.MensagemEvento(a.Dados.Conexao, "", "ID210210" + ChaveNFe + "01", 91, 2, 1, "98765432000198", ChaveNFe, "2026-12-14T10:00:00-03:00", "210210", "1", "Ciencia da Operacao", null, "1.00"), r);
+                Assert.Equal(215, r->retEvento.cStat);
+                Assert.Contains("idLote", S(r->retEvento.xMotivo));
+                Marshal.FreeHGlobal((IntPtr)r);
+            }
         }
 
         [Fact]

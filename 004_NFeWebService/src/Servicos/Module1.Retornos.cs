@@ -34,57 +34,38 @@ internal unsafe partial class Module1
 	/// <summary>retConsSitNFe: status of the query and its first protNFe.</summary>
 	internal static void LerRetConsSitNFe(CConexaoWebServiceNFeBase* c, XmlDocument xmlDoc, XmlElement xmlElement, tagREG_NFECONSULTANF_RET_NFSNFEPS* pReg)
 	{
-		try
-		{
-			ValidarTipoRetorno(c, xmlElement);
-			string s;
-			if ((s = LerValor(xmlDoc, xmlElement, "NFe", "./@versao")) != null) pReg->versao = Convert.ToUInt16(s.Replace(".", ""));
-			if ((s = LerValor(xmlDoc, xmlElement, "NFe", "./NFe:tpAmb")) != null) pReg->tpAmb = (sbyte)Convert.ToInt32(s);
-			if ((s = LerValor(xmlDoc, xmlElement, "NFe", "./NFe:cStat")) != null) pReg->cStat = Convert.ToInt32(s);
-			LerTexto(xmlDoc, xmlElement, "NFe", "./NFe:verAplic", pReg->verAplic);
-			LerTexto(xmlDoc, xmlElement, "NFe", "./NFe:xMotivo", pReg->xMotivo);
-			LerTexto(xmlDoc, xmlElement, "NFe", "./NFe:cUF", pReg->cUF);
-			LerTexto(xmlDoc, xmlElement, "NFe", "./NFe:chNFe", pReg->chNFe);
-			tagREG_NFECONSULTANF_RET_PROTNFE_NFSNFEPS* prot = &pReg->protNFe;
-			if ((s = LerValor(xmlDoc, xmlElement, "NFe", "./NFe:protNFe[1]/@versao")) != null) prot->versao = Convert.ToUInt16(s.Replace(".", ""));
-			if ((s = LerValor(xmlDoc, xmlElement, "NFe", "./NFe:protNFe[1]/NFe:infProt/NFe:tpAmb")) != null) prot->tpAmb = (sbyte)Convert.ToInt32(s);
-			if ((s = LerValor(xmlDoc, xmlElement, "NFe", "./NFe:protNFe[1]/NFe:infProt/NFe:cStat")) != null) prot->cStat = Convert.ToInt32(s);
-			if ((s = LerValor(xmlDoc, xmlElement, "NFe", "./NFe:protNFe[1]/NFe:infProt/NFe:nProt")) != null) prot->nProt = (long)Convert.ToUInt64(s);
-			LerTexto(xmlDoc, xmlElement, "NFe", "./NFe:protNFe[1]/NFe:infProt/NFe:verAplic", prot->verAplic);
-			LerTexto(xmlDoc, xmlElement, "NFe", "./NFe:protNFe[1]/NFe:infProt/NFe:chNFe", prot->chNFe);
-			LerTexto(xmlDoc, xmlElement, "NFe", "./NFe:protNFe[1]/NFe:infProt/NFe:dhRecbto", prot->dhRecbto);
-			LerTexto(xmlDoc, xmlElement, "NFe", "./NFe:protNFe[1]/NFe:infProt/NFe:digVal", prot->digVal);
-			LerTexto(xmlDoc, xmlElement, "NFe", "./NFe:protNFe[1]/NFe:infProt/NFe:xMotivo", prot->xMotivo);
-		}
-		catch (Exception ex)
-		{
-			TrataExcecaoBasica2(ex, c, &pReg->m_pOpRetBase);
-		}
+		LerRetConsSit(c, xmlDoc, xmlElement, "NFe", pReg, &pReg->protNFe);
 	}
 
-	/// <summary>retConsSitCTe: status of the query and its first protCTe (its procEventoCTe go to due).</summary>
+	/// <summary>retConsSitCTe: status of the query and its first protCTe (head and protocol laid out as the NF-e query's).</summary>
 	internal static void LerRetConsSitCTe(CConexaoWebServiceNFeBase* c, XmlDocument xmlDoc, XmlElement xmlElement, tagREG_CTECONSULTACT_RET_NFSNFEPS* pReg)
+	{
+		LerRetConsSit(c, xmlDoc, xmlElement, "CTe", (tagREG_NFECONSULTANF_RET_NFSNFEPS*)pReg, (tagREG_NFECONSULTANF_RET_PROTNFE_NFSNFEPS*)&pReg->protCTe);
+	}
+
+	private static void LerRetConsSit(CConexaoWebServiceNFeBase* c, XmlDocument xmlDoc, XmlElement xmlElement, string p, tagREG_NFECONSULTANF_RET_NFSNFEPS* pReg, tagREG_NFECONSULTANF_RET_PROTNFE_NFSNFEPS* prot)
 	{
 		try
 		{
 			ValidarTipoRetorno(c, xmlElement);
-			string s;
-			if ((s = LerValor(xmlDoc, xmlElement, "CTe", "./@versao")) != null) pReg->versao = Convert.ToUInt16(s.Replace(".", ""));
-			if ((s = LerValor(xmlDoc, xmlElement, "CTe", "./CTe:tpAmb")) != null) pReg->tpAmb = (sbyte)Convert.ToInt32(s);
-			if ((s = LerValor(xmlDoc, xmlElement, "CTe", "./CTe:cStat")) != null) pReg->cStat = Convert.ToInt32(s);
-			LerTexto(xmlDoc, xmlElement, "CTe", "./CTe:verAplic", pReg->verAplic);
-			LerTexto(xmlDoc, xmlElement, "CTe", "./CTe:xMotivo", pReg->xMotivo);
-			LerTexto(xmlDoc, xmlElement, "CTe", "./CTe:cUF", pReg->cUF);
-			tagREG_CTECONSULTACT_RET_PROTCTE_NFSNFEPS* prot = &pReg->protCTe;
-			if ((s = LerValor(xmlDoc, xmlElement, "CTe", "./CTe:protCTe[1]/@versao")) != null) prot->versao = Convert.ToUInt16(s.Replace(".", ""));
-			if ((s = LerValor(xmlDoc, xmlElement, "CTe", "./CTe:protCTe[1]/CTe:infProt/CTe:tpAmb")) != null) prot->tpAmb = (sbyte)Convert.ToInt32(s);
-			if ((s = LerValor(xmlDoc, xmlElement, "CTe", "./CTe:protCTe[1]/CTe:infProt/CTe:cStat")) != null) prot->cStat = Convert.ToInt32(s);
-			if ((s = LerValor(xmlDoc, xmlElement, "CTe", "./CTe:protCTe[1]/CTe:infProt/CTe:nProt")) != null) prot->nProt = (long)Convert.ToUInt64(s);
-			LerTexto(xmlDoc, xmlElement, "CTe", "./CTe:protCTe[1]/CTe:infProt/CTe:verAplic", prot->verAplic);
-			LerTexto(xmlDoc, xmlElement, "CTe", "./CTe:protCTe[1]/CTe:infProt/CTe:chCTe", prot->chCTe);
-			LerTexto(xmlDoc, xmlElement, "CTe", "./CTe:protCTe[1]/CTe:infProt/CTe:dhRecbto", prot->dhRecbto);
-			LerTexto(xmlDoc, xmlElement, "CTe", "./CTe:protCTe[1]/CTe:infProt/CTe:digVal", prot->digVal);
-			LerTexto(xmlDoc, xmlElement, "CTe", "./CTe:protCTe[1]/CTe:infProt/CTe:xMotivo", prot->xMotivo);
+			string s, inf = "./" + p + ":prot" + p + "[1]/" + p + ":infProt/" + p + ":";
+			if ((s = LerValor(xmlDoc, xmlElement, p, "./@versao")) != null) pReg->versao = Convert.ToUInt16(s.Replace(".", ""));
+			if ((s = LerValor(xmlDoc, xmlElement, p, "./" + p + ":tpAmb")) != null) pReg->tpAmb = (sbyte)Convert.ToInt32(s);
+			if ((s = LerValor(xmlDoc, xmlElement, p, "./" + p + ":cStat")) != null) pReg->cStat = Convert.ToInt32(s);
+			LerTexto(xmlDoc, xmlElement, p, "./" + p + ":verAplic", pReg->verAplic);
+			LerTexto(xmlDoc, xmlElement, p, "./" + p + ":xMotivo", pReg->xMotivo);
+			LerTexto(xmlDoc, xmlElement, p, "./" + p + ":cUF", pReg->cUF);
+			if (p == "NFe")
+				LerTexto(xmlDoc, xmlElement, p, "./NFe:chNFe", pReg->chNFe);
+			if ((s = LerValor(xmlDoc, xmlElement, p, "./" + p + ":prot" + p + "[1]/@versao")) != null) prot->versao = Convert.ToUInt16(s.Replace(".", ""));
+			if ((s = LerValor(xmlDoc, xmlElement, p, inf + "tpAmb")) != null) prot->tpAmb = (sbyte)Convert.ToInt32(s);
+			if ((s = LerValor(xmlDoc, xmlElement, p, inf + "cStat")) != null) prot->cStat = Convert.ToInt32(s);
+			if ((s = LerValor(xmlDoc, xmlElement, p, inf + "nProt")) != null) prot->nProt = (long)Convert.ToUInt64(s);
+			LerTexto(xmlDoc, xmlElement, p, inf + "verAplic", prot->verAplic);
+			LerTexto(xmlDoc, xmlElement, p, inf + "ch" + p, prot->chNFe);
+			LerTexto(xmlDoc, xmlElement, p, inf + "dhRecbto", prot->dhRecbto);
+			LerTexto(xmlDoc, xmlElement, p, inf + "digVal", prot->digVal);
+			LerTexto(xmlDoc, xmlElement, p, inf + "xMotivo", prot->xMotivo);
 		}
 		catch (Exception ex)
 		{
