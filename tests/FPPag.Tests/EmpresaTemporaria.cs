@@ -15,8 +15,7 @@ namespace FPPag.Tests
         public static AbreEmpresaResult Abre(params TerceiroBase[] terceiros)
         {
             string raiz = Path.Combine(Path.GetTempPath(), "fppag-" + Guid.NewGuid().ToString("N"));
-            if (Environment.GetEnvironmentVariable("MONO_REGISTRY_PATH") == null)
-                Environment.SetEnvironmentVariable("MONO_REGISTRY_PATH", Path.Combine(Path.GetTempPath(), "fppag-registro"));
+            Environment.SetEnvironmentVariable("MONO_REGISTRY_PATH", Path.Combine(Path.GetTempPath(), "fppag-registro"));
             using (var chave = Registry.LocalMachine.CreateSubKey(RadarInstalacao.ChaveRegistro))
                 chave.SetValue("Path", raiz);
 

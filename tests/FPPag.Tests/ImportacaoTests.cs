@@ -1,3 +1,4 @@
+using System;
 using System.IO;
 using System.Linq;
 using ELDETEC.Importacao;
@@ -10,7 +11,7 @@ using Xunit;
 namespace FPPag.Tests
 {
     [Collection("Empresa")]
-    public class ImportacaoTests
+    public class ImportacaoTests : IDisposable
     {
         const string Pagto = "ELDETEC.Radar.Folha.Objetos.PagtoTerceiro, ELDETEC.Radar.Folha.Objetos";
         const string PagtoCooperativa = "ELDETEC.Radar.Folha.Objetos.PagtoTerceiroCooperativa, ELDETEC.Radar.Folha.Objetos";
@@ -40,6 +41,11 @@ namespace FPPag.Tests
             string arquivo = Path.GetTempFileName();
             File.WriteAllLines(arquivo, linhas);
             return importacao.Importa(arquivo);
+        }
+
+        public void Dispose()
+        {
+            Directory.Delete(Path.GetDirectoryName(Path.GetDirectoryName(empresa.Diretorio)), true);
         }
 
         PagtoTerceiro[] Gravados()

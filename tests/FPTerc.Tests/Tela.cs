@@ -33,6 +33,7 @@ namespace FPTerc.Tests
         public const string Cpf = "12345678909";
 
         public readonly MainForm Form;
+        private readonly string raiz = Path.Combine(Path.GetTempPath(), "fpterc-" + Guid.NewGuid().ToString("N"));
 
         static Tela()
         {
@@ -48,9 +49,7 @@ namespace FPTerc.Tests
 
         public Tela()
         {
-            string raiz = Path.Combine(Path.GetTempPath(), "fpterc-" + Guid.NewGuid().ToString("N"));
-            if (Environment.GetEnvironmentVariable("MONO_REGISTRY_PATH") == null)
-                Environment.SetEnvironmentVariable("MONO_REGISTRY_PATH", Path.Combine(Path.GetTempPath(), "fpterc-registro"));
+            Environment.SetEnvironmentVariable("MONO_REGISTRY_PATH", Path.Combine(Path.GetTempPath(), "fpterc-registro"));
             using (var chave = Registry.LocalMachine.CreateSubKey(RadarInstalacao.ChaveRegistro))
                 chave.SetValue("Path", raiz);
 
@@ -155,6 +154,7 @@ namespace FPTerc.Tests
         {
             Form.Close();
             Form.Dispose();
+            Directory.Delete(raiz, true);
         }
 
         class Atribuivel : IEqualityComparer<Type>
