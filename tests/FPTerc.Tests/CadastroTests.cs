@@ -9,6 +9,7 @@ using Xunit;
 
 namespace FPTerc.Tests
 {
+    [Collection("Tela")]
     public class CadastroTests
     {
         [Fact]

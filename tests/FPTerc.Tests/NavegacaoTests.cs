@@ -6,6 +6,7 @@ using Xunit;
 
 namespace FPTerc.Tests
 {
+    [Collection("Tela")]
     public class NavegacaoTests
     {
         static string[] Nomes(DataGridView grid)

@@ -18,14 +18,39 @@ using ELDETEC.Windows.Forms;
 using Microsoft.Win32;
 using Xunit;
 
-[assembly: CollectionBehavior(DisableTestParallelization = true)]
 
 namespace FPTerc.Tests
 {
     /// <summary>
+    /// Sem DISPLAY, um Xvfb próprio (-displayfd: um display livre, escrito quando pronto) enquanto os testes rodam.
+    /// </summary>
+    public sealed class Display : IDisposable
+    {
+        private readonly Process xvfb;
+
+        public Display()
+        {
+            if (!string.IsNullOrEmpty(Environment.GetEnvironmentVariable("DISPLAY")))
+                return;
+            xvfb = Process.Start(new ProcessStartInfo("Xvfb", "-displayfd 1 -screen 0 1024x768x24 -nolisten tcp") { UseShellExecute = false, RedirectStandardOutput = true });
+            Environment.SetEnvironmentVariable("DISPLAY", ":" + xvfb.StandardOutput.ReadLine().Trim());
+        }
+
+        public void Dispose()
+        {
+            if (xvfb != null)
+                xvfb.Kill();
+        }
+    }
+
+    [CollectionDefinition("Tela")]
+    public class TelaCollection : ICollectionFixture<Display>
+    {
+    }
+
+    /// <summary>
     /// O cadastro como o Program o abre, numa instalação temporária com a empresa TESTE (máscara "9.99.999",
-    /// código próprio): grupos 1 e 1.01, prestadores 3 (1.01.001, ACME Ltda) e 4 (1.01.002). Sem DISPLAY,
-    /// inicia um Xvfb próprio.
+    /// código próprio): grupos 1 e 1.01, prestadores 3 (1.01.001, ACME Ltda) e 4 (1.01.002).
     /// </summary>
     sealed class Tela : IDisposable
     {
@@ -34,18 +59,6 @@ namespace FPTerc.Tests
 
         public readonly MainForm Form;
         private readonly string raiz = Path.Combine(Path.GetTempPath(), "fpterc-" + Guid.NewGuid().ToString("N"));
-
-        static Tela()
-        {
-            if (!string.IsNullOrEmpty(Environment.GetEnvironmentVariable("DISPLAY")))
-                return;
-            int n = 50 + Process.GetCurrentProcess().Id % 200;
-            var xvfb = Process.Start(new ProcessStartInfo("Xvfb", ":" + n + " -screen 0 1024x768x24 -nolisten tcp") { UseShellExecute = false });
-            for (int i = 0; i < 100 && !File.Exists("/tmp/.X11-unix/X" + n); i++)
-                Thread.Sleep(100);
-            Environment.SetEnvironmentVariable("DISPLAY", ":" + n);
-            AppDomain.CurrentDomain.ProcessExit += delegate { try { xvfb.Kill(); } catch (Exception) { } };
-        }
 
         public Tela()
         {

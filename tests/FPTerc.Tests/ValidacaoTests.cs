@@ -7,6 +7,7 @@ using Xunit;
 
 namespace FPTerc.Tests
 {
+    [Collection("Tela")]
     public class ValidacaoTests
     {
         [Fact]
