@@ -54,6 +54,7 @@ namespace FPPagExemplo
             ResultadoImportacao resultado = importacao.Importa(args[3]);
             Console.WriteLine("Linhas lidas: {0}", resultado.LinhasLidas);
             Console.WriteLine("Gravados: {0}", resultado.Gravados);
+            Console.WriteLine("Rejeitados: {0}", resultado.Erros.Count);
             foreach (string erro in resultado.Erros)
                 Console.WriteLine(erro);
             return 0;

@@ -46,6 +46,18 @@ namespace ELDETEC.Windows.Forms
             }
         }
 
+        /// <summary>
+        /// A escolha pelo teclado, com a lista fechada, também confirma a seleção (o ComboBox do Mono não
+        /// levanta SelectionChangeCommitted nesse caso).
+        /// </summary>
+        protected override void OnKeyDown(KeyEventArgs e)
+        {
+            int anterior = SelectedIndex;
+            base.OnKeyDown(e);
+            if (!DroppedDown && SelectedIndex != anterior)
+                OnSelectionChangeCommitted(EventArgs.Empty);
+        }
+
         private void Recarrega()
         {
             object atual = SelectedItem is Item ? ((Item)SelectedItem).Valor : null;
