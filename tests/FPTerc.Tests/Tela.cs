@@ -39,7 +39,7 @@ namespace FPTerc.Tests
         public void Dispose()
         {
             if (xvfb != null)
-                xvfb.Kill();
+                Process.Start("kill", xvfb.Id.ToString()).WaitForExit();
         }
     }
 
