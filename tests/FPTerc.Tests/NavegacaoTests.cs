@@ -61,6 +61,8 @@ namespace FPTerc.Tests
             using (var tela = new Tela())
             {
                 tela.Digita("codigoTextBox", "3");
+                var tree = tela.C<TreeView>("treeView");
+                tree.TopNode = tree.Nodes[0].Nodes[0].Nodes[0].Nodes[1]; // a tree scrolled down
                 var timer = new Timer { Interval = 100 };
                 timer.Tick += delegate
                 {
