@@ -32,7 +32,7 @@ namespace RadarWebNetMVC
                 "NotFound", // Route name
                 "{*url}", // URL with parameters
                 new { controller = "Login", action = "Index", area = "PortalEmpregado" } // Parameter defaults
-            );
+            ).DataTokens["area"] = "PortalEmpregado";
         }
 
         protected void Application_Start()

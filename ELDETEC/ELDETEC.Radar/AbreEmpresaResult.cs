@@ -16,6 +16,13 @@ namespace ELDETEC.Radar
 
         public string Empresa { get; private set; }
 
+        public bool BuscarFiliaisAtivas { get; private set; }
+
+        public void SetBuscarFiliaisAtivas()
+        {
+            BuscarFiliaisAtivas = true;
+        }
+
         public string Diretorio
         {
             get { return RadarInstalacao.GetDiretorioEmpresa(Empresa); }

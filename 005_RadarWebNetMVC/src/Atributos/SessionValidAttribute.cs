@@ -14,7 +14,7 @@ namespace RadarWebNetMVC.Atributos
     {
         public override void OnActionExecuted(ActionExecutedContext filterContext)
         {
-            var sessao = filterContext.Controller.HttpContext.Session;
+            var sessao = filterContext.HttpContext.Session;
             var session = sessao == null ? null : sessao["funcionario"] as Funcionario;
             if (session != null) return;
             filterContext.Result = new RedirectToRouteResult(

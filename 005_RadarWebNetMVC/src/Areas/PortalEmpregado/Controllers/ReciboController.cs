@@ -5,6 +5,7 @@ using System.Linq;
 using System.Web.Mvc;
 using RadarWebNetMVC.Areas.PortalEmpregado.Helpers;
 using RadarWebNetMVC.Areas.PortalEmpregado.Interfaces;
+using RadarWebNetMVC.Areas.PortalEmpregado.Models;
 using RadarWebNetMVC.Atributos;
 using RadarWebNetMVC.Extensions;
 using ELDETEC;

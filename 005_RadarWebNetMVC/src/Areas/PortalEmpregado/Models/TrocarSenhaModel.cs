@@ -15,7 +15,7 @@ namespace RadarWebNetMVC.Areas.PortalEmpregado.Models
         public string NovaSenha { get; set; }
         [Display(Name = "Confirma Senha")]
         [Required(ErrorMessage = "Campo obrigatório")]
-        [Compare("NovaSenha", ErrorMessage = "Senhas devem ser iguais")]
+        [System.Web.Mvc.Compare("NovaSenha", ErrorMessage = "Senhas devem ser iguais")]
         public string ConfirmaSenha { get; set; }
     }
 
@@ -43,7 +43,7 @@ namespace RadarWebNetMVC.Areas.PortalEmpregado.Models
         [StringLength(90, MinimumLength = 8, ErrorMessage = "Campo deve conter no mínimo 8 caracteres.")]
         [Display(Name = "Confirma Senha")]
         [RegularExpression(@"(?!^[0-9]*$)(?!^[a-zA-Z]*$)^([a-zA-Z0-9]{2,})$", ErrorMessage = "Senha deve possuir letras e números.")]
-        [Compare("NovaSenha", ErrorMessage = "Senhas devem ser iguais")]
+        [System.Web.Mvc.Compare("NovaSenha", ErrorMessage = "Senhas devem ser iguais")]
         public string ConfirmaSenha { get; set; }
     }
 }

@@ -1,0 +1,11 @@
+using System;
+
+namespace ELDETEC.Radar.Ponto.Objetos
+{
+    public class Marcacao
+    {
+        public uint IdFuncionario { get; set; }
+        public DateTime Data { get; set; }
+        public TipoMarcacao Tipo { get; set; }
+    }
+}

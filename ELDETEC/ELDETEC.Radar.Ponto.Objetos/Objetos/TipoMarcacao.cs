@@ -1,0 +1,7 @@
+namespace ELDETEC.Radar.Ponto.Objetos
+{
+    public enum TipoMarcacao
+    {
+        Automatica
+    }
+}

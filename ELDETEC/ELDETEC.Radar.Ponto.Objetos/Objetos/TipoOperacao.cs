@@ -1,0 +1,8 @@
+namespace ELDETEC.Radar.Ponto.Objetos
+{
+    public enum TipoOperacao
+    {
+        Credito,
+        Debito
+    }
+}

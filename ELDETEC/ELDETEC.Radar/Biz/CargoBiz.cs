@@ -1,0 +1,13 @@
+using System.Linq;
+using ELDETEC.Radar.Objetos;
+
+namespace ELDETEC.Radar.Biz
+{
+    public class CargoBiz : BaseBiz
+    {
+        public Cargo Le(uint id)
+        {
+            return LeLista<Cargo>().FirstOrDefault(c => c.Id == id);
+        }
+    }
+}

@@ -1,0 +1,7 @@
+namespace ELDETEC.Radar.Objetos
+{
+    public enum TipoOrdenacaoFuncionario
+    {
+        Codigo
+    }
+}

@@ -1,0 +1,7 @@
+namespace ELDETEC.Radar.Relatorio.Leiaute
+{
+    public enum TipoModelador
+    {
+        Nenhum
+    }
+}
