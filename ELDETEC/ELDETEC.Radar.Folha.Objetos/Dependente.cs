@@ -1,0 +1,21 @@
+using System;
+using ELDETEC.Objetos;
+
+namespace ELDETEC.Radar.Folha.Objetos
+{
+    public class Dependente
+    {
+        public string Nome { get; set; }
+        public DateTime DataNascimento { get; set; }
+        public Parentesco Parentesco { get; set; }
+        public Sexo Sexo { get; set; }
+        public uint IdMunicipio { get; set; }
+        public EstadoCivil EstadoCivil { get; set; }
+        public GrauInstrucao TipoGrauInstrucao { get; set; }
+        public string NomeCartorio { get; set; }
+        public string CertidaoNascimento { get; set; }
+        public string NumeroLivro { get; set; }
+        public DateTime DataEntregaCertidao { get; set; }
+        public string MatriculaNascimento { get; set; }
+    }
+}

@@ -1,0 +1,12 @@
+using System.ComponentModel;
+
+namespace ELDETEC.Radar.Folha.Objetos
+{
+    public enum Parentesco
+    {
+        [Description("Filho(a)")] Filho,
+        [Description("Cônjuge")] Conjuge,
+        [Description("Pai/Mãe")] Pais,
+        [Description("Outro")] Outro
+    }
+}

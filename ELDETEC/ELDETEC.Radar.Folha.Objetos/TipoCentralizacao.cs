@@ -1,0 +1,9 @@
+namespace ELDETEC.Radar.Folha.Objetos
+{
+    public enum TipoCentralizacao
+    {
+        Separado,
+        Centralizadora,
+        Centralizada
+    }
+}

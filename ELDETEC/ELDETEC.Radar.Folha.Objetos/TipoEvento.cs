@@ -1,0 +1,9 @@
+namespace ELDETEC.Radar.Folha.Objetos
+{
+    public enum TipoEvento
+    {
+        Provento,
+        Desconto,
+        Base
+    }
+}

@@ -1,0 +1,8 @@
+namespace ELDETEC.Radar.Folha.Objetos
+{
+    public enum TipoInformacaoFolha
+    {
+        Valor,
+        Percentual
+    }
+}

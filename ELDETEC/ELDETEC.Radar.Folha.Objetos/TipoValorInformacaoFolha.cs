@@ -1,0 +1,7 @@
+namespace ELDETEC.Radar.Folha.Objetos
+{
+    public enum TipoValorInformacaoFolha
+    {
+        Valor
+    }
+}
