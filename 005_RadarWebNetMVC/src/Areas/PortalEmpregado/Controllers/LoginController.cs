@@ -99,11 +99,11 @@ namespace RadarWebNetMVC.Areas.PortalEmpregado.Controllers
         public void Logout()
         {
             FormsAuthentication.SignOut();
-            FormsAuthentication.RedirectToLoginPage();
 
             // Sign-out is called first; the session is then discarded and cleared.
             Session.Abandon();
             Session.RemoveAll();
+            FormsAuthentication.RedirectToLoginPage();
         }
 
         private void CarregarRecursosDisponíveis()

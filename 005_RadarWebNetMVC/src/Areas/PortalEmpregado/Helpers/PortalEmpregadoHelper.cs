@@ -84,7 +84,7 @@ namespace RadarWebNetMVC.Areas.PortalEmpregado.Helpers
 
 		public static string[] RolesDoFuncionario()
 		{
-			return PontoHelper.RolesDoFuncionario().Concat(FolhaHelper.RolesDoFuncionario()).ToArray();
+			return PontoHelper.RolesDoFuncionario().Concat(FolhaHelper.RolesDoFuncionario()).Distinct().ToArray();
 		}
 
 		public static DadosPessoaisModel BuscarDadosPessoais()
