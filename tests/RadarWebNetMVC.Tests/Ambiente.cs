@@ -48,7 +48,7 @@ namespace RadarWebNetMVC.Tests
         }
 
         /// <summary>
-        /// EMP1 (Folha, Ponto): employee 1 in branch 1 (everything allowed), employee 2 in branch 2
+        /// EMP1 (Folha, Ponto): employees 1 and 3 in branch 1 (everything allowed), employee 2 in branch 2
         /// (only personal data, web marking blocked, no CPF/RG). EMP2: Folha only.
         /// </summary>
         public static void Prepara()
@@ -62,9 +62,11 @@ namespace RadarWebNetMVC.Tests
 
             var ana = new Funcionario { Id = 1, Codigo = 1, Nome = "Ana", IdFilial = 1, CPF = "123.456.789/09", RG = new RG { Numero = "4.123" }, IdLocalNascimento = 10, DataNascimento = new DateTime(1990, 7, 15) };
             var bruno = new Funcionario { Id = 2, Codigo = 2, Nome = "Bruno", IdFilial = 2 };
+            var carla = new Funcionario { Id = 3, Codigo = 3, Nome = "Carla", IdFilial = 1 };
             ana.SetNewPassword("1234");
             bruno.SetNewPassword("abcd");
-            Grava(emp1, new List<Funcionario> { ana, bruno }, "Funcionario");
+            carla.SetNewPassword("9999");
+            Grava(emp1, new List<Funcionario> { ana, bruno, carla }, "Funcionario");
             Grava(emp1, new List<FilialFolha>
             {
                 new FilialFolha { Id = 1, LiberadoComprovante = true, LiberadoRecibo = true, LiberadoDadosPessoais = true, LiberadoDocumentos = true, LiberadoEndereco = true, LiberadoDependentes = true },
