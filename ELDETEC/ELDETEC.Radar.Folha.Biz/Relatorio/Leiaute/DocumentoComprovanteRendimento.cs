@@ -10,7 +10,7 @@ namespace ELDETEC.Radar.Folha.Relatorio.Leiaute
 {
     /// <summary>
     /// O comprovante de rendimentos do ano dos empregados selecionados, gerado pelo leiaute e enviado
-    /// por e-mail.
+    /// por e-mail. Stand-in do renderizador de leiautes da suíte: o documento é HTML simples (GeradorLeiautes).
     /// </summary>
     public static class DocumentoComprovanteRendimento
     {

@@ -11,6 +11,7 @@ namespace ELDETEC.Radar.Folha.Relatorio.Leiaute
 {
     /// <summary>
     /// O recibo de pagamento dos empregados de um cálculo, gerado pelo leiaute e enviado por e-mail.
+    /// Stand-in do renderizador de leiautes da suíte: o documento é HTML simples (GeradorLeiautes).
     /// </summary>
     public static class DocumentoReciboPagamento
     {
