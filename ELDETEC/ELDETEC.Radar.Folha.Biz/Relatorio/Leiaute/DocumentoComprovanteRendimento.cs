@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using System.Globalization;
 using System.Linq;
 using ELDETEC.Radar.Biz;
 using ELDETEC.Radar.Folha.Biz;
@@ -31,27 +30,22 @@ namespace ELDETEC.Radar.Folha.Relatorio.Leiaute
                 };
                 var linhas = new[]
                 {
-                    new[] { "Total dos rendimentos", Valor(c.TotalRendimentos) },
-                    new[] { "Contribuição previdenciária oficial", Valor(c.ValorINSSMensais) },
-                    new[] { "Previdência privada", Valor(c.ValorPrevPrivada) },
-                    new[] { "Pensão alimentícia", Valor(c.ValorPensaoAlimenticia) },
-                    new[] { "Imposto de renda retido", Valor(c.ValorIRRF) },
-                    new[] { "Diárias e ajudas de custo", Valor(c.ValorDiariasAjuda) },
-                    new[] { "Indenizações por rescisão", Valor(c.ValorAvisoPrevio) },
-                    new[] { "Outros rendimentos isentos", Valor(c.ValorIsentosOutros) },
-                    new[] { "13º salário", Valor(c.Valor13) },
-                    new[] { "IRRF sobre 13º salário", Valor(c.ValorIRRF13) },
-                    new[] { "Outros rendimentos tributáveis", Valor(c.ValorOutrosRendimentos) }
+                    new[] { "Total dos rendimentos", EnvioDocumento.Valor(c.TotalRendimentos) },
+                    new[] { "Contribuição previdenciária oficial", EnvioDocumento.Valor(c.ValorINSSMensais) },
+                    new[] { "Previdência privada", EnvioDocumento.Valor(c.ValorPrevPrivada) },
+                    new[] { "Pensão alimentícia", EnvioDocumento.Valor(c.ValorPensaoAlimenticia) },
+                    new[] { "Imposto de renda retido", EnvioDocumento.Valor(c.ValorIRRF) },
+                    new[] { "Diárias e ajudas de custo", EnvioDocumento.Valor(c.ValorDiariasAjuda) },
+                    new[] { "Indenizações por rescisão", EnvioDocumento.Valor(c.ValorAvisoPrevio) },
+                    new[] { "Outros rendimentos isentos", EnvioDocumento.Valor(c.ValorIsentosOutros) },
+                    new[] { "13º salário", EnvioDocumento.Valor(c.Valor13) },
+                    new[] { "IRRF sobre 13º salário", EnvioDocumento.Valor(c.ValorIRRF13) },
+                    new[] { "Outros rendimentos tributáveis", EnvioDocumento.Valor(c.ValorOutrosRendimentos) }
                 };
                 return gerador.GeraHtml(campos, new[] { "Rendimento", "Valor" }, linhas);
             }).ToList();
 
             return EnvioDocumento.Envia(de, para, assunto, mensagem, gerador.Sigla, documentos);
-        }
-
-        private static string Valor(decimal valor)
-        {
-            return valor.ToString("N2", CultureInfo.GetCultureInfo("pt-BR"));
         }
     }
 }

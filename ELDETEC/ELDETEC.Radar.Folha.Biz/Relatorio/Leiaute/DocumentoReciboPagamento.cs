@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using System.Globalization;
 using System.Linq;
 using ELDETEC.Radar.Biz;
 using ELDETEC.Radar.Folha.Biz;
@@ -64,22 +63,17 @@ namespace ELDETEC.Radar.Folha.Relatorio.Leiaute
                 { "Tipo", calculo.TipoFolha.GetDescricao() },
                 { "Pagamento", folha.DataPagamento.ToString("dd/MM/yyyy") },
                 { "Empregado", string.Format("{0} - {1}", funcionario.Codigo, funcionario.Nome) },
-                { "Total de vencimentos", Valor(vencimentos) },
-                { "Total de descontos", Valor(descontos) },
-                { "Líquido", Valor(vencimentos - descontos) }
+                { "Total de vencimentos", EnvioDocumento.Valor(vencimentos) },
+                { "Total de descontos", EnvioDocumento.Valor(descontos) },
+                { "Líquido", EnvioDocumento.Valor(vencimentos - descontos) }
             };
             var linhas = eventos.Select(x => new[]
             {
-                x.evento.Codigo.ToString(), x.evento.Descricao, Valor(x.calculado.Referencia),
-                x.evento.Tipo == TipoEvento.Provento ? Valor(x.calculado.ValorCalculado) : "",
-                x.evento.Tipo == TipoEvento.Desconto ? Valor(x.calculado.ValorCalculado) : ""
+                x.evento.Codigo.ToString(), x.evento.Descricao, EnvioDocumento.Valor(x.calculado.Referencia),
+                x.evento.Tipo == TipoEvento.Provento ? EnvioDocumento.Valor(x.calculado.ValorCalculado) : "",
+                x.evento.Tipo == TipoEvento.Desconto ? EnvioDocumento.Valor(x.calculado.ValorCalculado) : ""
             });
             return gerador.GeraHtml(campos, new[] { "Código", "Descrição", "Referência", "Vencimentos", "Descontos" }, linhas);
-        }
-
-        private static string Valor(decimal valor)
-        {
-            return valor.ToString("N2", CultureInfo.GetCultureInfo("pt-BR"));
         }
     }
 }

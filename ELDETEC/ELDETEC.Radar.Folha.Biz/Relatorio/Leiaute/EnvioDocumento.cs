@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Globalization;
 using System.IO;
 using System.Linq;
 using System.Net.Mail;
@@ -31,6 +32,11 @@ namespace ELDETEC.Radar.Folha.Relatorio.Leiaute
                 smtp.Send(email);
             }
             return true;
+        }
+
+        public static string Valor(decimal valor)
+        {
+            return valor.ToString("N2", CultureInfo.GetCultureInfo("pt-BR"));
         }
     }
 }
