@@ -93,14 +93,7 @@ namespace RadarWebNetMVC.Tests
         {
             Entra(1, "1234");
             var contexto = HttpContext.Current;
-            try
-            {
-                Ambiente.Controlador(new LoginController()).Logout();
-            }
-            catch (System.Exception)
-            {
-                // Response.End outside the web server; the redirect is already set.
-            }
+            Ambiente.Controlador(new LoginController()).Logout();
 
             Assert.Null(contexto.Session["funcionario"]);
             Assert.True(contexto.Response.Cookies[FormsAuthentication.FormsCookieName].Expires < System.DateTime.Now);
