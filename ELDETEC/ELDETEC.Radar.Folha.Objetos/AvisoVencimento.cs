@@ -3,7 +3,7 @@ using System;
 namespace ELDETEC.Radar.Folha.Objetos
 {
     /// <summary>
-    /// Um aviso de vencimento gravado (AvisosVencimento.xml); dois avisos são iguais quando
+    /// Um aviso de vencimento gravado (AvisoVencimento.xml); dois avisos são iguais quando
     /// tipo, empregado, vencimento e descrição são iguais.
     /// </summary>
     public class AvisoVencimento

@@ -1,26 +1,27 @@
-using System.Linq;
-using ELDETEC.Helpers;
+using System.Collections.Generic;
 using ELDETEC.Radar.Objetos;
 
 namespace ELDETEC.Radar.Folha.Objetos
 {
     /// <summary>
-    /// As informações do empregado próprias da Folha (Funcionario.GetInformacaoAdicional(Modulo.Folha)).
+    /// O que a folha guarda de um empregado (FuncionarioFolhaInformacaoAdicional.xml da empresa).
     /// </summary>
     public class FuncionarioFolhaInformacaoAdicional : FuncionarioInformacaoAdicional
     {
-        public FuncionarioFolhaInformacaoAdicional(Funcionario funcionario)
-            : base(funcionario)
+        public FuncionarioFolhaInformacaoAdicional()
         {
+            Dependentes = new List<Dependente>();
         }
 
-        /// <summary>
-        /// Os dependentes do empregado, de Dependentes.xml da empresa de que foi lido.
-        /// </summary>
+        public TipoSalario TipoSalario { get; set; }
+
+        public decimal Salario { get; set; }
+
+        public List<Dependente> Dependentes { get; set; }
+
         public Dependente[] GetDependentes()
         {
-            return ArquivoXmlHelper.LeLista<Dependente>(Funcionario.Empresa.GetArquivo("Dependentes.xml"))
-                .Where(x => x.IdFuncionario == Funcionario.Id).ToArray();
+            return Dependentes.ToArray();
         }
     }
 }

@@ -40,7 +40,7 @@ namespace FPService.Tests
 
             DateTimeHelper.Today = Hoje;
             Grava("Modulos.xml", new List<Modulo> { Modulo.Folha });
-            Grava("Cargos.xml", new List<Cargo> { new Cargo { Id = 1, Descricao = "Analista" } });
+            Grava("Cargo.xml", new List<Cargo> { new Cargo { Id = 1, Descricao = "Analista" } });
             ArquivoXmlHelper.Grava(Path.Combine(Diretorio, "InformacaoContaEMail.xml"), new InformacaoContaEMail
             {
                 EmailAddress = "radar@localhost",
@@ -55,7 +55,7 @@ namespace FPService.Tests
 
         public void Contatos(params ComunicacaoVencimento[] contatos)
         {
-            Grava("ComunicacoesVencimento.xml", new List<ComunicacaoVencimento>(contatos));
+            Grava("ComunicacaoVencimento.xml", new List<ComunicacaoVencimento>(contatos));
         }
 
         public static ComunicacaoVencimento Contato(string email, TipoVencimento tipo, int dias = 30)
@@ -75,7 +75,7 @@ namespace FPService.Tests
 
         public List<AvisoVencimento> Avisos()
         {
-            return ArquivoXmlHelper.LeLista<AvisoVencimento>(Empresa.GetArquivo("AvisosVencimento.xml"));
+            return ArquivoXmlHelper.LeLista<AvisoVencimento>(Empresa.GetArquivo("AvisoVencimento.xml"));
         }
 
         public string EventLog()

@@ -5,13 +5,13 @@ using ELDETEC.Radar.Folha.Objetos;
 namespace ELDETEC.Radar.Folha.Data
 {
     /// <summary>
-    /// Os avisos de vencimento gravados da empresa: AvisosVencimento.xml.
+    /// Os avisos de vencimento gravados da empresa: AvisoVencimento.xml.
     /// </summary>
     public class AvisoVencimentosDataService
     {
         public static readonly AvisoVencimentosDataService Instance = new AvisoVencimentosDataService();
 
-        private const string Arquivo = "AvisosVencimento.xml";
+        private const string Arquivo = "AvisoVencimento.xml";
 
         public IEnumerable<AvisoVencimento> Busca(AbreEmpresaResult empresa)
         {

@@ -1,12 +1,12 @@
 namespace ELDETEC.Radar.Objetos
 {
     /// <summary>
-    /// Cargo da empresa (Cargos.xml).
+    /// Cargo da empresa (Cargo.xml).
     /// </summary>
     public class Cargo
     {
-        public uint Id { get; set; }
-
+        public ushort Id { get; set; }
         public string Descricao { get; set; }
+        public string CodigoCBO { get; set; }
     }
 }
