@@ -1,7 +1,7 @@
 namespace ELDETEC.Radar.Folha.Objetos
 {
     /// <summary>
-    /// Um contato da comunicação de vencimentos da empresa (ComunicacoesVencimento.xml).
+    /// Um contato da comunicação de vencimentos da empresa (ComunicacaoVencimento.xml).
     /// </summary>
     public class ComunicacaoVencimento
     {

@@ -29,11 +29,11 @@ namespace FPService.Tests
                 var ana = Instalacao.Funcionario(2, "Ana Lima", "");
                 var demitido = Instalacao.Funcionario(3, "Beto Demitido", "beto@localhost");
                 demitido.DataDemissao = hoje.AddDays(-1);
-                instalacao.Grava("Funcionarios.xml", new List<Funcionario> { zeca, ana, demitido });
-                instalacao.Grava("Dependentes.xml", new List<Dependente>
+                instalacao.Grava("Funcionario.xml", new List<Funcionario> { zeca, ana, demitido });
+                instalacao.Grava("FuncionarioFolhaInformacaoAdicional.xml", new List<FuncionarioFolhaInformacaoAdicional>
                 {
-                    new Dependente { IdFuncionario = 1, Nome = "Lia Dias", DataNascimento = hoje.AddYears(-21).AddDays(3), DependenteIR = true },
-                    new Dependente { IdFuncionario = 2, Nome = "Rui Lima", DataNascimento = hoje.AddYears(-8), SalarioFamilia = true }
+                    new FuncionarioFolhaInformacaoAdicional { IdFuncionario = 1, Dependentes = { new Dependente { Nome = "Lia Dias", DataNascimento = hoje.AddYears(-21).AddDays(3), DependenteIR = true } } },
+                    new FuncionarioFolhaInformacaoAdicional { IdFuncionario = 2, Dependentes = { new Dependente { Nome = "Rui Lima", DataNascimento = hoje.AddYears(-8), SalarioFamilia = true } } }
                 });
                 var salarioFamilia = Instalacao.Contato("sf@localhost", TipoVencimento.SalarioFamilia, 10);
                 salarioFamilia.TipoOpcaoVencimentos = TipoOpcaoVencimento.Documento;
@@ -98,7 +98,10 @@ namespace FPService.Tests
             {
                 var funcionario = Instalacao.Funcionario(1, "Zeca Dias", "");
                 funcionario.Empresa = instalacao.Empresa;
-                instalacao.Grava("Dependentes.xml", new List<Dependente> { new Dependente { IdFuncionario = 1, Nome = "Rui", SalarioFamilia = true } });
+                instalacao.Grava("FuncionarioFolhaInformacaoAdicional.xml", new List<FuncionarioFolhaInformacaoAdicional>
+                {
+                    new FuncionarioFolhaInformacaoAdicional { IdFuncionario = 1, Dependentes = { new Dependente { Nome = "Rui", SalarioFamilia = true } } }
+                });
                 var contato = Instalacao.Contato("sf@localhost", TipoVencimento.SalarioFamilia, 10);
                 contato.TipoOpcaoVencimentos = TipoOpcaoVencimento.Documento;
                 var processador = new ProcessadorDocumentosSalarioFamilia(instalacao.Empresa, new[] { contato });
@@ -127,11 +130,18 @@ namespace FPService.Tests
             using (var instalacao = new Instalacao())
             {
                 var nascimento = Instalacao.Hoje.AddYears(-21).AddDays(3);
-                instalacao.Grava("Funcionarios.xml", new List<Funcionario> { Instalacao.Funcionario(1, "Zeca Dias", "") });
-                instalacao.Grava("Dependentes.xml", new List<Dependente>
+                instalacao.Grava("Funcionario.xml", new List<Funcionario> { Instalacao.Funcionario(1, "Zeca Dias", "") });
+                instalacao.Grava("FuncionarioFolhaInformacaoAdicional.xml", new List<FuncionarioFolhaInformacaoAdicional>
                 {
-                    new Dependente { IdFuncionario = 1, Nome = "Lia Dias", DataNascimento = nascimento, DependenteIR = true },
-                    new Dependente { IdFuncionario = 1, Nome = "Leo Dias", DataNascimento = nascimento, DependenteIR = true }
+                    new FuncionarioFolhaInformacaoAdicional
+                    {
+                        IdFuncionario = 1,
+                        Dependentes =
+                        {
+                            new Dependente { Nome = "Lia Dias", DataNascimento = nascimento, DependenteIR = true },
+                            new Dependente { Nome = "Leo Dias", DataNascimento = nascimento, DependenteIR = true }
+                        }
+                    }
                 });
                 instalacao.Contatos(Instalacao.Contato("rh@localhost", TipoVencimento.ComunicacaoDependente));
 
@@ -148,7 +158,7 @@ namespace FPService.Tests
         {
             using (var instalacao = new Instalacao())
             {
-                instalacao.Grava("Funcionarios.xml", new List<Funcionario> { Instalacao.Funcionario(1, "Zeca Dias", "") });
+                instalacao.Grava("Funcionario.xml", new List<Funcionario> { Instalacao.Funcionario(1, "Zeca Dias", "") });
                 instalacao.Contatos(Instalacao.Contato("ruim@localhost;", TipoVencimento.ComunicacaoASO),
                                     Instalacao.Contato("", TipoVencimento.ComunicacaoASO),
                                     Instalacao.Contato("bom@localhost", TipoVencimento.ComunicacaoASO));
@@ -166,7 +176,7 @@ namespace FPService.Tests
         {
             using (var instalacao = new Instalacao())
             {
-                instalacao.Grava("Funcionarios.xml", new List<Funcionario> { Instalacao.Funcionario(1, "Zeca Dias", "") });
+                instalacao.Grava("Funcionario.xml", new List<Funcionario> { Instalacao.Funcionario(1, "Zeca Dias", "") });
                 instalacao.Contatos(Instalacao.Contato("rh@localhost", TipoVencimento.ComunicacaoASO));
                 ELDETEC.Helpers.ArquivoXmlHelper.Grava(System.IO.Path.Combine(instalacao.Diretorio, "InformacaoContaEMail.xml"),
                     new InformacaoContaEMail { EmailAddress = "radar@localhost", ConfiguracaoSMTP = new ConfiguracaoSMTP { Host = "", Port = instalacao.Smtp.Port } });

@@ -5,7 +5,7 @@ using ELDETEC.Radar.Folha.Objetos;
 namespace ELDETEC.Radar.Folha.Data
 {
     /// <summary>
-    /// Os contatos da comunicação de vencimentos da empresa: ComunicacoesVencimento.xml.
+    /// Os contatos da comunicação de vencimentos da empresa: ComunicacaoVencimento.xml.
     /// </summary>
     public class ComunicacaoVencimentoDataService
     {
@@ -13,7 +13,7 @@ namespace ELDETEC.Radar.Folha.Data
 
         public IEnumerable<ComunicacaoVencimento> Busca(AbreEmpresaResult empresa)
         {
-            return ArquivoXmlHelper.LeLista<ComunicacaoVencimento>(empresa.GetArquivo("ComunicacoesVencimento.xml"));
+            return ArquivoXmlHelper.LeLista<ComunicacaoVencimento>(empresa.GetArquivo("ComunicacaoVencimento.xml"));
         }
     }
 }

@@ -1,11 +1,10 @@
-using System.Linq;
-using ELDETEC.Helpers;
+using ELDETEC.Radar.Biz;
 using ELDETEC.Radar.Objetos;
 
 namespace ELDETEC.Radar.Data
 {
     /// <summary>
-    /// Os cargos da empresa: Cargos.xml.
+    /// Os cargos da empresa (CargoBiz: Cargo.xml).
     /// </summary>
     public class CargoDataService
     {
@@ -16,7 +15,7 @@ namespace ELDETEC.Radar.Data
         /// </summary>
         public Cargo Le(AbreEmpresaResult empresa, ushort id)
         {
-            return ArquivoXmlHelper.LeLista<Cargo>(empresa.GetArquivo("Cargos.xml")).FirstOrDefault(x => x.Id == id);
+            return new CargoBiz { Empresa = empresa }.Le(id);
         }
     }
 }

@@ -12,7 +12,7 @@ namespace ELDETEC.Radar.Data
         public static readonly EMailDataService Instance = new EMailDataService();
 
         /// <summary>
-        /// Null quando não há conta configurada.
+        /// A conta, ou null quando não está configurada.
         /// </summary>
         public InformacaoContaEMail Le()
         {

@@ -6,7 +6,7 @@ using ELDETEC.Radar.Objetos;
 namespace ELDETEC.Radar.Data
 {
     /// <summary>
-    /// Os tipos de estabilidade: tabela da instalação TiposEstabilidade.xml.
+    /// Os tipos de estabilidade: tabela da instalação TipoEstabilidade.xml.
     /// </summary>
     public class EstabilidadeDataService
     {
@@ -21,7 +21,7 @@ namespace ELDETEC.Radar.Data
             if (diretorio == null)
                 return null;
 
-            return ArquivoXmlHelper.LeLista<TipoEstabilidade>(Path.Combine(diretorio, "TiposEstabilidade.xml")).FirstOrDefault(x => x.Codigo == codigo);
+            return ArquivoXmlHelper.LeLista<TipoEstabilidade>(Path.Combine(diretorio, "TipoEstabilidade.xml")).FirstOrDefault(x => x.Codigo == codigo);
         }
     }
 }

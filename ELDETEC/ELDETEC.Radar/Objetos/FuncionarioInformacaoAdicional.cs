@@ -1,15 +1,10 @@
 namespace ELDETEC.Radar.Objetos
 {
     /// <summary>
-    /// Base das informações de um empregado próprias de um módulo (Funcionario.GetInformacaoAdicional).
+    /// Base das informações de um empregado que um módulo guarda à parte (Funcionario.GetInformacaoAdicional).
     /// </summary>
     public abstract class FuncionarioInformacaoAdicional
     {
-        protected FuncionarioInformacaoAdicional(Funcionario funcionario)
-        {
-            Funcionario = funcionario;
-        }
-
-        public Funcionario Funcionario { get; private set; }
+        public uint IdFuncionario { get; set; }
     }
 }

@@ -1,10 +1,15 @@
 namespace ELDETEC.Radar.Objetos
 {
     /// <summary>
-    /// A conta de e-mail da instalação, de que partem as mensagens (InformacaoContaEMail.xml).
+    /// A conta de e-mail da instalação, de que partem os documentos e avisos (InformacaoContaEMail.xml).
     /// </summary>
     public class InformacaoContaEMail
     {
+        public InformacaoContaEMail()
+        {
+            ConfiguracaoSMTP = new ConfiguracaoSMTP();
+        }
+
         public string EmailAddress { get; set; }
 
         /// <summary>

@@ -1,7 +1,7 @@
 namespace ELDETEC.Radar.Objetos
 {
     /// <summary>
-    /// Tipo de estabilidade no emprego (tabela da instalação TiposEstabilidade.xml).
+    /// Tipo de estabilidade no emprego (tabela da instalação TipoEstabilidade.xml).
     /// </summary>
     public class TipoEstabilidade
     {

@@ -30,7 +30,7 @@ namespace FPService.Servicos.Processadores
                     from dependente in ProcessadorDependentesIR.GetDependentes(funcionario)
                     where dependente.SalarioFamilia
                     select ProcessadorDependentesIR.NovaOcorrencia(dependente, TipoOcorrenciaVencimento.DocumentoSalarioFamilia, dataVencimento)
-                        .SetEmpregado(funcionario, LeCargo((ushort)funcionario.IdCargo))).ToList();
+                        .SetEmpregado(funcionario, LeCargo(funcionario.IdCargo))).ToList();
         }
     }
 }

@@ -45,7 +45,7 @@ namespace FPService.Servicos.Processadores
 			return (from funcionario in funcionarios
 			        from ocorrencia in Busca(funcionario)
 			        where ocorrencia.DataVencimento.EstaEntre(hoje, limite)
-			        select ocorrencia.SetEmpregado(funcionario, LeCargo((ushort)funcionario.IdCargo))).ToList();
+			        select ocorrencia.SetEmpregado(funcionario, LeCargo(funcionario.IdCargo))).ToList();
 		}
 
 		/// <summary>
