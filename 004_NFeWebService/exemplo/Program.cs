@@ -37,8 +37,10 @@ namespace NFLNFe.Exemplo
                         return Montar(args[1], args[2], args.Length == 5 ? args[3] : null, args[args.Length - 1]);
                     case "email" when args.Length >= 4:
                         return Email(args[1], args[2], args[3], args.Length == 5 ? args[4] : null);
+                    case "nfse" when args.Length >= 7:
+                        return NFSe.Executar(args[1], args[2], args[3], args[4], args[5], args[6], args.Length == 8 ? int.Parse(args[7]) : 0);
                 }
-                Console.Error.WriteLine("uso: validar <xml>\n     assinar <xml> <pfx> <senha> <saída.xml>\n     montar <log RVINFe.xml> nfeProc|procEventoNFe|procCancNFe|procInutNFe|retConsSitNFe [tpEvento|cStat] <saída.xml>\n     email <NFS-e.xml> <modelo.eml> <pasta temporária> [namespace]");
+                Console.Error.WriteLine("uso: validar <xml>\n     assinar <xml> <pfx> <senha> <saída.xml>\n     montar <log RVINFe.xml> nfeProc|procEventoNFe|procCancNFe|procInutNFe|retConsSitNFe [tpEvento|cStat] <saída.xml>\n     email <NFS-e.xml> <modelo.eml> <pasta temporária> [namespace]\n     nfse <família> <endereço> <RPS.xml> <pfx> <senha> <pasta> [código IBGE]");
                 return 2;
             }
             catch (Exception ex)

@@ -233,18 +233,7 @@ internal unsafe partial class Module1
 		return s;
 	}
 
-	// NFS-e dispatch, certificate choice and the emission monitor's remaining steps: issues 11 and 12.
-	internal static int chd(CConexaoNFSe* c, XmlDocument docLote, XmlNode noRaiz) { throw new NotImplementedException("chd"); }
-	internal static int che(CConexaoNFSe* c, XmlDocument docLote, XmlNode noRaiz) { throw new NotImplementedException("che"); }
-	internal static string dbm(CConexaoNFSeBase* c, string sMensagem) { throw new NotImplementedException("dbm"); }
-	internal static string dbn(CConexaoNFSeBase* c, string sMensagem) { throw new NotImplementedException("dbn"); }
-	internal static string dbr(CConexaoNFSeBase* c, string sMensagem) { throw new NotImplementedException("dbr"); }
-	internal static string ccf(CConexaoCaxiasBase* c, string sArquivoControle, string sCNPJ) { throw new NotImplementedException("ccf"); }
-	internal static string cce(CConexaoCaxiasBase* c, string sLote, string sCNPJ) { throw new NotImplementedException("cce"); }
-	internal static int cjl(CConexaoAbrasf200* c, string sArquivo, XmlDocument doc) { throw new NotImplementedException("cjl"); }
-	internal static int cjm(CConexaoAbrasf200* c, XmlDocument doc) { throw new NotImplementedException("cjm"); }
-	internal static string cyb(CConexaoIPMBase* c, string sArquivo) { throw new NotImplementedException("cyb"); }
-	internal static void cxv(CConexaoIPM* c, System.Net.HttpWebRequest webRequest) { throw new NotImplementedException("cxv"); }
+	// Certificate choice and the emission monitor's remaining steps: issue 12 (NFS-e: Module1.NFSe.cs).
 	internal static X509Certificate2 edu(CNFECertificados* c, ushort iCertificado, int iOpcao) { throw new NotImplementedException("edu"); }
 	internal static bool fhj(CAutoRun* c) { throw new NotImplementedException("fhj"); }
 	internal static List<CWKRadarRVINFeXMLData> elt(CEmissaoNFeServico* c, List<CWKRadarRVINFeXMLData> lista, string tpEmis, string sFiltro) { throw new NotImplementedException("elt"); }

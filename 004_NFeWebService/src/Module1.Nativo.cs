@@ -314,8 +314,4 @@ internal unsafe partial class Module1
 	[DllImport(NativoNFLNFe, EntryPoint = "eag")]
 	[SuppressUnmanagedCodeSecurity]
 	internal static extern void eag(CGeradorRelCCe* c, tagREG_GERADANFE_NFE_NFSNFEPS* pRegNFe, tagREG_EVENTONF_PROCEVENTONFE_NFSNFEPS* pRegEvento, sbyte* sLayout, sbyte* sImpressora, sbyte* sArquivo, int iTipoArquivo, int iCopias, int iBandeja, int iPreVisualizar);
-
-	[DllImport(NativoNFLNFe, EntryPoint = "dha")]
-	[SuppressUnmanagedCodeSecurity]
-	internal static extern string dha(CConexaoProdam* c, string sCNPJEmitente, string sInscricaoMunicipal, string sNumSerieRPS, string sNumRPS);
 }

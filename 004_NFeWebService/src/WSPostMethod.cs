@@ -74,7 +74,8 @@ class WSPostMethod
 	private static string getSoapResponse(HttpWebRequest webRequest)
 	{
 		string retorno = string.Empty;
-		string soapResponse = (new StreamReader(webRequest.GetResponse().GetResponseStream())).ReadToEnd();
+		string soapResponse;
+		using (WebResponse resposta = webRequest.GetResponse()) soapResponse = (new StreamReader(resposta.GetResponseStream())).ReadToEnd();
 		XmlDocument xmlResponse = new XmlDocument();
 		xmlResponse.XmlResolver = null;
 		xmlResponse.LoadXml(soapResponse);

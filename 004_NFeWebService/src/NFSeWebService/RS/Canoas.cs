@@ -19,7 +19,7 @@ namespace NFSeWebService.RS
             else if (WSDL_ABACO.cAmbiente == 1) // producao
                 sURL = "https://www.e-nfs.com.br/e-nfs_canoas/servlet/arecepcionarloterps";
 
-            WSDL_ABACO.RecepcionarLoteRPS rps = new WSDL_ABACO.RecepcionarLoteRPS(sURL);
+            WSDL_ABACO.RecepcionarLoteRPS rps = new WSDL_ABACO.RecepcionarLoteRPS(ServicoNFSe.EnderecoCanoas(sURL));
             // Must run before Execute, because it attaches the certificate and record pointer to
             // the client that will make the call.
             Module1.etq(rps, cer, regMestre);
@@ -38,7 +38,7 @@ namespace NFSeWebService.RS
             else if (WSDL_ABACO.cAmbiente == 1) // producao
                 sURL = "https://www.e-nfs.com.br/e-nfs_canoas/servlet/aconsultarloterps";
 
-            WSDL_ABACO.ConsultarLoteRPS lote = new WSDL_ABACO.ConsultarLoteRPS(sURL);
+            WSDL_ABACO.ConsultarLoteRPS lote = new WSDL_ABACO.ConsultarLoteRPS(ServicoNFSe.EnderecoCanoas(sURL));
             Module1.etq(lote, cer, regMestre);
             return(lote.Execute(sCabecalho, sMensagemXML));
         }
@@ -54,7 +54,7 @@ namespace NFSeWebService.RS
             else if (WSDL_ABACO.cAmbiente == 1) // producao
                 sURL = "https://www.e-nfs.com.br/e-nfs_canoas/servlet/aconsultarnfseporrps";
 
-            WSDL_ABACO.ConsultarNfsePorRPS rps = new WSDL_ABACO.ConsultarNfsePorRPS(sURL);
+            WSDL_ABACO.ConsultarNfsePorRPS rps = new WSDL_ABACO.ConsultarNfsePorRPS(ServicoNFSe.EnderecoCanoas(sURL));
             Module1.etq(rps, cer, regMestre);
             return(rps.Execute(sCabecalho, sMensagemXML));
         }
@@ -70,7 +70,7 @@ namespace NFSeWebService.RS
             else if (WSDL_ABACO.cAmbiente == 1) // producao
                 sURL = "https://www.e-nfs.com.br/e-nfs_canoas/servlet/acancelarnfse";
 
-            WSDL_ABACO.CancelarNFSe nfse = new WSDL_ABACO.CancelarNFSe(sURL);
+            WSDL_ABACO.CancelarNFSe nfse = new WSDL_ABACO.CancelarNFSe(ServicoNFSe.EnderecoCanoas(sURL));
             Module1.etq(nfse, cer, regMestre);
             return(nfse.Execute(sCabecalho, sMensagemXML));
         }
@@ -86,7 +86,7 @@ namespace NFSeWebService.RS
             else if (WSDL_ABACO.cAmbiente == 1) // producao
                 sURL = "https://www.e-nfs.com.br/e-nfs_canoas/servlet/aconsultarnfse";
 
-            WSDL_ABACO.ConsultarNFSe nfse = new WSDL_ABACO.ConsultarNFSe(sURL);
+            WSDL_ABACO.ConsultarNFSe nfse = new WSDL_ABACO.ConsultarNFSe(ServicoNFSe.EnderecoCanoas(sURL));
             Module1.etq(nfse, cer, regMestre);
             return(nfse.Execute(sCabecalho, sMensagemXML));
         }
@@ -102,7 +102,7 @@ namespace NFSeWebService.RS
             else if (WSDL_ABACO.cAmbiente == 1) // producao
                 sURL = "https://www.e-nfs.com.br/e-nfs_canoas/servlet/aconsultarsituacaoloterps";
 
-            WSDL_ABACO.ConsultarSituacaoLoteRPS lote = new WSDL_ABACO.ConsultarSituacaoLoteRPS(sURL);
+            WSDL_ABACO.ConsultarSituacaoLoteRPS lote = new WSDL_ABACO.ConsultarSituacaoLoteRPS(ServicoNFSe.EnderecoCanoas(sURL));
             Module1.etq(lote, cer, regMestre);
             return(lote.Execute(sCabecalho, sMensagemXML));
         }

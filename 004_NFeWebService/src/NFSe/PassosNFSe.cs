@@ -1,0 +1,266 @@
+using System;
+using System.Xml;
+
+/// <summary>
+/// The NFS-e connections' virtual steps whose native bodies are missing, by provider family: make the
+/// control file from an RPS file, move it one step (send, query), and the host's single calls (batch
+/// situation, NFS-e by RPS, cancellation). Each family runs the members the code holds for it; the
+/// message builders here write the ABRASF, DSF and São Paulo requests from the control file.
+/// </summary>
+internal static unsafe class PassosNFSe
+{
+	/// <summary>Makes the control file (RPS -> CONTROL) with the family's own member.</summary>
+	internal static int CriarArquivoControle(void* c, string sArquivo)
+	{
+		switch (ServicoNFSe.De(c).Familia)
+		{
+			case "caxias": return Module1.ccg((CConexaoCaxiasBase*)c, sArquivo);
+			case "ipm": return Module1.IPMBaseCriarArquivoControle((CConexaoIPMBase*)c, sArquivo);
+			case "dsf": return Module1.DSFBaseCriarArquivoControle((CConexaoDSFBase*)c, sArquivo);
+			case "saopaulo": return Module1.dgu((CConexaoProdam*)c, sArquivo);
+			case "fgmaiss": return Module1.FGMAISSBaseCriarArquivoControle((CConexaoFGMAISSBase*)c, sArquivo);
+			case "abrasf200": return Module1.CriarArquivoControle((CConexaoAbrasf200*)c, sArquivo);
+			default: return Module1.CriarArquivoControle((CConexaoAbrasf*)c, sArquivo);
+		}
+	}
+
+	/// <summary>
+	/// Moves a control file one step with the family's own member: 0 handled, 1 to be called again. The
+	/// ABRASF 1.0 cities' own step is not in the code; they take the ABRASF 2.00 step, which reads the
+	/// same control file. The status record receives DSF's and São Paulo's errors.
+	/// </summary>
+	internal static int ProcessarArquivoControle(void* c, string sArquivo, tagREG_STATUS_NFSE_NFPS* RegNFSeStatus)
+	{
+		switch (ServicoNFSe.De(c).Familia)
+		{
+			case "caxias": return Module1.cch((CConexaoCaxiasBase*)c, sArquivo);
+			case "ipm": return Module1.cye((CConexaoIPMBase*)c, sArquivo);
+			case "dsf": return ProcessarDSF((CConexaoDSFBase*)c, sArquivo, RegNFSeStatus, false);
+			case "saopaulo": return ProcessarDSF((CConexaoDSFBase*)c, sArquivo, RegNFSeStatus, true);
+			case "fgmaiss": return Module1.FGMAISSBaseConsultarSituacaoLote((CConexaoFGMAISSBase*)c, sArquivo, RegNFSeStatus);
+			default: return Module1.ProcessarArquivoControle((CConexaoAbrasf200*)c, sArquivo);
+		}
+	}
+
+	/// <summary>The batch's situation (ConsultarSituacaoLoteRps), the city's reply.</summary>
+	internal static string ConsultarSituacao(void* c, string sArquivoControle)
+	{
+		XmlDocument doc = Ler(sArquivoControle);
+		string familia = ServicoNFSe.De(c).Familia;
+		if (familia == "dsf" || familia == "saopaulo" || familia == "caxias" || familia == "ipm")
+			return Module1.cbx((CConexaoNFSeBase*)c, null);
+		return ServicoNFSe.Tratar(c, ServicoNFSe.ConsultarSituacaoLote, Module1.dbr((CConexaoNFSeBase*)c, MensagemConsultaLote((CConexaoNFSeBase*)c, doc, "ConsultarSituacaoLoteRpsEnvio")));
+	}
+
+	/// <summary>The NFS-e of the batch's first RPS, the city's reply.</summary>
+	internal static string ConsultarPorRps(void* c, string sArquivoControle)
+	{
+		var b = (CConexaoNFSeBase*)c;
+		ServicoNFSe s = ServicoNFSe.De(c);
+		XmlDocument doc = Ler(sArquivoControle);
+		string mensagem;
+		switch (s.Familia)
+		{
+			case "saopaulo":
+				mensagem = Module1.dha((CConexaoProdam*)c, sArquivoControle);
+				break;
+			case "dsf":
+				mensagem = Elemento(s, "ReqConsultaNFSeRPS", Cabecalho(b, doc, false) + "<Lote xmlns=\"\" Id=\"lote:1\"><RPSConsulta><RPS><InscricaoMunicipalPrestador>"
+					+ Texto(b, doc, "InscricaoMunicipalPrestador") + "</InscricaoMunicipalPrestador><NumeroRPS>" + Texto(b, doc, "NumeroRPS") + "</NumeroRPS><SeriePrestacao>"
+					+ Texto(b, doc, "SerieRPS") + "</SeriePrestacao></RPS></RPSConsulta></Lote>");
+				break;
+			default:
+				XmlNode rps = Module1.dbw(b, "IdentificacaoRps", doc, 0, "", true);
+				mensagem = Elemento(s, "ConsultarNfseRpsEnvio", "<IdentificacaoRps>" + rps.InnerXml + "</IdentificacaoRps>" + Prestador(b, doc));
+				break;
+		}
+		return ServicoNFSe.Tratar(c, ServicoNFSe.ConsultarNfsePorRps, ServicoNFSe.Chamada(b, ServicoNFSe.ConsultarNfsePorRps, mensagem));
+	}
+
+	/// <summary>Cancels the first NFS-e of the batch (as recorded by the query step), the city's reply.</summary>
+	internal static string Cancelar(void* c, string sArquivoControle)
+	{
+		var b = (CConexaoNFSeBase*)c;
+		ServicoNFSe s = ServicoNFSe.De(c);
+		XmlDocument doc = Ler(sArquivoControle);
+		string mensagem;
+		switch (s.Familia)
+		{
+			case "saopaulo":
+				string inscricao = Texto(b, doc, "InscricaoPrestador"), numero = Texto(b, doc, "NumeroNFe");
+				mensagem = Elemento(s, "PedidoCancelamentoNFe", Cabecalho(b, doc, true) + "<Detalhe xmlns=\"\"><ChaveNFe><InscricaoPrestador>" + inscricao
+					+ "</InscricaoPrestador><NumeroNFe>" + numero + "</NumeroNFe></ChaveNFe><AssinaturaCancelamento>"
+					+ Module1.dhg(inscricao.PadLeft(8, '0') + numero.PadLeft(12, '0'), s.Certificado) + "</AssinaturaCancelamento></Detalhe>");
+				break;
+			case "dsf":
+				mensagem = Elemento(s, "ReqCancelamentoNFSe", Cabecalho(b, doc, false) + "<Lote xmlns=\"\" Id=\"lote:1\"><Nota Id=\"nota:1\"><InscricaoMunicipalPrestador>"
+					+ Texto(b, doc, "InscricaoMunicipalPrestador") + "</InscricaoMunicipalPrestador><NumeroNota>" + Texto(b, doc, "NumeroNFe") + "</NumeroNota><CodigoVerificacao>"
+					+ Texto(b, doc, "CodigoVerificacao") + "</CodigoVerificacao><MotivoCancelamento>Cancelamento pedido pelo prestador</MotivoCancelamento></Nota></Lote>");
+				break;
+			default:
+				XmlNode numeroNfse = Module1.dbw(b, "Numero", doc, 0, "InfNfse", true);
+				mensagem = Elemento(s, "CancelarNfseEnvio", "<Pedido><InfPedidoCancelamento Id=\"Cancelamento_" + numeroNfse.InnerText + "\"><IdentificacaoNfse><Numero>"
+					+ numeroNfse.InnerText + "</Numero><Cnpj>" + Texto(b, doc, "Cnpj") + "</Cnpj><InscricaoMunicipal>" + Texto(b, doc, "InscricaoMunicipal")
+					+ "</InscricaoMunicipal><CodigoMunicipio>" + *(int*)((byte*)c + 9512) + "</CodigoMunicipio></IdentificacaoNfse><CodigoCancelamento>1</CodigoCancelamento></InfPedidoCancelamento></Pedido>");
+				break;
+		}
+		return ServicoNFSe.Tratar(c, ServicoNFSe.CancelarNfse, ServicoNFSe.Chamada(b, ServicoNFSe.CancelarNfse, mensagem));
+	}
+
+	/// <summary>
+	/// DSF (bSaoPaulo false) and São Paulo's step: send while ConseguiuEnviarLote is not 1, then query the
+	/// batch while ConseguiuConsultarNFSe is not 1 and no send error was kept. Send errors fill
+	/// ListaErrosEnvioLote; a query reply's Erros and Alertas go into the status record as well.
+	/// </summary>
+	internal static int ProcessarDSF(CConexaoDSFBase* c, string sArquivo, tagREG_STATUS_NFSE_NFPS* RegNFSeStatus, bool bSaoPaulo)
+	{
+		var b = (CConexaoNFSeBase*)c;
+		XmlDocument doc = Ler(sArquivo);
+		try
+		{
+			XmlNode raiz = Module1.dbw(b, doc.DocumentElement);
+			if (raiz.LocalName != "LoteInfo")
+				throw new CNFSAUTOException("Elemento raiz do arquivo de controle informado está incorreto", -2147467259);
+			XmlNode enviou = Module1.dbw(b, "ConseguiuEnviarLote", doc, 0, "", true);
+			XmlNode consultou = Module1.dbw(b, "ConseguiuConsultarNFSe", doc, 0, "", true);
+			XmlDocument resposta;
+			XmlElement listaErros;
+			if (enviou.InnerText != "1")
+			{
+				resposta = Resposta(Module1.dbm(b, SemExtensoes(raiz.LastChild)));
+				enviou.InnerText = "1";
+				if (Sucesso(b, resposta))
+				{
+					foreach (string tag in new[] { "NumeroLote", "ChaveNFeRPS", "ChavesNFSeRPS" })
+					{
+						XmlNode node = Module1.dbx(b, tag, resposta, 0, "");
+						if (node != null) raiz.AppendChild(doc.ImportNode(node, true));
+					}
+					return 0;
+				}
+				listaErros = doc.CreateElement("ListaErrosEnvioLote");
+				CarregarErros(c, listaErros, resposta, doc, bSaoPaulo);
+				raiz.AppendChild(listaErros);
+				return 0;
+			}
+			if (Module1.dbx(b, "ListaErrosEnvioLote", doc, 0, "") != null || consultou.InnerText == "1")
+				return 0;
+			resposta = Resposta(Module1.dbn(b, Elemento(ServicoNFSe.De(c), bSaoPaulo ? "PedidoConsultaLote" : "ReqConsultaLote",
+				Cabecalho(b, doc, bSaoPaulo).Replace("</Cabecalho>", "<NumeroLote>" + Texto(b, doc, "NumeroLote") + "</NumeroLote></Cabecalho>"))));
+			listaErros = doc.CreateElement("ListaErrosConsultaLote");
+			if (!bSaoPaulo && Module1.DSFBaseCarregarListaErros(c, "Erros", listaErros, resposta, doc))
+				return 1;
+			consultou.InnerText = "1";
+			if (Sucesso(b, resposta))
+			{
+				XmlNode lista = Module1.dbx(b, bSaoPaulo ? "NFe" : "ListaNFSe", resposta, 0, "");
+				if (lista != null) raiz.AppendChild(doc.ImportNode(lista, true));
+			}
+			else
+			{
+				if (bSaoPaulo) CarregarErros(c, listaErros, resposta, doc, true);
+				raiz.AppendChild(listaErros);
+			}
+			if (RegNFSeStatus != null)
+			{
+				uint iPosicao = 0;
+				Module1.DSFBaseGravarErrosStatus(c, Module1.dbx(b, "Erros", resposta, 0, ""), ref iPosicao, RegNFSeStatus);
+				Module1.DSFBaseGravarErrosStatus(c, Module1.dbx(b, "Alertas", resposta, 0, ""), ref iPosicao, RegNFSeStatus);
+			}
+			return 0;
+		}
+		finally
+		{
+			if (System.IO.File.Exists(sArquivo))
+				Module1.err(doc, sArquivo);
+		}
+	}
+
+	private static void CarregarErros(CConexaoDSFBase* c, XmlElement listaErros, XmlDocument resposta, XmlDocument doc, bool bSaoPaulo)
+	{
+		if (bSaoPaulo)
+			Module1.dhf((CConexaoProdam*)c, "Erro", listaErros, resposta, doc);
+		else
+			Module1.DSFBaseCarregarListaErros(c, "Erros", listaErros, resposta, doc);
+	}
+
+	private static bool Sucesso(CConexaoNFSeBase* c, XmlDocument resposta)
+	{
+		return Module1.dbw(c, "Sucesso", resposta, 0, "", true).InnerText == "true";
+	}
+
+	private static XmlDocument Resposta(string sResposta)
+	{
+		if (string.IsNullOrEmpty(sResposta))
+			throw new CNFSAUTOException("O Web Service não retornou uma resposta plausível.", -2147467259);
+		XmlDocument doc = new XmlDocument { XmlResolver = null };
+		doc.LoadXml(sResposta);
+		return doc;
+	}
+
+	/// <summary>The DSF / São Paulo Cabecalho of a query: the sender's CNPJ (and DSF's city code and version).</summary>
+	private static string Cabecalho(CConexaoNFSeBase* c, XmlDocument doc, bool bSaoPaulo)
+	{
+		XmlNode remetente = Module1.dbw(c, "CPFCNPJRemetente", doc, 0, "", true);
+		return bSaoPaulo
+			? "<Cabecalho xmlns=\"\" Versao=\"1\">" + remetente.OuterXml + "</Cabecalho>"
+			: "<Cabecalho xmlns=\"\"><CodCidade>" + Texto(c, doc, "CodCidade") + "</CodCidade>" + remetente.OuterXml + "<Versao>1</Versao></Cabecalho>";
+	}
+
+	/// <summary>The batch message: the RPS document without its Extensions, the batch's Id set as the city does.</summary>
+	internal static string MensagemEnvioLote(CConexaoNFSeBase* c, XmlNode rps)
+	{
+		XmlDocument doc = new XmlDocument { XmlResolver = null };
+		doc.LoadXml(SemExtensoes(rps));
+		XmlElement lote = (XmlElement)Module1.dbx(c, "LoteRps", doc, 0, "");
+		XmlNode numero = Module1.dbx(c, "NumeroLote", doc, 0, "");
+		if (lote != null && numero != null)
+			ServicoNFSe.De(c).DefinirIdLote(lote, numero.InnerText);
+		return doc.OuterXml;
+	}
+
+	/// <summary>A batch query (ConsultarLoteRpsEnvio or ConsultarSituacaoLoteRpsEnvio): the provider and the batch's Protocolo.</summary>
+	internal static string MensagemConsultaLote(CConexaoNFSeBase* c, XmlDocument doc, string sRaiz)
+	{
+		string protocolo = Module1.dbw(c, "Protocolo", doc, 0, "Lote", true).InnerText;
+		return Elemento(ServicoNFSe.De(c), sRaiz, Prestador(c, doc) + "<Protocolo>" + protocolo + "</Protocolo>");
+	}
+
+	private static string Prestador(CConexaoNFSeBase* c, XmlDocument doc)
+	{
+		return "<Prestador><Cnpj>" + Texto(c, doc, "Cnpj") + "</Cnpj><InscricaoMunicipal>" + Texto(c, doc, "InscricaoMunicipal") + "</InscricaoMunicipal></Prestador>";
+	}
+
+	private static string Elemento(ServicoNFSe s, string sNome, string sConteudo)
+	{
+		return "<" + sNome + " xmlns=\"" + s.Namespace + "\">" + sConteudo + "</" + sNome + ">";
+	}
+
+	private static string Texto(CConexaoNFSeBase* c, XmlDocument doc, string sTag)
+	{
+		return Module1.dbw(c, sTag, doc, 0, "", true).InnerText;
+	}
+
+	/// <summary>A node's XML without its Extensions element (the host's fields for the library, not for the city).</summary>
+	internal static string SemExtensoes(XmlNode node)
+	{
+		XmlNode copia = node.CloneNode(true);
+		foreach (XmlNode extensao in ((XmlElement)copia).GetElementsByTagName("Extensions").Cast())
+			extensao.ParentNode.RemoveChild(extensao);
+		return copia.OuterXml;
+	}
+
+	private static System.Collections.Generic.List<XmlNode> Cast(this XmlNodeList lista)
+	{
+		var nodes = new System.Collections.Generic.List<XmlNode>();
+		foreach (XmlNode node in lista) nodes.Add(node);
+		return nodes;
+	}
+
+	private static XmlDocument Ler(string sArquivo)
+	{
+		XmlDocument doc = new XmlDocument { XmlResolver = null };
+		doc.Load(sArquivo);
+		return doc;
+	}
+}
