@@ -46,7 +46,7 @@ namespace ServidorWebService
                 case "PedidoCancelamentoNFe": return CancelamentoDSF(d);
                 case "envioLote": return EnvioLoteCaxias(d);
                 case "pedidoStatusLote": return StatusLoteCaxias(d);
-                default: return null;
+                default: return RespostaNFSeSaoPaulo(d);
             }
         }
 

@@ -61,6 +61,10 @@ internal static unsafe class PassosNFSe
 		string mensagem;
 		switch (s.Familia)
 		{
+			case "caxias":
+			case "ipm":
+				mensagem = null;
+				break;
 			case "saopaulo":
 				mensagem = Module1.dha((CConexaoProdam*)c, sArquivoControle);
 				break;
@@ -86,6 +90,10 @@ internal static unsafe class PassosNFSe
 		string mensagem;
 		switch (s.Familia)
 		{
+			case "caxias":
+			case "ipm":
+				mensagem = null;
+				break;
 			case "saopaulo":
 				string inscricao = Texto(b, doc, "InscricaoPrestador"), numero = Texto(b, doc, "NumeroNFe");
 				mensagem = Elemento(s, "PedidoCancelamentoNFe", Cabecalho(b, doc, true) + "<Detalhe xmlns=\"\"><ChaveNFe><InscricaoPrestador>" + inscricao

@@ -49,7 +49,7 @@ namespace selrovia.Dourados_Pro { [WebServiceBinding(Name = "ServicosSoap")] pub
 namespace selrovia.NovoHamburgo_Pro { [WebServiceBinding(Name = "ServicosSoap")] public class Servicos : NFSeWebService.ServicosNFSe { } }
 namespace selrovia.PraiaGrande_Pro { [WebServiceBinding(Name = "ServicosSoap")] public class Servicos : NFSeWebService.ServicosNFSe { } }
 namespace SantaMaria_Pro { [WebServiceBinding(Name = "ServicosSoap")] public class Servicos : NFSeWebService.ServicosNFSe { } }
-namespace nflwcf.Belem_Pro { [WebServiceBinding(Name = "LoteRpsServiceSoapBinding")] public class LoteRpsService : NFSeWebService.LoteRpsServiceNFSe { } }
-namespace nflwcf.Campinas_Pro { [WebServiceBinding(Name = "LoteRpsServiceSoapBinding")] public class LoteRpsService : NFSeWebService.LoteRpsServiceNFSe { } }
-namespace nflwcf.CampoGrande_Pro { [WebServiceBinding(Name = "LoteRpsServiceSoapBinding")] public class LoteRpsService : NFSeWebService.LoteRpsServiceNFSe { } }
-namespace SaoLuis_Pro { [WebServiceBinding(Name = "LoteRpsServiceSoapBinding")] public class LoteRpsService : NFSeWebService.LoteRpsServiceNFSe { } }
+namespace nflwcf.Belem_Pro { [WebServiceBinding(Name = "LoteRpsServiceSoapBinding", Namespace = "http://proces.wsnfe2.dsfnet.com.br")] public class LoteRpsService : NFSeWebService.LoteRpsServiceNFSe { } }
+namespace nflwcf.Campinas_Pro { [WebServiceBinding(Name = "LoteRpsServiceSoapBinding", Namespace = "http://proces.wsnfe2.dsfnet.com.br")] public class LoteRpsService : NFSeWebService.LoteRpsServiceNFSe { } }
+namespace nflwcf.CampoGrande_Pro { [WebServiceBinding(Name = "LoteRpsServiceSoapBinding", Namespace = "http://proces.wsnfe2.dsfnet.com.br")] public class LoteRpsService : NFSeWebService.LoteRpsServiceNFSe { } }
+namespace SaoLuis_Pro { [WebServiceBinding(Name = "LoteRpsServiceSoapBinding", Namespace = "http://proces.wsnfe2.dsfnet.com.br")] public class LoteRpsService : NFSeWebService.LoteRpsServiceNFSe { } }

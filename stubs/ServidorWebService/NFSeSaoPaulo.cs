@@ -1,0 +1,21 @@
+// Stand-in server (stubs/): São Paulo's query of an NFS-e by its RPS (PedidoConsultaNFe -> RetornoConsulta),
+// answered from the batches this server keeps; errors as São Paulo writes them, Erro under the root.
+using System.Xml.Linq;
+
+namespace ServidorWebService
+{
+    public partial class Servidor
+    {
+        XElement RespostaNFSeSaoPaulo(XElement d)
+        {
+            if (d.Name.LocalName != "PedidoConsultaNFe")
+                return null;
+            var chave = Elemento(d, "ChaveRPS");
+            var nota = AcharNota(n => n.Rps == V(chave, "NumeroRPS") && (V(chave, "SerieRPS") ?? "") == (n.Serie ?? ""));
+            return ComNamespace(new XElement("RetornoConsulta", E("Cabecalho", E("Sucesso", nota != null ? "true" : "false")),
+                nota == null ? E("Erro", E("Codigo", 1305), E("Descricao", "RPS nao encontrado"))
+                : E("NFe", E("ChaveNFe", E("InscricaoPrestador", V(chave, "InscricaoPrestador")), E("NumeroNFe", nota.Numero), E("CodigoVerificacao", nota.Codigo)),
+                    new XElement(chave), E("StatusNFe", nota.Cancelada ? "C" : "N"))), d.Name.Namespace);
+        }
+    }
+}
