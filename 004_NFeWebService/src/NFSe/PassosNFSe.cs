@@ -47,7 +47,7 @@ internal static unsafe class PassosNFSe
 	{
 		XmlDocument doc = Ler(sArquivoControle);
 		string familia = ServicoNFSe.De(c).Familia;
-		if (familia == "dsf" || familia == "saopaulo" || familia == "caxias" || familia == "ipm")
+		if (familia == "dsf" || familia == "saopaulo" || familia == "caxias" || familia == "ipm" || familia == "fgmaiss")
 			return Module1.cbx((CConexaoNFSeBase*)c, null);
 		return ServicoNFSe.Tratar(c, ServicoNFSe.ConsultarSituacaoLote, Module1.dbr((CConexaoNFSeBase*)c, MensagemConsultaLote((CConexaoNFSeBase*)c, doc, "ConsultarSituacaoLoteRpsEnvio")));
 	}
@@ -63,6 +63,7 @@ internal static unsafe class PassosNFSe
 		{
 			case "caxias":
 			case "ipm":
+			case "fgmaiss":
 				mensagem = null;
 				break;
 			case "saopaulo":
@@ -92,6 +93,7 @@ internal static unsafe class PassosNFSe
 		{
 			case "caxias":
 			case "ipm":
+			case "fgmaiss":
 				mensagem = null;
 				break;
 			case "saopaulo":
