@@ -56,6 +56,7 @@ namespace NFeWebService.Tests
         [InlineData("dourados", "abrasf")]
         [InlineData("maracanau", "abrasf")]
         [InlineData("cachoeiro", "abrasf")]
+        [InlineData("ginfes", "abrasf")]
         [InlineData("issnet", "abrasf")]
         [InlineData("itajai", "abrasf")]
         [InlineData("recife", "abrasf")]
@@ -97,17 +98,17 @@ namespace NFeWebService.Tests
             Assert.Equal("E10", Valor(doc, "/LoteInfo/Lote/ListaErrosEnvioLote/ErroEnvioLote/Codigo"));
         }
 
-        [Theory]
-        [InlineData("fisslex")]
-        [InlineData("ginfes")]
-        public void SituacaoQueNaoCasaComOTextoDaCidadeDeixaOLoteSemConsulta(string familia)
+        [Fact]
+        public void FisslexSituacaoQueNaoCasaComOTextoDaCidadeDeixaOLoteSemConsulta()
         {
-            // cff and GinfesConsultarSituacaoLote look for their own spelling of Situacao 4; the stand-in's
-            // reply has another, so the situation reply stands for the batch reply and holds no NFS-e.
-            XmlDocument doc = Ler(Rodar(familia, "abrasf"));
+            // cff looks for "<Situacao >4</Situacao>", which no serializer writes, so the situation reply
+            // stands for the batch reply, holds no NFS-e, and the batch waits for the next pass.
+            string controle = Rodar("fisslex", "abrasf");
+            XmlDocument doc = Ler(controle);
             Assert.Equal("1", Valor(doc, "/LoteInfo/ConseguiuEnviarLote"));
             Assert.Equal("", Valor(doc, "/LoteInfo/ConseguiuConsultarNFSe"));
             Assert.Equal(0, doc.GetElementsByTagName("InfNfse").Count);
+            Assert.Equal(1, PassosNFSe.ProcessarArquivoControle(m_Conexao, controle, null));
         }
 
         [Fact]

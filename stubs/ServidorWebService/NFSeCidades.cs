@@ -1,5 +1,6 @@
 // Stand-in server (stubs/): São Paulo's query of an NFS-e by its RPS (PedidoConsultaNFe -> RetornoConsulta),
 // answered from the batches this server keeps; errors as São Paulo writes them, Erro under the root.
+// Ginfes: its replies carry the prefix ns3 on every element, as that service writes them.
 using System.Xml.Linq;
 
 namespace ServidorWebService
@@ -16,6 +17,13 @@ namespace ServidorWebService
                 nota == null ? E("Erro", E("Codigo", 1305), E("Descricao", "RPS nao encontrado"))
                 : E("NFe", E("ChaveNFe", E("InscricaoPrestador", V(chave, "InscricaoPrestador")), E("NumeroNFe", nota.Numero), E("CodigoVerificacao", nota.Codigo)),
                     new XElement(chave), E("StatusNFe", nota.Cancelada ? "C" : "N"))), d.Name.Namespace);
+        }
+    
+        static XElement PrefixoGinfes(XElement e)
+        {
+            if (e != null && e.Name.NamespaceName.Contains("ginfes.com.br"))
+                e.Add(new XAttribute(XNamespace.Xmlns + "ns3", e.Name.NamespaceName));
+            return e;
         }
     }
 }
