@@ -12,7 +12,7 @@ internal static unsafe class PassosNFSe
 	/// <summary>Makes the control file (RPS -> CONTROL) with the family's own member.</summary>
 	internal static int CriarArquivoControle(void* c, string sArquivo)
 	{
-		switch (ServicoNFSe.De(c).Familia)
+		switch (ServicoNFSe.De(c).Grupo)
 		{
 			case "caxias": return Module1.ccg((CConexaoCaxiasBase*)c, sArquivo);
 			case "ipm": return Module1.IPMBaseCriarArquivoControle((CConexaoIPMBase*)c, sArquivo);
@@ -31,7 +31,7 @@ internal static unsafe class PassosNFSe
 	/// </summary>
 	internal static int ProcessarArquivoControle(void* c, string sArquivo, tagREG_STATUS_NFSE_NFPS* RegNFSeStatus)
 	{
-		switch (ServicoNFSe.De(c).Familia)
+		switch (ServicoNFSe.De(c).Grupo)
 		{
 			case "caxias": return Module1.cch((CConexaoCaxiasBase*)c, sArquivo);
 			case "ipm": return Module1.cye((CConexaoIPMBase*)c, sArquivo);
@@ -46,8 +46,8 @@ internal static unsafe class PassosNFSe
 	internal static string ConsultarSituacao(void* c, string sArquivoControle)
 	{
 		XmlDocument doc = Ler(sArquivoControle);
-		string familia = ServicoNFSe.De(c).Familia;
-		if (familia == "dsf" || familia == "saopaulo" || familia == "caxias" || familia == "ipm" || familia == "fgmaiss")
+		string grupo = ServicoNFSe.De(c).Grupo;
+		if (grupo == "dsf" || grupo == "saopaulo" || grupo == "caxias" || grupo == "ipm" || grupo == "fgmaiss")
 			return Module1.cbx((CConexaoNFSeBase*)c, null);
 		return ServicoNFSe.Tratar(c, ServicoNFSe.ConsultarSituacaoLote, Module1.dbr((CConexaoNFSeBase*)c, MensagemConsultaLote((CConexaoNFSeBase*)c, doc, "ConsultarSituacaoLoteRpsEnvio")));
 	}
@@ -55,66 +55,63 @@ internal static unsafe class PassosNFSe
 	/// <summary>The NFS-e of the batch's first RPS, the city's reply.</summary>
 	internal static string ConsultarPorRps(void* c, string sArquivoControle)
 	{
-		var b = (CConexaoNFSeBase*)c;
-		ServicoNFSe s = ServicoNFSe.De(c);
-		XmlDocument doc = Ler(sArquivoControle);
-		string mensagem;
-		switch (s.Familia)
-		{
-			case "caxias":
-			case "ipm":
-			case "fgmaiss":
-				mensagem = null;
-				break;
-			case "saopaulo":
-				mensagem = Module1.dha((CConexaoProdam*)c, sArquivoControle);
-				break;
-			case "dsf":
-				mensagem = Elemento(s, "ReqConsultaNFSeRPS", Cabecalho(b, doc, false) + "<Lote xmlns=\"\" Id=\"lote:1\"><RPSConsulta><RPS><InscricaoMunicipalPrestador>"
-					+ Texto(b, doc, "InscricaoMunicipalPrestador") + "</InscricaoMunicipalPrestador><NumeroRPS>" + Texto(b, doc, "NumeroRPS") + "</NumeroRPS><SeriePrestacao>"
-					+ Texto(b, doc, "SerieRPS") + "</SeriePrestacao></RPS></RPSConsulta></Lote>");
-				break;
-			default:
-				XmlNode rps = Module1.dbw(b, "IdentificacaoRps", doc, 0, "", true);
-				mensagem = Elemento(s, "ConsultarNfseRpsEnvio", "<IdentificacaoRps>" + rps.InnerXml + "</IdentificacaoRps>" + Prestador(b, doc));
-				break;
-		}
-		return ServicoNFSe.Tratar(c, ServicoNFSe.ConsultarNfsePorRps, ServicoNFSe.Chamada(b, ServicoNFSe.ConsultarNfsePorRps, mensagem));
+		return Avulsa(c, sArquivoControle, ServicoNFSe.ConsultarNfsePorRps);
 	}
 
 	/// <summary>Cancels the first NFS-e of the batch (as recorded by the query step), the city's reply.</summary>
 	internal static string Cancelar(void* c, string sArquivoControle)
 	{
+		return Avulsa(c, sArquivoControle, ServicoNFSe.CancelarNfse);
+	}
+
+	/// <summary>One of the host's single calls (by RPS, cancellation), its message built from the control file.</summary>
+	private static string Avulsa(void* c, string sArquivoControle, int iOperacao)
+	{
 		var b = (CConexaoNFSeBase*)c;
 		ServicoNFSe s = ServicoNFSe.De(c);
 		XmlDocument doc = Ler(sArquivoControle);
-		string mensagem;
-		switch (s.Familia)
+		bool bPorRps = iOperacao == ServicoNFSe.ConsultarNfsePorRps;
+		string mensagem = null;
+		switch (s.Grupo)
 		{
 			case "caxias":
 			case "ipm":
 			case "fgmaiss":
-				mensagem = null;
 				break;
 			case "saopaulo":
-				string inscricao = Texto(b, doc, "InscricaoPrestador"), numero = Texto(b, doc, "NumeroNFe");
-				mensagem = Elemento(s, "PedidoCancelamentoNFe", Cabecalho(b, doc, true) + "<Detalhe xmlns=\"\"><ChaveNFe><InscricaoPrestador>" + inscricao
-					+ "</InscricaoPrestador><NumeroNFe>" + numero + "</NumeroNFe></ChaveNFe><AssinaturaCancelamento>"
-					+ Module1.dhg(inscricao.PadLeft(8, '0') + numero.PadLeft(12, '0'), s.Certificado) + "</AssinaturaCancelamento></Detalhe>");
+				mensagem = bPorRps ? Module1.dha((CConexaoProdam*)c, sArquivoControle) : CancelamentoSaoPaulo(b, s, doc);
 				break;
 			case "dsf":
-				mensagem = Elemento(s, "ReqCancelamentoNFSe", Cabecalho(b, doc, false) + "<Lote xmlns=\"\" Id=\"lote:1\"><Nota Id=\"nota:1\"><InscricaoMunicipalPrestador>"
-					+ Texto(b, doc, "InscricaoMunicipalPrestador") + "</InscricaoMunicipalPrestador><NumeroNota>" + Texto(b, doc, "NumeroNFe") + "</NumeroNota><CodigoVerificacao>"
-					+ Texto(b, doc, "CodigoVerificacao") + "</CodigoVerificacao><MotivoCancelamento>Cancelamento pedido pelo prestador</MotivoCancelamento></Nota></Lote>");
+				mensagem = Elemento(s, bPorRps ? "ReqConsultaNFSeRPS" : "ReqCancelamentoNFSe", Cabecalho(b, doc, false) + "<Lote xmlns=\"\" Id=\"lote:1\">" + (bPorRps
+					? "<RPSConsulta><RPS><InscricaoMunicipalPrestador>" + Texto(b, doc, "InscricaoMunicipalPrestador") + "</InscricaoMunicipalPrestador><NumeroRPS>"
+						+ Texto(b, doc, "NumeroRPS") + "</NumeroRPS><SeriePrestacao>" + Texto(b, doc, "SerieRPS") + "</SeriePrestacao></RPS></RPSConsulta>"
+					: "<Nota Id=\"nota:1\"><InscricaoMunicipalPrestador>" + Texto(b, doc, "InscricaoMunicipalPrestador") + "</InscricaoMunicipalPrestador><NumeroNota>"
+						+ Texto(b, doc, "NumeroNFe") + "</NumeroNota><CodigoVerificacao>" + Texto(b, doc, "CodigoVerificacao")
+						+ "</CodigoVerificacao><MotivoCancelamento>Cancelamento pedido pelo prestador</MotivoCancelamento></Nota>") + "</Lote>");
 				break;
 			default:
-				XmlNode numeroNfse = Module1.dbw(b, "Numero", doc, 0, "InfNfse", true);
-				mensagem = Elemento(s, "CancelarNfseEnvio", "<Pedido><InfPedidoCancelamento Id=\"Cancelamento_" + numeroNfse.InnerText + "\"><IdentificacaoNfse><Numero>"
-					+ numeroNfse.InnerText + "</Numero><Cnpj>" + Texto(b, doc, "Cnpj") + "</Cnpj><InscricaoMunicipal>" + Texto(b, doc, "InscricaoMunicipal")
-					+ "</InscricaoMunicipal><CodigoMunicipio>" + *(int*)((byte*)c + 9512) + "</CodigoMunicipio></IdentificacaoNfse><CodigoCancelamento>1</CodigoCancelamento></InfPedidoCancelamento></Pedido>");
+				mensagem = bPorRps
+					? Elemento(s, "ConsultarNfseRpsEnvio", "<IdentificacaoRps>" + Module1.dbw(b, "IdentificacaoRps", doc, 0, "", true).InnerXml + "</IdentificacaoRps>" + Prestador(b, doc))
+					: CancelamentoAbrasf(b, s, doc);
 				break;
 		}
-		return ServicoNFSe.Tratar(c, ServicoNFSe.CancelarNfse, ServicoNFSe.Chamada(b, ServicoNFSe.CancelarNfse, mensagem));
+		return ServicoNFSe.Tratar(c, iOperacao, ServicoNFSe.Chamada(b, iOperacao, mensagem));
+	}
+
+	private static string CancelamentoSaoPaulo(CConexaoNFSeBase* b, ServicoNFSe s, XmlDocument doc)
+	{
+		string inscricao = Texto(b, doc, "InscricaoPrestador"), numero = Texto(b, doc, "NumeroNFe");
+		return Elemento(s, "PedidoCancelamentoNFe", Cabecalho(b, doc, true) + "<Detalhe xmlns=\"\"><ChaveNFe><InscricaoPrestador>" + inscricao
+			+ "</InscricaoPrestador><NumeroNFe>" + numero + "</NumeroNFe></ChaveNFe><AssinaturaCancelamento>"
+			+ Module1.dhg(inscricao.PadLeft(8, '0') + numero.PadLeft(12, '0'), s.Certificado) + "</AssinaturaCancelamento></Detalhe>");
+	}
+
+	private static string CancelamentoAbrasf(CConexaoNFSeBase* b, ServicoNFSe s, XmlDocument doc)
+	{
+		string numero = Module1.dbw(b, "Numero", doc, 0, "InfNfse", true).InnerText;
+		return Elemento(s, "CancelarNfseEnvio", "<Pedido><InfPedidoCancelamento Id=\"Cancelamento_" + numero + "\"><IdentificacaoNfse><Numero>"
+			+ numero + "</Numero><Cnpj>" + Texto(b, doc, "Cnpj") + "</Cnpj><InscricaoMunicipal>" + Texto(b, doc, "InscricaoMunicipal")
+			+ "</InscricaoMunicipal><CodigoMunicipio>" + *(int*)((byte*)b + 9512) + "</CodigoMunicipio></IdentificacaoNfse><CodigoCancelamento>1</CodigoCancelamento></InfPedidoCancelamento></Pedido>");
 	}
 
 	/// <summary>

@@ -24,6 +24,8 @@ internal sealed unsafe class ServicoNFSe
 	private static readonly Dictionary<IntPtr, ServicoNFSe> s_Conexoes = new Dictionary<IntPtr, ServicoNFSe>();
 
 	internal string Familia;
+	/// <summary>The family whose steps the city takes (the DSF cities share DSF's; else the family itself).</summary>
+	internal string Grupo;
 	internal IntPtr Conexao;
 	internal string Url;
 	internal X509Certificate2 Certificado;
@@ -55,7 +57,7 @@ internal sealed unsafe class ServicoNFSe
 		for (int i = 0; i < Tamanho; i++) c[i] = 0;
 		*(int*)(c + 5444) = iTimeoutSegundos;
 		*(int*)(c + 9512) = iCodigoMunicipio;
-		var s = new ServicoNFSe { Conexao = (IntPtr)c, Familia = familia, Url = url, Certificado = certificado };
+		var s = new ServicoNFSe { Conexao = (IntPtr)c, Familia = familia, Grupo = familia, Url = url, Certificado = certificado };
 		s_Conexoes[(IntPtr)c] = s;
 		try { s.Configurar(c); }
 		catch { Liberar(c); throw; }
@@ -69,7 +71,7 @@ internal sealed unsafe class ServicoNFSe
 	}
 
 	internal static readonly string[] Familias = { "abrasf", "dourados", "novohamburgo", "praiagrande", "santamaria", "maracanau", "fisslex",
-		"ginfes", "cachoeiro", "abrasf200", "issnet", "dsf", "ipm", "caxias", "saopaulo", "itajai", "recife", "canoas", "betha", "fgmaiss" };
+		"ginfes", "cachoeiro", "abrasf200", "issnet", "dsf", "belem", "campinas", "campogrande", "saoluis", "ipm", "caxias", "saopaulo", "itajai", "recife", "canoas", "betha", "fgmaiss" };
 
 	/// <summary>One call through the city's service: its message hook, then its proxy; the reply as the city sends it.</summary>
 	internal static string Chamada(CConexaoNFSeBase* c, int iOperacao, string sMensagem)
@@ -136,12 +138,21 @@ internal sealed unsafe class ServicoNFSe
 					: op == ConsultarSituacaoLote ? issnet.ConsultarSituacaoLoteRPS(s) : op == ConsultarNfsePorRps ? issnet.ConsultarNFSePorRPS(s) : issnet.CancelarNfse(s);
 				break;
 			case "dsf":
-				var dsf = new nflwcf.Campinas_Pro.LoteRpsService { Url = Url };
-				Module1.etq(dsf, Certificado, Module1.cae((CConexaoNFSeBase*)c));
-				Namespace = Module1.ObterNamespace((CConexaoDSF*)c);
-				Chamar = (op, s) => op == EnviarLote ? Module1.EnviarLote((CConexaoCampinas*)c, dsf, s) : op == ConsultarLote ? Module1.ConsultarLote((CConexaoCampinas*)c, dsf, s)
-					: op == ConsultarNfsePorRps ? Module1.ConsultarNFSePorRps((CConexaoCampinas*)c, dsf, s) : op == CancelarNfse ? Module1.CancelarNFSe((CConexaoCampinas*)c, dsf, s)
-					: Module1.cbx((CConexaoNFSeBase*)c, s);
+			case "campinas":
+				LoteRps(new nflwcf.Campinas_Pro.LoteRpsService(), (sv, op, m) => op == EnviarLote ? Module1.EnviarLote((CConexaoCampinas*)c, sv, m) : op == ConsultarLote ? Module1.ConsultarLote((CConexaoCampinas*)c, sv, m)
+					: op == ConsultarNfsePorRps ? Module1.ConsultarNFSePorRps((CConexaoCampinas*)c, sv, m) : Module1.CancelarNFSe((CConexaoCampinas*)c, sv, m));
+				break;
+			case "belem":
+				LoteRps(new nflwcf.Belem_Pro.LoteRpsService(), (sv, op, m) => op == EnviarLote ? Module1.EnviarLote((CConexaoBelem*)c, sv, m) : op == ConsultarLote ? Module1.ConsultarLote((CConexaoBelem*)c, sv, m)
+					: op == ConsultarNfsePorRps ? Module1.ConsultarNFSePorRps((CConexaoBelem*)c, sv, m) : Module1.CancelarNFSe((CConexaoBelem*)c, sv, m));
+				break;
+			case "campogrande":
+				LoteRps(new nflwcf.CampoGrande_Pro.LoteRpsService(), (sv, op, m) => op == EnviarLote ? Module1.EnviarLote((CConexaoCampoGrande*)c, sv, m) : op == ConsultarLote ? Module1.ConsultarLote((CConexaoCampoGrande*)c, sv, m)
+					: op == ConsultarNfsePorRps ? Module1.ConsultarNFSePorRps((CConexaoCampoGrande*)c, sv, m) : Module1.CancelarNFSe((CConexaoCampoGrande*)c, sv, m));
+				break;
+			case "saoluis":
+				LoteRps(new SaoLuis_Pro.LoteRpsService(), (sv, op, m) => op == EnviarLote ? Module1.EnviarLoteRpsSaoLuis((CConexaoSaoLuis*)c, sv, m) : op == ConsultarLote ? Module1.ConsultarLoteRpsSaoLuis((CConexaoSaoLuis*)c, sv, m)
+					: op == ConsultarNfsePorRps ? Module1.ConsultarNfsePorRpsSaoLuis((CConexaoSaoLuis*)c, sv, m) : Module1.CancelarNfseSaoLuis((CConexaoSaoLuis*)c, sv, m));
 				break;
 			case "ipm":
 				Chamar = (op, s) => op == EnviarLote ? EnviarArquivoIPM((CConexaoIPM*)c, s) : Module1.cax((CConexaoNFSeBase*)c, s);
@@ -213,6 +224,16 @@ internal sealed unsafe class ServicoNFSe
 				: op == ConsultarNfsePorRps ? p.ConsultaNFSePorRPS(s) : op == CancelarNfse ? p.CancelarNfse(s)
 				: throw new CNFSAUTOException("Não existe esse serviço para esta prefeitura.");
 		};
+	}
+
+	/// <summary>The DSF cities (LoteRpsService): the city's own members call its proxy; no situation service.</summary>
+	private void LoteRps(SoapHttpClientProtocol servico, Func<SoapHttpClientProtocol, int, string, string> chamar)
+	{
+		servico.Url = Url;
+		Module1.etq(servico, Certificado, Module1.cae((CConexaoNFSeBase*)Conexao));
+		Namespace = Module1.ObterNamespace((CConexaoDSF*)Conexao);
+		Grupo = "dsf";
+		Chamar = (op, s) => op == ConsultarSituacaoLote ? Module1.cbx((CConexaoNFSeBase*)Conexao, s) : chamar(servico, op, s);
 	}
 
 	/// <summary>Raw SOAP POST of the message (WSPostMethod): the families whose proxy the code does not hold.</summary>
