@@ -48,7 +48,7 @@ internal sealed unsafe class ServicoNFSe
 	}
 
 	/// <summary>
-	/// Makes a connection object of a provider family (see <see cref="Familias"/>), as the host's city
+	/// Makes a connection object of a provider family (the cases of Configurar), as the host's city
 	/// factory does: zeroed, the master record's timeout in seconds, the city's IBGE code.
 	/// </summary>
 	internal static void* Criar(string familia, string url, X509Certificate2 certificado, int iCodigoMunicipio = 0, int iTimeoutSegundos = 30)
@@ -69,9 +69,6 @@ internal sealed unsafe class ServicoNFSe
 		s_Conexoes.Remove((IntPtr)c);
 		Marshal.FreeHGlobal((IntPtr)c);
 	}
-
-	internal static readonly string[] Familias = { "abrasf", "dourados", "novohamburgo", "praiagrande", "santamaria", "maracanau", "fisslex",
-		"ginfes", "cachoeiro", "abrasf200", "issnet", "dsf", "belem", "campinas", "campogrande", "saoluis", "ipm", "caxias", "saopaulo", "itajai", "recife", "canoas", "betha", "fgmaiss" };
 
 	/// <summary>One call through the city's service: its message hook, then its proxy; the reply as the city sends it.</summary>
 	internal static string Chamada(CConexaoNFSeBase* c, int iOperacao, string sMensagem)
