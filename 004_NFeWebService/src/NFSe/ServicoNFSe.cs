@@ -90,10 +90,23 @@ internal sealed unsafe class ServicoNFSe
 		switch (Familia)
 		{
 			case "abrasf": Chamar = Postar; break;
-			case "dourados": Servicos(Module1.cdp((CConexaoDourados*)c)); break;
-			case "novohamburgo": Servicos(Module1.dds((CConexaoNovoHamburgo*)c)); break;
-			case "praiagrande": Servicos(Module1.dgj((CConexaoPraiaGrande*)c)); break;
-			case "santamaria": Servicos(Module1.ServicoSantaMaria((CConexaoSantaMaria*)c)); break;
+			case "dourados":
+				Servicos(Module1.cdp((CConexaoDourados*)c), (sv, op, m) => op == EnviarLote ? Module1.cdq((CConexaoDourados*)c, sv, m) : op == ConsultarLote ? Module1.cdr((CConexaoDourados*)c, sv, m)
+					: op == ConsultarNfsePorRps ? Module1.cds((CConexaoDourados*)c, sv, m) : Module1.cdt((CConexaoDourados*)c, sv, m));
+				break;
+			case "novohamburgo":
+				Servicos(Module1.dds((CConexaoNovoHamburgo*)c), (sv, op, m) => op == EnviarLote ? Module1.ddt((CConexaoNovoHamburgo*)c, sv, m) : op == ConsultarLote ? Module1.ddu((CConexaoNovoHamburgo*)c, sv, m)
+					: op == ConsultarNfsePorRps ? Module1.ddv((CConexaoNovoHamburgo*)c, sv, m) : Module1.ddw((CConexaoNovoHamburgo*)c, sv, m));
+				break;
+			case "praiagrande":
+				Servicos(Module1.dgj((CConexaoPraiaGrande*)c), (sv, op, m) => op == EnviarLote ? Module1.dgk((CConexaoPraiaGrande*)c, sv, m) : op == ConsultarLote ? Module1.dgl((CConexaoPraiaGrande*)c, sv, m)
+					: op == ConsultarNfsePorRps ? Module1.dgm((CConexaoPraiaGrande*)c, sv, m) : Module1.dgn((CConexaoPraiaGrande*)c, sv, m));
+				break;
+			case "santamaria":
+				Servicos(Module1.ServicoSantaMaria((CConexaoSantaMaria*)c), (sv, op, m) => op == EnviarLote ? Module1.EnviarLoteRpsSantaMaria((CConexaoSantaMaria*)c, sv, m)
+					: op == ConsultarLote ? Module1.ConsultarLoteRpsSantaMaria((CConexaoSantaMaria*)c, sv, m)
+					: op == ConsultarNfsePorRps ? Module1.ConsultarNfsePorRpsSantaMaria((CConexaoSantaMaria*)c, sv, m) : Module1.CancelarNfseSantaMaria((CConexaoSantaMaria*)c, sv, m));
+				break;
 			case "maracanau":
 				Chamar = Postar;
 				Namespace = Module1.cfs((CConexaoMaracanau*)c);
@@ -159,7 +172,7 @@ internal sealed unsafe class ServicoNFSe
 				Chamar = (op, s) => op == EnviarLote || op == ConsultarLote ? Postar(op, s) : Module1.cay((CConexaoNFSeBase*)c, s);
 				break;
 			case "saopaulo":
-				Namespace = "http://www.prefeitura.sp.gov.br/nfe";
+				Namespace = Module1.NameSpaceEnvioSaoPaulo((CConexaoSaoPaulo*)c);
 				Chamar = Postar;
 				break;
 			case "itajai":
@@ -209,18 +222,12 @@ internal sealed unsafe class ServicoNFSe
 		}
 	}
 
-	/// <summary>The cities on the shared asmx proxy (Servicos): the city's own members make and call it.</summary>
-	private void Servicos(SoapHttpClientProtocol servico)
+	/// <summary>The cities on the shared asmx proxy (Servicos): the city's own members make and call it; no situation service.</summary>
+	private void Servicos(SoapHttpClientProtocol servico, Func<SoapHttpClientProtocol, int, string, string> chamar)
 	{
 		servico.Url = Url;
-		Chamar = (op, s) =>
-		{
-			Module1.etq(servico, Certificado, Module1.cae((CConexaoNFSeBase*)Conexao));
-			var p = (NFSeWebService.ServicosNFSe)servico;
-			return op == EnviarLote ? p.RecepcionarLoteRps(s) : op == ConsultarLote ? p.ConsultarLoteRps(s)
-				: op == ConsultarNfsePorRps ? p.ConsultaNFSePorRPS(s) : op == CancelarNfse ? p.CancelarNfse(s)
-				: throw new CNFSAUTOException("Não existe esse serviço para esta prefeitura.");
-		};
+		Module1.etq(servico, Certificado, Module1.cae((CConexaoNFSeBase*)Conexao));
+		Chamar = (op, s) => op == ConsultarSituacaoLote ? Module1.caz((CConexaoNFSeBase*)Conexao, s) : chamar(servico, op, s);
 	}
 
 	/// <summary>The DSF cities (LoteRpsService): the city's own members call its proxy; no situation service.</summary>
