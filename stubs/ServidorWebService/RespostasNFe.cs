@@ -48,7 +48,7 @@ namespace ServidorWebService
                     case "distDFeInt": return Distribuicao(d);
                     case "consNFeDest": return ConsultaDestinadas(d);
                     case "downloadNFe": return Download(d);
-                    default: return PrefixoGinfes(RespostaNFSe(d));
+                    default: return FormaDaCidade(RespostaNFSe(d));
                 }
             }
         }

@@ -204,6 +204,14 @@ namespace NFeWebService.Tests
         }
 
         [Fact]
+        public void SaoPauloComErroPreencheAListaDeErros()
+        {
+            XmlDocument doc = Ler(Rodar("saopaulo", "saopaulo", mudar: t => t.Replace("<QtdRPS>1</QtdRPS>", "<QtdRPS>2</QtdRPS>")));
+            Assert.Contains("QtdRPS", Valor(doc, "/LoteInfo/ListaErrosEnvioLote/Erro/Descricao"));
+            Assert.Equal("", Valor(doc, "/LoteInfo/ConseguiuConsultarNFSe"));
+        }
+
+        [Fact]
         public void FGMAISSNaoTemOServicoNoCodigo()
         {
             m_Conexao = ServicoNFSe.Criar("fgmaiss", m_Servidor.Endereco, m_Certificado);
