@@ -37,6 +37,10 @@ namespace NFLNFe.Exemplo
                         return Montar(args[1], args[2], args.Length == 5 ? args[3] : null, args[args.Length - 1]);
                     case "sefaz":
                         return WebServices.Executar(conexao, args);
+                    case "monitor":
+                        return Monitores.Monitor(conexao, args);
+                    case "portal":
+                        return Monitores.Portal(args);
                     case "email" when args.Length >= 4:
                         return Email(args[1], args[2], args[3], args.Length == 5 ? args[4] : null);
                 }

@@ -152,7 +152,7 @@ namespace NFLNFe.Exemplo
         }
 
         /// <summary>Start-up of the host: server certificates that chain to the given authority are trusted (the stand-in's test CA).</summary>
-        private static void ConfiarNaAC(X509Certificate2 ac)
+        internal static void ConfiarNaAC(X509Certificate2 ac)
         {
             System.Net.ServicePointManager.ServerCertificateValidationCallback = (s, certificado, cadeia, erros) =>
             {

@@ -118,15 +118,6 @@ internal unsafe partial class Module1
 		catch (Exception) { return 0; }
 	}
 
-	[DllImport("kernel32.dll", SetLastError = true)]
-	internal static extern IntPtr FindFirstChangeNotificationA(sbyte* lpPathName, int bWatchSubtree, uint dwNotifyFilter);
-
-	[DllImport("kernel32.dll", SetLastError = true)]
-	internal static extern bool FindNextChangeNotification(IntPtr hChangeHandle);
-
-	[DllImport("kernel32.dll", SetLastError = true)]
-	internal static extern uint WaitForSingleObject(IntPtr hHandle, uint dwMilliseconds);
-
 	internal static void AfxThrowArchiveException(int cause, int fileName)
 	{
 		AfxThrowArchiveException(cause, (sbyte*)null);
@@ -233,7 +224,7 @@ internal unsafe partial class Module1
 		return s;
 	}
 
-	// NFS-e dispatch, certificate choice and the emission monitor's remaining steps: issues 11 and 12.
+	// NFS-e dispatch and certificate choice: issue 11.
 	internal static int chd(CConexaoNFSe* c, XmlDocument docLote, XmlNode noRaiz) { throw new NotImplementedException("chd"); }
 	internal static int che(CConexaoNFSe* c, XmlDocument docLote, XmlNode noRaiz) { throw new NotImplementedException("che"); }
 	internal static string dbm(CConexaoNFSeBase* c, string sMensagem) { throw new NotImplementedException("dbm"); }
@@ -246,8 +237,6 @@ internal unsafe partial class Module1
 	internal static string cyb(CConexaoIPMBase* c, string sArquivo) { throw new NotImplementedException("cyb"); }
 	internal static void cxv(CConexaoIPM* c, System.Net.HttpWebRequest webRequest) { throw new NotImplementedException("cxv"); }
 	internal static X509Certificate2 edu(CNFECertificados* c, ushort iCertificado, int iOpcao) { throw new NotImplementedException("edu"); }
-	internal static bool fhj(CAutoRun* c) { throw new NotImplementedException("fhj"); }
-	internal static List<CWKRadarRVINFeXMLData> elt(CEmissaoNFeServico* c, List<CWKRadarRVINFeXMLData> lista, string tpEmis, string sFiltro) { throw new NotImplementedException("elt"); }
 }
 
 internal static class CArchiveException

@@ -1,7 +1,8 @@
 // Stand-in server (stubs/): the portal's storage and billing services (WCF, SOAP 1.2 with
-// WS-Addressing). Storage answers 1 ("Ok") for a known user (UsuariosPortal, --usuario-portal),
-// 2 ("Login inválido") for any other, 3 for data that is not XML and 4 for data already received.
-// Billing: NF-e emission is blocked unless the caller's own code sets FaturamentoLiberado.
+// WS-Addressing). Storage answers 1 (Ok) for a known user (UsuariosPortal, --usuario-portal),
+// 2 (LoginInvalido) for any other, 3 (XmlInvalido) for data that is not XML and 4 (JaRecebido) for data
+// already received. Billing: NF-e emission is blocked (Bloqueado true) unless the caller's own code sets
+// FaturamentoLiberado.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -13,6 +14,7 @@ namespace ServidorWebService
     {
         static readonly string[] NomesUsuario = { "username", "usuario", "login", "user" };
         static readonly string[] NomesSenha = { "password", "senha" };
+        static readonly string[] NomesResultado = { "Erro", "Ok", "LoginInvalido", "XmlInvalido", "JaRecebido" };
         readonly HashSet<string> m_Guardados = new HashSet<string>();
 
         public Dictionary<string, string> UsuariosPortal { get; } = new Dictionary<string, string>();
@@ -51,13 +53,14 @@ namespace ServidorWebService
                         resultado = 1;
                         break;
                     case "GetStatusBloqueioNFe":
-                        resultado = FaturamentoLiberado ? "Liberado" : "Bloqueado";
+                        resultado = new[] { E("Bloqueado", FaturamentoLiberado ? "false" : "true"), E("Mensagem", FaturamentoLiberado ? "Liberado" : "Bloqueado") };
                         break;
                     default:
                         return null;
                 }
             }
-            return ComNamespace(E(nome + "Response", E(nome + "Result", resultado), saida), operacao.Name.Namespace);
+            // The result codes go by their enum member names, as a WCF service serializes an enum.
+            return ComNamespace(E(nome + "Response", E(nome + "Result", resultado is int i ? NomesResultado[i] : resultado), saida), operacao.Name.Namespace);
         }
 
         static string Parametro(XElement operacao, string[] nomes) =>

@@ -51,7 +51,7 @@ namespace nflwcf.WKPortal
 namespace nflwcf.WKPortalFaturamento
 {
     public enum ResultadoGuardaUtilizacaoNFe { Erro = 0, Ok = 1 }
-    [DataContract] public class StatusBloqueioNFe { [DataMember] public bool Bloqueado { get; set; } [DataMember] public string Mensagem { get; set; } }
+    [DataContract(Namespace = "http://tempuri.org/")] public class StatusBloqueioNFe { [DataMember] public bool Bloqueado { get; set; } [DataMember] public string Mensagem { get; set; } }
     [DataContract] public class DadosUtilizacaoNFe { [DataMember] public string Xml { get; set; } }
     [DataContract] public class ParametrosBloqueioNFe { [DataMember] public string Xml { get; set; } }
 
