@@ -54,7 +54,8 @@ namespace NFLNFe.Exemplo
                 Directory.CreateDirectory(Path.Combine(pasta, sub));
             Module1.erd(Path.Combine(pasta, "temp"), conexao->m_szPathTemp, 300);
             Module1.erd(Path.Combine(pasta, "nfe"), conexao->m_szPathXML, 300);
-            Module1.erd(Path.GetFullPath(Opcao("pfx", "")), conexao->m_szArquivoCertificado, 300);
+            if (opcoes.ContainsKey("pfx"))
+                Module1.erd(Path.GetFullPath(opcoes["pfx"]), conexao->m_szArquivoCertificado, 300);
 
             // Records the host hands in: root folder (@0), NF-e folder (@1200), master record with the SMTP account.
             byte* raiz = Registro(2700), diretorios = Registro(2700), mestre = Registro(3101);
