@@ -260,6 +260,20 @@ namespace NFeWebService.Tests
         }
 
         [Fact]
+        public void ConfiguracaoDoWsdlDatEPadroesSemEle()
+        {
+            using (var b = new Base())
+            {
+                byte* p = b.Servico;
+                Module1.LoadWebServiceSettings((CNFeWKBase*)p, b.Monitor.m_pRegDiretoriosRaiz);
+                Assert.Equal(new[] { 30000, 1, 1, 0, 1, 1 }, new[] { *(int*)(p + 68), *(int*)(p + 72), p[76], p[77], p[78], p[79] });
+                File.Delete(b.P("wsdl.dat"));
+                Module1.LoadWebServiceSettings((CNFeWKBase*)p, b.Monitor.m_pRegDiretoriosRaiz);
+                Assert.Equal(new[] { 60000, 5, 1, 1, 0, 1 }, new[] { *(int*)(p + 68), *(int*)(p + 72), p[76], p[77], p[78], p[79] });
+            }
+        }
+
+        [Fact]
         public void EltEscolhePorTipoDeEmissaoEModelo()
         {
             CWKRadarRVINFeXMLData Pedido(string ide)

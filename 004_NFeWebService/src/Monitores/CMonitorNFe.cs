@@ -68,7 +68,7 @@ internal unsafe class CMonitorNFe
 			{
 				ctrl.m_xmlDoc.Load(fi.FullName);
 				ctrl.m_idLote = ctrl.m_xmlDoc.DocumentElement["idLote"].InnerText;
-				Convert.ToUInt64(ctrl.m_idLote);
+				Convert.ToUInt64(ctrl.m_idLote);	// elp sorts by this number: a request without one is logged here
 			}
 			catch (Exception ex)
 			{
