@@ -35,6 +35,9 @@ namespace NFeWebService.Tests
             {
                 ServicePointManager.ServerCertificateValidationCallback = (s, c, ch, e) => true;
                 RENLELIO.CVariaveisPublicasOriginais.RemoteCertificateValidationCallback = ServicePointManager.ServerCertificateValidationCallback;
+                // The host's start-up values, which each portal call restores (an idle time of 0 disposes the connection under Mono).
+                RENLELIO.CVariaveisPublicasOriginais.MaxServicePointIdleTime = 100000;
+                RENLELIO.CVariaveisPublicasOriginais.Expect100Continue = true;
                 foreach (string arquivo in Directory.GetFiles(Dados.Arquivo("monitor")))
                     File.Copy(arquivo, P(Path.GetFileName(arquivo)));
                 foreach (string sub in new[] { "solicitacoes", "controle", "log", "nfe" })

@@ -26,6 +26,8 @@ using System.Xml;
 internal unsafe class CMonitorNFe
 {
 	private const string SufixoNFe = "-procNFe.xml";
+	/// <summary>Batch layout of the library's authorization services and their reply parsers (nfeAutorizacao310, dtu).</summary>
+	private const string sVersao = "3.10";
 
 	/// <summary>Root folder (@0): wsdl.dat, NFeWKConfig.xml, NFeEmail.eml.</summary>
 	public tagREG_RAIZ_DIRETORIOS_NFSNFEPS* m_pRegDiretoriosRaiz;
@@ -118,7 +120,7 @@ internal unsafe class CMonitorNFe
 		nfe.ParentNode.ReplaceChild(doc.ImportNode(docNFe.DocumentElement, true), nfe);
 
 		string sChave = docNFe.DocumentElement.GetElementsByTagName("infNFe")[0].Attributes["Id"].Value.Substring(3);
-		if (Sim(Module1.GetTransmitirLoteNode(b, doc)))
+		if (Sim(Module1.GetTransmitirLoteNode(b, doc)) || Sim(Module1.GetEnviarNFCeNode(b, doc)))
 			Transmitir(b, doc, docNFe, sChave, ctrl.m_idLote, cfg);
 
 		Directory.CreateDirectory(PastaNFe);
@@ -127,8 +129,8 @@ internal unsafe class CMonitorNFe
 	}
 
 	/// <summary>
-	/// Sends the batch of one NF-e (after the portal's billing allows it), queries its receipt when the
-	/// request says so, keeps the replies in RetornosSefaz; an authorized NF-e is written as nfeProc and
+	/// Sends the batch of one NF-e (after the portal's billing allows it; an NFC-e, EnviarNFCe, in a
+	/// synchronous batch), queries its receipt when the request says so, keeps the replies in RetornosSefaz; an authorized NF-e is written as nfeProc and
 	/// its distribution, printing and storage are requested.
 	/// </summary>
 	private void Transmitir(CNFeWKBase* b, XmlDocument doc, XmlDocument docNFe, string sChave, string sIdLote, tagREG_REG_WSDL_CFG_NFSNFEPS cfg)
@@ -142,7 +144,6 @@ internal unsafe class CMonitorNFe
 		XmlNode timeout = Module1.GetTimeoutTransmitirLoteNode(b, doc);
 		if (timeout != null && timeout.InnerText.Length > 0)
 			cfg.ulVersao = Convert.ToUInt32(timeout.InnerText);
-		string sVersao = docNFe.DocumentElement.GetElementsByTagName("infNFe")[0].Attributes["versao"].Value;
 		int iUF = Convert.ToInt32(sChave.Substring(0, 2));
 		string sArquivoNFe = Path.Combine(new string(m_pConexao->m_szPathTemp), sChave + "-nfe.xml");
 		docNFe.Save(sArquivoNFe);
@@ -152,7 +153,7 @@ internal unsafe class CMonitorNFe
 		try
 		{
 			*pRet = default(tagREG_NFERECEPCAOLOTE_RET_NFSNFEPS);
-			Sefaz(b, "NfeAutorizacao", cfg).AutorizarLote(iUF, sVersao, sIdLote, false, new[] { sArquivoNFe }, pRet);
+			Sefaz(b, "NfeAutorizacao", cfg).AutorizarLote(iUF, sVersao, sIdLote, Sim(Module1.GetEnviarNFCeNode(b, doc)), new[] { sArquivoNFe }, pRet);
 			Guardar(retornos, Module1.gerarNomeArquivoXmlRetornoLote(m_pConexao, sIdLote));
 			string sRecibo = new string(&pRet->Versionamento.xNomeTAGDescRespostaErroRecife);
 			if (pRet->Versionamento.req_ced_orgao_erro == 103 && Sim(Module1.GetConsultarReciboNode(b, doc)))
