@@ -130,7 +130,7 @@ namespace NFLNFe.Exemplo
             foreach (string sub in new[] { "controle", "log", "nfe" })
                 foreach (string arquivo in Directory.GetFiles(Path.Combine(pasta, sub)))
                     Console.WriteLine("  " + sub + "/" + Path.GetFileName(arquivo));
-            foreach (string log in Directory.GetFiles(Path.Combine(pasta, "log"), "*.log"))
+            foreach (string log in monitor == "emissao" ? Directory.GetFiles(Path.Combine(pasta, "log"), "*.log") : new string[0])
                 Console.WriteLine("--- log/" + Path.GetFileName(log) + "\n" + File.ReadAllText(log).TrimEnd());
         }
 
