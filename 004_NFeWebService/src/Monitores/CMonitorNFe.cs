@@ -93,6 +93,7 @@ internal unsafe class CMonitorNFe
 				}
 				catch (Exception ex)
 				{
+					ctrl.m_xmlDoc.Save(ctrl.m_fi.FullName);	// the log keeps what was signed and answered
 					Module1.emc(c, ctrl.m_fi, "Erro na emissão da NF-e", ex.Message);
 				}
 				ctrl.Dispose();
@@ -130,8 +131,9 @@ internal unsafe class CMonitorNFe
 
 	/// <summary>
 	/// Sends the batch of one NF-e (after the portal's billing allows it; an NFC-e, EnviarNFCe, in a
-	/// synchronous batch), queries its receipt when the request says so, keeps the replies in RetornosSefaz; an authorized NF-e is written as nfeProc and
-	/// its distribution, printing and storage are requested.
+	/// synchronous batch), queries its receipt when the request says so, keeps the replies in
+	/// RetornosSefaz; an authorized NF-e is written as nfeProc and its distribution, printing and storage
+	/// are requested.
 	/// </summary>
 	private void Transmitir(CNFeWKBase* b, XmlDocument doc, XmlDocument docNFe, string sChave, string sIdLote, tagREG_REG_WSDL_CFG_NFSNFEPS cfg)
 	{
