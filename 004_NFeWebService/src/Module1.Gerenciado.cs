@@ -118,15 +118,6 @@ internal unsafe partial class Module1
 		catch (Exception) { return 0; }
 	}
 
-	[DllImport("kernel32.dll", SetLastError = true)]
-	internal static extern IntPtr FindFirstChangeNotificationA(sbyte* lpPathName, int bWatchSubtree, uint dwNotifyFilter);
-
-	[DllImport("kernel32.dll", SetLastError = true)]
-	internal static extern bool FindNextChangeNotification(IntPtr hChangeHandle);
-
-	[DllImport("kernel32.dll", SetLastError = true)]
-	internal static extern uint WaitForSingleObject(IntPtr hHandle, uint dwMilliseconds);
-
 	internal static void AfxThrowArchiveException(int cause, int fileName)
 	{
 		AfxThrowArchiveException(cause, (sbyte*)null);
@@ -233,10 +224,8 @@ internal unsafe partial class Module1
 		return s;
 	}
 
-	// Certificate choice and the emission monitor's remaining steps: issue 12 (NFS-e: Module1.NFSe.cs).
+	// Certificate choice: not reached by any job here.
 	internal static X509Certificate2 edu(CNFECertificados* c, ushort iCertificado, int iOpcao) { throw new NotImplementedException("edu"); }
-	internal static bool fhj(CAutoRun* c) { throw new NotImplementedException("fhj"); }
-	internal static List<CWKRadarRVINFeXMLData> elt(CEmissaoNFeServico* c, List<CWKRadarRVINFeXMLData> lista, string tpEmis, string sFiltro) { throw new NotImplementedException("elt"); }
 }
 
 internal static class CArchiveException
