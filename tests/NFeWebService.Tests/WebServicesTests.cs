@@ -30,6 +30,10 @@ namespace NFeWebService.Tests
             {
                 ServicePointManager.ServerCertificateValidationCallback = (s, c, ch, e) => true;
                 RENLELIO.CVariaveisPublicasOriginais.RemoteCertificateValidationCallback = ServicePointManager.ServerCertificateValidationCallback;
+                RENLELIO.CVariaveisPublicasOriginais.Expect100Continue = ServicePointManager.Expect100Continue;
+                RENLELIO.CVariaveisPublicasOriginais.MaxServicePointIdleTime = ServicePointManager.MaxServicePointIdleTime;
+                RENLELIO.CVariaveisPublicasOriginais.MaxServicePoints = ServicePointManager.MaxServicePoints;
+                RENLELIO.CVariaveisPublicasOriginais.DefaultWebProxy = WebRequest.DefaultWebProxy;
                 Module1.erd(Dados.Pasta, Dados.Conexao->m_szPathTemp, 300);
                 Module1.erd(Dados.Pasta, Dados.Conexao->m_szPathXML, 300);
                 Module1.erd(Dados.Certificado("cliente.pfx"), Dados.Conexao->m_szArquivoCertificado, 300);
