@@ -12,10 +12,6 @@ namespace ELDETEC.Radar.Ponto.Biz
     /// </summary>
     public class BuscaInfoApuracaoBiz : BaseBiz
     {
-        public DateTime InicioApuracao { get; private set; }
-
-        public DateTime FimApuracao { get; private set; }
-
         public MarcacaoBiz MarcacaoBiz
         {
             get { return new MarcacaoBiz(Empresa); }
@@ -25,8 +21,6 @@ namespace ELDETEC.Radar.Ponto.Biz
         {
             if (inicio > fim)
                 throw new ArgumentException("O início do período de apuração é posterior ao fim.");
-            InicioApuracao = inicio;
-            FimApuracao = fim;
         }
 
         /// <summary>

@@ -90,11 +90,6 @@ namespace RadarWebNetMVC.Tests
             ArquivoXmlHelper.Grava(Path.Combine(Instalacao, "Empresas", empresa.Empresa, registro + ".xml"), dados);
         }
 
-        public static Funcionario LeFuncionario(uint codigo)
-        {
-            return new FuncionarioBiz(new AbreEmpresaResult("EMP1", 0, false)).Existe(codigo);
-        }
-
         /// <summary>
         /// A new request with an empty session, as HttpContext.Current.
         /// </summary>

@@ -11,15 +11,12 @@ namespace ELDETEC.Radar.Interop
     /// </summary>
     public class GeradorLeiautes : IGeradorLeiaute
     {
-        private readonly Modulo modulo;
         private readonly string descricao;
         private AbreEmpresaResult empresa;
-        private string desktop;
 
         public GeradorLeiautes(AbreEmpresaResult empresa, Modulo modulo, string sigla, string descricao)
         {
             this.empresa = empresa;
-            this.modulo = modulo;
             this.descricao = descricao;
             Sigla = sigla;
         }
@@ -28,7 +25,6 @@ namespace ELDETEC.Radar.Interop
 
         public void SetDesktop(string desktop)
         {
-            this.desktop = desktop;
         }
 
         public void TrocaEmpresa(AbreEmpresaResult empresa)

@@ -51,10 +51,10 @@ namespace ELDETEC.Radar.Folha.Relatorio.Leiaute
         {
             var eventos = folha.GetEventosCalculados()
                 .Select(e => new { calculado = e, evento = eventoBiz.Le(e.IdEvento, calculo.CompetenciaTabela) })
-                .Where(x => x.evento != null && x.evento.Tipo != TipoEvento.Base)
+                .Where(x => x.evento != null)
                 .OrderBy(x => x.evento.Tipo).ThenBy(x => x.evento.Codigo)
                 .ToList();
-            var vencimentos = eventos.Where(x => x.evento.Tipo == TipoEvento.Provento).Sum(x => x.calculado.ValorCalculado);
+            var vencimentos = eventos.Where(x => x.evento.Tipo == TipoEvento.Provento || x.evento.Tipo == TipoEvento.Base).Sum(x => x.calculado.ValorCalculado);
             var descontos = eventos.Where(x => x.evento.Tipo == TipoEvento.Desconto).Sum(x => x.calculado.ValorCalculado);
 
             var campos = new Dictionary<string, string>
@@ -70,7 +70,7 @@ namespace ELDETEC.Radar.Folha.Relatorio.Leiaute
             var linhas = eventos.Select(x => new[]
             {
                 x.evento.Codigo.ToString(), x.evento.Descricao, EnvioDocumento.Valor(x.calculado.Referencia),
-                x.evento.Tipo == TipoEvento.Provento ? EnvioDocumento.Valor(x.calculado.ValorCalculado) : "",
+                x.evento.Tipo == TipoEvento.Provento || x.evento.Tipo == TipoEvento.Base ? EnvioDocumento.Valor(x.calculado.ValorCalculado) : "",
                 x.evento.Tipo == TipoEvento.Desconto ? EnvioDocumento.Valor(x.calculado.ValorCalculado) : ""
             });
             return gerador.GeraHtml(campos, new[] { "Código", "Descrição", "Referência", "Vencimentos", "Descontos" }, linhas);

@@ -16,7 +16,7 @@ namespace ELDETEC.Radar.Folha.Relatorio.Leiaute
         public static bool Envia(string de, string[] para, string assunto, string mensagem, string sigla, IList<string> documentos)
         {
             var conta = EMailDataService.Instance.Le();
-            if (conta == null || string.IsNullOrEmpty(conta.ConfiguracaoSMTP.Host) || conta.ConfiguracaoSMTP.Port == 0 || !documentos.Any())
+            if (!documentos.Any())
                 return false;
 
             using (var email = new MailMessage { From = new MailAddress(de), Subject = assunto, Body = mensagem ?? "" })
