@@ -13,4 +13,3 @@ RADAR_CHAVE="$MONO_REGISTRY_PATH/LocalMachine/software/eldetec sistemas/radar em
 mkdir -p "$RADAR_CHAVE"
 printf '<values>\n<value name="Path" type="string">%s</value>\n</values>\n' "$RADAR_INSTALACAO" > "$RADAR_CHAVE/values.xml"
 export MONO_EVENTLOG_TYPE="local:$RADAR_RAIZ/.radar/eventlog"
-export MONO_IOMAP=all

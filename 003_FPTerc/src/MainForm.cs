@@ -104,8 +104,8 @@ namespace FPTerc
 		private void ValidadoresTerceiro(bool terceiro)
 		{
 			// Group records have no address, so the address check is switched on only for third
-			// parties; the transport, birth date and ID-card checks are only ever switched off
-			// here and are left as they are when terceiro is true.
+			// parties; the transport, birth date and ID-card checks are switched off here and set
+			// again for each kind in ValidadoresCaracteristica.
 			this.enderecoValidator.Enabled = terceiro;
 			if (!terceiro)
 			{
@@ -355,6 +355,7 @@ namespace FPTerc
 			categoriaSEFIPFieldValidator.Enabled = tipo == TipoTerceiro.ContribuinteIndividual && tipoContribuinte != TipoContribuinteIndividual.Cooperativa;
 			ocorrenciaFieldValidator.Enabled = tipo == TipoTerceiro.ContribuinteIndividual && tipoContribuinte != TipoContribuinteIndividual.Cooperativa;
 
+			rgRequiredFieldValidator.Enabled = nascimentoRequiredFieldValidator.Enabled = transportadorValidator.Enabled = tipo == TipoTerceiro.ContribuinteIndividual;
 			if ((tipo == TipoTerceiro.ContribuinteIndividual) && (tipoContribuinte == TipoContribuinteIndividual.Cooperativa))
 				rgRequiredFieldValidator.Enabled = false;
 

@@ -7,17 +7,12 @@ namespace ELDETEC
         private static DateTime? hoje;
 
         /// <summary>
-        /// A data de hoje, sem hora; pode ser fixada (null volta ao relógio).
+        /// A data de hoje, sem hora; pode ser fixada.
         /// </summary>
         public static DateTime Today
         {
             get { return hoje ?? DateTime.Today; }
             set { hoje = value.Date; }
-        }
-
-        public static void UsaRelogio()
-        {
-            hoje = null;
         }
     }
 }

@@ -91,7 +91,7 @@ namespace FPService.Tests
         public void Dispose()
         {
             Smtp.Dispose();
-            DateTimeHelper.UsaRelogio();
+            DateTimeHelper.Today = DateTime.Today;
             Directory.Delete(Diretorio, true);
         }
     }

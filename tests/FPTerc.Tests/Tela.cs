@@ -21,30 +21,8 @@ using Xunit;
 
 namespace FPTerc.Tests
 {
-    /// <summary>
-    /// Sem DISPLAY, um Xvfb próprio (-displayfd: um display livre, escrito quando pronto) enquanto os testes rodam.
-    /// </summary>
-    public sealed class Display : IDisposable
-    {
-        private readonly Process xvfb;
-
-        public Display()
-        {
-            if (!string.IsNullOrEmpty(Environment.GetEnvironmentVariable("DISPLAY")))
-                return;
-            xvfb = Process.Start(new ProcessStartInfo("Xvfb", "-displayfd 1 -screen 0 1024x768x24 -nolisten tcp") { UseShellExecute = false, RedirectStandardOutput = true });
-            Environment.SetEnvironmentVariable("DISPLAY", ":" + xvfb.StandardOutput.ReadLine().Trim());
-        }
-
-        public void Dispose()
-        {
-            if (xvfb != null)
-                Process.Start("kill", xvfb.Id.ToString()).WaitForExit();
-        }
-    }
-
     [CollectionDefinition("Tela")]
-    public class TelaCollection : ICollectionFixture<Display>
+    public class TelaCollection
     {
     }
 

@@ -140,6 +140,7 @@ namespace FPTerc.Tests
         {
             using (var tela = new Tela())
             {
+                tela.C<RadioButton>("grupoRadioButton").Checked = true;
                 tela.PreencheTerceiro(TipoTerceiro.ContribuinteIndividual);
                 foreach (var campo in new[] { "cargoTextBox", "categoriaSEFIPTextBox", "ocorrenciaTextBox", "rgTextBox", "nascimentoDateTextBox", "transportadorTextBox" })
                     tela.Digita(campo, "");

@@ -8,7 +8,7 @@ using Xunit;
 namespace NFeWebService.Tests
 {
     /// <summary>The NFS-e jobs per provider family against the stand-in server, the reply rewriters and the control-file rules.</summary>
-    [Collection("NFSe")]
+    [Collection("ServicePointManager")]
     public unsafe class NFSeTests : IDisposable
     {
         private readonly ServidorWebService.Servidor m_Servidor = new ServidorWebService.Servidor(0, null, false, null);

@@ -111,7 +111,7 @@ namespace ELDETEC.Radar.Folha.Windows
             form.Validate();
             foreach (Validator validador in Validadores)
             {
-                if (validador.Enabled && validador.ControlToValidate != null && validador.ControlToValidate.FindForm() != null && !validador.Validate())
+                if (validador.Enabled && validador.ControlToValidate.FindForm() != null && !validador.Validate())
                     Erros.Add(validador.Mensagem);
             }
             if (Erros.Count > 0)
@@ -156,8 +156,6 @@ namespace ELDETEC.Radar.Folha.Windows
                 ((ContaTextBox)controle).IdConta = valor == null ? 0 : Convert.ToUInt32(valor);
             else if (controle is RadioButton)
                 ((RadioButton)controle).Checked = valor is bool && (bool)valor;
-            else if (controle is CheckBox)
-                ((CheckBox)controle).Checked = valor is bool && (bool)valor;
             else
                 controle.Text = valor == null ? "" : Convert.ToString(valor, ptBR);
         }
@@ -173,8 +171,6 @@ namespace ELDETEC.Radar.Folha.Windows
                 valor = ((ContaTextBox)controle).IdConta;
             else if (controle is RadioButton)
                 valor = ((RadioButton)controle).Checked;
-            else if (controle is CheckBox)
-                valor = ((CheckBox)controle).Checked;
             else if (tipo == typeof(string))
                 return controle.Text;
             else if (controle.Text.Trim().Length == 0)
