@@ -255,7 +255,7 @@ using System.Windows.Forms;
     /// </summary>
     internal static  unsafe void dtr(CConexaoWebServiceNFeBase* c, System.Xml.XmlDocument xmlDoc, System.Xml.XmlElement xmlElement, tagREG_EVENTONF_PROCEVENTONFE_NFSNFEPS* pRegprocEventoNFe) 	 
 	 {
-		// dtf returning null or a type of 0 means the document could not be classified, and that
+		// Get_TipoXML returning null or a type of 0 means the document could not be classified, and that
 		// leads to the exception below.
 		CNFE_TipoXML oServico = Get_TipoXML(*c, xmlElement);
 

@@ -50,7 +50,7 @@ internal partial class Module1
 
 	/// <summary>
 	/// Fills the batch receipt result record from a retConsReciNFe reply. The version branch is
-	/// picked from the result of dtf. A node that is absent leaves its field untouched, so the
+	/// picked from the result of Get_TipoXML. A node that is absent leaves its field untouched, so the
 	/// caller's earlier contents of the record survive. Only the first protNFe is read, even when
 	/// the reply holds several. Any conversion failure jumps to the shared handler, and the fields
 	/// after it stay as they were.

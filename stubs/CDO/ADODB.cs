@@ -5,10 +5,10 @@ using System.Text;
 
 namespace ADODB
 {
-    public enum ConnectModeEnum { adModeUnknown = 0, adModeRead = 1, adModeWrite = 2, adModeReadWrite = 3 }
+    public enum ConnectModeEnum { adModeUnknown = 0 }
     public enum StreamOpenOptionsEnum { adOpenStreamUnspecified = -1 }
-    public enum StreamTypeEnum { adTypeBinary = 1, adTypeText = 2 }
-    public enum SaveOptionsEnum { adSaveCreateNotExist = 1, adSaveCreateOverWrite = 2 }
+    public enum StreamTypeEnum { adTypeText = 2 }
+    public enum SaveOptionsEnum { adSaveCreateOverWrite = 2 }
 
     public class Stream
     {
@@ -29,8 +29,6 @@ namespace ADODB
 
         public void SaveToFile(string FileName, SaveOptionsEnum Options)
         {
-            if (Options == SaveOptionsEnum.adSaveCreateNotExist && File.Exists(FileName))
-                throw new IOException("Arquivo já existe: " + FileName);
             File.WriteAllText(FileName, m_Texto.ToString(), Encoding.GetEncoding(Charset));
         }
     }

@@ -27,7 +27,6 @@ namespace CDO
 
     public interface IMessages : IEnumerable
     {
-        int Count { get; }
         string get_FileName(object Var);
     }
 
@@ -60,19 +59,13 @@ namespace CDO
             sb.Append("Subject: ").Append(Cabecalho(Subject, encoding)).Append("\r\n");
             sb.Append("MIME-Version: 1.0\r\n");
             string html = Parte("text/html", HTMLBody, stream.Charset, encoding);
-            if (AutoGenerateTextBody)
-            {
-                string fronteira = "----=_NextPart_" + Guid.NewGuid().ToString("N");
-                string texto = System.Net.WebUtility.HtmlDecode(Regex.Replace(Regex.Replace(HTMLBody, @"<(br|/p|/div|/tr)\b[^>]*>", "\r\n", RegexOptions.IgnoreCase), "<[^>]*>", ""));
-                sb.Append("Content-Type: multipart/alternative; boundary=\"").Append(fronteira).Append("\"\r\n\r\n");
-                sb.Append("--").Append(fronteira).Append("\r\n").Append(Parte("text/plain", texto, stream.Charset, encoding));
-                sb.Append("--").Append(fronteira).Append("\r\n").Append(html);
-                sb.Append("--").Append(fronteira).Append("--\r\n");
-            }
-            else
-            {
-                sb.Append(html);
-            }
+            // The code sets AutoGenerateTextBody: a plain-text part made from the HTML goes first.
+            string fronteira = "----=_NextPart_" + Guid.NewGuid().ToString("N");
+            string texto = System.Net.WebUtility.HtmlDecode(Regex.Replace(Regex.Replace(HTMLBody, @"<(br|/p|/div|/tr)\b[^>]*>", "\r\n", RegexOptions.IgnoreCase), "<[^>]*>", ""));
+            sb.Append("Content-Type: multipart/alternative; boundary=\"").Append(fronteira).Append("\"\r\n\r\n");
+            sb.Append("--").Append(fronteira).Append("\r\n").Append(Parte("text/plain", texto, stream.Charset, encoding));
+            sb.Append("--").Append(fronteira).Append("\r\n").Append(html);
+            sb.Append("--").Append(fronteira).Append("--\r\n");
             stream.WriteText(sb.ToString());
         }
 
@@ -211,7 +204,6 @@ namespace CDO
             private readonly Dictionary<IMessage, string> m_Arquivos = new Dictionary<IMessage, string>();
 
             public void Add(IMessage msg, string arquivo) { m_Lista.Add(msg); m_Arquivos[msg] = arquivo; }
-            public int Count => m_Lista.Count;
             public string get_FileName(object Var) => m_Arquivos[(IMessage)Var];
             public IEnumerator GetEnumerator() => m_Lista.GetEnumerator();
         }

@@ -8,14 +8,14 @@ namespace ServidorWebService
     static class Program
     {
         const string Uso = "uso: mono ServidorWebService.exe [--porta N] [--https CERTIFICADO.pfx SENHA] [--exige-certificado-cliente]\n" +
-            "       [--log DIR] [--ambiente 1|2] [--usuario-portal NOME:SENHA]... [--wsdl DIR]";
+            "       [--log DIR] [--ambiente 1|2] [--usuario-portal NOME:SENHA]...";
 
         static int Main(string[] args)
         {
             int porta = 0, ambiente = 2;
             X509Certificate2 certificado = null;
             bool exigeCliente = false;
-            string log = null, wsdl = null;
+            string log = null;
             var usuarios = new System.Collections.Generic.Dictionary<string, string>();
             try
             {
@@ -29,7 +29,6 @@ namespace ServidorWebService
                         case "--log": log = args[++i]; break;
                         case "--ambiente": ambiente = int.Parse(args[++i]); break;
                         case "--usuario-portal": var u = args[++i].Split(new[] { ':' }, 2); usuarios[u[0]] = u[1]; break;
-                        case "--wsdl": wsdl = args[++i]; break;
                         default: throw new ArgumentException(args[i]);
                     }
                 }
@@ -44,8 +43,6 @@ namespace ServidorWebService
             foreach (var u in usuarios)
                 servidor.UsuariosPortal[u.Key] = u.Value;
             servidor.Iniciar();
-            if (wsdl != null)
-                Wsdl.Gravar(wsdl, servidor.Endereco);
             Console.WriteLine("ServidorWebService ouvindo em " + servidor.Endereco);
             Thread.Sleep(Timeout.Infinite);
             return 0;

@@ -117,19 +117,7 @@ namespace ServidorWebService
             string tipo = Cabecalho("Content-Type");
             int status = 200;
             string tipoResposta, resposta;
-            if (inicio[0] == "GET")
-            {
-                tipoResposta = "text/xml; charset=utf-8";
-                resposta = caminho.IndexOf("?wsdl", StringComparison.OrdinalIgnoreCase) >= 0
-                    ? Wsdl.Gerar(Path.GetFileName(caminho.Substring(0, caminho.IndexOf('?'))), Endereco.TrimEnd('/') + caminho.Substring(0, caminho.IndexOf('?')))
-                    : null;
-                if (resposta == null)
-                {
-                    status = 404;
-                    resposta = "";
-                }
-            }
-            else if (tipo.StartsWith("multipart/form-data", StringComparison.OrdinalIgnoreCase))
+            if (tipo.StartsWith("multipart/form-data", StringComparison.OrdinalIgnoreCase))
             {
                 tipoResposta = "text/xml; charset=iso-8859-1";
                 resposta = RespostaMultipart(corpo, tipo);
@@ -152,7 +140,7 @@ namespace ServidorWebService
 
             var bytes = tipoResposta.EndsWith("iso-8859-1") ? Encoding.GetEncoding("iso-8859-1").GetBytes(resposta) : Encoding.UTF8.GetBytes(resposta);
             Escrever(fluxo, string.Format("HTTP/1.1 {0} {1}\r\nContent-Type: {2}\r\nContent-Length: {3}\r\nConnection: close\r\n\r\n",
-                status, status == 200 ? "OK" : status == 404 ? "Not Found" : "Internal Server Error", tipoResposta, bytes.Length));
+                status, status == 200 ? "OK" : "Internal Server Error", tipoResposta, bytes.Length));
             fluxo.Write(bytes, 0, bytes.Length);
 
             Console.WriteLine("{0} {1} {2} -> {3}", numero, inicio[0], caminho, status);

@@ -207,7 +207,7 @@ namespace NFeWebService.Tests
         }
 
         [Fact]
-        public void ArmazenamentoGuardaNoPortalEReagendaQuandoRecusado()
+        public void ArmazenamentoRegistraARecusaEGuardaNoPortal()
         {
             using (var b = new Base())
             {
@@ -216,7 +216,7 @@ namespace NFeWebService.Tests
                 b.Monitor.m_sSenhaPortal = "errada";
                 Assert.Equal(0, b.Monitor.ExecutarArmazenamento(c));
                 Assert.EndsWith(" 2 - Login inválido\r\n", File.ReadAllText(proc + ".portal.erro.log"));
-                Assert.True(File.Exists(b.P("nfe", "armazenar.dat")));
+                Module1.CreateStoreRequest((CNFeWKBase*)c, b.Monitor.m_pRegDiretoriosNFe);    // a later NF-e asks again
 
                 b.Monitor.m_sSenhaPortal = "segredo";
                 Assert.Equal(1, b.Monitor.ExecutarArmazenamento(c));
@@ -226,20 +226,18 @@ namespace NFeWebService.Tests
         }
 
         [Fact]
-        public void VarreduraDuplicidadeSolicitacaoInvalidaCampoComEspacoEEsquema()
+        public void VarreduraDuplicidadeCampoComEspacoEEsquema()
         {
             using (var b = new Base())
             {
                 File.WriteAllText(b.P("controle", "RVINFe_Ctrl_000300.xml"), "<x/>");
                 b.Solicitacao("RVINFe_000300.xml");
-                b.Solicitacao("RVINFe_000301.xml", t => t.Replace("<idLote>200</idLote>", "<idLote>A1</idLote>"));
                 b.Solicitacao("RVINFe_000302.xml", t => t.Replace("<TransmitirLote>1", "<TransmitirLote>0").Replace("<xProd>PARAFUSO", "<xProd>PARAFUSO "));
                 b.Solicitacao("RVINFe_000303.xml", t => t.Replace("<TransmitirLote>1", "<TransmitirLote>0").Replace("<mod>55</mod>", ""));
                 b.Solicitacao("RVINFe_000304.xml", t => t.Replace("<TransmitirLote>1", "<TransmitirLote>0").Replace("<Validar>1", "<Validar>0").Replace("<mod>55</mod>", ""));
                 b.Monitor.ExecutarEmissao(b.Emissao);
                 string Log(string n) => File.ReadAllText(b.P("log", n + ".log")).Replace("\r\n", "\n");
                 Assert.Equal("Duplicidade de Solicitação de NF-e\n\nNF-e já está em processamento.\n", Log("RVINFe_000300.xml"));
-                Assert.StartsWith("Solicitação de NF-e inválida\n", Log("RVINFe_Ctrl_000301.xml"));
                 Assert.Contains("Não incluir 'espaços' no início ou no final de campos numéricos e alfanuméricos:\n<xProd>PARAFUSO </xProd>", Log("RVINFe_Ctrl_000302.xml"));
                 Assert.Contains("ERROR Linha:", Log("RVINFe_Ctrl_000303.xml"));
                 Assert.True(File.Exists(b.P("nfe", "RVINFe_000304.xml")));
@@ -277,21 +275,6 @@ namespace NFeWebService.Tests
         }
 
         [Fact]
-        public void EltEscolhePorTipoDeEmissaoEModelo()
-        {
-            CWKRadarRVINFeXMLData Pedido(string ide)
-            {
-                var doc = new XmlDocument();
-                doc.LoadXml("<r><NFe xmlns='http://www.portalfiscal.inf.br/nfe'><infNFe><ide>" + ide + "</ide></infNFe></NFe></r>");
-                return new CWKRadarRVINFeXMLData { m_xmlDoc = doc };
-            }
-            var lista = new List<CWKRadarRVINFeXMLData> { Pedido("<mod>55</mod><tpEmis>1</tpEmis>"), Pedido("<mod>65</mod><tpEmis>9</tpEmis>"), Pedido("<mod>65</mod>") };
-            Assert.Equal(new[] { lista[0], lista[2] }, Module1.elt(null, lista, "1"));
-            Assert.Equal(new[] { lista[2] }, Module1.elt(null, lista, "1", "65"));
-            Assert.Equal(new[] { lista[1] }, Module1.elt(null, lista, "9"));
-        }
-
-        [Fact]
         public void EsperaDaPastaAcordaComNovoArquivo()
         {
             using (var b = new Base())
@@ -305,7 +288,6 @@ namespace NFeWebService.Tests
                 for (int i = 0; i < 20 && !bEvento; i++)
                     Module1.elb(b.Emissao, &bEvento);
                 Assert.True(bEvento);
-                Module1.FindCloseChangeNotification(b.Emissao->hEventChange);
             }
         }
     }

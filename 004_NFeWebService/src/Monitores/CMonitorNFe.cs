@@ -70,7 +70,6 @@ internal unsafe class CMonitorNFe
 			{
 				ctrl.m_xmlDoc.Load(fi.FullName);
 				ctrl.m_idLote = ctrl.m_xmlDoc.DocumentElement["idLote"].InnerText;
-				Convert.ToUInt64(ctrl.m_idLote);	// elp sorts by this number: a request without one is logged here
 			}
 			catch (Exception ex)
 			{
@@ -114,7 +113,7 @@ internal unsafe class CMonitorNFe
 		var docNFe = new XmlDocument { PreserveWhitespace = true };
 		docNFe.AppendChild(docNFe.ImportNode(nfe, true));
 		var cfg = Configuracao(b);
-		if (Sim(Module1.GetAssinarNode(b, doc)) && docNFe.GetElementsByTagName("Signature").Count == 0)
+		if (Sim(Module1.GetAssinarNode(b, doc)))
 			Module1.AssinarDocumento(m_pConexao, docNFe, new X509Certificate2(Module1.GetCertificado(*m_pConexao, ref cfg), m_sSenhaCertificado, X509KeyStorageFlags.MachineKeySet));
 		if (Sim(Module1.GetValidarNode(b, doc)) && !Module1.ValidarXML(m_pConexao, docNFe.DocumentElement, out string sErros))
 			throw new Exception(sErros);
@@ -359,10 +358,7 @@ internal unsafe class CMonitorNFe
 				n++;
 			}
 			else
-			{
 				File.AppendAllText(sArquivo + ".portal.erro.log", sLinha);
-				Module1.CreateStoreRequest(b, m_pRegDiretoriosNFe);
-			}
 		}
 		return n;
 	}

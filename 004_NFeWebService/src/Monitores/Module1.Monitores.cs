@@ -27,8 +27,7 @@ internal unsafe partial class Module1
 	}
 
 	/// <summary>
-	/// The requests whose NF-e has this emission type (ide/tpEmis; none given counts as 1, normal), and,
-	/// when sModelo is given, this model (ide/mod).
+	/// The requests whose NF-e has this emission type (ide/tpEmis; none given counts as 1, normal).
 	/// </summary>
 	internal static List<CWKRadarRVINFeXMLData> elt(CEmissaoNFeServico* c, List<CWKRadarRVINFeXMLData> lista, string tpEmis, string sModelo)
 	{
@@ -38,8 +37,6 @@ internal unsafe partial class Module1
 		foreach (CWKRadarRVINFeXMLData ctrl in lista)
 		{
 			if (GetTipoEmissao(ctrl) != tpEmis)
-				continue;
-			if (sModelo != null && ert(ctrl.m_xmlDoc, "NFe", NameSpaceNFe(), "/descendant::NFe:infNFe/NFe:ide/NFe:mod")?.InnerText != sModelo)
 				continue;
 			resultado.Add(ctrl);
 		}
@@ -90,17 +87,5 @@ internal unsafe partial class Module1
 			if (!s_Notificacoes.TryGetValue(hHandle, out n))
 				return 0xFFFFFFFF;
 		return n.Value.WaitOne((int)dwMilliseconds) ? (uint)WAIT_OBJECT_0 : (uint)WAIT_TIMEOUT;
-	}
-
-	internal static int FindCloseChangeNotification(IntPtr hChangeHandle)
-	{
-		lock (s_Notificacoes)
-		{
-			if (!s_Notificacoes.TryGetValue(hChangeHandle, out var n))
-				return 0;
-			s_Notificacoes.Remove(hChangeHandle);
-			n.Key.Dispose();
-			return 1;
-		}
 	}
 }

@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using System.Configuration;
 using System.Runtime.InteropServices;
 using System.Security.Cryptography.X509Certificates;
 using System.Web.Services.Protocols;
@@ -176,7 +175,6 @@ internal sealed unsafe class ServicoNFSe
 				Chamar = Postar;
 				break;
 			case "itajai":
-				NFSeWebService.SC.Itajai.cAmbiente = 2;
 				var itajai = new NFSeWebService.SC.Itajai { Url = Url };
 				Module1.etq(itajai, Certificado, Module1.cae((CConexaoNFSeBase*)c));
 				Namespace = Module1.cyq((CConexaoItajai*)c);
@@ -263,13 +261,12 @@ internal sealed unsafe class ServicoNFSe
 	}
 
 	/// <summary>
-	/// Where Canoas' fixed addresses point: the setting "NFSe.Canoas.Endereco" (app.config appSettings, or
-	/// the environment variable NFSE_CANOAS_ENDERECO) replaces their scheme and host, keeping the operation's
-	/// last path segment. Unset: the addresses stay as written.
+	/// Where Canoas' fixed addresses point: the environment variable NFSE_CANOAS_ENDERECO replaces their
+	/// scheme and host, keeping the operation's last path segment. Unset: the addresses stay as written.
 	/// </summary>
 	internal static string EnderecoCanoas(string sURL)
 	{
-		string endereco = Environment.GetEnvironmentVariable("NFSE_CANOAS_ENDERECO") ?? ConfigurationManager.AppSettings["NFSe.Canoas.Endereco"];
+		string endereco = Environment.GetEnvironmentVariable("NFSE_CANOAS_ENDERECO");
 		if (string.IsNullOrEmpty(endereco) || sURL == null)
 			return sURL;
 		return endereco.TrimEnd('/') + "/" + sURL.Substring(sURL.LastIndexOf('/') + 1);

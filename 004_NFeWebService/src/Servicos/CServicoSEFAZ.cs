@@ -100,11 +100,10 @@ internal unsafe class CServicoSEFAZ
 			return GravarRetorno(servico.Chamar(sVersao, iUF, pedido.DocumentElement), sArquivoRetorno);
 	}
 
-	/// <summary>Signs the document's signable tag (Get_TipoXML) unless it carries a signature already.</summary>
+	/// <summary>Signs the document's signable tag (Get_TipoXML); a signature already there is replaced (dto).</summary>
 	private void Assinar(XmlDocument doc)
 	{
-		if (doc.GetElementsByTagName("Signature").Count == 0)
-			Module1.AssinarDocumento(m_c, doc, Certificado());
+		Module1.AssinarDocumento(m_c, doc, Certificado());
 	}
 
 	/// <summary>NF-e service status (consStatServ) into its record.</summary>
@@ -118,7 +117,7 @@ internal unsafe class CServicoSEFAZ
 
 	/// <summary>
 	/// Batch authorization (enviNFe) of the NF-e files: each is checked for blank and empty fields
-	/// (Module1.eme), signed when unsigned and validated against its schema; the reply goes to dtu.
+	/// (Module1.eme), signed and validated against its schema; the reply goes to dtu.
 	/// </summary>
 	public void AutorizarLote(int iUF, string sVersao, string sIdLote, bool bSincrono, string[] arquivosNFe, tagREG_NFERECEPCAOLOTE_RET_NFSNFEPS* pRet)
 	{
