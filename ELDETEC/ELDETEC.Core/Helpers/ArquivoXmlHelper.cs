@@ -1,3 +1,4 @@
+using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Xml.Serialization;
@@ -11,11 +12,19 @@ namespace ELDETEC.Helpers
     {
         public static T Le<T>(string arquivo) where T : class
         {
+            return (T)Le(arquivo, typeof(T));
+        }
+
+        /// <summary>
+        /// O conteúdo do arquivo como o tipo dado (conhecido só em tempo de execução), ou null sem o arquivo.
+        /// </summary>
+        public static object Le(string arquivo, Type tipo)
+        {
             if (!File.Exists(arquivo))
                 return null;
 
             using (var stream = File.OpenRead(arquivo))
-                return (T)new XmlSerializer(typeof(T)).Deserialize(stream);
+                return new XmlSerializer(tipo).Deserialize(stream);
         }
 
         public static List<T> LeLista<T>(string arquivo)

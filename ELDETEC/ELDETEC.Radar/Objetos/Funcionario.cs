@@ -1,11 +1,11 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
-using System.IO;
 using System.Linq;
 using System.Security.Cryptography;
 using System.Text;
 using System.Xml.Serialization;
+using ELDETEC.Helpers;
 using ELDETEC.Objetos;
 
 namespace ELDETEC.Radar.Objetos
@@ -116,15 +116,8 @@ namespace ELDETEC.Radar.Objetos
             if (tipo == null || Empresa == null)
                 return null;
 
-            var arquivo = Empresa.GetArquivo(tipo.Name + ".xml");
-            if (!File.Exists(arquivo))
-                return null;
-
-            using (var stream = File.OpenRead(arquivo))
-            {
-                var lista = (IEnumerable)new XmlSerializer(typeof(List<>).MakeGenericType(tipo)).Deserialize(stream);
-                return lista.Cast<FuncionarioInformacaoAdicional>().FirstOrDefault(x => x.IdFuncionario == Id);
-            }
+            var lista = (IEnumerable)ArquivoXmlHelper.Le(Empresa.GetArquivo(tipo.Name + ".xml"), typeof(List<>).MakeGenericType(tipo));
+            return lista == null ? null : lista.Cast<FuncionarioInformacaoAdicional>().FirstOrDefault(x => x.IdFuncionario == Id);
         }
 
         private string Hash(string senha)
