@@ -307,31 +307,32 @@ namespace FPTerc
 			this.caracteristicaComboBox = new TipoTerceiroComboBox { Location = new Point(120, 68), Width = 250 };
 			this.caracteristicaComboBox.SelectionChangeCommitted += new EventHandler(this.caracteristicaComboBox_SelectionChangeCommitted);
 			this.caracteristicaComboBox.SelectionChangeCommitted += new EventHandler(this.caracteristica_ValidadoresChanged);
-			this.tipoContribuinteLabel = NovoLabel("Tipo de contribuinte:", 385, 68);
-			this.contribuintePanel = new Panel { Location = new Point(505, 66), Size = new Size(180, 26) };
+			this.tipoContribuinteLabel = NovoLabel("Tipo de contribuinte:", 385, 2);
+			this.contribuintePanel = new Panel { Location = new Point(505, 0), Size = new Size(180, 26) };
 			this.tipoContribuinteComboBox = new EnumComboBox { EnumType = typeof(TipoContribuinteIndividual), Location = new Point(0, 2), Width = 175 };
 			this.tipoContribuinteComboBox.SelectionChangeCommitted += new EventHandler(this.caracteristica_ValidadoresChanged);
 			this.contribuintePanel.Controls.Add(this.tipoContribuinteComboBox);
 
 			// terceiroPanel
-			this.terceiroPanel = new Panel { Location = new Point(0, 96), Size = new Size(700, 88) };
-			this.tipoInscricaoLabel = NovoLabel("Tipo de inscrição:", 8, 0);
-			this.tipoInscricaoComboBox = new TipoInscricaoComboBox { Location = new Point(120, 0), Width = 90 };
+			this.terceiroPanel = new Panel { Location = new Point(0, 66), Size = new Size(700, 118) };
+			this.tipoInscricaoLabel = NovoLabel("Tipo de inscrição:", 8, 30);
+			this.tipoInscricaoComboBox = new TipoInscricaoComboBox { Location = new Point(120, 30), Width = 90 };
 			this.tipoInscricaoComboBox.SelectedIndexChanged += new EventHandler(this.tipoInscricaoComboBox_SelectedIndexChanged);
-			this.inscricaoLabel = NovoLabel("Inscrição:", 222, 0);
-			this.inscricaoMascaraTextBox = new InscricaoMascaraTextBox { Location = new Point(290, 0), Width = 150 };
-			this.dataCEILabel = NovoLabel("Data do CEI:", 455, 0);
-			this.CEIDataTextBox = new DateTextBox { Location = new Point(540, 0), Width = 90 };
-			this.logradouroLabel = NovoLabel("Logradouro:", 8, 28);
-			this.tipoLogradouroComboBox = new EnumComboBox { EnumType = typeof(TipoLogradouro), Location = new Point(120, 28), Width = 90 };
-			this.enderecoTextBox = new TextBox { Location = new Point(222, 28), Width = 408 };
-			this.contaLabel = NovoLabel("Conta:", 8, 56);
-			this.contaTextBox = new ContaTextBox { Location = new Point(120, 56), Width = 90 };
-			this.estagioPanel = new Panel { Location = new Point(222, 54), Size = new Size(420, 28) };
+			this.inscricaoLabel = NovoLabel("Inscrição:", 222, 30);
+			this.inscricaoMascaraTextBox = new InscricaoMascaraTextBox { Location = new Point(290, 30), Width = 150 };
+			this.dataCEILabel = NovoLabel("Data do CEI:", 455, 30);
+			this.CEIDataTextBox = new DateTextBox { Location = new Point(540, 30), Width = 90 };
+			this.logradouroLabel = NovoLabel("Logradouro:", 8, 58);
+			this.tipoLogradouroComboBox = new EnumComboBox { EnumType = typeof(TipoLogradouro), Location = new Point(120, 58), Width = 90 };
+			this.enderecoTextBox = new TextBox { Location = new Point(222, 58), Width = 408 };
+			this.contaLabel = NovoLabel("Conta:", 8, 86);
+			this.contaTextBox = new ContaTextBox { Location = new Point(120, 86), Width = 90 };
+			this.estagioPanel = new Panel { Location = new Point(222, 84), Size = new Size(420, 28) };
 			this.agenteIntegracaoRadioButton = new RadioButton { Text = "Agente de integração", Location = new Point(0, 2), Size = new Size(170, 24) };
 			this.instituicaoEnsinoRadioButton = new RadioButton { Text = "Instituição de ensino", Location = new Point(180, 2), Size = new Size(170, 24) };
 			this.estagioPanel.Controls.AddRange(new Control[] { this.agenteIntegracaoRadioButton, this.instituicaoEnsinoRadioButton });
-			this.terceiroPanel.Controls.AddRange(new Control[] { this.tipoInscricaoLabel, this.tipoInscricaoComboBox, this.inscricaoLabel, this.inscricaoMascaraTextBox,
+			this.terceiroPanel.Controls.AddRange(new Control[] { this.tipoContribuinteLabel, this.contribuintePanel,
+				this.tipoInscricaoLabel, this.tipoInscricaoComboBox, this.inscricaoLabel, this.inscricaoMascaraTextBox,
 				this.dataCEILabel, this.CEIDataTextBox, this.logradouroLabel, this.tipoLogradouroComboBox, this.enderecoTextBox, this.contaLabel, this.contaTextBox, this.estagioPanel });
 
 			// prestadorPanel
@@ -355,7 +356,7 @@ namespace FPTerc
 
 			this.geralTabPage.Controls.AddRange(new Control[] { this.codigoLabel, this.codigoTextBox, this.novoCodigoLabel, this.novoCodigoTextBox,
 				this.grupoRadioButton, this.terceiroRadioButton, this.classificacaoLabel, this.classificacaoTextBox, this.nomeLabel, this.nomeTextBox,
-				this.caracteristicaLabel, this.caracteristicaComboBox, this.tipoContribuinteLabel, this.contribuintePanel,
+				this.caracteristicaLabel, this.caracteristicaComboBox,
 				this.terceiroPanel, this.prestadorPanel, this.retencaoIRPanel });
 
 			// complementoTabPage

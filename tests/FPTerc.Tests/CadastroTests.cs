@@ -74,9 +74,11 @@ namespace FPTerc.Tests
 
                 tela.C<RadioButton>("grupoRadioButton").Checked = true;
                 tela.Digita("novoCodigoTextBox", "21");
-                tela.Digita("classificacaoTextBox", "2.1");
                 tela.Digita("nomeTextBox", "Refeição");
-                Assert.Empty(tela.Grava());
+                var classificacao = tela.C<ClassificacaoTextBox>("classificacaoTextBox");
+                classificacao.Text = "2.1";
+                Assert.True(classificacao.Focus());
+                tela.C<ToolStripButton>("gravarToolStripButton").PerformClick();
                 Assert.Equal("2.01", tela.LeGravado(21).Classificacao);
                 Assert.Contains(tela.C<TreeView>("treeView").Nodes[0].Nodes.Cast<TreeNode>(), n => n.Text == "2 - Benefícios" && n.Nodes[0].Text == "2.01 - Refeição");
             }

@@ -37,8 +37,8 @@ namespace RadarWebNetMVC.Areas.PortalEmpregado.Controllers
                 // Missing cookie keys come back as null, leaving those fields empty in the form.
                 var mensagem = new Mensagem
                                    {
-                                       De = cookie.Values["de"],
-                                       Para = cookie.Values["para"]
+                                       De = HttpUtility.UrlDecode(cookie.Values["de"]),
+                                       Para = HttpUtility.UrlDecode(cookie.Values["para"])
                                    };
 
                 return PartialView("PopupEmail", mensagem);

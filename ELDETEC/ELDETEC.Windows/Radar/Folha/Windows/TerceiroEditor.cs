@@ -108,7 +108,16 @@ namespace ELDETEC.Radar.Folha.Windows
         public bool Grava()
         {
             Erros.Clear();
-            form.Validate();
+            // Valida o controle em edição como ao sair dele (o botão da barra não toma o foco, e o
+            // ContainerControl.Validate do Mono não valida nada).
+            Control ativo = form.ActiveControl;
+            var validando = new CancelEventArgs();
+            if (ativo != null && ativo.CausesValidation)
+            {
+                typeof(Control).GetMethod("OnValidating", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(ativo, new object[] { validando });
+                if (!validando.Cancel)
+                    typeof(Control).GetMethod("OnValidated", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(ativo, new object[] { EventArgs.Empty });
+            }
             foreach (Validator validador in Validadores)
             {
                 if (validador.Enabled && validador.ControlToValidate.FindForm() != null && !validador.Validate())
