@@ -17,8 +17,8 @@ namespace NFLNFe.Exemplo
     {
         private const string Uso = "uso: sefaz <url> <serviço> [argumentos] [--pfx arquivo --senha senha] [--ca ca.crt] [--wsdl] [--uf 43] [--ambiente 2] [--tentativas 3] [--pasta saída]\n" +
             "     serviços: status | autorizar <nfe.xml> <idLote> [sinc] | recibo <nRec> | consultar <chNFe> | inutilizar <ano> <CNPJ> <mod> <série> <nIni> <nFin> <justificativa>\n" +
-            "               cancelar <chNFe> <nProt> <justificativa> | cadastro <UF> <CNPJ> | distribuir <CNPJ> <ultNSU> | cce <chNFe> <CNPJ> <correção>\n" +
-            "               evcancelar <chNFe> <CNPJ> <nProt> <justificativa> | manifestar <chNFe> <CNPJ> <tpEvento> | destinadas <CNPJ> <ultNSU>\n" +
+            "               cancelar <chNFe> <nProt> <justificativa> | cadastro <UF> <CNPJ> | distribuir <CNPJ> <ultNSU> | cce <chNFe> <CNPJ> <nSeqEvento> <correção>\n" +
+            "               evcancelar <chNFe> <CNPJ> <nProt> <justificativa> | manifestar <chNFe> <CNPJ> <tpEvento> [justificativa (210240)] | destinadas <CNPJ> <ultNSU>\n" +
             "               baixar <CNPJ> <chNFe> | cte-status | cte-consultar <chCTe> | cte-cancelar <chCTe> <CNPJ> <nProt> <justificativa>";
 
         private static readonly Dictionary<string, string> Wsdl = new Dictionary<string, string>
@@ -103,15 +103,17 @@ namespace NFLNFe.Exemplo
                         else if (servico == "destinadas") sefaz.ConsultarNFeDestinadas(iUF, a[0], "0", "0", Convert.ToInt64(a[1]), p);
                         else sefaz.BaixarNFe(iUF, a[0], a[1], p);
                     }, p => Mostrar(&p->m_pOpRetBase, p->ul_codigoReposta, new string(p->msg_mensagemResposta), "versao=" + p->vs_versao));
-                case "cce" when a.Length == 3:
+                case "cce" when a.Length == 4:
                 case "evcancelar" when a.Length == 4:
-                case "manifestar" when a.Length == 3:
+                case "manifestar" when a.Length == 3 || a.Length == 4:
                     string tpEvento = servico == "cce" ? "110110" : servico == "evcancelar" ? "110111" : a[2];
-                    string id = "ID" + tpEvento + a[0] + "01", lote = DateTime.Now.ToString("yyMMddHHmmss");
+                    string nSeqEvento = servico == "cce" ? Convert.ToInt32(a[2]).ToString() : "1";
+                    string id = "ID" + tpEvento + a[0] + nSeqEvento.PadLeft(2, '0'), lote = DateTime.Now.ToString("yyMMddHHmmss");
                     sbyte amb = webService.m_cAmbiente;
-                    string mensagem = servico == "cce" ? Module1.MensagemCartaCorrecao(conexao, lote, id, (ushort)iUF, amb, 1, a[1], a[0], dhEvento, tpEvento, "1", "Carta de Correcao", a[2], "1.00")
+                    string descricao = tpEvento == "210200" ? "Confirmacao da Operacao" : tpEvento == "210220" ? "Desconhecimento da Operacao" : tpEvento == "210240" ? "Operacao nao Realizada" : "Ciencia da Operacao";
+                    string mensagem = servico == "cce" ? Module1.MensagemCartaCorrecao(conexao, lote, id, (ushort)iUF, amb, 1, a[1], a[0], dhEvento, tpEvento, nSeqEvento, "Carta de Correcao", a[3], "1.00")
                         : servico == "evcancelar" ? Module1.MensagemEventoCancelamento(conexao, lote, id, (ushort)iUF, amb, 1, a[1], a[0], dhEvento, tpEvento, "1", "Cancelamento", Convert.ToInt64(a[2]), a[3], "1.00")
-                        : Module1.MensagemEvento(conexao, lote, id, 91, amb, 1, a[1], a[0], dhEvento, tpEvento, "1", tpEvento == "210200" ? "Confirmacao da Operacao" : "Ciencia da Operacao", null, "1.00");
+                        : Module1.MensagemEvento(conexao, lote, id, 91, amb, 1, a[1], a[0], dhEvento, tpEvento, "1", descricao, a.Length == 4 ? a[3] : null, "1.00");
                     return Registro<tagREG_EVENTONF_PROCEVENTONFE_NFSNFEPS>(p => sefaz.EnviarEvento(iUF, mensagem, p),
                         p => Mostrar(null, p->retEvento.cStat, new string(p->retEvento.xMotivo), "nProt=" + p->retEvento.nProt + " tpEvento=" + p->retEvento.tpEvento + " evento Id=" + new string(p->evento.Id)));
                 case "cte-status":

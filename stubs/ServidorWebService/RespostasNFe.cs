@@ -1,10 +1,13 @@
 // Stand-in server (stubs/): the NF-e and CT-e replies, computed from the request. The server keeps
-// what it authorized (NF-e, receipts, cancellations, events) for the later queries.
+// what it authorized (NF-e, receipts, cancellations, events) for the later queries; each signed element
+// received (NF-e, inutNFe, cancNFe, evento, eventoCTe) must verify as received, else 297.
 using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Security.Cryptography;
+using System.Security.Cryptography.Xml;
 using System.Text;
+using System.Xml;
 using System.Xml.Linq;
 
 namespace ServidorWebService
@@ -83,7 +86,7 @@ namespace ServidorWebService
             var rejeicao = !ChaveValida(chave) ? (502, "Rejeicao: Erro na Chave de Acesso - Campo Id nao corresponde a concatenacao dos campos correspondentes")
                 : V(nfe, "tpAmb") != Ambiente.ToString() ? (252, "Rejeicao: Ambiente informado diverge do Ambiente de recebimento")
                 : Elemento(nfe, "Signature") == null ? (225, "Rejeicao: Falha no Schema XML da NFe (Signature ausente)")
-                : m_Protocolos.ContainsKey(chave) ? (204, "Rejeicao: Duplicidade de NF-e") : ((int, string)?)null;
+                : Assinatura(nfe) ?? (m_Protocolos.ContainsKey(chave) ? (204, "Rejeicao: Duplicidade de NF-e") : ((int, string)?)null);
             var protocolo = Protocolo("protNFe", "chNFe", chave, versao, V(nfe, "DigestValue"), rejeicao ?? (100, "Autorizado o uso da NF-e"));
             if (rejeicao == null)
             {
@@ -114,7 +117,7 @@ namespace ServidorWebService
 
         XElement Inutilizacao(XElement d)
         {
-            var rejeicao = Rejeicao(d, "tpAmb", "xServ", "cUF", "ano", "CNPJ", "mod", "serie", "nNFIni", "nNFFin", "xJust");
+            var rejeicao = Rejeicao(d, "tpAmb", "xServ", "cUF", "ano", "CNPJ", "mod", "serie", "nNFIni", "nNFFin", "xJust") ?? Assinatura(d);
             var (cStat, xMotivo) = rejeicao ?? (102, "Inutilizacao de numero homologado");
             string nProt = rejeicao == null ? NumeroProtocolo(V(d, "cUF")) : null;
             return Ret(d, E("infInut", nProt != null ? new XAttribute("Id", "ID" + nProt) : null, Amb(), Ver(), E("cStat", cStat), E("xMotivo", xMotivo),
@@ -124,7 +127,7 @@ namespace ServidorWebService
         XElement Cancelamento(XElement d)
         {
             string chave = V(d, "chNFe");
-            var rejeicao = Rejeicao(d, "tpAmb", "xServ", "chNFe", "nProt", "xJust") ?? SituacaoChave(chave)
+            var rejeicao = Rejeicao(d, "tpAmb", "xServ", "chNFe", "nProt", "xJust") ?? SituacaoChave(chave) ?? Assinatura(d)
                 ?? (m_Canceladas.Contains(chave) ? (218, "Rejeicao: NF-e ja esta cancelada na base de dados da SEFAZ")
                 : m_Protocolos.TryGetValue(chave, out var autorizacao) && V(autorizacao, "nProt") != V(d, "nProt") ? (222, "Rejeicao: Protocolo de Autorizacao de Uso difere do cadastrado")
                 : ((int, string)?)null);
@@ -150,7 +153,7 @@ namespace ServidorWebService
         XElement InfoEvento(XElement evento, string campoChave, string documento)
         {
             string chave = V(evento, campoChave), tpEvento = V(evento, "tpEvento") ?? "", nSeqEvento = V(evento, "nSeqEvento");
-            var rejeicao = Rejeicao(evento, "cOrgao", "tpAmb", campoChave, "dhEvento", "tpEvento", "nSeqEvento", "detEvento") ?? SituacaoChave(chave)
+            var rejeicao = Rejeicao(evento, "cOrgao", "tpAmb", campoChave, "dhEvento", "tpEvento", "nSeqEvento", "detEvento") ?? SituacaoChave(chave) ?? Assinatura(evento)
                 ?? (!TiposEvento.ContainsKey(tpEvento) ? (491, "Rejeicao: O tpEvento informado invalido")
                 : !m_Eventos.Add(chave + tpEvento + nSeqEvento) ? (573, "Rejeicao: Duplicidade de Evento") : ((int, string)?)null);
             var (cStat, xMotivo) = rejeicao ?? (135, "Evento registrado e vinculado a " + documento);
@@ -239,6 +242,19 @@ namespace ServidorWebService
                     return (215, "Rejeicao: Falha no schema XML (" + campo + " ausente)");
             string tpAmb = V(d, "tpAmb");
             return tpAmb != null && tpAmb != Ambiente.ToString() ? (252, "Rejeicao: Ambiente informado diverge do Ambiente de recebimento") : ((int, string)?)null;
+        }
+
+        /// <summary>297 unless the element's Signature verifies (SignedXml, certificate from its KeyInfo) on the
+        /// element as received, whitespace included; null when it does.</summary>
+        static (int, string)? Assinatura(XElement assinado)
+        {
+            var doc = new XmlDocument { PreserveWhitespace = true };
+            doc.LoadXml(assinado.ToString(SaveOptions.DisableFormatting));
+            var assinatura = new SignedXml(doc);
+            var elemento = doc.GetElementsByTagName("Signature", SignedXml.XmlDsigNamespaceUrl);
+            if (elemento.Count == 1)
+                assinatura.LoadXml((XmlElement)elemento[0]);
+            return elemento.Count == 1 && assinatura.CheckSignature() ? null : ((int, string)?)(297, "Rejeição: Assinatura difere do calculado");
         }
 
         static (int, string)? SituacaoChave(string chave) => ChaveValida(chave) ? null : ((int, string)?)(236, "Rejeicao: Chave de Acesso com digito verificador invalido");

@@ -169,7 +169,7 @@ namespace ServidorWebService
         /// </summary>
         string RespostaSoap(string texto, string acao, string caminho, ref bool soap12)
         {
-            var envelope = XElement.Parse(texto);
+            var envelope = XElement.Parse(texto, LoadOptions.PreserveWhitespace);
             var ns = envelope.Name.Namespace;
             if (envelope.Name.LocalName != "Envelope" || (ns != Soap11 && ns != Soap12))
                 throw new FalhaSoap("Não é um envelope SOAP");

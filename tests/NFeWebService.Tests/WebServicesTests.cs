@@ -4,6 +4,7 @@ using System.IO;
 using System.Net;
 using System.Runtime.InteropServices;
 using System.Security.Cryptography.X509Certificates;
+using System.Security.Cryptography.Xml;
 using System.Xml;
 using Xunit;
 
@@ -42,14 +43,26 @@ namespace NFeWebService.Tests
                     Servidor.Iniciar();
             }
 
-            public CServicoSEFAZ Sefaz(string sServico, string sWsdl = "", sbyte cAmbiente = 2, uint iTentativas = 1) =>
-                new CServicoSEFAZ(Dados.Conexao, new CNFE_WebService(cAmbiente, 0, 0, "", sServico, Servidor.Endereco + sServico, sWsdl),
-                    new tagREG_REG_WSDL_CFG_NFSNFEPS { sServicoSEFAZ = "1234", ulVersao = 20000, ulTimeOut = iTentativas, sCidadeUF = "", sCidade = "", sUF = "", sProxy = "" }, 0);
+            public CNFE_WebService WebService(string sServico, string sWsdl = "", sbyte cAmbiente = 2) =>
+                new CNFE_WebService(cAmbiente, 0, 0, "", sServico, Servidor.Endereco + sServico, sWsdl);
 
+            public static tagREG_REG_WSDL_CFG_NFSNFEPS Cfg(uint iTentativas = 1) =>
+                new tagREG_REG_WSDL_CFG_NFSNFEPS { sServicoSEFAZ = "1234", ulVersao = 20000, ulTimeOut = iTentativas, sCidadeUF = "", sCidade = "", sUF = "", sProxy = "" };
+
+            public CServicoSEFAZ Sefaz(string sServico, string sWsdl = "", sbyte cAmbiente = 2, uint iTentativas = 1) =>
+                new CServicoSEFAZ(Dados.Conexao, WebService(sServico, sWsdl, cAmbiente), Cfg(iTentativas), 0);
+
+            /// <summary>The sample NF-e with a valid key and two items, indented as editors save it.</summary>
             public string NFe()
             {
                 string arquivo = Path.Combine(Dados.Pasta, "nfe.xml");
-                Dados.Ler("nfe.xml", t => t.Replace("1000001238\"", "1000001230\"").Replace("<cDV>8<", "<cDV>0<")).Save(arquivo);
+                XmlDocument nfe = Dados.Ler("nfe.xml", t => t.Replace("1000001238\"", "1000001230\"").Replace("<cDV>8<", "<cDV>0<"));
+                var item = (XmlElement)nfe.GetElementsByTagName("det")[0];
+                var segundo = (XmlElement)item.CloneNode(true);
+                segundo.SetAttribute("nItem", "2");
+                item.ParentNode.InsertAfter(segundo, item);
+                nfe.PreserveWhitespace = false;
+                nfe.Save(arquivo);
                 return arquivo;
             }
 
@@ -68,6 +81,22 @@ namespace NFeWebService.Tests
         }
 
         private static string S(sbyte* p) => new string(p);
+
+        /// <summary>The file as stored (loaded with PreserveWhitespace) has signatures, and each verifies.</summary>
+        private static bool Assinado(string arquivo)
+        {
+            var doc = new XmlDocument { PreserveWhitespace = true };
+            doc.Load(arquivo);
+            XmlNodeList assinaturas = doc.GetElementsByTagName("Signature", SignedXml.XmlDsigNamespaceUrl);
+            foreach (XmlElement assinatura in assinaturas)
+            {
+                var signed = new SignedXml(doc);
+                signed.LoadXml(assinatura);
+                if (!signed.CheckSignature())
+                    return false;
+            }
+            return assinaturas.Count > 0;
+        }
 
         [Fact]
         public void StatusServicoNFeEstaticoGravaPedidoERetornoEPreencheORegistro()
@@ -111,9 +140,8 @@ namespace NFeWebService.Tests
                 Assert.Equal(103, r->Versionamento.req_ced_orgao_erro);
                 string nRec = S(&r->Versionamento.xNomeTAGDescRespostaErroRecife);
                 Assert.Equal(15, nRec.Length);
-                var enviado = new XmlDocument();
-                enviado.Load(Path.Combine(a.Dados.Pasta, "7-env-lot.xml"));
-                Assert.Equal(1, enviado.GetElementsByTagName("Signature").Count);
+                string enviado = Path.Combine(a.Dados.Pasta, "7-env-lot.xml");
+                Assert.True(Assinado(enviado));
 
                 *r = default(tagREG_NFERECEPCAOLOTE_RET_NFSNFEPS);
                 a.Sefaz("NfeRetAutorizacao", "NfeRetAutorizacao.wsdl").ConsultarRecibo(43, "3.10", nRec, r);
@@ -124,6 +152,15 @@ namespace NFeWebService.Tests
                 Assert.NotEqual(0L, r->Versionamento.req_centro_custo);
                 Assert.Equal(ChaveNFe, S(&r->dfe_id.cTMPerio));
                 Assert.True(File.Exists(Path.Combine(a.Dados.Pasta, nRec + "-pro-rec.xml")));
+
+                var alterado = new XmlDocument { PreserveWhitespace = true };
+                alterado.Load(enviado);
+                alterado.GetElementsByTagName("indSinc")[0].InnerText = "1";
+                alterado.GetElementsByTagName("xProd")[1].InnerText = "PREGO";
+                var cfg = Ambiente.Cfg();
+                XmlNode ret = new CChamaWebService_nfeAutorizacao310(Module1.CriarChamaWebServiceParam(*a.Dados.Conexao, a.WebService("NfeAutorizacao", "NfeAutorizacao.wsdl"), ref cfg, 2, 0))
+                    .Executar("3.10", 43, alterado.DocumentElement);
+                Assert.Equal("297", ret.SelectSingleNode("//*[local-name()='protNFe']//*[local-name()='cStat']").InnerText);
                 Marshal.FreeHGlobal((IntPtr)r);
             }
         }
@@ -178,7 +215,7 @@ namespace NFeWebService.Tests
                 var pedido = new XmlDocument();
                 pedido.Load(Directory.GetFiles(a.Dados.Pasta, "*-ped-inu.xml")[0]);
                 Assert.Equal("ID4326" + CNPJ + "55" + "001" + "000000200" + "000000210", ((XmlElement)pedido.GetElementsByTagName("infInut")[0]).GetAttribute("Id"));
-                Assert.Equal(1, pedido.GetElementsByTagName("Signature").Count);
+                Assert.True(Assinado(Directory.GetFiles(a.Dados.Pasta, "*-ped-inu.xml")[0]));
                 Marshal.FreeHGlobal((IntPtr)r);
             }
         }
@@ -194,6 +231,7 @@ namespace NFeWebService.Tests
                 Assert.Equal(ChaveNFe, S(r->chNFe));
                 Assert.NotEqual(0L, r->nProt);
                 Assert.Equal(200, r->versao);
+                Assert.True(Assinado(Directory.GetFiles(a.Dados.Pasta, "*-ped-can.xml")[0]));
                 Marshal.FreeHGlobal((IntPtr)r);
             }
         }
@@ -239,7 +277,8 @@ namespace NFeWebService.Tests
             if (cStat == 135)
             {
                 Assert.NotEqual(0L, r->retEvento.nProt);
-                Assert.True(File.Exists(Path.Combine(a.Dados.Pasta, S(r->evento.Id) + "-procEventoNFe.xml")));
+                Assert.True(Assinado(Path.Combine(a.Dados.Pasta, S(r->evento.Id) + "-procEventoNFe.xml")));
+                Assert.True(Assinado(Path.Combine(a.Dados.Pasta, S(r->evento.Id) + "-envEvento.xml")));
             }
             Marshal.FreeHGlobal((IntPtr)r);
         }
@@ -252,6 +291,8 @@ namespace NFeWebService.Tests
                 string m = Module1.MensagemCartaCorrecao(a.Dados.Conexao, "1", "ID110110" + ChaveNFe + "01", 43, 2, 1, CNPJ, ChaveNFe, "2026-12-14T10:00:00-03:00", "110110", "1", "Carta de Correcao", "Endereco <correto>", "1.00");
                 Evento(a, m, 135, 110110);
                 Evento(a, m, 573, 110110);
+                string proc = File.ReadAllText(Path.Combine(a.Dados.Pasta, "ID110110" + ChaveNFe + "01-procEventoNFe.xml"));
+                Assert.Contains("<cStat>135</cStat>", proc);
             }
         }
 
@@ -292,6 +333,7 @@ namespace NFeWebService.Tests
                 var proc = new XmlDocument();
                 proc.Load(Path.Combine(a.Dados.Pasta, ChaveNFe + "-procNFe.xml"));
                 Assert.Equal(ChaveNFe, proc.GetElementsByTagName("chNFe")[0].InnerText);
+                Assert.True(Assinado(Path.Combine(a.Dados.Pasta, ChaveNFe + "-procNFe.xml")));
                 Marshal.FreeHGlobal((IntPtr)r);
                 Marshal.FreeHGlobal((IntPtr)lote);
             }
@@ -331,6 +373,7 @@ namespace NFeWebService.Tests
                 Assert.Equal(110111, ev->eventoCTe.ul_tpEvento);
                 Assert.Equal(ChaveCTe, S(ev->rregretEvento.em_ChaveCTe));
                 Assert.Equal(nProt.ToString(), S(ev->eventoCTe.msg_nProt));
+                Assert.True(Assinado(Path.Combine(a.Dados.Pasta, "ID110111" + ChaveCTe + "01-procEventoCTe.xml")));
 
                 a.Sefaz("CteConsulta", "CteConsulta.wsdl").ConsultarSituacaoCT(43, "2.00", ChaveCTe, r);
                 Assert.Equal(101, r->cStat);
@@ -356,6 +399,12 @@ namespace NFeWebService.Tests
                 Assert.ThrowsAny<Exception>(() => a.Sefaz("RecepcaoEvento", iTentativas: 2).EnviarEvento(43, m, ev));
                 Assert.InRange(relogio.ElapsedMilliseconds, 1000, 20000);
                 Assert.Same(RENLELIO.CVariaveisPublicasOriginais.RemoteCertificateValidationCallback, ServicePointManager.ServerCertificateValidationCallback);
+
+                relogio.Restart();
+                var can = Novo<tagREG_NFECANCELAMENTO_RET_NFSNFEPS>();
+                Assert.ThrowsAny<Exception>(() => a.Sefaz("NfeCancelamento2", iTentativas: 3).CancelarNF(43, ChaveNFe, "143260000000001", "Erro de digitacao na nota", can));
+                Assert.InRange(relogio.ElapsedMilliseconds, 2000, 20000);
+                Marshal.FreeHGlobal((IntPtr)can);
                 Marshal.FreeHGlobal((IntPtr)ev);
                 Marshal.FreeHGlobal((IntPtr)r);
             }

@@ -48,9 +48,10 @@ internal unsafe class CServicoSEFAZ
 		return new X509Certificate2(Module1.GetCertificado(*m_c, ref m_Cfg), m_Cfg.sServicoSEFAZ, X509KeyStorageFlags.MachineKeySet);
 	}
 
+	/// <summary>Kept and saved as it is (no re-indenting): a signed element must go out and be stored as it was signed.</summary>
 	private static XmlDocument Documento(string sXml)
 	{
-		var doc = new XmlDocument();
+		var doc = new XmlDocument { PreserveWhitespace = true };
 		doc.LoadXml(sXml);
 		return doc;
 	}
@@ -67,7 +68,7 @@ internal unsafe class CServicoSEFAZ
 		}
 		if (retorno == null)
 			throw new Exception("O Web Service não retornou uma resposta plausível.");
-		var doc = new XmlDocument();
+		var doc = new XmlDocument { PreserveWhitespace = true };
 		doc.AppendChild(doc.ImportNode(retorno, true));
 		doc.Save(sArquivo);
 		return doc;
@@ -98,6 +99,12 @@ internal unsafe class CServicoSEFAZ
 		pedido.Save(sArquivoPedido);
 		using (servico)
 			return GravarRetorno(servico.Chamar(sVersao, iUF, pedido.DocumentElement), sArquivoRetorno);
+	}
+
+	/// <summary>Whether the event's reply (retEvento, retEventoCTe) says the authority registered it (135, 136, 155).</summary>
+	private static bool Registrado(XmlNode retEvento)
+	{
+		return Array.IndexOf(new[] { "135", "136", "155" }, retEvento.SelectSingleNode("*[local-name()='infEvento']/*[local-name()='cStat']")?.InnerText) >= 0;
 	}
 
 	/// <summary>Signs the document's signable tag (Get_TipoXML); a signature already there is replaced (dto).</summary>
@@ -175,14 +182,23 @@ internal unsafe class CServicoSEFAZ
 		XmlDocument pedido = Documento(string.Format("<cancNFe xmlns='{0}' versao='2.00'><infCanc Id='ID{1}'><tpAmb>{2}</tpAmb><xServ>CANCELAR</xServ><chNFe>{1}</chNFe><nProt>{3}</nProt><xJust>{4}</xJust></infCanc></cancNFe>",
 			NsNFe, sChaveAcesso, Ambiente, sProtocolo, Module1.duk(sJustificativa, false, true)));
 		Assinar(pedido);
-		pedido.Save(Module1.gerarNomeArquivoXmlPedidoCancelamentoNFe(m_c, sChaveAcesso));
-		var servico = new NFeWebService.NFe2.NfeCancelamento.NfeCancelamento2(m_WebService.m_Endereco);
-		servico.nfeCabecMsgValue = new NFeWebService.NFe2.NfeCancelamento.nfeCabecMsg { cUF = iUF.ToString(), versaoDados = "2.00" };
-		servico.ClientCertificates.Add(Certificado());
-		if (m_Cfg.ulVersao >= 1 && m_Cfg.ulVersao <= 3600000)
-			servico.Timeout = (int)m_Cfg.ulVersao;
-		XmlDocument ret = GravarRetorno(servico.nfeCancelamentoNF2(pedido.DocumentElement), Module1.gerarNomeArquivoXmlRetornoCancelamentoNFe(m_c, sChaveAcesso));
+		XmlDocument ret = Chamar(new Cancelamento2(), "2.00", iUF, pedido,
+			Module1.gerarNomeArquivoXmlPedidoCancelamentoNFe(m_c, sChaveAcesso), Module1.gerarNomeArquivoXmlRetornoCancelamentoNFe(m_c, sChaveAcesso));
 		Module1.dtw(m_c, ret, ret.DocumentElement, pRet);
+	}
+
+	/// <summary>NfeCancelamento2 called through CWSDL_SEFAZ_WCF.Chamar: the same settings and tries as the other calls.</summary>
+	private sealed class Cancelamento2 : CWSDL_SEFAZ_WCF
+	{
+		protected override XmlNode OnChamar(string sVersaoDados, int iUF, XmlNode xmlDadoscMsg)
+		{
+			var servico = new NFeWebService.NFe2.NfeCancelamento.NfeCancelamento2(m_sURI);
+			servico.nfeCabecMsgValue = new NFeWebService.NFe2.NfeCancelamento.nfeCabecMsg { cUF = iUF.ToString(), versaoDados = sVersaoDados };
+			servico.ClientCertificates.Add(GetCertificate());
+			if (m_iTimeOut >= 1 && m_iTimeOut <= 3600000)
+				servico.Timeout = m_iTimeOut;
+			return servico.nfeCancelamentoNF2(xmlDadoscMsg);
+		}
 	}
 
 	/// <summary>Taxpayer registry query (ConsCad) by CNPJ; returns how many infCad went to pInfCad.</summary>
@@ -205,7 +221,8 @@ internal unsafe class CServicoSEFAZ
 
 	/// <summary>
 	/// Event reception: the envEvento that Module1.MensagemCartaCorrecao, MensagemEventoCancelamento or
-	/// MensagemEvento built, signed; writes {Id}-procEventoNFe.xml (evento + retEvento) and parses it
+	/// MensagemEvento built, signed; builds procEventoNFe (evento + retEvento), writes it to
+	/// {Id}-procEventoNFe.xml when the event was registered (a rejection keeps the earlier one) and parses it
 	/// with dtr. A rejection of the whole batch (no retEvento) puts retEnvEvento's status in retEvento.
 	/// </summary>
 	public void EnviarEvento(int iUF, string sMensagem, tagREG_EVENTONF_PROCEVENTONFE_NFSNFEPS* pRet)
@@ -228,7 +245,8 @@ internal unsafe class CServicoSEFAZ
 			return;
 		}
 		XmlDocument proc = Documento(string.Format("<procEventoNFe xmlns='{0}' versao='{1}'>{2}{3}</procEventoNFe>", NsNFe, sVersao, evento.OuterXml, retEvento.OuterXml));
-		proc.Save(Path.Combine(PastaTemp, sId + "-procEventoNFe.xml"));
+		if (Registrado(retEvento))
+			proc.Save(Path.Combine(PastaTemp, sId + "-procEventoNFe.xml"));
 		Module1.dtr(m_c, proc, proc.DocumentElement, pRet);
 	}
 
@@ -250,7 +268,7 @@ internal unsafe class CServicoSEFAZ
 		Module1.LerRetornoDFe(m_c, ret, ret.DocumentElement, pRet);
 		foreach (XmlElement retNFe in Module1.eru(ret, ret.DocumentElement, "NFe", NsNFe, "./NFe:retNFe[NFe:procNFe]"))
 		{
-			var proc = new XmlDocument();
+			var proc = new XmlDocument { PreserveWhitespace = true };
 			proc.AppendChild(proc.ImportNode(Module1.ert(ret, retNFe, "NFe", NsNFe, "./NFe:procNFe/*"), true));
 			proc.Save(Path.Combine(m_c->m_sPathXML, Module1.ert(ret, retNFe, "NFe", NsNFe, "./NFe:chNFe").InnerText + "-procNFe.xml"));
 		}
@@ -275,8 +293,8 @@ internal unsafe class CServicoSEFAZ
 	}
 
 	/// <summary>
-	/// CT-e cancellation event (eventoCTe 110111, signed): writes {Id}-procEventoCTe.xml (eventoCTe +
-	/// retEventoCTe) and parses it with due.
+	/// CT-e cancellation event (eventoCTe 110111, signed): builds procEventoCTe (eventoCTe + retEventoCTe),
+	/// writes it to {Id}-procEventoCTe.xml when the event was registered and parses it with due.
 	/// </summary>
 	public void CancelarCTe(int iUF, string sVersao, string sChaveAcesso, string sCNPJ, string sProtocolo, string sJustificativa, tagREG_EVENTOCT_PROCEVENTOCTE_NFSNFEPS* pRet)
 	{
@@ -288,7 +306,8 @@ internal unsafe class CServicoSEFAZ
 		XmlDocument ret = Chamar(new CWSDL_SEFAZ_CteRecepcaoEvento(), sVersao, iUF, pedido,
 			Path.Combine(PastaTemp, sId + "-eventoCTe.xml"), Path.Combine(PastaTemp, sId + "-retEventoCTe.xml"));
 		XmlDocument proc = Documento(string.Format("<procEventoCTe xmlns='{0}' versao='{1}'>{2}{3}</procEventoCTe>", NsCTe, sVersao, pedido.DocumentElement.OuterXml, ret.DocumentElement.OuterXml));
-		proc.Save(Path.Combine(PastaTemp, sId + "-procEventoCTe.xml"));
+		if (Registrado(ret.DocumentElement))
+			proc.Save(Path.Combine(PastaTemp, sId + "-procEventoCTe.xml"));
 		Module1.due(m_c, proc, proc.DocumentElement, pRet);
 	}
 }

@@ -40,7 +40,7 @@ namespace nflwcf
             Message resposta = Channel.Invoke(pedido);
             if (resposta.IsFault)
                 throw new FaultException(MessageFault.CreateFault(resposta, 65536), resposta.Headers.Action);
-            var retorno = new XmlDocument();
+            var retorno = new XmlDocument { PreserveWhitespace = true };
             retorno.Load(resposta.GetReaderAtBodyContents());
             foreach (XmlNode no in retorno.DocumentElement.ChildNodes)
                 if (no is XmlElement)
