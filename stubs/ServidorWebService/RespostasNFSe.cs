@@ -14,7 +14,7 @@ namespace ServidorWebService
     {
         class NotaNFSe
         {
-            public string Rps, Serie, Tipo, Numero, Codigo, Data;
+            public string Rps, Serie, Tipo, Numero, Codigo, Data, Inscricao;
             public bool Cancelada;
         }
 
@@ -22,6 +22,8 @@ namespace ServidorWebService
         {
             public string Numero, Protocolo;
             public List<NotaNFSe> Notas;
+            /// <summary>Sent with LoteRps Id (Fisslex, Maracanaú, Ginfes, FlyeNota).</summary>
+            public bool ComId;
         }
 
         readonly Dictionary<string, LoteNFSe> m_LotesNFSe = new Dictionary<string, LoteNFSe>();
@@ -33,14 +35,13 @@ namespace ServidorWebService
             switch (nome)
             {
                 case "EnviarLoteRpsEnvio": return EnviarLoteRps(d);
-                case "ConsultarSituacaoLoteRpsEnvio": return ConsultarLote(d, l => new object[] { E("NumeroLote", l.Numero), E("Situacao", 4) });
+                case "ConsultarSituacaoLoteRpsEnvio": return SituacaoLote(d);
                 case "ConsultarLoteRpsEnvio": return ConsultarLote(d, l => new object[] { E("ListaNfse", l.Notas.Select(CompNfse)) });
                 case "ConsultarNfseRpsEnvio": return ConsultarNfseRps(d);
                 case "CancelarNfseEnvio": return CancelarNfse(d);
                 case "ReqEnvioLoteRPS":
                 case "PedidoEnvioLoteRPS": return EnvioLoteDSF(d);
                 case "ReqConsultaLote":
-                case "PedidoConsultaLote":
                 case "ReqConsultaNFSeRPS": return ConsultaDSF(d);
                 case "ReqCancelamentoNFSe":
                 case "PedidoCancelamentoNFe": return CancelamentoDSF(d);
@@ -63,12 +64,24 @@ namespace ServidorWebService
             if (rps.Any(r => AcharNota(n => n.Rps == V(r, "Numero") && n.Serie == V(r, "Serie")) != null))
                 return Abrasf(d, MensagemRetorno("E10", "RPS ja informado"));
             var lote = NovoLote(V(d, "NumeroLote"), rps.Select(r => new NotaNFSe { Rps = V(r, "Numero"), Serie = V(r, "Serie"), Tipo = V(r, "Tipo") }));
+            lote.ComId = Elemento(d, "LoteRps")?.Attribute("Id") != null;
             return Abrasf(d, E("NumeroLote", lote.Numero), E("DataRecebimento", DateTime.Now.ToString("s")), E("Protocolo", lote.Protocolo));
         }
 
         XElement ConsultarLote(XElement d, Func<LoteNFSe, object[]> conteudo) =>
             m_LotesNFSe.TryGetValue(V(d, "Protocolo") ?? "", out var lote) ? Abrasf(d, conteudo(lote))
                 : Abrasf(d, MensagemRetorno("E86", "Numero do protocolo nao encontrado"));
+
+        /// <summary>
+        /// Situacao 4 for a batch processed here, 1 (not received) for a protocol this server never gave. A batch with
+        /// an Id asked in the ABRASF 1.0 namespace is Fisslex's (or Maracanaú's: its messages are the same): Fisslex's form.
+        /// </summary>
+        XElement SituacaoLote(XElement d)
+        {
+            m_LotesNFSe.TryGetValue(V(d, "Protocolo") ?? "", out var lote);
+            var resposta = Abrasf(d, lote != null ? E("NumeroLote", lote.Numero) : null, E("Situacao", lote != null ? 4 : 1));
+            return lote != null && lote.ComId && d.Name.NamespaceName == "http://www.abrasf.org.br/ABRASF/arquivos/nfse.xsd" ? FormaFisslex(resposta) : resposta;
+        }
 
         XElement ConsultarNfseRps(XElement d)
         {
@@ -104,14 +117,14 @@ namespace ServidorWebService
             string quantidade = V(d, "QtdRPS");
             string erro = V(d, "CPFCNPJRemetente") == null && V(d, "CNPJ") == null ? "CPFCNPJRemetente ausente" : rps.Count == 0 ? "RPS ausente"
                 : quantidade != null && quantidade != rps.Count.ToString() ? "QtdRPS difere do numero de RPS do lote" : null;
-            var lote = erro == null ? NovoLote(null, rps.Select(r => new NotaNFSe { Rps = V(r, "NumeroRPS"), Serie = V(r, "SerieRPS"), Tipo = "RPS" })) : null;
+            var lote = erro == null ? NovoLote(null, rps.Select(r => new NotaNFSe { Rps = V(r, "NumeroRPS"), Serie = V(r, "SerieRPS"), Tipo = "RPS", Inscricao = V(r, "InscricaoPrestador") })) : null;
             return Dsf(d, erro, lote == null ? null : E("InformacoesLote", E("NumeroLote", lote.Numero), Eco(d, "CPFCNPJRemetente"),
                     E("DataEnvioLote", DateTime.Now.ToString("s")), E("QtdNotasProcessadas", rps.Count), E("TempoProcessamento", 0)),
                 lote == null ? null : E("ChavesNFSeRPS", lote.Notas.Select(n => E("ChaveNFSeRPS", E("ChaveNFe", E("NumeroNFe", n.Numero),
                     E("CodigoVerificacao", n.Codigo)), E("ChaveRPS", E("SerieRPS", n.Serie), E("NumeroRPS", n.Rps))))));
         }
 
-        /// <summary>ReqConsultaLote: the batch by NumeroLote; ReqConsultaNFSeRPS: the NFS-e of each NumeroRPS.</summary>
+        /// <summary>ReqConsultaLote: the batch by NumeroLote; ReqConsultaNFSeRPS: the NFS-e of each NumeroRPS (São Paulo's queries: NFSeCidades.cs).</summary>
         XElement ConsultaDSF(XElement d)
         {
             List<NotaNFSe> notas;

@@ -29,7 +29,7 @@ namespace NFeWebService.Tests
         }
 
         /// <summary>Hands an example RPS file to a connection of the family and runs the control file's steps.</summary>
-        private string Rodar(string familia, string rps, string nome = "lote_RPS_1.xml", Func<string, string> mudar = null)
+        private string Rodar(string familia, string rps, string nome = "lote_RPS_1.xml", Func<string, string> mudar = null, tagREG_STATUS_NFSE_NFPS* status = null)
         {
             if (m_Conexao == null) m_Conexao = ServicoNFSe.Criar(familia, m_Servidor.Endereco + "nfse", m_Certificado);
             string arquivo = Path.Combine(m_Dados.Pasta, nome);
@@ -38,7 +38,7 @@ namespace NFeWebService.Tests
             PassosNFSe.CriarArquivoControle(m_Conexao, arquivo);
             string controle = arquivo.Replace("RPS", "CONTROL");
             for (int i = 0; i < 4; i++)
-                PassosNFSe.ProcessarArquivoControle(m_Conexao, controle, null);
+                PassosNFSe.ProcessarArquivoControle(m_Conexao, controle, status);
             return controle;
         }
 
@@ -55,6 +55,7 @@ namespace NFeWebService.Tests
         [InlineData("abrasf", "abrasf")]
         [InlineData("dourados", "abrasf")]
         [InlineData("maracanau", "abrasf")]
+        [InlineData("fisslex", "abrasf")]
         [InlineData("cachoeiro", "abrasf")]
         [InlineData("ginfes", "abrasf")]
         [InlineData("issnet", "abrasf")]
@@ -77,7 +78,7 @@ namespace NFeWebService.Tests
                 if (familia == "dourados")
                     Assert.Throws<CNFSAUTOException>(() => PassosNFSe.ConsultarSituacao(m_Conexao, controle));
                 else
-                    Assert.Contains("<Situacao>4</Situacao>", PassosNFSe.ConsultarSituacao(m_Conexao, controle).Replace(" xmlns=\"http://www.betha.com.br/e-nota-contribuinte-ws\"", ""));
+                    Assert.Matches("<Situacao ?>4</Situacao>", PassosNFSe.ConsultarSituacao(m_Conexao, controle).Replace(" xmlns=\"http://www.betha.com.br/e-nota-contribuinte-ws\"", ""));
                 Assert.Contains("<Serie>A</Serie>", PassosNFSe.ConsultarPorRps(m_Conexao, controle));
                 Assert.Contains("DataHoraCancelamento", PassosNFSe.Cancelar(m_Conexao, controle));
                 Assert.Contains("E79", PassosNFSe.Cancelar(m_Conexao, controle));
@@ -99,16 +100,12 @@ namespace NFeWebService.Tests
         }
 
         [Fact]
-        public void FisslexSituacaoQueNaoCasaComOTextoDaCidadeDeixaOLoteSemConsulta()
+        public void FisslexSituacaoDeProtocoloDesconhecidoE1()
         {
-            // cff looks for "<Situacao >4</Situacao>", which no serializer writes, so the situation reply
-            // stands for the batch reply, holds no NFS-e, and the batch waits for the next pass.
+            // A processed batch is 4 (the family test); a protocol that the stand-in never gave is not received (1).
             string controle = Rodar("fisslex", "abrasf");
-            XmlDocument doc = Ler(controle);
-            Assert.Equal("1", Valor(doc, "/LoteInfo/ConseguiuEnviarLote"));
-            Assert.Equal("", Valor(doc, "/LoteInfo/ConseguiuConsultarNFSe"));
-            Assert.Equal(0, doc.GetElementsByTagName("InfNfse").Count);
-            Assert.Equal(1, PassosNFSe.ProcessarArquivoControle(m_Conexao, controle, null));
+            File.WriteAllText(controle, File.ReadAllText(controle).Replace(Valor(Ler(controle), "/LoteInfo/Lote/Protocolo"), "999"));
+            Assert.Contains("<Situacao>1</Situacao>", PassosNFSe.ConsultarSituacao(m_Conexao, controle));
         }
 
         [Fact]
@@ -196,9 +193,12 @@ namespace NFeWebService.Tests
         [Fact]
         public void SaoPauloEnviaConsultaPorRpsECancela()
         {
-            string controle = Rodar("saopaulo", "saopaulo");
+            var status = default(tagREG_STATUS_NFSE_NFPS);
+            string controle = Rodar("saopaulo", "saopaulo", status: &status);
             XmlDocument doc = Ler(controle);
             Assert.Equal("1", Valor(doc, "/LoteInfo/ConseguiuConsultarNFSe"));
+            Assert.Equal(2, doc.SelectNodes("/LoteInfo/*[local-name()='NFe']").Count);
+            Assert.Equal("", new string((sbyte*)&status + 0x260));
             Assert.Contains("<NumeroNFe>1</NumeroNFe>", PassosNFSe.ConsultarPorRps(m_Conexao, controle));
             Assert.Contains("<Sucesso>true</Sucesso>", PassosNFSe.Cancelar(m_Conexao, controle));
         }
@@ -206,7 +206,7 @@ namespace NFeWebService.Tests
         [Fact]
         public void SaoPauloComErroPreencheAListaDeErros()
         {
-            XmlDocument doc = Ler(Rodar("saopaulo", "saopaulo", mudar: t => t.Replace("<QtdRPS>1</QtdRPS>", "<QtdRPS>2</QtdRPS>")));
+            XmlDocument doc = Ler(Rodar("saopaulo", "saopaulo", mudar: t => t.Replace("<QtdRPS>2</QtdRPS>", "<QtdRPS>3</QtdRPS>")));
             Assert.Contains("QtdRPS", Valor(doc, "/LoteInfo/ListaErrosEnvioLote/Erro/Descricao"));
             Assert.Equal("", Valor(doc, "/LoteInfo/ConseguiuConsultarNFSe"));
         }

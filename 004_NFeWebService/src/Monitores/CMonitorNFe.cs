@@ -323,8 +323,8 @@ internal unsafe class CMonitorNFe
 
 	/// <summary>
 	/// One pass of the storage monitor: each pending NF-e goes to the portal (GuardaNFe); the portal's
-	/// answer (efp) is written to its log; one not taken (other than Ok or already received) keeps the
-	/// request for the next pass.
+	/// answer (efp) is written to {file}.portal.log; for one not taken (other than Ok or already received)
+	/// it goes to {file}.portal.erro.log instead, so that NF-e stays pending and the next pass sends it again.
 	/// </summary>
 	public int ExecutarArmazenamento(CWKPortalArmazenamento* c)
 	{

@@ -116,8 +116,9 @@ internal static unsafe class PassosNFSe
 
 	/// <summary>
 	/// DSF (bSaoPaulo false) and São Paulo's step: send while ConseguiuEnviarLote is not 1, then query the
-	/// batch while ConseguiuConsultarNFSe is not 1 and no send error was kept. Send errors fill
-	/// ListaErrosEnvioLote; a query reply's Erros and Alertas go into the status record as well.
+	/// batch while ConseguiuConsultarNFSe is not 1 and no send error was kept (every NFS-e of the reply
+	/// goes into the control file). Send errors fill ListaErrosEnvioLote; a query reply's errors go into
+	/// the status record as well: DSF's Erros and Alertas, São Paulo's Erro (none when the reply has none).
 	/// </summary>
 	internal static int ProcessarDSF(CConexaoDSFBase* c, string sArquivo, tagREG_STATUS_NFSE_NFPS* RegNFSeStatus, bool bSaoPaulo)
 	{
@@ -160,8 +161,9 @@ internal static unsafe class PassosNFSe
 			consultou.InnerText = "1";
 			if (Sucesso(b, resposta))
 			{
-				XmlNode lista = Module1.dbx(b, bSaoPaulo ? "NFe" : "ListaNFSe", resposta, 0, "");
-				if (lista != null) raiz.AppendChild(doc.ImportNode(lista, true));
+				XmlNode lista;
+				for (int i = 0; (lista = Module1.dbx(b, bSaoPaulo ? "NFe" : "ListaNFSe", resposta, i, "")) != null; i++)
+					raiz.AppendChild(doc.ImportNode(lista, true));
 			}
 			else
 			{
@@ -171,8 +173,9 @@ internal static unsafe class PassosNFSe
 			if (RegNFSeStatus != null)
 			{
 				uint iPosicao = 0;
-				Module1.DSFBaseGravarErrosStatus(c, Module1.dbx(b, "Erros", resposta, 0, ""), ref iPosicao, RegNFSeStatus);
-				Module1.DSFBaseGravarErrosStatus(c, Module1.dbx(b, "Alertas", resposta, 0, ""), ref iPosicao, RegNFSeStatus);
+				Module1.DSFBaseGravarErrosStatus(c, bSaoPaulo ? listaErros : Module1.dbx(b, "Erros", resposta, 0, ""), ref iPosicao, RegNFSeStatus);
+				if (!bSaoPaulo)
+					Module1.DSFBaseGravarErrosStatus(c, Module1.dbx(b, "Alertas", resposta, 0, ""), ref iPosicao, RegNFSeStatus);
 			}
 			return 0;
 		}
