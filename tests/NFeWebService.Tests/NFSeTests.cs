@@ -1,6 +1,5 @@
 using System;
 using System.IO;
-using System.Runtime.InteropServices;
 using System.Security.Cryptography.X509Certificates;
 using System.Xml;
 using Xunit;
@@ -168,26 +167,18 @@ namespace NFeWebService.Tests
         [Fact]
         public void DSFConsultaComErroVaiAoRegistroDeStatus()
         {
-            var status = (byte*)Marshal.AllocHGlobal(sizeof(tagREG_STATUS_NFSE_NFPS));
-            try
-            {
-                for (int i = 0; i < sizeof(tagREG_STATUS_NFSE_NFPS); i++) status[i] = 0;
-                m_Conexao = ServicoNFSe.Criar("dsf", m_Servidor.Endereco + "nfse", m_Certificado);
-                string arquivo = Path.Combine(m_Dados.Pasta, "dsf_RPS_1.xml");
-                File.Copy(Dados.Arquivo(Path.Combine("nfse", "dsf_RPS_1.xml")), arquivo);
-                PassosNFSe.CriarArquivoControle(m_Conexao, arquivo);
-                string controle = arquivo.Replace("RPS", "CONTROL");
-                // A batch that the service does not know: its query answers with an error.
-                File.WriteAllText(controle, File.ReadAllText(controle).Replace("<ConseguiuEnviarLote />", "<ConseguiuEnviarLote>1</ConseguiuEnviarLote><NumeroLote>999</NumeroLote>"));
-                PassosNFSe.ProcessarArquivoControle(m_Conexao, controle, (tagREG_STATUS_NFSE_NFPS*)status);
-                Assert.Equal("1", new string((sbyte*)(status + 0x260)));
-                Assert.Equal("Lote nao encontrado", new string((sbyte*)(status + 0x266)));
-                Assert.Equal("Lote nao encontrado", Valor(Ler(controle), "/LoteInfo/ListaErrosConsultaLote/Erro/Descricao"));
-            }
-            finally
-            {
-                Marshal.FreeHGlobal((IntPtr)status);
-            }
+            var status = default(tagREG_STATUS_NFSE_NFPS);
+            m_Conexao = ServicoNFSe.Criar("dsf", m_Servidor.Endereco + "nfse", m_Certificado);
+            string arquivo = Path.Combine(m_Dados.Pasta, "dsf_RPS_1.xml");
+            File.Copy(Dados.Arquivo(Path.Combine("nfse", "dsf_RPS_1.xml")), arquivo);
+            PassosNFSe.CriarArquivoControle(m_Conexao, arquivo);
+            string controle = arquivo.Replace("RPS", "CONTROL");
+            // A batch that the service does not know: its query answers with an error.
+            File.WriteAllText(controle, File.ReadAllText(controle).Replace("<ConseguiuEnviarLote />", "<ConseguiuEnviarLote>1</ConseguiuEnviarLote><NumeroLote>999</NumeroLote>"));
+            PassosNFSe.ProcessarArquivoControle(m_Conexao, controle, &status);
+            Assert.Equal("1", new string((sbyte*)&status + 0x260));
+            Assert.Equal("Lote nao encontrado", new string((sbyte*)&status + 0x266));
+            Assert.Equal("Lote nao encontrado", Valor(Ler(controle), "/LoteInfo/ListaErrosConsultaLote/Erro/Descricao"));
         }
 
         [Fact]
