@@ -51,8 +51,9 @@ namespace FPPag
             {
                 IEnumerable<CampoEscolhido> campos = this.FormatoAtual.GetCamposEscolhidos();
                 // Cooperativa is set when field 3 is processed, so the base is only derived when
-                // field 3 comes before field 8 in the row; otherwise it is left as imported.
-                if (!campos.Any(x => x.Codigo == 9) && this.Cooperativa != null)  // Campo de INSS Base
+                // field 3 comes before field 8 in the row (Cooperativa is then this row's third
+                // party); otherwise it is left as imported.
+                if (!campos.Any(x => x.Codigo == 9) && this.Cooperativa != null && this.Cooperativa.Id == pagto.IdTerceiro)  // Campo de INSS Base
                 {
                     // Example: an amount of 1000 with ValorBrutoConsiderar 0.15 gives an INSS base
                     // of 150.

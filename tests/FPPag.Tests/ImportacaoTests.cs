@@ -99,6 +99,14 @@ namespace FPPag.Tests
         }
 
         [Fact]
+        public void BaseINSS_CampoDoValorAntesDoTerceiro_NaoUsaACooperativaDaLinhaAnterior()
+        {
+            Importa(new ImportacaoCooperativaTrabalho(Campos, PagtoCooperativa, Biz), "8;3", "1000,00;7", "1000,00;8");
+
+            Assert.Equal(new[] { 0M, 0M }, Gravados().Select(p => p.INSSBase.Vlr));
+        }
+
+        [Fact]
         public void CooperativaMedica_ZeraOsCampos30a32_AsOutrasMantem()
         {
             var r = Importa(new ImportacaoCooperativaTrabalho(Campos, PagtoCooperativa, Biz), "3;8;30;31;32",
