@@ -172,6 +172,23 @@ namespace FPService.Tests
         }
 
         [Fact]
+        public void UmAvisoQueNaoSeGravaERegistradoEOsEmailsSaoEnviados()
+        {
+            using (var instalacao = new Instalacao())
+            {
+                instalacao.Grava("Funcionario.xml", new List<Funcionario> { Instalacao.Funcionario(1, "Zeca Dias", "") });
+                instalacao.Contatos(Instalacao.Contato("rh@localhost", TipoVencimento.ComunicacaoASO));
+                instalacao.Grava("AvisoVencimento.xml", new List<AvisoVencimento>());
+
+                using (System.IO.File.Open(instalacao.Empresa.GetArquivo("AvisoVencimento.xml"), System.IO.FileMode.Open, System.IO.FileAccess.Read, System.IO.FileShare.Read))
+                    new AvisosVencimentosService().DispararAvisos();
+
+                Assert.Contains("Empresa: EMP1\nSystem.IO.IOException", instalacao.EventLog());
+                Assert.Single(instalacao.Smtp.Mensagens);
+            }
+        }
+
+        [Fact]
         public void SemServidorSmtpNadaEEnviadoEOsAvisosSaoGravados()
         {
             using (var instalacao = new Instalacao())

@@ -1,6 +1,8 @@
 using System;
 using System.Collections.Generic;
+using System.Diagnostics;
 using System.Linq;
+using ELDETEC.Helpers;
 using ELDETEC.Radar;
 using ELDETEC.Radar.Folha.Data;
 using ELDETEC.Radar.Folha.Objetos;
@@ -41,17 +43,18 @@ namespace FPService.Servicos
 			// how that type compares instances.
 			var novos = MontaAvisos(ocorrenciasPorTipo).Except(avisos).ToList();
 
-			// Any failure while storing is swallowed, so the remaining alerts in the list are not
-			// written and the caller is not told.
-			try
+			// A failure while storing an alert is written to the EventLog, as the e-mail senders do,
+			// and the remaining alerts are still stored.
+			foreach (var novo in novos)
 			{
-				foreach (var novo in novos)
+				try
 				{
 					avisoVencimentosDataService.Grava(empresa, novo);
 				}
-			}
-			catch (Exception)
-			{
+				catch (Exception ex)
+				{
+					LOGHelper.WriteEventLog(string.Format("Empresa: {0}\n{1}", empresa.Empresa, ex), "Aviso Vencimentos", EventLogEntryType.Error);
+				}
 			}
 		}
 
