@@ -285,6 +285,14 @@ partial class Module1
                     var withBlock1 = reg.m_fi;
                     doc.Save (withBlock1.FullName);
                 }
+                catch (System.Exception ex)
+                {
+                    /*** grava arquivo de retorno indicando o erro ***/
+                    emc (c, reg.m_fi, "Solicitação de NF-e inválida", ex.Message);
+                    if (reg != null)
+                        reg.Dispose();
+                    continue;
+                }
                 finally
                 {
                     var disposable = (object)xmlDoc as IDisposable;
@@ -589,7 +597,7 @@ partial class Module1
     internal unsafe static sbyte * eni(CObArray * c, int nIndex)
     {
         if (nIndex >= 0 && nIndex < (*c).m_nSize)
-            return (*c).m_pData + nIndex;
+            return (*c).m_pData + (nIndex << 2);
         AfxThrowInvalidArgException();
         return null;
     }
@@ -660,7 +668,7 @@ partial class Module1
     internal unsafe static tagREG_EVENTONF_RETEVENTO_NFSNFEPS * eoc(CDumbContainer3 * c, int nIndex)
     {
         if (nIndex >= 0 && nIndex < (*c).nCount)
-            return nIndex * 2426 + (*c).pElems;
+            return (tagREG_EVENTONF_RETEVENTO_NFSNFEPS *)((byte *)(*c).pElems + nIndex * 2426);
         AfxThrowInvalidArgException();
         return null;
     }

@@ -123,7 +123,7 @@ internal partial class Module1
 						Module1.erd(xmlNode.InnerText, (sbyte*)(pReg + RetConsReciCMsgOffset), 300u);
 					}
 
-					xmlNode = Module1.ert(xmlDoc, xmlElement, "NFe", nfeNamespace, "/descendant::NFe:retConsReciNFe/NFe:XMsg");
+					xmlNode = Module1.ert(xmlDoc, xmlElement, "NFe", nfeNamespace, "/descendant::NFe:retConsReciNFe/NFe:xMsg");
 					if (xmlNode != null)
 					{
 						Module1.erd(xmlNode.InnerText, (sbyte*)(pReg + RetConsReciXMsgOffset), 300u);
@@ -240,7 +240,7 @@ internal partial class Module1
 						Module1.erd(xmlNode.InnerText, (sbyte*)(pReg + RetConsReciCMsgOffset), 300u);
 					}
 
-					xmlNode = Module1.ert(xmlDoc, xmlElement, "NFe", nfeNamespace, "/descendant::NFe:retConsReciNFe/NFe:XMsg");
+					xmlNode = Module1.ert(xmlDoc, xmlElement, "NFe", nfeNamespace, "/descendant::NFe:retConsReciNFe/NFe:xMsg");
 					if (xmlNode != null)
 					{
 						Module1.erd(xmlNode.InnerText, (sbyte*)(pReg + RetConsReciXMsgOffset), 300u);

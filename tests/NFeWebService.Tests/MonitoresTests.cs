@@ -232,12 +232,14 @@ namespace NFeWebService.Tests
             {
                 File.WriteAllText(b.P("controle", "RVINFe_Ctrl_000300.xml"), "<x/>");
                 b.Solicitacao("RVINFe_000300.xml");
+                b.Solicitacao("RVINFe_000301.xml", t => t.Replace("idLote>", "idLot>"));
                 b.Solicitacao("RVINFe_000302.xml", t => t.Replace("<TransmitirLote>1", "<TransmitirLote>0").Replace("<xProd>PARAFUSO", "<xProd>PARAFUSO "));
                 b.Solicitacao("RVINFe_000303.xml", t => t.Replace("<TransmitirLote>1", "<TransmitirLote>0").Replace("<mod>55</mod>", ""));
                 b.Solicitacao("RVINFe_000304.xml", t => t.Replace("<TransmitirLote>1", "<TransmitirLote>0").Replace("<Validar>1", "<Validar>0").Replace("<mod>55</mod>", ""));
                 b.Monitor.ExecutarEmissao(b.Emissao);
                 string Log(string n) => File.ReadAllText(b.P("log", n + ".log")).Replace("\r\n", "\n");
                 Assert.Equal("Duplicidade de Solicitação de NF-e\n\nNF-e já está em processamento.\n", Log("RVINFe_000300.xml"));
+                Assert.StartsWith("Solicitação de NF-e inválida\n\n", Log("RVINFe_000301.xml"));
                 Assert.Contains("Não incluir 'espaços' no início ou no final de campos numéricos e alfanuméricos:\n<xProd>PARAFUSO </xProd>", Log("RVINFe_Ctrl_000302.xml"));
                 Assert.Contains("ERROR Linha:", Log("RVINFe_Ctrl_000303.xml"));
                 Assert.True(File.Exists(b.P("nfe", "RVINFe_000304.xml")));

@@ -428,6 +428,13 @@ namespace NFeWebService.Tests
                 Assert.Equal(135000000000001L, lote->Versionamento.req_centro_custo);
                 Assert.Equal("abc=", S(&lote->dfe_id.cDigito1));
                 Assert.Equal("Autorizado", S(&lote->dfe_id.cDigito2));
+                foreach (string v in new[] { "2.00", "4.00" })
+                {
+                    reci.LoadXml("<retConsReciNFe " + ns + " versao='" + v + "'><tpAmb>2</tpAmb><verAplic>RS_" + v + "</verAplic><nRec>431000000000007</nRec><cStat>104</cStat></retConsReciNFe>");
+                    Module1.dtv(a.Conexao, reci, reci.DocumentElement, lote);
+                    Assert.Equal("RS_" + v, S(&lote->cOrgao));
+                    Assert.Equal("431000000000007", S(&lote->Versionamento.xNomeTAGDescRespostaErroRecife));
+                }
 
                 var cad = new XmlDocument();
                 cad.LoadXml("<retConsCad " + ns + " versao='2.00'><infCons><verAplic>RS_1</verAplic><cStat>112</cStat><xMotivo>Varias</xMotivo><UF>RS</UF><dhCons>2026-12-14T10:00:00</dhCons>" +
