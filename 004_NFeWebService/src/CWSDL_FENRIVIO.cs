@@ -71,6 +71,7 @@ internal class CWSDL_FENRIVIO : CWSDL_SEFAZ
 
                     result = Connector.GuardaNFe(username, password, nfe);
 
+                    Connector.Close();
                     Connector = null;
                 }
 
@@ -92,6 +93,10 @@ internal class CWSDL_FENRIVIO : CWSDL_SEFAZ
                 System.Net.ServicePointManager.MaxServicePointIdleTime = CVariaveisPublicasOriginais.MaxServicePointIdleTime;
                 System.Net.ServicePointManager.MaxServicePoints = CVariaveisPublicasOriginais.MaxServicePoints;
                 System.Net.WebRequest.DefaultWebProxy = CVariaveisPublicasOriginais.DefaultWebProxy;
+                if (Connector != null)
+                {
+                    Connector.Abort();
+                }
             }
 
             Tentativa++;
@@ -157,6 +162,7 @@ internal class CWSDL_FENRIVIO : CWSDL_SEFAZ
 
                     result = Connector.GuardaCancelamento(username, password, nfeCancelamento);
 
+                    Connector.Close();
                     Connector = null;
                 }
 
@@ -178,6 +184,10 @@ internal class CWSDL_FENRIVIO : CWSDL_SEFAZ
                 System.Net.ServicePointManager.MaxServicePointIdleTime = CVariaveisPublicasOriginais.MaxServicePointIdleTime;
                 System.Net.ServicePointManager.MaxServicePoints = CVariaveisPublicasOriginais.MaxServicePoints;
                 System.Net.WebRequest.DefaultWebProxy = CVariaveisPublicasOriginais.DefaultWebProxy;
+                if (Connector != null)
+                {
+                    Connector.Abort();
+                }
             }
 
             Tentativa++;
@@ -243,6 +253,7 @@ internal class CWSDL_FENRIVIO : CWSDL_SEFAZ
 
                     result = Connector.GuardaEvento(DadosEvento);
 
+                    Connector.Close();
                     Connector = null;
                 }
 
@@ -264,6 +275,10 @@ internal class CWSDL_FENRIVIO : CWSDL_SEFAZ
                 System.Net.ServicePointManager.MaxServicePointIdleTime = CVariaveisPublicasOriginais.MaxServicePointIdleTime;
                 System.Net.ServicePointManager.MaxServicePoints = CVariaveisPublicasOriginais.MaxServicePoints;
                 System.Net.WebRequest.DefaultWebProxy = CVariaveisPublicasOriginais.DefaultWebProxy;
+                if (Connector != null)
+                {
+                    Connector.Abort();
+                }
             }
 
             Tentativa++;
@@ -329,6 +344,7 @@ internal class CWSDL_FENRIVIO : CWSDL_SEFAZ
 
                     result = Connector.GuardaInutilizacao(DadosInutilizacao);
 
+                    Connector.Close();
                     Connector = null;
                 }
 
@@ -350,6 +366,10 @@ internal class CWSDL_FENRIVIO : CWSDL_SEFAZ
                 System.Net.ServicePointManager.MaxServicePointIdleTime = CVariaveisPublicasOriginais.MaxServicePointIdleTime;
                 System.Net.ServicePointManager.MaxServicePoints = CVariaveisPublicasOriginais.MaxServicePoints;
                 System.Net.WebRequest.DefaultWebProxy = CVariaveisPublicasOriginais.DefaultWebProxy;
+                if (Connector != null)
+                {
+                    Connector.Abort();
+                }
             }
 
             Tentativa++;
@@ -414,6 +434,7 @@ internal class CWSDL_FENRIVIO : CWSDL_SEFAZ
 
                     result = Connector.RelatorioAuditoriaNFe(dados);
 
+                    Connector.Close();
                     Connector = null;
                 }
 
@@ -435,6 +456,10 @@ internal class CWSDL_FENRIVIO : CWSDL_SEFAZ
                 System.Net.ServicePointManager.MaxServicePointIdleTime = CVariaveisPublicasOriginais.MaxServicePointIdleTime;
                 System.Net.ServicePointManager.MaxServicePoints = CVariaveisPublicasOriginais.MaxServicePoints;
                 System.Net.WebRequest.DefaultWebProxy = CVariaveisPublicasOriginais.DefaultWebProxy;
+                if (Connector != null)
+                {
+                    Connector.Abort();
+                }
             }
 
             Tentativa++;
@@ -500,6 +525,7 @@ internal class CWSDL_FENRIVIO : CWSDL_SEFAZ
 
                     result = Connector.RelatorioAuditoriaNFePart(dados, iPart);
 
+                    Connector.Close();
                     Connector = null;
                 }
 
@@ -521,6 +547,10 @@ internal class CWSDL_FENRIVIO : CWSDL_SEFAZ
                 System.Net.ServicePointManager.MaxServicePointIdleTime = CVariaveisPublicasOriginais.MaxServicePointIdleTime;
                 System.Net.ServicePointManager.MaxServicePoints = CVariaveisPublicasOriginais.MaxServicePoints;
                 System.Net.WebRequest.DefaultWebProxy = CVariaveisPublicasOriginais.DefaultWebProxy;
+                if (Connector != null)
+                {
+                    Connector.Abort();
+                }
             }
 
             Tentativa++;
@@ -585,6 +615,7 @@ internal class CWSDL_FENRIVIO : CWSDL_SEFAZ
 
                     result = Connector.ValidaLogin(Entrada, ref Saida);
 
+                    Connector.Close();
                     Connector = null;
                 }
 
@@ -606,6 +637,10 @@ internal class CWSDL_FENRIVIO : CWSDL_SEFAZ
                 System.Net.ServicePointManager.MaxServicePointIdleTime = CVariaveisPublicasOriginais.MaxServicePointIdleTime;
                 System.Net.ServicePointManager.MaxServicePoints = CVariaveisPublicasOriginais.MaxServicePoints;
                 System.Net.WebRequest.DefaultWebProxy = CVariaveisPublicasOriginais.DefaultWebProxy;
+                if (Connector != null)
+                {
+                    Connector.Abort();
+                }
             }
 
             Tentativa++;

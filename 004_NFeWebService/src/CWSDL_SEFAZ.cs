@@ -57,6 +57,9 @@ internal abstract class CWSDL_SEFAZ : IDisposable {
 		foreach (CompilerError error in results.Errors) {
 			Console.WriteLine(error);
 		}
+		if (results.Errors.HasErrors) {
+			throw new Exception("Erro de compilação ao gerar o binario do WSDL");
+		}
 
 		return results.CompiledAssembly;
 	}

@@ -20,6 +20,7 @@ internal class CWSDL_WKPORTAL_Faturamento : CWSDL_SEFAZ
 	public ResultadoGuardaUtilizacaoNFe GuardaUtilizacaoNFe(DadosUtilizacaoNFe DadosNFe)
 	{
 		WSHttpBinding wSHttpBinding = null;
+		FaturamentoClient faturamentoClient = null;
 		int num = 0;
 		for (; num < m_iQuantidadeTentativas; num++)
 		{
@@ -52,9 +53,10 @@ internal class CWSDL_WKPORTAL_Faturamento : CWSDL_SEFAZ
 				}
 				EndpointAddress remoteAddress = null;
 				remoteAddress = new EndpointAddress(m_sURI);
-				FaturamentoClient faturamentoClient = null;
+				faturamentoClient = null;
 				faturamentoClient = new FaturamentoClient(wSHttpBinding, remoteAddress);
 				ResultadoGuardaUtilizacaoNFe result = faturamentoClient.GuardaUtilizacaoNFe(DadosNFe);
+				faturamentoClient.Close();
 				faturamentoClient = null;
 				return result;
 			}
@@ -74,6 +76,10 @@ internal class CWSDL_WKPORTAL_Faturamento : CWSDL_SEFAZ
 				System.Net.ServicePointManager.MaxServicePointIdleTime = CVariaveisPublicasOriginais.MaxServicePointIdleTime;
 				System.Net.ServicePointManager.MaxServicePoints = CVariaveisPublicasOriginais.MaxServicePoints;
 				System.Net.WebRequest.DefaultWebProxy = CVariaveisPublicasOriginais.DefaultWebProxy;
+				if (faturamentoClient != null)
+				{
+					faturamentoClient.Abort();
+				}
 			}
 		}
 		return (ResultadoGuardaUtilizacaoNFe)1;
@@ -82,6 +88,7 @@ internal class CWSDL_WKPORTAL_Faturamento : CWSDL_SEFAZ
 	public StatusBloqueioNFe GetStatusBloqueioNFe(ParametrosBloqueioNFe DadosNFe)
 	{
 		WSHttpBinding wSHttpBinding = null;
+		FaturamentoClient faturamentoClient = null;
 		int num = 0;
 		for (; num < m_iQuantidadeTentativas; num++)
 		{
@@ -114,9 +121,10 @@ internal class CWSDL_WKPORTAL_Faturamento : CWSDL_SEFAZ
 				}
 				EndpointAddress remoteAddress = null;
 				remoteAddress = new EndpointAddress(m_sURI);
-				FaturamentoClient faturamentoClient = null;
+				faturamentoClient = null;
 				faturamentoClient = new FaturamentoClient(wSHttpBinding, remoteAddress);
 				StatusBloqueioNFe result = faturamentoClient.GetStatusBloqueioNFe(DadosNFe);
+				faturamentoClient.Close();
 				faturamentoClient = null;
 				return result;
 			}
@@ -136,6 +144,10 @@ internal class CWSDL_WKPORTAL_Faturamento : CWSDL_SEFAZ
 				System.Net.ServicePointManager.MaxServicePointIdleTime = CVariaveisPublicasOriginais.MaxServicePointIdleTime;
 				System.Net.ServicePointManager.MaxServicePoints = CVariaveisPublicasOriginais.MaxServicePoints;
 				System.Net.WebRequest.DefaultWebProxy = CVariaveisPublicasOriginais.DefaultWebProxy;
+				if (faturamentoClient != null)
+				{
+					faturamentoClient.Abort();
+				}
 			}
 		}
 		return null;
