@@ -620,9 +620,8 @@ internal partial class Module1
         System.Xml.XmlDocument xmlDocument = new System.Xml.XmlDocument();
         System.Xml.XmlTextWriter xmlTextWriter;
         System.IO.StringWriter stringWriter;
-        // The input is read as ASCII, so any character outside ASCII becomes '?' before parsing.
-        System.IO.MemoryStream memoryStream = new System.IO.MemoryStream(new System.Text.ASCIIEncoding().GetBytes(conteudoXML));
-        xmlDocument.Load(memoryStream);
+        // The text is parsed as it is, so accented characters are signed unchanged.
+        xmlDocument.LoadXml(conteudoXML);
         eto(xmlDocument, certificado, tag, tagId, bSemTagId);
         stringWriter = new System.IO.StringWriter();
         xmlTextWriter = new System.Xml.XmlTextWriter(stringWriter);
@@ -654,7 +653,7 @@ internal partial class Module1
                 System.Xml.XmlNodeList xmlNodeList;
                 string inString;
                 // By default the Id is taken from the element being signed; a different tagId
-                // redirects this to the first element with that name in the whole document.
+                // redirects this to the first element with that name inside it.
                 elementoId = xmlElement;
                 signedXml = new System.Security.Cryptography.Xml.SignedXml(xmlElement)
                 {
@@ -666,7 +665,7 @@ internal partial class Module1
                     // element's own Id is used instead.
                     if (tagId != tag)
                     {
-                        xmlNodeList = doc.GetElementsByTagName(tagId);
+                        xmlNodeList = xmlElement.GetElementsByTagName(tagId);
                         if (xmlNodeList.Count > 0)
                         {
                             elementoId = (System.Xml.XmlElement)xmlNodeList[0];
@@ -750,9 +749,8 @@ internal partial class Module1
         System.Xml.XmlDocument xmlDocument = new System.Xml.XmlDocument();
         System.Xml.XmlTextWriter xmlTextWriter;
         System.IO.StringWriter stringWriter;
-        // Same ASCII reading as the signing path; non-ASCII characters are lost.
-        System.IO.MemoryStream memoryStream = new System.IO.MemoryStream(new System.Text.ASCIIEncoding().GetBytes(conteudoXML));
-        xmlDocument.Load(memoryStream);
+        // Parsed as it is, as on the signing path; accented characters are kept.
+        xmlDocument.LoadXml(conteudoXML);
         etp(xmlDocument);
         stringWriter = new System.IO.StringWriter();
         xmlTextWriter = new System.Xml.XmlTextWriter(stringWriter);

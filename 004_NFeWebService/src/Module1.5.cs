@@ -120,7 +120,7 @@ internal partial class Module1
     }
     /// <summary>
     /// Returns the current local time as text. With bUTC false, no offset is added. With bUTC true,
-    /// an offset suffix is added: either a fixed "-03:00" or the machine's own offset.
+    /// an offset suffix is added: either "-03:00" on the time in Brasília or the machine's own offset.
     /// </summary>
     internal static string GetDataHoraAtual(bool bUTC, bool bHorarioBrasilia)
     {
@@ -132,12 +132,11 @@ internal partial class Module1
             if (bHorarioBrasilia)
             {
                 // string.Format with no arguments and no braces returns the pattern unchanged.
-                // Only the local clock is printed; the time is not converted to that zone, so the
-                // suffix is correct only when the machine runs at that offset.
+                // The clock is converted to that zone (UTC-3) before it is printed with its suffix.
                 object[] args = new object[0];
-                // Inside a DateTime custom format, ':' is the culture's time separator, not a
-                // literal colon, so the output follows the current culture.
-                return now.ToString(string.Format("yyy-MM-ddTHH:mm:ss-03:00", args));
+                // Inside a DateTime custom format, ':' is the culture's time separator, so the
+                // invariant culture keeps it a colon.
+                return now.ToUniversalTime().AddHours(-3).ToString(string.Format("yyy-MM-ddTHH:mm:ss-03:00", args), System.Globalization.CultureInfo.InvariantCulture);
             }
             // The offset is taken for the same instant being printed, so daylight-saving changes
             // are reflected.
@@ -155,9 +154,9 @@ internal partial class Module1
             }
             // The offset is formatted first, and the resulting text is then used as a DateTime
             // format. Its digits and '+' or '-' pass through as literals.
-            return now.ToString(string.Format("yyy-MM-ddTHH:mm:ss{1}{0:hh\\:mm}", span, str));
+            return now.ToString(string.Format("yyy-MM-ddTHH:mm:ss{1}{0:hh\\:mm}", span, str), System.Globalization.CultureInfo.InvariantCulture);
         }
-        return now.ToString("yyy-MM-ddTHH:mm:ss");
+        return now.ToString("yyy-MM-ddTHH:mm:ss", System.Globalization.CultureInfo.InvariantCulture);
     }
     /// <summary>
     /// Request path for distribution queries: &lt;stamp&gt;-distDFeInt.xml. It carries no NSU, so
@@ -259,8 +258,8 @@ internal partial class Module1
         XmlNode xmlNode;
         int num;
         CNFE_TipoXML cnfe_tipoxml = new CNFE_TipoXML();
-        // Any failure is swallowed, and the object is returned with whatever was set before the
-        // failure. Examples are a missing "versao" attribute or a non-numeric event code.
+        // Any failure, such as a missing "versao" attribute or a non-numeric event code, returns
+        // an unidentified type (0), whatever was set before it, so the caller reports it.
         try
         {
             String strName = xmlElement.Name;
@@ -745,6 +744,7 @@ internal partial class Module1
         }
         catch (Exception)
         {
+            cnfe_tipoxml = new CNFE_TipoXML();
         }
         return cnfe_tipoxml;
     }

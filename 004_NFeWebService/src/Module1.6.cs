@@ -58,9 +58,9 @@ using System.Windows.Forms;
 
 	nsmgr.AddNamespace("bk",Namespace);
 
-	// With uri "infNFe" this becomes /descendant::bk:infNFe/@Id and selects the Id attribute of
-	// the first such element in document order.
-	string xPath = $"/descendant::bk:{uri}/@Id";
+	// With uri "infNFe" this becomes descendant::bk:infNFe/@Id and selects the Id attribute of
+	// the element counted above, inside oXmlElement.
+	string xPath = $"descendant::bk:{uri}/@Id";
 
 	Node = oXmlElement.SelectSingleNode(xPath, nsmgr);
 

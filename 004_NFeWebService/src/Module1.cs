@@ -776,12 +776,12 @@ internal partial class Module1
 	{
 		// Rewrites the batch query into a situation query and sends it. It returns true, with the
 		// reply renamed to the batch-reply element, only when the reply does not contain Situacao
-		// 3 or 4 written in the exact form "<Situacao >n</Situacao>". Because the match is on that
-		// exact text, a reply that writes the tag another way also gives true.
+		// 3 or 4, written "<Situacao >n</Situacao>" (the service's text) or "<Situacao>n</Situacao>".
 		string consultaSituacao = ((string)sXmlConsultaSituacao).Replace("ConsultarLoteRpsEnvio", "ConsultarSituacaoLoteRpsEnvio");
 		sXmlConsultaSituacao = consultaSituacao;
 		string resposta = Module1.dbr((CConexaoNFSeBase*)self, consultaSituacao);
-		if (!resposta.Contains("<Situacao >4</Situacao>") && !resposta.Contains("<Situacao >3</Situacao>"))
+		if (!resposta.Contains("<Situacao >4</Situacao>") && !resposta.Contains("<Situacao >3</Situacao>")
+			&& !resposta.Contains("<Situacao>4</Situacao>") && !resposta.Contains("<Situacao>3</Situacao>"))
 		{
 			resposta = resposta.Replace("ConsultarSituacaoLoteRpsResposta", "ConsultarLoteRpsResposta");
 			// The ref argument carries the situation request when false is returned, and the

@@ -11,7 +11,7 @@ class WSPostMethod
 
 	private static MemoryStream stringToStream(string dados)
 	{
-		ASCIIEncoding encoder = new ASCIIEncoding();
+		UTF8Encoding encoder = new UTF8Encoding();
 
 		MemoryStream DadosMemoria = new MemoryStream(encoder.GetBytes(dados));
 
@@ -67,8 +67,8 @@ class WSPostMethod
 
 		MemoryStream membuffer = stringToStream(soapStr);
 		webRequest.ContentLength = membuffer.Length;
-		Stream ReqContent = webRequest.GetRequestStream();
-		membuffer.WriteTo(ReqContent);
+		using (Stream ReqContent = webRequest.GetRequestStream())
+			membuffer.WriteTo(ReqContent);
 	}
 
 	private static string getSoapResponse(HttpWebRequest webRequest)

@@ -28,7 +28,7 @@ namespace ServidorWebService
         }
 
         /// <summary>
-        /// Fisslex: cff tells a processed batch by the text "&lt;Situacao &gt;4&lt;/Situacao&gt;". The raw POST client hands
+        /// Fisslex: cff tells a processed batch by the text "&lt;Situacao &gt;4&lt;/Situacao&gt;" (or the plain element). The raw POST client hands
         /// on the body's first node written again (OuterXml), which drops that space from an element; the text of a
         /// CDATA section goes through as it is. So the reply goes as text, its Situacao in that spelling.
         /// </summary>

@@ -108,6 +108,24 @@ namespace NFeWebService.Tests
         }
 
         [Fact]
+        public void FisslexLeTambemASituacaoEscritaSemEspaco()
+        {
+            m_Conexao = ServicoNFSe.Criar("fisslex", m_Servidor.Endereco + "nfse", m_Certificado);
+            ServicoNFSe.De(m_Conexao).Chamar = (op, s) => "<ConsultarSituacaoLoteRpsResposta><Situacao>4</Situacao></ConsultarSituacaoLoteRpsResposta>";
+            string consulta = "<ConsultarLoteRpsEnvio/>";
+            Assert.False(Module1.cff((CConexaoFisslex*)m_Conexao, ref consulta, ServicoNFSe.ConsultarSituacaoLote));
+            Assert.Equal("<ConsultarSituacaoLoteRpsEnvio/>", consulta);
+        }
+
+        [Fact]
+        public void PostSoapLevaOsAcentos()
+        {
+            Rodar("abrasf", "abrasf");
+            string pedido = "<Pedido><InfPedidoCancelamento><IdentificacaoNfse><Numero>1</Numero></IdentificacaoNfse><CodigoCancelamento>Descrição: São Paulo</CodigoCancelamento></InfPedidoCancelamento></Pedido>";
+            Assert.Contains(pedido, ServicoNFSe.Chamada((CConexaoNFSeBase*)m_Conexao, ServicoNFSe.CancelarNfse, "<CancelarNfseEnvio xmlns=\"http://www.abrasf.org.br/nfse.xsd\">" + pedido + "</CancelarNfseEnvio>"));
+        }
+
+        [Fact]
         public void CaxiasEnviaEConsultaOLote()
         {
             string controle = Rodar("caxias", "caxias");

@@ -383,6 +383,14 @@ namespace NFeWebService.Tests
         }
 
         [Fact]
+        public void HorarioDeBrasiliaEConvertidoAntesDoMenos3()
+        {
+            var brasilia = DateTimeOffset.Parse(Module1.GetDataHoraAtual(true, true), System.Globalization.CultureInfo.InvariantCulture);
+            Assert.Equal(TimeSpan.FromHours(-3), brasilia.Offset);
+            Assert.InRange((brasilia - DateTimeOffset.UtcNow).Duration(), TimeSpan.Zero, TimeSpan.FromMinutes(1));
+        }
+
+        [Fact]
         public void ComOServidorParadoAsTentativasTerminamNaExcecaoERestauramAsConfiguracoes()
         {
             using (var a = new Ambiente(bIniciar: false))
