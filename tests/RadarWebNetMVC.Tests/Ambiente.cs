@@ -91,24 +91,44 @@ namespace RadarWebNetMVC.Tests
         }
 
         /// <summary>
-        /// A new request with an empty session, as HttpContext.Current.
+        /// A new request with an empty session (or the session of an earlier request), as HttpContext.Current.
         /// </summary>
-        public static HttpContext NovaRequisicao()
+        public static HttpContext NovaRequisicao(HttpContext mesmaSessao = null)
         {
             var contexto = new HttpContext(new HttpRequest("", "http://localhost/PortalEmpregado", ""), new HttpResponse(new StringWriter()));
-            SessionStateUtility.AddHttpSessionStateToContext(contexto, new HttpSessionStateContainer("sessao", new SessionStateItemCollection(),
+            SessionStateUtility.AddHttpSessionStateToContext(contexto, mesmaSessao != null ? SessionStateUtility.GetHttpSessionStateFromContext(mesmaSessao) : new HttpSessionStateContainer("sessao", new SessionStateItemCollection(),
                 new HttpStaticObjectsCollection(), 20, true, HttpCookieMode.UseCookies, SessionStateMode.InProc, false));
             HttpContext.Current = contexto;
             return contexto;
         }
 
         /// <summary>
-        /// The controller joined to the current request (with the Referer a browser sends).
+        /// The controller joined to the current request (with the Referer a browser sends and the HTTP method).
         /// </summary>
-        public static T Controlador<T>(T controlador, string referer = null) where T : Controller
+        public static T Controlador<T>(T controlador, string referer = null, string metodo = "GET") where T : Controller
         {
-            controlador.ControllerContext = new ControllerContext(new Contexto(HttpContext.Current, referer), new RouteData(), controlador);
+            controlador.ControllerContext = new ControllerContext(new Contexto(HttpContext.Current, referer, metodo), new RouteData(), controlador);
             return controlador;
+        }
+
+        /// <summary>
+        /// Runs the action as MVC does (chosen by the HTTP method, its filters around it) and gives its
+        /// result unexecuted; null when no action of that name answers the method.
+        /// </summary>
+        public static ActionResult Executa(Controller controlador, string acao)
+        {
+            var invocador = new Invocador();
+            return invocador.InvokeAction(controlador.ControllerContext, acao) ? invocador.Resultado : null;
+        }
+
+        private class Invocador : ControllerActionInvoker
+        {
+            public ActionResult Resultado;
+
+            protected override void InvokeActionResult(ControllerContext controllerContext, ActionResult actionResult)
+            {
+                Resultado = actionResult;
+            }
         }
 
         /// <summary>
@@ -144,9 +164,9 @@ namespace RadarWebNetMVC.Tests
         {
             private readonly HttpRequestBase requisicao;
 
-            public Contexto(HttpContext contexto, string referer) : base(contexto)
+            public Contexto(HttpContext contexto, string referer, string metodo) : base(contexto)
             {
-                requisicao = new Requisicao(contexto.Request, referer);
+                requisicao = new Requisicao(contexto.Request, referer, metodo);
             }
 
             public override HttpRequestBase Request
@@ -158,10 +178,17 @@ namespace RadarWebNetMVC.Tests
         private class Requisicao : HttpRequestWrapper
         {
             private readonly string referer;
+            private readonly string metodo;
 
-            public Requisicao(HttpRequest requisicao, string referer) : base(requisicao)
+            public Requisicao(HttpRequest requisicao, string referer, string metodo) : base(requisicao)
             {
                 this.referer = referer;
+                this.metodo = metodo;
+            }
+
+            public override string HttpMethod
+            {
+                get { return metodo; }
             }
 
             public override Uri UrlReferrer

@@ -1,14 +1,18 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using System.Threading;
 using System.Web;
 using System.Web.Mvc;
 using ELDETEC.Radar;
+using ELDETEC.Radar.Biz;
 using ELDETEC.Radar.Objetos;
+using ELDETEC.Radar.Ponto.Biz;
 using ELDETEC.Radar.Ponto.Objetos;
 using RadarWebNetMVC.Areas.PortalEmpregado.Controllers;
 using RadarWebNetMVC.Areas.PortalEmpregado.Helpers;
 using RadarWebNetMVC.Areas.PortalEmpregado.Models;
+using RadarWebNetMVC.Areas.PortalEmpregado.Servicos;
 using RadarWebNetMVC.Areas.QuiosqueMarcacao.Models;
 using Xunit;
 using Quiosque = RadarWebNetMVC.Areas.QuiosqueMarcacao.Controllers.HomeController;
@@ -67,8 +71,10 @@ namespace RadarWebNetMVC.Tests
         {
             PortalTests.Entra(1, "1234");
 
-            var marcou = Ambiente.Controlador(new MarcacaoController());
-            marcou.Marcar();
+            Assert.Null(Ambiente.Executa(Ambiente.Controlador(new MarcacaoController()), "Marcar"));
+            Assert.Empty(Marcacoes());
+            var marcou = Ambiente.Controlador(new MarcacaoController(), null, "POST");
+            Ambiente.Executa(marcou, "Marcar");
             var repetiu = Ambiente.Controlador(new MarcacaoController());
             repetiu.Marcar();
 
@@ -84,9 +90,66 @@ namespace RadarWebNetMVC.Tests
             PortalTests.Entra(2, "abcd");
             var controlador = Ambiente.Controlador(new MarcacaoController());
 
-            var resultado = PortalTests.AposAcao(new RadarWebNetMVC.Atributos.VerificaConvencaoColetivaAttribute(), controlador, controlador.Index());
+            var resultado = PortalTests.AntesDaAcao(new RadarWebNetMVC.Atributos.VerificaConvencaoColetivaAttribute(), controlador, controlador.Index());
 
             Assert.Equal("Login", ((RedirectToRouteResult)resultado).RouteValues["controller"]);
+        }
+
+        [Fact]
+        public void MarcarNaoRodaQuandoAConvencaoOModuloOuASessaoBarram()
+        {
+            PortalTests.Entra(2, "abcd");
+            var bruno = Ambiente.Controlador(new MarcacaoController(), null, "POST");
+            var bloqueado = Ambiente.Executa(bruno, "Marcar");
+            PortalTests.Entra(1, "1234");
+            HttpContext.Current.Session["Empresa"] = "EMP2";
+            var ana = Ambiente.Controlador(new MarcacaoController(), null, "POST");
+            var semPonto = Ambiente.Executa(ana, "Marcar");
+            Ambiente.NovaRequisicao();
+            Ambiente.Autentica("1");
+            var semSessao = Ambiente.Controlador(new TrocarSenhaController(), null, "POST");
+
+            Assert.Equal("Login", ((RedirectToRouteResult)bloqueado).RouteValues["controller"]);
+            Assert.Equal("Login", ((RedirectToRouteResult)semPonto).RouteValues["controller"]);
+            Assert.IsType<RedirectToRouteResult>(Ambiente.Executa(semSessao, "Index"));
+            Assert.Empty(Marcacoes());
+            // An action that ran leaves its success message or its error.
+            Assert.All(new Controller[] { bruno, ana, semSessao }, c => Assert.True(c.TempData.Count == 0 && !c.ModelState.ContainsKey("")));
+        }
+
+        [Fact]
+        public void MarcacoesAoMesmoTempoDeEmpregadosDiferentesSaoTodasGravadas()
+        {
+            var servico = new ConsultaPontoService(new BuscaInfoApuracaoBiz { Empresa = Emp1 }, Emp1, new CalculoBiz { Empresa = Emp1 });
+            var juntos = new Barrier(8);
+            var empregados = Enumerable.Range(100, 8).Select(id => new Thread(() =>
+            {
+                Ambiente.NovaRequisicao().Session["funcionario"] = new Funcionario { Id = (uint)id };
+                juntos.SignalAndWait();
+                try { servico.Marcar(DateTime.Now); } catch (Exception) { }
+            })).ToList();
+            empregados.ForEach(t => t.Start());
+            empregados.ForEach(t => t.Join());
+
+            Assert.Equal(8, Marcacoes().Count);
+        }
+
+        [Fact]
+        public void OMesmoEmpregadoEmOutraEmpresaMarcaNoMesmoMinuto()
+        {
+            var emp2 = new AbreEmpresaResult("EMP2", 0, false);
+            var dora = new Funcionario { Id = 9, Codigo = 9, Nome = "Dora" };
+            dora.SetNewPassword("9");
+            Ambiente.Grava(Emp1, new List<Funcionario> { dora }, "Funcionario");
+            Ambiente.Grava(emp2, new List<Funcionario> { dora }, "Funcionario");
+            Ambiente.Grava(emp2, new List<Modulo> { Modulo.Ponto }, "Modulos");
+
+            PortalTests.Entra(9, "9");
+            PontoHelper.Marcar(DateTime.Now);
+            PortalTests.Entra(9, "9", "EMP2");
+            PontoHelper.Marcar(DateTime.Now);
+
+            Assert.Single(ELDETEC.Helpers.ArquivoXmlHelper.LeLista<Marcacao>(emp2.GetArquivo("Marcacao.xml")));
         }
 
         [Fact]

@@ -23,10 +23,10 @@ namespace RadarWebNetMVC.Tests
             Ambiente.Prepara();
         }
 
-        internal static ActionResult Entra(uint codigo, string senha)
+        internal static ActionResult Entra(uint codigo, string senha, string empresa = "EMP1")
         {
             Ambiente.NovaRequisicao();
-            var resultado = Ambiente.Controlador(new LoginController()).Index(new LogOnModel { Empresa = "EMP1", Codigo = codigo, Senha = senha });
+            var resultado = Ambiente.Controlador(new LoginController()).Index(new LogOnModel { Empresa = empresa, Codigo = codigo, Senha = senha });
             Ambiente.Autentica(codigo.ToString());
             return resultado;
         }
@@ -41,12 +41,15 @@ namespace RadarWebNetMVC.Tests
             return resultado.ViewData.ModelState[""].Errors.Single().ErrorMessage;
         }
 
-        internal static ActionResult AposAcao(ActionFilterAttribute filtro, Controller controlador, ActionResult resultado)
+        /// <summary>
+        /// What the user gets: the filter's result, set before the action, or else the action's.
+        /// </summary>
+        internal static ActionResult AntesDaAcao(ActionFilterAttribute filtro, Controller controlador, ActionResult resultado)
         {
             var acao = new ReflectedControllerDescriptor(controlador.GetType()).GetCanonicalActions().First();
-            var contexto = new ActionExecutedContext(controlador.ControllerContext, acao, false, null) { Result = resultado };
-            filtro.OnActionExecuted(contexto);
-            return contexto.Result;
+            var contexto = new ActionExecutingContext(controlador.ControllerContext, acao, new Dictionary<string, object>());
+            filtro.OnActionExecuting(contexto);
+            return contexto.Result ?? resultado;
         }
 
         [Fact]
@@ -151,22 +154,50 @@ namespace RadarWebNetMVC.Tests
             Entra(1, "1234");
             var dados = Ambiente.Controlador(new MeusDadosController());
             Assert.Equal("~/Areas/PortalEmpregado/Views/AreaRestrita/PrimeiroCadastro.cshtml",
-                ((ViewResult)AposAcao(new AreaRestritaAttribute(), dados, dados.Endereco())).ViewName);
+                ((ViewResult)AntesDaAcao(new AreaRestritaAttribute(), dados, dados.Endereco())).ViewName);
 
             var cadastro = Ambiente.Controlador(new AreaRestritaController(), pagina)
                 .Index(new AreaRestritaModel { Cpf = "123.456.789/09", RG = "4.123", Senha = "abc12345" });
             Assert.Equal(pagina, ((RedirectResult)cadastro).Url);
             var endereco = dados.Endereco();
-            Assert.Same(endereco, AposAcao(new AreaRestritaAttribute(), dados, endereco));
+            Assert.Same(endereco, AntesDaAcao(new AreaRestritaAttribute(), dados, endereco));
 
             Entra(1, "1234");
             dados = Ambiente.Controlador(new MeusDadosController());
             Assert.Equal("~/Areas/PortalEmpregado/Views/AreaRestrita/Login.cshtml",
-                ((ViewResult)AposAcao(new AreaRestritaAttribute(), dados, dados.Endereco())).ViewName);
+                ((ViewResult)AntesDaAcao(new AreaRestritaAttribute(), dados, dados.Endereco())).ViewName);
             var restrito = Ambiente.Controlador(new AreaRestritaController(), pagina);
             Assert.Equal("Dados incorretos", Erro((ViewResult)restrito.Login(new LoginRestritoModel { Cpf = "123.456.789/09", Senha = "errada1" })));
             Assert.Equal(pagina, ((RedirectResult)restrito.Login(new LoginRestritoModel { Cpf = "123.456.789/09", Senha = "abc12345" })).Url);
             Assert.Equal(true, Sessao("acessoRestrito"));
+        }
+
+        [Fact]
+        public void ReciboNaoSaiPorEmailSemOLoginDaAreaRestrita()
+        {
+            Entra(1, "1234");
+
+            var resultado = (ViewResult)Ambiente.Executa(Ambiente.Controlador(new ReciboController(), null, "POST"), "EnviarEmail");
+
+            Assert.Equal("~/Areas/PortalEmpregado/Views/AreaRestrita/PrimeiroCadastro.cshtml", resultado.ViewName);
+            Assert.DoesNotContain("email", HttpContext.Current.Response.Cookies.AllKeys);
+        }
+
+        [Fact]
+        public void EmpregadosDeEmpresasDiferentesTemCadaUmOsServicosDaSua()
+        {
+            var eva = new Funcionario { Id = 1, Codigo = 1, Nome = "Eva" };
+            eva.SetNewPassword("5555");
+            Ambiente.Grava(new ELDETEC.Radar.AbreEmpresaResult("EMP2", 0, false), new List<Funcionario> { eva }, "Funcionario");
+            Entra(1, "1234");
+            var sessaoAna = HttpContext.Current;
+            Entra(1, "5555", "EMP2");
+
+            Ambiente.NovaRequisicao(sessaoAna);
+            Ambiente.Controlador(new TrocarSenhaController()).Index(new TrocarSenhaModel { SenhaAtual = "1234", NovaSenha = "nova1", ConfirmaSenha = "nova1" });
+
+            Assert.NotNull(ControleUsuarioHelper.FazerLogin(new ELDETEC.Radar.AbreEmpresaResult("EMP1", 0, false), 1, "nova1"));
+            Assert.NotNull(ControleUsuarioHelper.FazerLogin(new ELDETEC.Radar.AbreEmpresaResult("EMP2", 0, false), 1, "5555"));
         }
 
         [Fact]
@@ -221,14 +252,14 @@ namespace RadarWebNetMVC.Tests
             Ambiente.NovaRequisicao();
             var controlador = Ambiente.Controlador(new HomeController());
             var pagina = new ViewResult();
-            Assert.IsType<RedirectToRouteResult>(AposAcao(new SessionValidAttribute(), controlador, pagina));
+            Assert.IsType<RedirectToRouteResult>(AntesDaAcao(new SessionValidAttribute(), controlador, pagina));
 
             Entra(1, "1234");
             controlador = Ambiente.Controlador(new HomeController());
-            Assert.Same(pagina, AposAcao(new SessionValidAttribute(), controlador, pagina));
-            Assert.Same(pagina, AposAcao(new ModuloNecessarioAttribute(ELDETEC.Radar.Modulo.Ponto), controlador, pagina));
+            Assert.Same(pagina, AntesDaAcao(new SessionValidAttribute(), controlador, pagina));
+            Assert.Same(pagina, AntesDaAcao(new ModuloNecessarioAttribute(ELDETEC.Radar.Modulo.Ponto), controlador, pagina));
             HttpContext.Current.Session["Empresa"] = "EMP2";
-            Assert.IsType<RedirectToRouteResult>(AposAcao(new ModuloNecessarioAttribute(ELDETEC.Radar.Modulo.Ponto), controlador, pagina));
+            Assert.IsType<RedirectToRouteResult>(AntesDaAcao(new ModuloNecessarioAttribute(ELDETEC.Radar.Modulo.Ponto), controlador, pagina));
         }
     }
 }

@@ -5,7 +5,7 @@ namespace RadarWebNetMVC.Atributos
 {
 	public class AreaRestritaAttribute : ActionFilterAttribute
 	{
-		public override void OnActionExecuted(ActionExecutedContext filterContext)
+		public override void OnActionExecuting(ActionExecutingContext filterContext)
 		{
 			bool possuiSenha = PortalEmpregadoHelper.FuncionarioPossuiSenhaAcessoRestrito();
 

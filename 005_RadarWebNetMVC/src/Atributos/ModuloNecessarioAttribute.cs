@@ -15,7 +15,7 @@ namespace RadarWebNetMVC.Atributos
             this.modulo = modulo;
         }
 
-        public override void OnActionExecuted(ActionExecutedContext filterContext)
+        public override void OnActionExecuting(ActionExecutingContext filterContext)
         {
             var empresa = filterContext.HttpContext.Session["Empresa"];
             if (empresa == null)

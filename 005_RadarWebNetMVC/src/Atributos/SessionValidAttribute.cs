@@ -7,12 +7,12 @@ using ELDETEC.Radar.Objetos;
 namespace RadarWebNetMVC.Atributos
 {
     /// <summary>
-    /// Runs after the action. If the session is missing or holds no employee, the result is
-    /// replaced with a redirect to the portal login. The action has already executed by then.
+    /// Runs before the action. If the session is missing or holds no employee, the result is
+    /// set to a redirect to the portal login and the action does not run.
     /// </summary>
     public class SessionValidAttribute : ActionFilterAttribute
     {
-        public override void OnActionExecuted(ActionExecutedContext filterContext)
+        public override void OnActionExecuting(ActionExecutingContext filterContext)
         {
             var sessao = filterContext.HttpContext.Session;
             var session = sessao == null ? null : sessao["funcionario"] as Funcionario;

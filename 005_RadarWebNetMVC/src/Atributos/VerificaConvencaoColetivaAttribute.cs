@@ -8,7 +8,7 @@ namespace RadarWebNetMVC.Atributos
 {
 	public class VerificaConvencaoColetivaAttribute : ActionFilterAttribute
 	{
-		public override void OnActionExecuted(ActionExecutedContext filterContext)
+		public override void OnActionExecuting(ActionExecutingContext filterContext)
 		{
 			if (filterContext.HttpContext.Session["funcionario"] is Funcionario)
 			{

@@ -31,7 +31,7 @@ namespace RadarWebNetMVC.Areas.PortalEmpregado.Controllers
 
 			Session["acessoRestrito"] = true;
 
-			return new RedirectResult(HttpContext.Request.UrlReferrer.AbsoluteUri);
+			return HttpContext.Request.UrlReferrer != null ? (ActionResult)new RedirectResult(HttpContext.Request.UrlReferrer.AbsoluteUri) : RedirectToAction("Index", "Home");
 		}
 
 		[HttpPost]
@@ -42,7 +42,7 @@ namespace RadarWebNetMVC.Areas.PortalEmpregado.Controllers
 			if (result)
 			{
 				Session["acessoRestrito"] = true;
-				return new RedirectResult(HttpContext.Request.UrlReferrer.AbsoluteUri);
+				return HttpContext.Request.UrlReferrer != null ? (ActionResult)new RedirectResult(HttpContext.Request.UrlReferrer.AbsoluteUri) : RedirectToAction("Index", "Home");
 			}
 
 			ModelState.AddModelError("", "Dados incorretos");

@@ -55,10 +55,10 @@ namespace RadarWebNetMVC.Areas.PortalEmpregado.Controllers
                         ViewBag.mensagem = "Nenhum comprovante encontrado para o ano especificado.";
                     }
                 }
-                catch
+                catch (System.InvalidOperationException)
                 {
-                    // Any failure in the lookup is reported as a missing information officer,
-                    // whatever the real cause.
+                    // No information officer (or more than one principal) for the statement; any
+                    // other failure is not caught here.
                     ViewBag.mensagem = "Não existe responsável de informação cadastrado para Comprovante de Rendimentos.";
                 }
             }

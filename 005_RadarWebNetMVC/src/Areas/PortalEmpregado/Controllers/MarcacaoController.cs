@@ -28,8 +28,10 @@ namespace RadarWebNetMVC.Areas.PortalEmpregado.Controllers
         }
 
         /// <summary>
-        /// Marca hora e já retorna tela para a próxima marcação.
+        /// Marca hora e já retorna tela para a próxima marcação (só por POST: recarregar a página ou
+        /// seguir um link não marca de novo).
         /// </summary>
+        [HttpPost]
         public ViewResult Marcar()
         {
             // The server clock at request time is the punch moment, not any time sent by the

@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Web;
 using ELDETEC.Radar;
 using ELDETEC.Radar.Biz;
 using ELDETEC.Radar.Folha.Biz;
@@ -19,27 +20,37 @@ namespace RadarWebNetMVC.Areas.PortalEmpregado.Helpers
 		private static MunicipioBiz municipioBiz;
 		private static CargoBiz cargoBiz;
 		private static DepartamentoBiz departamentoBiz;
-		private static AbreEmpresaResult empresa;
+		// The company and its services belong to the request: concurrent requests of other companies have their own.
+		private static AbreEmpresaResult empresa { get { return (AbreEmpresaResult)HttpContext.Current.Items["DependencyHelper.empresa"]; } set { HttpContext.Current.Items["DependencyHelper.empresa"] = value; } }
 		private static ResponsavelBiz responsavelBiz;
 		private static FuncionarioBiz funcionarioBiz;
 		private static SindicatoWebBiz sindicatoWebBiz;
 
-		private static readonly Dictionary<Type, BaseBiz> Services = new Dictionary<Type, BaseBiz>
+		private static Dictionary<Type, BaseBiz> Services
 		{
-			{ typeof(BuscaInfoApuracaoBiz), buscaInfoApuracaoBiz },
-			{ typeof(CalculoBiz), calculoBiz },
-			{ typeof(FolhaFuncionarioBiz), folhaFuncionarioBiz },
-			{ typeof(EventoBiz), eventoBiz },
-			{ typeof(FilialBiz), filialBiz },
-			{ typeof(FilialFolhaBiz), filialFolhaBiz },
-			{ typeof(FilialPontoBiz), filialPontoBiz },
-			{ typeof(MunicipioBiz), municipioBiz },
-			{ typeof(CargoBiz), cargoBiz },
-			{ typeof(DepartamentoBiz), departamentoBiz },
-			{ typeof(ResponsavelBiz), responsavelBiz },
-			{ typeof(FuncionarioBiz), funcionarioBiz },
-			{ typeof(SindicatoWebBiz), sindicatoWebBiz }
-		};
+			get
+			{
+				var servicos = (Dictionary<Type, BaseBiz>)HttpContext.Current.Items["DependencyHelper.Services"];
+				if (servicos == null)
+					HttpContext.Current.Items["DependencyHelper.Services"] = servicos = new Dictionary<Type, BaseBiz>
+					{
+						{ typeof(BuscaInfoApuracaoBiz), buscaInfoApuracaoBiz },
+						{ typeof(CalculoBiz), calculoBiz },
+						{ typeof(FolhaFuncionarioBiz), folhaFuncionarioBiz },
+						{ typeof(EventoBiz), eventoBiz },
+						{ typeof(FilialBiz), filialBiz },
+						{ typeof(FilialFolhaBiz), filialFolhaBiz },
+						{ typeof(FilialPontoBiz), filialPontoBiz },
+						{ typeof(MunicipioBiz), municipioBiz },
+						{ typeof(CargoBiz), cargoBiz },
+						{ typeof(DepartamentoBiz), departamentoBiz },
+						{ typeof(ResponsavelBiz), responsavelBiz },
+						{ typeof(FuncionarioBiz), funcionarioBiz },
+						{ typeof(SindicatoWebBiz), sindicatoWebBiz }
+					};
+				return servicos;
+			}
+		}
 
 		public static AbreEmpresaResult GetInstance(string nomeEmpresa)
 		{

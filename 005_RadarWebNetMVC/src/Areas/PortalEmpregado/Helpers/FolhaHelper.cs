@@ -15,9 +15,10 @@ namespace RadarWebNetMVC.Areas.PortalEmpregado.Helpers
 {
     public static class FolhaHelper
     {
-        private static ReciboService reciboService;
-        private static ComprovanteRendimentosService comprovanteRendimentosService;
-        private static FilialFolhaBiz filialFolhaBiz;
+        // The services are the session's: built at login for its company, not shared with other users' requests.
+        private static ReciboService reciboService { get { return (ReciboService)HttpContext.Current.Session["reciboService"]; } set { HttpContext.Current.Session["reciboService"] = value; } }
+        private static ComprovanteRendimentosService comprovanteRendimentosService { get { return (ComprovanteRendimentosService)HttpContext.Current.Session["comprovanteRendimentosService"]; } set { HttpContext.Current.Session["comprovanteRendimentosService"] = value; } }
+        private static FilialFolhaBiz filialFolhaBiz { get { return (FilialFolhaBiz)HttpContext.Current.Session["filialFolhaBiz"]; } set { HttpContext.Current.Session["filialFolhaBiz"] = value; } }
         public static void ConstruirServicosFolha(AbreEmpresaResult empresa)
         {
             filialFolhaBiz = DependencyHelper.GetInstance<FilialFolhaBiz>();

@@ -15,10 +15,11 @@ namespace RadarWebNetMVC.Areas.PortalEmpregado.Helpers
 {
 	public static class PontoHelper
 	{
-		private static ConsultaPontoService consultaPontoService;
-		private static FilialPontoBiz filialPontoBiz;
-		private static BuscaInfoApuracaoBiz buscaInfoApuracaoBiz;
-		private static SindicatoWebBiz sindicatoWebBiz;
+		// The services are the session's: built at login (or by the kiosk) for its company, not shared with other users' requests.
+		private static ConsultaPontoService consultaPontoService { get { return (ConsultaPontoService)HttpContext.Current.Session["consultaPontoService"]; } set { HttpContext.Current.Session["consultaPontoService"] = value; } }
+		private static FilialPontoBiz filialPontoBiz { get { return (FilialPontoBiz)HttpContext.Current.Session["filialPontoBiz"]; } set { HttpContext.Current.Session["filialPontoBiz"] = value; } }
+		private static BuscaInfoApuracaoBiz buscaInfoApuracaoBiz { get { return (BuscaInfoApuracaoBiz)HttpContext.Current.Session["buscaInfoApuracaoBiz"]; } set { HttpContext.Current.Session["buscaInfoApuracaoBiz"] = value; } }
+		private static SindicatoWebBiz sindicatoWebBiz { get { return (SindicatoWebBiz)HttpContext.Current.Session["sindicatoWebBiz"]; } set { HttpContext.Current.Session["sindicatoWebBiz"] = value; } }
 
 		public static void ConstruirServicosPonto(AbreEmpresaResult empresa)
 		{

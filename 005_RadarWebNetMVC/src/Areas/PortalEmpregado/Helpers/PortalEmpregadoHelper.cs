@@ -1,5 +1,6 @@
 using System.Collections.Generic;
 using System.Linq;
+using System.Web;
 using RadarWebNetMVC.Areas.PortalEmpregado.Models;
 using RadarWebNetMVC.Areas.PortalEmpregado.Servicos;
 using ELDETEC.Radar;
@@ -13,10 +14,11 @@ namespace RadarWebNetMVC.Areas.PortalEmpregado.Helpers
 {
 	public static class PortalEmpregadoHelper
 	{
-		private static TrocarSenhaService trocarSenhaService;
-		private static RecursosDisponiveisService recursosDisponiveisService;
-		private static AcessoRestritoService acessoRestritoService;
-		private static MeusDadosService meusDadosService;
+		// The services are the session's: built at login for its company, not shared with other users' requests.
+		private static TrocarSenhaService trocarSenhaService { get { return (TrocarSenhaService)HttpContext.Current.Session["trocarSenhaService"]; } set { HttpContext.Current.Session["trocarSenhaService"] = value; } }
+		private static RecursosDisponiveisService recursosDisponiveisService { get { return (RecursosDisponiveisService)HttpContext.Current.Session["recursosDisponiveisService"]; } set { HttpContext.Current.Session["recursosDisponiveisService"] = value; } }
+		private static AcessoRestritoService acessoRestritoService { get { return (AcessoRestritoService)HttpContext.Current.Session["acessoRestritoService"]; } set { HttpContext.Current.Session["acessoRestritoService"] = value; } }
+		private static MeusDadosService meusDadosService { get { return (MeusDadosService)HttpContext.Current.Session["meusDadosService"]; } set { HttpContext.Current.Session["meusDadosService"] = value; } }
 
 		public static void Init(string nomeEmpresa)
 		{

@@ -16,11 +16,11 @@ namespace RadarWebNetMVC.Areas.PortalEmpregado.Servicos
     public class ConsultaPontoService
     {
         /// <summary>
-        /// Last accepted punch time per employee id, shared by every request in the process, so the
-        /// one-minute spacing holds across sessions and instances of this service. Entries are
-        /// never removed.
+        /// Last accepted punch time per company and employee id, shared by every request in the
+        /// process, so the one-minute spacing holds across sessions and instances of this service.
+        /// Entries are never removed.
         /// </summary>
-        private static readonly IDictionary<uint, DateTime> UltimasMarcacoes = new Dictionary<uint, DateTime>();
+        private static readonly IDictionary<string, DateTime> UltimasMarcacoes = new Dictionary<string, DateTime>();
         private readonly BuscaInfoApuracaoBiz buscaInfoApuracaoBiz;
         private readonly AbreEmpresaResult empresa;
         private readonly CalculoBiz calculoBiz;
@@ -84,30 +84,35 @@ namespace RadarWebNetMVC.Areas.PortalEmpregado.Servicos
                 Data = WebHelper.GetHoraSemSegundos(hora),
                 Tipo = TipoMarcacao.Automatica
             };
-            var idFuncionario = funcionario.Id;
+            var idFuncionario = empresa.Empresa + "/" + funcionario.Id;
 
-            if (UltimasMarcacoes.ContainsKey(idFuncionario))
+            // One request at a time checks, records and saves, so two punches cannot slip through
+            // together and the shared dictionary is not written concurrently.
+            lock (UltimasMarcacoes)
             {
-                // A new punch is allowed only if the last accepted one was at least a minute
-                // earlier. Example: last 08:00:30, now 08:01:29 is refused, 08:01:30 is accepted.
-                // Refused attempts leave the stored time unchanged.
-                if (UltimasMarcacoes[idFuncionario] <= hora.AddMinutes(-1))
+                if (UltimasMarcacoes.ContainsKey(idFuncionario))
                 {
-                    // The stored time is updated before the punch is saved, so a failed save still
-                    // blocks retries for a minute.
-                    UltimasMarcacoes[idFuncionario] = hora;
-                    buscaInfoApuracaoBiz.MarcacaoBiz.Adiciona(m);
+                    // A new punch is allowed only if the last accepted one was at least a minute
+                    // earlier. Example: last 08:00:30, now 08:01:29 is refused, 08:01:30 is accepted.
+                    // Refused attempts leave the stored time unchanged.
+                    if (UltimasMarcacoes[idFuncionario] <= hora.AddMinutes(-1))
+                    {
+                        // The stored time is updated before the punch is saved, so a failed save still
+                        // blocks retries for a minute.
+                        UltimasMarcacoes[idFuncionario] = hora;
+                        buscaInfoApuracaoBiz.MarcacaoBiz.Adiciona(m);
+                    }
+                    else
+                    {
+                        throw new Exception("Espere 1 minuto antes de fazer outra marcação.");
+                    }
                 }
                 else
                 {
-                    throw new Exception("Espere 1 minuto antes de fazer outra marcação.");
-                }
-            }
-            else
-            {
 
-                UltimasMarcacoes.Add(idFuncionario, hora);
-                buscaInfoApuracaoBiz.MarcacaoBiz.Adiciona(m);
+                    UltimasMarcacoes.Add(idFuncionario, hora);
+                    buscaInfoApuracaoBiz.MarcacaoBiz.Adiciona(m);
+                }
             }
 
             return hora;

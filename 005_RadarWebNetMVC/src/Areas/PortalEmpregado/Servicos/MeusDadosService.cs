@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Globalization;
 using System.Linq;
+using System.Runtime.CompilerServices;
 using System.Web;
 using RadarWebNetMVC.Areas.PortalEmpregado.Models;
 using RadarWebNetMVC.Extensions;
@@ -17,7 +18,8 @@ namespace RadarWebNetMVC.Areas.PortalEmpregado.Servicos
     public class MeusDadosService
     {
         private readonly MunicipioBiz municipioBiz;
-        static readonly IDictionary<Funcionario, IEnumerable<DependenteModel>> CacheDependentesFuncionario = new Dictionary<Funcionario, IEnumerable<DependenteModel>>();
+        // Keyed by the session's employee object: thread-safe, and an entry goes with its session (a new login reads the dependents again).
+        static readonly ConditionalWeakTable<Funcionario, IEnumerable<DependenteModel>> CacheDependentesFuncionario = new ConditionalWeakTable<Funcionario, IEnumerable<DependenteModel>>();
 
         public MeusDadosService(MunicipioBiz municipioBiz)
         {
@@ -53,7 +55,7 @@ namespace RadarWebNetMVC.Areas.PortalEmpregado.Servicos
             var passaporte = funcionario.Passaporte ?? new Passaporte();
             var municipioRic =
                 Handler.ExceptionSafe(
-                    () => this.municipioBiz.Le(ric.IdMunicipio));
+                    () => this.municipioBiz.Le(ric.IdMunicipio)) ?? new Municipio();
 
             var Estado = this.municipioBiz.LeEstado(passaporte.UF) ?? new Estado();
 
@@ -139,8 +141,9 @@ namespace RadarWebNetMVC.Areas.PortalEmpregado.Servicos
         public IEnumerable<DependenteModel> BuscarDependentes()
         {
             var funcionario = (Funcionario)HttpContext.Current.Session["funcionario"];
-            if (CacheDependentesFuncionario.ContainsKey(funcionario))
-                return CacheDependentesFuncionario[funcionario];
+            IEnumerable<DependenteModel> emCache;
+            if (CacheDependentesFuncionario.TryGetValue(funcionario, out emCache))
+                return emCache;
 
             var funcionarioFolhaInformacaoAdicional = funcionario.GetInformacaoAdicional(Modulo.Folha) as FuncionarioFolhaInformacaoAdicional;
             Dependente[] dependendes = funcionarioFolhaInformacaoAdicional != null ? funcionarioFolhaInformacaoAdicional.GetDependentes() : new Dependente[] {};
