@@ -21,35 +21,39 @@ class CInterpretaEmail {
         fa = fa & ~FileAttributes.ReadOnly;
         System.IO.File.SetAttributes(sArquivoEmlTemp, fa);
 
-		string sDirectoryName = Path.GetDirectoryName(sArquivoEmlTemp);
-		string sFileName = Path.GetFileName(sArquivoEmlTemp);
+		ADODB.Stream stream = null;
+		try {
+			string sDirectoryName = Path.GetDirectoryName(sArquivoEmlTemp);
+			string sFileName = Path.GetFileName(sArquivoEmlTemp);
 
-		// Verifica se o sMessage foi criado e gravado no disco
-		CDO.IMessage messageModelo = ProcuraMessage(sDirectoryName, sArquivoEmlTemp);
-		CDO.IMessage message = new CDO.MessageClass();
+			// Verifica se o sMessage foi criado e gravado no disco
+			CDO.IMessage messageModelo = ProcuraMessage(sDirectoryName, sArquivoEmlTemp);
+			CDO.IMessage message = new CDO.MessageClass();
 
-		message.Subject = InterpretaXPath(messageModelo.Subject, sArquivoXMLNFSe);
-		message.From = InterpretaXPath(messageModelo.From, sArquivoXMLNFSe);
-		message.To = InterpretaXPath(messageModelo.To, sArquivoXMLNFSe);
-		message.AutoGenerateTextBody = true;
-		message.HTMLBody = InterpretaXPath(messageModelo.HTMLBody, sArquivoXMLNFSe);
+			message.Subject = InterpretaXPath(messageModelo.Subject, sArquivoXMLNFSe);
+			message.From = InterpretaXPath(messageModelo.From, sArquivoXMLNFSe);
+			message.To = InterpretaXPath(messageModelo.To, sArquivoXMLNFSe);
+			message.AutoGenerateTextBody = true;
+			message.HTMLBody = InterpretaXPath(messageModelo.HTMLBody, sArquivoXMLNFSe);
 
-		File.Delete(sArquivoXMLNFSe);
+			File.Delete(sArquivoXMLNFSe);
 
-		ADODB.Stream stream = new ADODB.Stream();
-		String sParam = "";
-		stream.Open(Type.Missing, ADODB.ConnectModeEnum.adModeUnknown, ADODB.StreamOpenOptionsEnum.adOpenStreamUnspecified, sParam, sParam);
-		stream.Type = ADODB.StreamTypeEnum.adTypeText;
-		stream.Charset = "iso-8859-1";
-		message.DataSource.SaveToObject(stream, "_Stream");
+			stream = new ADODB.Stream();
+			String sParam = "";
+			stream.Open(Type.Missing, ADODB.ConnectModeEnum.adModeUnknown, ADODB.StreamOpenOptionsEnum.adOpenStreamUnspecified, sParam, sParam);
+			stream.Type = ADODB.StreamTypeEnum.adTypeText;
+			stream.Charset = "iso-8859-1";
+			message.DataSource.SaveToObject(stream, "_Stream");
 
-		string sArquivoRetorno = GerarArquivoTemporario(".eml");
+			string sArquivoRetorno = GerarArquivoTemporario(".eml");
 
-		stream.SaveToFile(sArquivoRetorno, ADODB.SaveOptionsEnum.adSaveCreateOverWrite);
+			stream.SaveToFile(sArquivoRetorno, ADODB.SaveOptionsEnum.adSaveCreateOverWrite);
 
-		File.Delete(sArquivoEmlTemp);
-
-		return sArquivoRetorno;
+			return sArquivoRetorno;
+		} finally {
+			if (stream != null) stream.Close();
+			File.Delete(sArquivoEmlTemp);
+		}
 	}
 
 	protected string InterpretaXPath(string Text, string sArquivoXMLNFSe) {
@@ -64,6 +68,8 @@ class CInterpretaEmail {
 			if (iTagXPathInicio == -1) break;
 
 			int iTagXPathFim = Text.IndexOf(sTagXPathFim, iTagXPathInicio) - iTagXPathInicio;
+
+			if (iTagXPathFim < 0) break;
 
 			String sTextoTransformacao = Text.Substring(sTagXPathInicio.Length + iTagXPathInicio, iTagXPathFim - sTagXPathInicio.Length);
 			String sTextoInterpretado = Text.Substring(iTagXPathInicio, sTagXPathFim.Length + iTagXPathFim);

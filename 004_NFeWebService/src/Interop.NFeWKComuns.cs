@@ -417,18 +417,19 @@ internal partial class Module1 {
 		string closeTag = "{/xpath}";
 		int start = Text.IndexOf(openTag, 0);
 		while (start != -1) {
-			// If the closing tag is missing, IndexOf returns -1, the length goes negative, and
-			// Substring throws.
+			// If the closing tag is missing, the rest of the text is left as it is.
 			int length = Text.IndexOf(closeTag, start) - start;
+			if (length < 0) {
+				break;
+			}
 			string expression = Text.Substring(openTag.Length + start, length - openTag.Length);
 			// Replace changes every identical placeholder at once, so repeated fields are
 			// evaluated only once.
 			string field = Text.Substring(start, closeTag.Length + length);
 			if (expression == "WK_CAMPO_URL_SEFAZ") {
 				if (!string.IsNullOrEmpty(sURL)) {
-					// The query string is cut off at '?'. A URL without '?' makes Remove(-1)
-					// throw.
-					Text = Text.Replace(field, sURL.Remove(sURL.IndexOf("?")));
+					// The query string is cut off at '?'. A URL without '?' is taken whole.
+					Text = Text.Replace(field, sURL.IndexOf("?") < 0 ? sURL : sURL.Remove(sURL.IndexOf("?")));
 				} else {
 					Text = Text.Replace(field, string.Empty);
 				}

@@ -263,12 +263,11 @@ internal partial class Module1
         if (index >= 0)
         {
             // 0x12 is 18, the length of "<CPFCNPJRemetente>", so the read starts right after the
-            // opening tag and takes exactly 14 characters. For
-            // "<CPFCNPJRemetente>12345678000199</...>" the result is "12345678000199". A value
-            // shorter than 14 characters pulls in part of the closing tag. If fewer than 14
-            // characters follow the tag, Substring throws ArgumentOutOfRangeException. With no tag
-            // at all the result is null.
-            str = sMensagemXML.Substring(index + 0x12, 14);
+            // opening tag and ends at the closing tag: a 14-digit CNPJ or an 11-digit CPF. For
+            // "<CPFCNPJRemetente>12345678000199</...>" the result is "12345678000199". Without the
+            // closing tag Substring throws ArgumentOutOfRangeException. With no tag at all the
+            // result is null.
+            str = sMensagemXML.Substring(index + 0x12, sMensagemXML.IndexOf("</CPFCNPJRemetente>", index) - (index + 0x12));
         }
         return str;
     }
@@ -497,9 +496,8 @@ internal partial class Module1
         {
             return node.InnerText;
         }
-        // When no CNPJPrestador field is found, the input string is returned unchanged. That can
-        // be a file path or the whole XML, not a tax ID.
-        return sMensagemXML;
+        // When no CNPJPrestador field is found, the result is null, as in ObterCampoExtensao.
+        return null;
     }
 
     internal static unsafe int FGMAISSBaseCriarArquivoControle([In] CConexaoFGMAISSBase* c, string sArquivo)

@@ -35,15 +35,13 @@ internal partial class Module1
                 document2.CreateElement("ConsultarLoteRpsResposta");
                 XmlElement newChild = document2.CreateElement("ListaMensagemRetorno");
                 XmlNode node = dbw((CConexaoNFSeBase*) c, "ConsultarLoteRpsResposta", document, 0, "", true);
-                // One MensagemRetorno element is reused. The inner XML of every source message is
-                // added to it, so several errors end up merged into a single element. Appending
-                // the same node again leaves it in place and does not duplicate it.
-                XmlElement element2 = document2.CreateElement("MensagemRetorno");
+                // Each source message gets its own MensagemRetorno element in the list.
                 foreach (XmlNode node2 in node.ChildNodes)
                 {
                     if (node2.LocalName == "MensagemRetorno")
                     {
-                        element2.InnerXml = element2.InnerXml + node2.InnerXml;
+                        XmlElement element2 = document2.CreateElement("MensagemRetorno");
+                        element2.InnerXml = node2.InnerXml;
                         newChild.AppendChild(element2);
                     }
                 }
@@ -88,14 +86,13 @@ internal partial class Module1
                 element3.AppendChild(element4);
                 XmlElement parent = document4.CreateElement("ListaMensagemRetorno");
                 XmlNode node6 = dbw((CConexaoNFSeBase*) c, "CancelarNfseResposta", document3, 0, "", true);
-                XmlElement newChild = document4.CreateElement("MensagemRetorno");
-                // As with the query failure, all MensagemRetorno contents are merged into one
-                // element.
+                // As with the query failure, each MensagemRetorno gets its own element.
                 foreach (XmlNode node7 in node6.ChildNodes)
                 {
                     if (node7.LocalName == "MensagemRetorno")
                     {
-                        newChild.InnerXml = newChild.InnerXml + node7.InnerXml;
+                        XmlElement newChild = document4.CreateElement("MensagemRetorno");
+                        newChild.InnerXml = node7.InnerXml;
                         parent.AppendChild(newChild);
                     }
                 }
@@ -111,7 +108,9 @@ internal partial class Module1
 
     internal static unsafe string ObterCnpjPrestador(CConexaoNFSe* c, string sMensagemXML)
     {
-        return ObterCampoExtensao(sMensagemXML, "CNPJPrestador");
+        XmlDocument doc = new XmlDocument { XmlResolver = null };
+        doc.LoadXml(sMensagemXML);
+        return ObterCampoExtensao(doc, "CNPJPrestador");
     }
 
     internal static unsafe int ValidarLote(CConexaoNFSe* c, XmlDocument docLote)

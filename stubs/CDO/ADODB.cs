@@ -31,5 +31,10 @@ namespace ADODB
         {
             File.WriteAllText(FileName, m_Texto.ToString(), Encoding.GetEncoding(Charset));
         }
+
+        public void Close()
+        {
+            m_Texto = null;
+        }
     }
 }

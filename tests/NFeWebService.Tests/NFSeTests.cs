@@ -215,11 +215,11 @@ namespace NFeWebService.Tests
         // ---- reply rewriters ----
 
         [Fact]
-        public void MaracanauJuntaAsMensagensECompletaADataDeEmissao()
+        public void MaracanauRefazAListaDeMensagensECompletaADataDeEmissao()
         {
             Assert.Equal("<EnviarLoteRpsResposta/>", Module1.TratarMensagemRetorno(null, "<RecepcionarLoteRpsResposta/>", 0));
             string falha = Module1.TratarMensagemRetorno(null, "<ConsultarLoteRpsResposta><Sucesso>false</Sucesso><MensagemRetorno><Codigo>1</Codigo></MensagemRetorno><MensagemRetorno><Codigo>2</Codigo></MensagemRetorno></ConsultarLoteRpsResposta>", 1);
-            Assert.EndsWith("<ListaMensagemRetorno><MensagemRetorno><Codigo>1</Codigo><Codigo>2</Codigo></MensagemRetorno></ListaMensagemRetorno>", falha);
+            Assert.EndsWith("<ListaMensagemRetorno><MensagemRetorno><Codigo>1</Codigo></MensagemRetorno><MensagemRetorno><Codigo>2</Codigo></MensagemRetorno></ListaMensagemRetorno>", falha);
             Assert.Contains("<DataEmissao>2011-05-03T00:00:00</DataEmissao>", Module1.TratarMensagemRetorno(null, "<R><InfNfse><DataEmissao>2011-05-03</DataEmissao></InfNfse></R>", 1));
             Assert.Equal("<R><Confirmacao/></R>", Module1.TratarMensagemRetorno(null, "<R><InfConfirmacaoCancelamento/></R>", 4));
             Assert.Contains("<CancelarNfseResposta><DataHora>x</DataHora><ListaMensagemRetorno><MensagemRetorno><Codigo>9</Codigo>",
@@ -256,6 +256,17 @@ namespace NFeWebService.Tests
             Assert.Equal("<a><b/></a>", Module1.dge(null, "<tc:a><tc:b/></tc:a>", 1));
             Assert.Equal("<tc:a/>", Module1.dge(null, "<tc:a/>", 0));
             Assert.Equal("http://u", Module1.dge(null, "<ConsultarUrlVisualizacaoNfseResposta><UrlVisualizacao>http://u</UrlVisualizacao></ConsultarUrlVisualizacaoNfseResposta>", 6));
+        }
+
+        // ---- the provider's tax ID in a message ----
+
+        [Fact]
+        public void CnpjDoPrestadorECpfDoRemetente()
+        {
+            string xml = File.ReadAllText(Dados.Arquivo(Path.Combine("nfse", "abrasf_RPS_1.xml")));
+            Assert.Equal("12345678000195", Module1.ObterCnpjPrestador((CConexaoNFSe*)null, xml));
+            Assert.Null(Module1.FGMAISSBaseExtrairCnpjPrestador(null, xml));
+            Assert.Equal("12345678909", Module1.DSFBaseGetCpfCnpjRemetente(null, "<Cabecalho><CPFCNPJRemetente>12345678909</CPFCNPJRemetente><Versao>1</Versao></Cabecalho>"));
         }
 
         // ---- control-file rules ----
