@@ -17,9 +17,8 @@ namespace RadarWebNetMVC.Atributos
 
 			var sessao = filterContext.Controller.ControllerContext.HttpContext.Session;
 			var acessoRestrito = (sessao["acessoRestrito"] ?? false).ToString();
-			var result = bool.Parse(acessoRestrito);
 
-			if (!result)
+			if (!bool.Parse(acessoRestrito))
 				filterContext.Result = new ViewResult { ViewName = "~/Areas/PortalEmpregado/Views/AreaRestrita/Login.cshtml" };
 		}
 	}

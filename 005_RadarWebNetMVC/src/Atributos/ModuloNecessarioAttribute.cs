@@ -8,11 +8,11 @@ namespace RadarWebNetMVC.Atributos
 {
     public class ModuloNecessarioAttribute : ActionFilterAttribute
     {
-        private readonly Modulo[] modulo;
+        private readonly Modulo[] modulos;
 
-        public ModuloNecessarioAttribute(params Modulo[] modulo)
+        public ModuloNecessarioAttribute(params Modulo[] modulos)
         {
-            this.modulo = modulo;
+            this.modulos = modulos;
         }
 
         public override void OnActionExecuting(ActionExecutingContext filterContext)
@@ -25,7 +25,7 @@ namespace RadarWebNetMVC.Atributos
             else
             {
                 AbreEmpresaResult abreEmpresaResult = DependencyHelper.GetInstance(empresa.ToString());
-                if (!modulo.All(abreEmpresaResult.PossuiModulo))
+                if (!modulos.All(abreEmpresaResult.PossuiModulo))
                     filterContext.Result = new RedirectToRouteResult(
                         new RouteValueDictionary
                             {{"action", "Index"}, {"controller", "Login"}, {"area", "PortalEmpregado"}});

@@ -15,8 +15,8 @@ namespace RadarWebNetMVC.Atributos
         public override void OnActionExecuting(ActionExecutingContext filterContext)
         {
             var sessao = filterContext.HttpContext.Session;
-            var session = sessao == null ? null : sessao["funcionario"] as Funcionario;
-            if (session != null) return;
+            var funcionario = sessao == null ? null : sessao["funcionario"] as Funcionario;
+            if (funcionario != null) return;
             filterContext.Result = new RedirectToRouteResult(
                 new System.Web.Routing.RouteValueDictionary
                 {
