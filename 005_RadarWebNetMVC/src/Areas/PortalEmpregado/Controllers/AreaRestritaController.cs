@@ -21,9 +21,7 @@ namespace RadarWebNetMVC.Areas.PortalEmpregado.Controllers
 		[HttpPost]
 		public ActionResult Index(AreaRestritaModel model)
 		{
-			var result = PortalEmpregadoHelper.RegistraSenhaRestrita(model);
-
-			if (!result)
+			if (!PortalEmpregadoHelper.RegistraSenhaRestrita(model))
 			{
 				ModelState.AddModelError("", "Dados incorretos");
 				return View("PrimeiroCadastro", model);
@@ -37,9 +35,7 @@ namespace RadarWebNetMVC.Areas.PortalEmpregado.Controllers
 		[HttpPost]
 		public ActionResult Login(LoginRestritoModel model)
 		{
-			bool result = PortalEmpregadoHelper.LogarUsuarioRestrito(model);
-
-			if (result)
+			if (PortalEmpregadoHelper.LogarUsuarioRestrito(model))
 			{
 				Session["acessoRestrito"] = true;
 				return HttpContext.Request.UrlReferrer != null ? (ActionResult)new RedirectResult(HttpContext.Request.UrlReferrer.AbsoluteUri) : RedirectToAction("Index", "Home");

@@ -18,11 +18,11 @@ namespace RadarWebNetMVC.Areas.PortalEmpregado.Controllers
         public ActionResult Index()
         {
             // A null list from either module is treated as empty so the concatenation never fails.
-            var empresasInstaladas = RadarInterop.GetEmpresasInstaladas(Modulo.Ponto) ?? new string[0];
-            var empresasInstaladas2 = RadarInterop.GetEmpresasInstaladas(Modulo.PortalPromotions) ?? new string[0];
+            var empresasPonto = RadarInterop.GetEmpresasInstaladas(Modulo.Ponto) ?? new string[0];
+            var empresasPortal = RadarInterop.GetEmpresasInstaladas(Modulo.PortalPromotions) ?? new string[0];
 
             // A company installed for both modules appears only once.
-            var todasEmpresasInstaladas = empresasInstaladas.Concat(empresasInstaladas2)
+            var todasEmpresasInstaladas = empresasPonto.Concat(empresasPortal)
                 .Distinct().ToList();
 
             Session["EmpresasInstaladas"] = todasEmpresasInstaladas;
@@ -49,11 +49,11 @@ namespace RadarWebNetMVC.Areas.PortalEmpregado.Controllers
         public ActionResult Index(LogOnModel usuario)
         {
             // The chosen company decides which data source the credentials are checked against.
-            var sobre = DependencyHelper.GetInstance(usuario.Empresa);
+            var empresa = DependencyHelper.GetInstance(usuario.Empresa);
 
-            var func = ControleUsuarioHelper.FazerLogin(sobre, usuario.Codigo, usuario.Senha);
+            var funcionario = ControleUsuarioHelper.FazerLogin(empresa, usuario.Codigo, usuario.Senha);
 
-            if (func != null)
+            if (funcionario != null)
             {
                 // The persistent auth cookie is issued before session setup, so it remains even
                 // when initialization fails below.
@@ -63,10 +63,10 @@ namespace RadarWebNetMVC.Areas.PortalEmpregado.Controllers
 
                 try
                 {
-                    Session["funcionario"] = func;
+                    Session["funcionario"] = funcionario;
                     Session["Empresa"] = usuario.Empresa;
 
-                    PortalEmpregadoHelper.Init(sobre.Empresa);
+                    PortalEmpregadoHelper.Init(empresa.Empresa);
                 }
                 catch (InvalidOperationException)
                 {
@@ -76,7 +76,7 @@ namespace RadarWebNetMVC.Areas.PortalEmpregado.Controllers
                     return View(usuario);
                 }
 
-                CarregarRecursosDisponíveis();
+                CarregarRecursosDisponiveis();
 
                 return RedirectToAction("Index", "Home");
             }
@@ -106,7 +106,7 @@ namespace RadarWebNetMVC.Areas.PortalEmpregado.Controllers
             FormsAuthentication.RedirectToLoginPage();
         }
 
-        private void CarregarRecursosDisponíveis()
+        private void CarregarRecursosDisponiveis()
         {
             var recursosDisponiveis = PortalEmpregadoHelper.ObterRecursosDisponiveis();
             // Never leaves a null list in the session.

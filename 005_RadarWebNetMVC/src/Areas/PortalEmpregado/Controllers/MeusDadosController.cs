@@ -21,37 +21,33 @@ namespace RadarWebNetMVC.Areas.PortalEmpregado.Controllers
         [Authorize(Roles = "DADOS_PESSOAIS")]
         public ViewResult DadosPessoais()
         {
-            DadosPessoaisModel dados = PortalEmpregadoHelper.BuscarDadosPessoais();
-            return View(dados);
+            return View(PortalEmpregadoHelper.BuscarDadosPessoais());
         }
 
         [Authorize(Roles = "DOCUMENTOS")]
         public ViewResult Documentos()
         {
-            DocumentosModel dados = PortalEmpregadoHelper.BuscarDocumentos();
-            return View(dados);
+            return View(PortalEmpregadoHelper.BuscarDocumentos());
         }
 
         [Authorize(Roles = "ENDERECO")]
         public ViewResult Endereco()
         {
-            var dados = PortalEmpregadoHelper.BuscarEndereco();
-            return View(dados);
+            return View(PortalEmpregadoHelper.BuscarEndereco());
         }
 
 		[Authorize(Roles = "DEPENDENTES")]
 		public ViewResult Dependentes()
 		{
-			IEnumerable<DependenteModel> dados = PortalEmpregadoHelper.BuscarDependentes();
-			return View(dados);
+			return View(PortalEmpregadoHelper.BuscarDependentes());
 		}
 
 		[HttpGet]
 		[Authorize(Roles = "DEPENDENTES")]
 		public ActionResult BuscaDadosDependente(int id)
 		{
-			List<DependenteModel> listModal = PortalEmpregadoHelper.BuscarDependentes().ToList();
-			return Json(listModal[id], JsonRequestBehavior.AllowGet);
+			List<DependenteModel> dependentes = PortalEmpregadoHelper.BuscarDependentes().ToList();
+			return Json(dependentes[id], JsonRequestBehavior.AllowGet);
 		}
     }
 }

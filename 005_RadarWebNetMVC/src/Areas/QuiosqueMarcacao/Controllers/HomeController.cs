@@ -31,9 +31,7 @@ namespace RadarWebNetMVC.Areas.QuiosqueMarcacao.Controllers
 		[HttpPost]
 		public ViewResult Index(UsuarioViewModel usuarioViewModel)
 		{
-			var empresaTxt = usuarioViewModel.Empresa;
-
-			var empresa = DependencyHelper.GetInstance(empresaTxt);
+			var empresa = DependencyHelper.GetInstance(usuarioViewModel.Empresa);
 
 			var funcionario = ControleUsuarioHelper.FazerLogin(empresa, usuarioViewModel.Codigo, usuarioViewModel.Senha);
 
@@ -72,9 +70,7 @@ namespace RadarWebNetMVC.Areas.QuiosqueMarcacao.Controllers
 
 		private void CarregarEmpresas()
 		{
-			var empresas = RadarInterop.GetEmpresasInstaladas(Modulo.Ponto) ?? new string[0];
-
-			ViewBag.Empresas = empresas;
+			ViewBag.Empresas = RadarInterop.GetEmpresasInstaladas(Modulo.Ponto) ?? new string[0];
 		}
 	}
 }
