@@ -57,7 +57,7 @@ namespace RadarWebNetMVC.Areas.PortalEmpregado.Servicos
 
             var filialFolha = BuscaInformacoesFilial(funcionario);
 
-            var informacaoComplementar = ObterInformacoesComplementares(contexto, comprovante);
+            var informacoesComplementares = ObterInformacoesComplementares(contexto, comprovante);
             var cpfcnpjPagadora = BuscaCPFCnpjPagadora(comprovante, filialFolha);
 
             return new ComprovanteRendimentosModel()
@@ -92,7 +92,7 @@ namespace RadarWebNetMVC.Areas.PortalEmpregado.Servicos
                 DeducaoPensaoAlimenticia = 0,
                 ImpostoRendaRetidoAcumulado = 0,
                 RendimentosIsentosPensaoAcumulado = 0,
-                InformacoesComplementares = informacaoComplementar,
+                InformacoesComplementares = informacoesComplementares,
                 NomeResponsavel = responsavel.Nome,
                 DataResponsavel = DateTime.Today
             };
@@ -110,12 +110,12 @@ namespace RadarWebNetMVC.Areas.PortalEmpregado.Servicos
             // this document. First throws if none is marked at all.
             var responsavel = responsaveis.SingleOrDefault(x => x.PrincipalResponsavelInformacao.HasFlag(TipoDocumento.ComprovanteRendimentos)) ??
                              responsaveis.First(x => x.ResponsavelInformacao.HasFlag(TipoDocumento.ComprovanteRendimentos));
-            var filtrp = new FiltroDIRF()
+            var filtro = new FiltroDIRF()
             {
                 AnoCalendario = (UInt16)ano,
                 ApenasFuncionariosDIRF = false,
                 GerarValoresContribuintes = false,
-                IdResponsavel = (UInt32)responsavel.Id,
+                IdResponsavel = responsavel.Id,
                 IdsSelecionados = new UInt32[] { funcionario.Id },
                 MultiEmpresa = false,
                 OrdenarPorCPF = false,
@@ -127,7 +127,7 @@ namespace RadarWebNetMVC.Areas.PortalEmpregado.Servicos
             geradorLeiaute.SetDesktop("desktop");
             geradorLeiaute.TrocaEmpresa(empresa);
 
-            return DocumentoComprovanteRendimento.EncaminharEmail(empresa, geradorLeiaute, filtrp, de, assunto, mensagem, para.Split(new char[] { ';' }));
+            return DocumentoComprovanteRendimento.EncaminharEmail(empresa, geradorLeiaute, filtro, de, assunto, mensagem, para.Split(new char[] { ';' }));
         }
 
         /// <summary>
@@ -147,9 +147,8 @@ namespace RadarWebNetMVC.Areas.PortalEmpregado.Servicos
         {
             var responsaveis = responsavelBiz.Busca();
 
-            var responsavel = responsaveis.SingleOrDefault(x => x.PrincipalResponsavelInformacao.HasFlag(TipoDocumento.ComprovanteRendimentos)) ??
-                              responsaveis.First(x => x.ResponsavelInformacao.HasFlag(TipoDocumento.ComprovanteRendimentos));
-            return responsavel;
+            return responsaveis.SingleOrDefault(x => x.PrincipalResponsavelInformacao.HasFlag(TipoDocumento.ComprovanteRendimentos)) ??
+                   responsaveis.First(x => x.ResponsavelInformacao.HasFlag(TipoDocumento.ComprovanteRendimentos));
         }
 
         /// <summary>
@@ -165,9 +164,7 @@ namespace RadarWebNetMVC.Areas.PortalEmpregado.Servicos
 
         private FilialFolha BuscaInformacoesFilial(Funcionario funcionario)
         {
-            var filialFolha = filialBiz.Le(funcionario.IdFilial);
-
-            return filialFolha;
+            return filialBiz.Le(funcionario.IdFilial);
         }
 
         /// <summary>

@@ -78,29 +78,29 @@ namespace RadarWebNetMVC.Areas.PortalEmpregado.Servicos
         public DateTime Marcar(DateTime hora)
         {
             var funcionario = (Funcionario)System.Web.HttpContext.Current.Session["funcionario"];
-            var m = new Marcacao
+            var marcacao = new Marcacao
             {
                 IdFuncionario =  funcionario.Id,
                 Data = WebHelper.GetHoraSemSegundos(hora),
                 Tipo = TipoMarcacao.Automatica
             };
-            var idFuncionario = empresa.Empresa + "/" + funcionario.Id;
+            var chaveFuncionario = empresa.Empresa + "/" + funcionario.Id;
 
             // One request at a time checks, records and saves, so two punches cannot slip through
             // together and the shared dictionary is not written concurrently.
             lock (UltimasMarcacoes)
             {
-                if (UltimasMarcacoes.ContainsKey(idFuncionario))
+                if (UltimasMarcacoes.ContainsKey(chaveFuncionario))
                 {
                     // A new punch is allowed only if the last accepted one was at least a minute
                     // earlier. Example: last 08:00:30, now 08:01:29 is refused, 08:01:30 is accepted.
                     // Refused attempts leave the stored time unchanged.
-                    if (UltimasMarcacoes[idFuncionario] <= hora.AddMinutes(-1))
+                    if (UltimasMarcacoes[chaveFuncionario] <= hora.AddMinutes(-1))
                     {
                         // The stored time is updated before the punch is saved, so a failed save still
                         // blocks retries for a minute.
-                        UltimasMarcacoes[idFuncionario] = hora;
-                        buscaInfoApuracaoBiz.MarcacaoBiz.Adiciona(m);
+                        UltimasMarcacoes[chaveFuncionario] = hora;
+                        buscaInfoApuracaoBiz.MarcacaoBiz.Adiciona(marcacao);
                     }
                     else
                     {
@@ -110,8 +110,8 @@ namespace RadarWebNetMVC.Areas.PortalEmpregado.Servicos
                 else
                 {
 
-                    UltimasMarcacoes.Add(idFuncionario, hora);
-                    buscaInfoApuracaoBiz.MarcacaoBiz.Adiciona(m);
+                    UltimasMarcacoes.Add(chaveFuncionario, hora);
+                    buscaInfoApuracaoBiz.MarcacaoBiz.Adiciona(marcacao);
                 }
             }
 
@@ -167,9 +167,9 @@ namespace RadarWebNetMVC.Areas.PortalEmpregado.Servicos
         private MarcacaoApuradaModel GetRegistroParaData(DateTime data, IEnumerable<MovimentoBancoDeHoras> movimentos)
         {
             var funcionario = (Funcionario)System.Web.HttpContext.Current.Session["funcionario"];
-            var da = buscaInfoApuracaoBiz.GetMarcacoesDoDia(funcionario, data);
-            var horas = string.Join(" ", da.Select(x => TimeSpanToString(x.Data.TimeOfDay)));
-            var m = new MarcacaoApuradaModel
+            var marcacoesDoDia = buscaInfoApuracaoBiz.GetMarcacoesDoDia(funcionario, data);
+            var horas = string.Join(" ", marcacoesDoDia.Select(x => TimeSpanToString(x.Data.TimeOfDay)));
+            var registro = new MarcacaoApuradaModel
             {
                 Data = data.ToString("dd/MM/yyyy"),
                 DiaDaSemana = data.ToString("dddd"),
@@ -184,23 +184,23 @@ namespace RadarWebNetMVC.Areas.PortalEmpregado.Servicos
                 {
                     // Debits subtract and credits add, so several movements on one day net out.
                     // For example, a 2h credit and a 0:30 debit give 1:30.
-                    m.TotalDia -= movimento.Horas.TotalHoras.ParaTimeSpan();
+                    registro.TotalDia -= movimento.Horas.TotalHoras.ParaTimeSpan();
                 }
                 else
                 {
-                    m.TotalDia += movimento.Horas.TotalHoras.ParaTimeSpan();
+                    registro.TotalDia += movimento.Horas.TotalHoras.ParaTimeSpan();
                 }
 
                 // The balance shown is the compensation balance of the last movement in the list
                 // for that day. It is negated when that balance is a debit.
-                m.Saldo = movimento.SaldoCompensacao.TotalHoras.ParaTimeSpan();
+                registro.Saldo = movimento.SaldoCompensacao.TotalHoras.ParaTimeSpan();
                 if (movimento.TipoOperacaoSaldo == TipoOperacao.Debito)
                 {
-                    m.Saldo = -m.Saldo;
+                    registro.Saldo = -registro.Saldo;
                 }
             }
 
-            return m;
+            return registro;
         }
 
         /// <summary>

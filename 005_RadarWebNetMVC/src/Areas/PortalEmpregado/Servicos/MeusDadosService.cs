@@ -48,8 +48,8 @@ namespace RadarWebNetMVC.Areas.PortalEmpregado.Servicos
             var tituloEleitoral = funcionario.TituloEleitoral ?? new TituloEleitoral();
             var rg = funcionario.RG ?? new RG();
             var cnh = funcionario.CNH ?? new CarteiraMotorista();
-            var certica = funcionario.CertidaoCivil ?? new CertidaoCivil();
-            var municipioCertidao = this.municipioBiz.Le(certica.IdMunicipio) ?? new Municipio();
+            var certidao = funcionario.CertidaoCivil ?? new CertidaoCivil();
+            var municipioCertidao = this.municipioBiz.Le(certidao.IdMunicipio) ?? new Municipio();
 
             var ric = funcionario.RIC ?? new RIC();
             var passaporte = funcionario.Passaporte ?? new Passaporte();
@@ -57,7 +57,7 @@ namespace RadarWebNetMVC.Areas.PortalEmpregado.Servicos
                 Handler.ExceptionSafe(
                     () => this.municipioBiz.Le(ric.IdMunicipio)) ?? new Municipio();
 
-            var Estado = this.municipioBiz.LeEstado(passaporte.UF) ?? new Estado();
+            var estado = this.municipioBiz.LeEstado(passaporte.UF) ?? new Estado();
 
             return new DocumentosModel
                 {
@@ -78,12 +78,12 @@ namespace RadarWebNetMVC.Areas.PortalEmpregado.Servicos
                     CategoriaCnh = cnh.Categoria,
                     VencimentoCnh = cnh.Vencimento > DateTime.MinValue ? cnh.Vencimento.ToString("dd/MM/yyyy") : string.Empty,
 
-                    TipoCertidaoCivil = certica.Tipo.GetDescricao(),
-                    CartorioCertidaoCivil = certica.Cartorio,
-                    LivroCertidaoCivil = certica.Livro,
-                    FolhaCertidaoCivil = certica.Folha,
-                    MatriculaCertidaoCivil = certica.Matricula,
-                    DataEmissaoCertidaoCivil = certica.DataEmissao > DateTime.MinValue ? certica.DataEmissao.ToString("dd/MM/yyyy") : "",
+                    TipoCertidaoCivil = certidao.Tipo.GetDescricao(),
+                    CartorioCertidaoCivil = certidao.Cartorio,
+                    LivroCertidaoCivil = certidao.Livro,
+                    FolhaCertidaoCivil = certidao.Folha,
+                    MatriculaCertidaoCivil = certidao.Matricula,
+                    DataEmissaoCertidaoCivil = certidao.DataEmissao > DateTime.MinValue ? certidao.DataEmissao.ToString("dd/MM/yyyy") : "",
                     MunicipioCertidaoCivil = municipioCertidao.Nome,
                     UFCertidaoCivil = municipioCertidao.UF,
 
@@ -97,7 +97,7 @@ namespace RadarWebNetMVC.Areas.PortalEmpregado.Servicos
                     EmissorPassaporte = passaporte.Emissor,
                     DataEmissaoPassaporte = passaporte.DataEmissao > DateTime.MinValue ? passaporte.DataEmissao.ToString("dd/MM/yyyy") : "",
                     UFPassaporte = passaporte.UF,
-                    PaisEmissaoPassaporte = Estado.Pais,
+                    PaisEmissaoPassaporte = estado.Pais,
 
                     CarteiraEstrangeira = funcionario.CarteiraEstrangeira,
                     DataChegada =
@@ -146,9 +146,9 @@ namespace RadarWebNetMVC.Areas.PortalEmpregado.Servicos
                 return emCache;
 
             var funcionarioFolhaInformacaoAdicional = funcionario.GetInformacaoAdicional(Modulo.Folha) as FuncionarioFolhaInformacaoAdicional;
-            Dependente[] dependendes = funcionarioFolhaInformacaoAdicional != null ? funcionarioFolhaInformacaoAdicional.GetDependentes() : new Dependente[] {};
+            Dependente[] dependentes = funcionarioFolhaInformacaoAdicional != null ? funcionarioFolhaInformacaoAdicional.GetDependentes() : new Dependente[] {};
 
-            var dependenteModels = dependendes.Select(dependente => new DependenteModel
+            var dependenteModels = dependentes.Select(dependente => new DependenteModel
                 {
                     Nome = dependente.Nome,
                     DataNascimento = dependente.DataNascimento.ToString("dd/MM/yyyy"),

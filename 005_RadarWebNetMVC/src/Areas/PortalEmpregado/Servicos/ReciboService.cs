@@ -76,14 +76,14 @@ namespace RadarWebNetMVC.Areas.PortalEmpregado.Servicos
             filtro.IdEmpregados = new[] { funcionario.Id };
             filtro.TipoFolha = calculo.TipoFolha;
             filtro.OrdenacaoFuncionario = TipoOrdenacaoFuncionario.Codigo;
-            LeiauteSelecionado esLeiaute = new LeiauteSelecionado("modelo padrao", TipoModelador.Nenhum);
+            LeiauteSelecionado leiaute = new LeiauteSelecionado("modelo padrao", TipoModelador.Nenhum);
 
-            ELDETEC.Radar.Relatorio.Leiaute.IGeradorLeiaute result = new GeradorLeiautes(calculoBiz.Empresa, Modulo.Folha, "RPG", "Recibo de Pagamento");
-            result.SetDesktop("desktop");
-            result.TrocaEmpresa(calculoBiz.Empresa);
+            IGeradorLeiaute geradorLeiaute = new GeradorLeiautes(calculoBiz.Empresa, Modulo.Folha, "RPG", "Recibo de Pagamento");
+            geradorLeiaute.SetDesktop("desktop");
+            geradorLeiaute.TrocaEmpresa(calculoBiz.Empresa);
 
 
-            return DocumentoReciboPagamento.EncaminharEmail(result, filtro, esLeiaute.Modelo, de, assunto, mensagem, para.Split(';'));
+            return DocumentoReciboPagamento.EncaminharEmail(geradorLeiaute, filtro, leiaute.Modelo, de, assunto, mensagem, para.Split(';'));
         }
         public ReciboModel ObterRecibo(Calculo calculo)
         {
@@ -185,14 +185,14 @@ namespace RadarWebNetMVC.Areas.PortalEmpregado.Servicos
             decimal salarioBase = 0;
             if (salario.TipoSalario == TipoSalario.PorTipoInfoFolha)
             {
-                FolhaFuncionarioInfoFiltro infoFo = new FolhaFuncionarioInfoFiltro();
-                infoFo.AdicionaCalculo(folha.IdCalculo);
-                infoFo.AdicionaFuncionario(folha.IdFuncionario);
-                infoFo.AdicionaTipoInformacao(TipoInformacaoFolha.Valor);
-                infoFo.AdicionaTipoInformacao(TipoInformacaoFolha.Percentual);
-                infoFo.CompetenciaInicial = folha.Competencia;
-                infoFo.CompetenciaFinal = folha.Competencia;
-                FolhaFuncionarioInfo[] folhaInfos = folhaFuncionarioBiz.BuscaInformacoesFolha(infoFo);
+                FolhaFuncionarioInfoFiltro filtroInformacoes = new FolhaFuncionarioInfoFiltro();
+                filtroInformacoes.AdicionaCalculo(folha.IdCalculo);
+                filtroInformacoes.AdicionaFuncionario(folha.IdFuncionario);
+                filtroInformacoes.AdicionaTipoInformacao(TipoInformacaoFolha.Valor);
+                filtroInformacoes.AdicionaTipoInformacao(TipoInformacaoFolha.Percentual);
+                filtroInformacoes.CompetenciaInicial = folha.Competencia;
+                filtroInformacoes.CompetenciaFinal = folha.Competencia;
+                FolhaFuncionarioInfo[] folhaInfos = folhaFuncionarioBiz.BuscaInformacoesFolha(filtroInformacoes);
                 salarioBase = folhaInfos.Sum(x => x.GetSomaTipoValor(TipoValorInformacaoFolha.Valor));
             }
             else
