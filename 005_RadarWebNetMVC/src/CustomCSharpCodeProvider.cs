@@ -57,9 +57,9 @@ namespace RadarWebNetMVC
 
             private static bool IsReferenceInParameters(CompilerParameters options, string assembly)
             {
-                foreach (string assemblyOptions in options.ReferencedAssemblies)
+                foreach (string referencia in options.ReferencedAssemblies)
                 {
-                    if (assemblyOptions.IndexOf(assembly, StringComparison.OrdinalIgnoreCase) >= 0)
+                    if (referencia.IndexOf(assembly, StringComparison.OrdinalIgnoreCase) >= 0)
                         return true;
                 }
                 return false;
@@ -72,8 +72,7 @@ namespace RadarWebNetMVC
                 {
                     if (!IsReferenceInParameters(options, nomeAssembly))
                     {
-                        string enderecoAseembly = Path.Combine(diretorio, nomeAssembly);
-                        options.ReferencedAssemblies.Add(enderecoAseembly);
+                        options.ReferencedAssemblies.Add(Path.Combine(diretorio, nomeAssembly));
                     }
                 }
             }

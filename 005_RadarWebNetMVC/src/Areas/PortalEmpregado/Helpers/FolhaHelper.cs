@@ -39,9 +39,9 @@ namespace RadarWebNetMVC.Areas.PortalEmpregado.Helpers
             return comprovanteRendimentosService.EncaminhaEmail(ano, de, para, assunto, mensagem);
         }
         
-        public static ComprovanteRendimentosModel BuscarComprovante(DateTime dateTime)
+        public static ComprovanteRendimentosModel BuscarComprovante(DateTime ano)
         {
-            return comprovanteRendimentosService.BuscarComprovante(dateTime);
+            return comprovanteRendimentosService.BuscarComprovante(ano);
         }
         public static ReciboModel ObterRecibo(uint idCalculo)
         {

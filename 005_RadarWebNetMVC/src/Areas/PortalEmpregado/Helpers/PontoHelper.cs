@@ -23,12 +23,12 @@ namespace RadarWebNetMVC.Areas.PortalEmpregado.Helpers
 
 		public static void ConstruirServicosPonto(AbreEmpresaResult empresa)
 		{
-			var cBiz = DependencyHelper.GetInstance<CalculoBiz>();
+			var calculoBiz = DependencyHelper.GetInstance<CalculoBiz>();
 			buscaInfoApuracaoBiz = DependencyHelper.GetInstance<BuscaInfoApuracaoBiz>();
 			filialPontoBiz = DependencyHelper.GetInstance<FilialPontoBiz>();
 			sindicatoWebBiz = DependencyHelper.GetInstance<SindicatoWebBiz>();
 
-			consultaPontoService = new ConsultaPontoService(buscaInfoApuracaoBiz, empresa, cBiz);
+			consultaPontoService = new ConsultaPontoService(buscaInfoApuracaoBiz, empresa, calculoBiz);
 		}
 
 		#region Delegação consulta pontos para o service
@@ -95,16 +95,16 @@ namespace RadarWebNetMVC.Areas.PortalEmpregado.Helpers
 			if (!filial.SindicatosWeb.Any())
 				return false;
 
-			var rsSindicatosWeb = filial.SindicatosWeb
+			var sindicatosWeb = filial.SindicatosWeb
 				.Select(x => sindicatoWebBiz.Le(x.Key))
 				.Where(x => x != null);
 
-			var rsVigentes = rsSindicatosWeb.Where(x => x.InicioPeriodo <= data && x.FimPeriodo >= data).ToList();
+			var vigentes = sindicatosWeb.Where(x => x.InicioPeriodo <= data && x.FimPeriodo >= data).ToList();
 
-			if (!rsVigentes.Any())
+			if (!vigentes.Any())
 				return false;
 
-			return rsVigentes.Any(x => !filial.SindicatosWeb[x.Id]);
+			return vigentes.Any(x => !filial.SindicatosWeb[x.Id]);
 		}
 	}
 }

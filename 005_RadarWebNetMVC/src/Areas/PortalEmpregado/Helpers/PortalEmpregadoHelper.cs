@@ -35,13 +35,13 @@ namespace RadarWebNetMVC.Areas.PortalEmpregado.Helpers
 
 		private static void Construir(AbreEmpresaResult empresa)
 		{
-			var fBiz = DependencyHelper.GetInstance<FuncionarioBiz>();
-			var mBiz = DependencyHelper.GetInstance<MunicipioBiz>();
+			var funcionarioBiz = DependencyHelper.GetInstance<FuncionarioBiz>();
+			var municipioBiz = DependencyHelper.GetInstance<MunicipioBiz>();
 
-			acessoRestritoService = new AcessoRestritoService(fBiz);
+			acessoRestritoService = new AcessoRestritoService(funcionarioBiz);
 			recursosDisponiveisService = new RecursosDisponiveisService(empresa);
-			trocarSenhaService = new TrocarSenhaService(fBiz);
-			meusDadosService = new MeusDadosService(mBiz);
+			trocarSenhaService = new TrocarSenhaService(funcionarioBiz);
+			meusDadosService = new MeusDadosService(municipioBiz);
 		}
 
 		public static bool FuncionarioPodeCadastrarAcessoRestrito()
