@@ -34,9 +34,9 @@ namespace FPService.Dominio
 
 				// The order of the rows depends only on the employee name; rows with the same name
 				// keep their incoming order.
-				var ocoorencias = TabelaOcorrencias.Ocorrencias.OrderBy(x => x.NomeEmpregado).ToList();
+				var ocorrencias = TabelaOcorrencias.Ocorrencias.OrderBy(x => x.NomeEmpregado).ToList();
 
-				foreach (var ocorrencia in ocoorencias)
+				foreach (var ocorrencia in ocorrencias)
 				{
 					// Each plain td cell gets inline borders and padding; cells that already have
 					// attributes are left unchanged.

@@ -75,13 +75,13 @@ namespace FPService.Servicos
 					var ocorrenciasPorTipoAviso = ocorrenciasPorTipo
 						.Where(x => ValidaTipoOcorrencia(x.Key, comunicado.TipoVencimento));
 
-					foreach (var ocorrenciaPorTip in ocorrenciasPorTipoAviso)
+					foreach (var ocorrenciaPorTipo in ocorrenciasPorTipoAviso)
 					{
-						var tipo = ocorrenciaPorTip.Key;
+						var tipo = ocorrenciaPorTipo.Key;
 
 						var emailMessageSender = EmailMessageSenderFactory.Create(comunicado, tipo);
 
-						emailMessageSender.Send(empresa, smtpClient, email, ocorrenciaPorTip, comunicado);
+						emailMessageSender.Send(empresa, smtpClient, email, ocorrenciaPorTipo, comunicado);
 					}
 				}
 			}

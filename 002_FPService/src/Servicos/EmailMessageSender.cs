@@ -17,12 +17,12 @@ namespace FPService.Servicos
 		/// One message per type goes to all of the contact's addresses; any failure is logged and
 		/// not thrown, so the other types and contacts still go out.
 		/// </summary>
-		public virtual void Send(AbreEmpresaResult empresa, SmtpClient smtpClient, InformacaoContaEMail email, IGrouping<TipoOcorrenciaVencimento, Ocorrencia> ocorrenciaPorTip,
+		public virtual void Send(AbreEmpresaResult empresa, SmtpClient smtpClient, InformacaoContaEMail email, IGrouping<TipoOcorrenciaVencimento, Ocorrencia> ocorrenciaPorTipo,
 		                         ComunicacaoVencimento comunicado)
 		{
 			try
 			{
-				var aviso = AvisoEmailFactory.MontarAviso(empresa, ocorrenciaPorTip.Key, ocorrenciaPorTip.ToList());
+				var aviso = AvisoEmailFactory.MontarAviso(empresa, ocorrenciaPorTipo.Key, ocorrenciaPorTipo.ToList());
 
 				// Semicolons are turned into commas because MailMessage takes a list of addresses
 				// separated by commas.

@@ -17,10 +17,10 @@ namespace FPService.Servicos
 		/// Sends each employee their own single-row notice, then sends the grouped notice to the
 		/// contact through the base class.
 		/// </summary>
-		public override void Send(AbreEmpresaResult empresa, SmtpClient smtpClient, InformacaoContaEMail email, IGrouping<TipoOcorrenciaVencimento, Ocorrencia> ocorrenciaPorTip,
+		public override void Send(AbreEmpresaResult empresa, SmtpClient smtpClient, InformacaoContaEMail email, IGrouping<TipoOcorrenciaVencimento, Ocorrencia> ocorrenciaPorTipo,
 		                          ComunicacaoVencimento comunicado)
 		{
-			foreach (var ocorrencia in ocorrenciaPorTip)
+			foreach (var ocorrencia in ocorrenciaPorTipo)
 			{
 				try
 				{
@@ -51,7 +51,7 @@ namespace FPService.Servicos
 				}
 			}
 
-			base.Send(empresa, smtpClient, email, ocorrenciaPorTip, comunicado);
+			base.Send(empresa, smtpClient, email, ocorrenciaPorTipo, comunicado);
 		}
 
 		private TipoOcorrenciaVencimento GetTipoOcorrenciaEmpregado(TipoOcorrenciaVencimento tipoOcorrenciaVencimentoEmpresa)

@@ -26,13 +26,12 @@ namespace FPService.Dominio.Avisos.Email
             Empresa = empresa.Empresa;
             Cabecalho = "O Radar Folha, através da Comunicação de Vencimentos, informa a Validade dos Atestados de seus empregados.";
             // Six header columns; certificate occurrence rows must match this count and order.
-            var tabelaOcorrencias = new TabelaOcorrencias
+            TabelaOcorrencias = new TabelaOcorrencias
             {
                 CabecalhoHtml = "<tr><th>Codigo</th><th align='left'>Empregado</th><th align='left'>Cargo</th><th>Data Realizada</th><th>Tipo</th><th>Validade</th></tr>",
                 Ocorrencias = ocorrencias
             };
 
-            TabelaOcorrencias = tabelaOcorrencias;
             Rodape = "Atenciosamente, Equipe Exemplo";
         }
     }

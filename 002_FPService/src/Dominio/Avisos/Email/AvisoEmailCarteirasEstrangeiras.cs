@@ -26,13 +26,12 @@ namespace FPService.Dominio.Avisos.Email
             Empresa = empresa.Empresa;
             Cabecalho = "O Radar Folha, através da Comunicação de Vencimentos, informa a Validade da Carteira Estrangeira empregados.";
             // Six header columns; foreign permit occurrence rows must match this count and order.
-            var tabelaOcorrencias = new TabelaOcorrencias
+            TabelaOcorrencias = new TabelaOcorrencias
             {
                 CabecalhoHtml = "<tr><th>Codigo</th><th align='left'>Empregado</th><th align='left'>Cargo</th><th>Carteira Estrangeira</th><th>Data Chegada</th><th>Validade</th></tr>",
                 Ocorrencias = ocorrencias
             };
 
-            TabelaOcorrencias = tabelaOcorrencias;
             Rodape = "Atenciosamente, Equipe Exemplo";
         }
     }

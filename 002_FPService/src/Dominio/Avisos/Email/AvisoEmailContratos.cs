@@ -29,13 +29,12 @@ namespace FPService.Dominio.Avisos.Email
             Cabecalho = "O Radar Folha, através da Comunicação de Vencimentos, informa o Vencimento do Término do Contrato de Trabalho de seus empregados.";
             // Header has six columns; each contract occurrence row must render the same six cells
             // in this order.
-            var tabelaOcorrencias = new TabelaOcorrencias
+            TabelaOcorrencias = new TabelaOcorrencias
             {
                 CabecalhoHtml = "<tr><th>Codigo</th><th align='left'>Empregado</th><th align='left'>Cargo</th><th>Tipo de Contrato</th><th>Dias</th><th>Término Contrato</th></tr>",
                 Ocorrencias = ocorrencias
             };
 
-            TabelaOcorrencias = tabelaOcorrencias;
             Rodape = "Atenciosamente, Equipe Exemplo";
         }
     }
