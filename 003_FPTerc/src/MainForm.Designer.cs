@@ -103,7 +103,7 @@ namespace FPTerc
 		private CustomValidator caracteristicaValidator;
 		private CustomValidator tipoInscricaoValidator;
 		private CustomValidator inscricaoCustomValidator;
-		private CustomValidator dataCEIValidatorValidator;
+		private CustomValidator dataCEIValidator;
 		private CustomValidator enderecoValidator;
 		private RequiredFieldValidator cargoFieldValidator;
 		private RequiredFieldValidator categoriaSEFIPFieldValidator;
@@ -264,15 +264,15 @@ namespace FPTerc
 			// toolStrip
 			this.toolStrip.Items.AddRange(new ToolStripItem[] { this.gravarToolStripButton, this.limparToolStripButton, this.atualizarToolStripButton });
 			this.gravarToolStripButton.Click += new EventHandler(this.gravarToolStripButton_Click);
-			this.limparToolStripButton.Click += new EventHandler(this.OnLimpar);
-			this.atualizarToolStripButton.Click += new EventHandler(this.atualizarClick);
+			this.limparToolStripButton.Click += new EventHandler(this.limparToolStripButton_Click);
+			this.atualizarToolStripButton.Click += new EventHandler(this.atualizarToolStripButton_Click);
 
 			// treeView
 			this.treeView.Dock = DockStyle.Left;
 			this.treeView.Width = 270;
 			this.treeView.HideSelection = false;
 			this.treeView.AfterSelect += new TreeViewEventHandler(this.treeView_AfterSelect);
-			this.treeView.TerceiroAfterSelect += new EventHandler<TerceiroTreeViewEventArgs>(this.treeView_AfterSelect);
+			this.treeView.TerceiroAfterSelect += new EventHandler<TerceiroTreeViewEventArgs>(this.treeView_TerceiroAfterSelect);
 
 			// wkGrid
 			this.wkGrid.Dock = DockStyle.Fill;
@@ -388,7 +388,7 @@ namespace FPTerc
 			this.caracteristicaValidator = NovoValidador(this.caracteristicaComboBox, "É necessário informar a característica", this.caracteristicaValidator_CustomValidation);
 			this.tipoInscricaoValidator = NovoValidador(this.tipoInscricaoComboBox, "É necessário informar o tipo de inscrição", this.tipoInscricaoValidator_CustomValidation);
 			this.inscricaoCustomValidator = NovoValidador(this.inscricaoMascaraTextBox, "É necessário informar uma inscrição", this.inscricaoCustomValidator_CustomValidation);
-			this.dataCEIValidatorValidator = NovoValidador(this.CEIDataTextBox, "É necessário informar a data do CEI", this.dataCEIValidatorValidator_CustomValidation);
+			this.dataCEIValidator = NovoValidador(this.CEIDataTextBox, "É necessário informar a data do CEI", this.dataCEIValidator_CustomValidation);
 			this.enderecoValidator = NovoValidador(this.tipoLogradouroComboBox, "É necessário informar o tipo de logradouro", this.enderecoValidator_CustomValidation);
 			this.cargoFieldValidator = new RequiredFieldValidator { ControlToValidate = this.cargoTextBox, ErrorMessage = "É necessário informar o cargo" };
 			this.categoriaSEFIPFieldValidator = new RequiredFieldValidator { ControlToValidate = this.categoriaSEFIPTextBox, ErrorMessage = "É necessário informar a categoria SEFIP" };
@@ -425,7 +425,7 @@ namespace FPTerc
 			this.editor.SetCampo(this.transportadorTextBox, "Transportador");
 			this.editor.Validadores.AddRange(new Validator[] { this.novoCodigoValidator, this.classificacaoFormatacaoValidator, this.classificacaoValidator,
 				this.classificacaoFilhosValidator, this.caracteristicaValidator, this.tipoInscricaoValidator, this.inscricaoCustomValidator,
-				this.dataCEIValidatorValidator, this.enderecoValidator, this.cargoFieldValidator, this.categoriaSEFIPFieldValidator,
+				this.dataCEIValidator, this.enderecoValidator, this.cargoFieldValidator, this.categoriaSEFIPFieldValidator,
 				this.ocorrenciaFieldValidator, this.rgRequiredFieldValidator, this.nascimentoRequiredFieldValidator, this.transportadorValidator,
 				this.codigoFPASFieldValidator, this.codigoPagamentoFieldValidator });
 			this.editor.Incluindo += new EventHandler<RegistroEventArgs>(this.editor_Incluindo);

@@ -264,36 +264,36 @@ namespace FPTerc
         {
             tipoInscricaoComboBox.Filtro = null;
 
-            List<String> ihTiposInscricao = new List<String>();
+            List<String> tiposInscricaoOcultos = new List<String>();
             // Creates an instance only to ask which registration types the record type accepts; a
             // type that isn't a TerceiroBase leaves the list empty, so every type gets hidden.
-            var t = Activator.CreateInstance(Editor.RegistroType) as TerceiroBase;
-            var li = new List<TipoInscricao>();
+            var terceiro = Activator.CreateInstance(Editor.RegistroType) as TerceiroBase;
+            var tiposAceitos = new List<TipoInscricao>();
 
-            if (t != null)
+            if (terceiro != null)
             {
-                li.AddRange(t.GetTiposInscricoes());
+                tiposAceitos.AddRange(terceiro.GetTiposInscricoes());
                 // The combo filter lists the types to hide, so it is built from every type minus
                 // the accepted ones.
-                var inscricoesOcultaveis = this.MontaDiferencas(li);
+                var inscricoesOcultaveis = this.MontaDiferencas(tiposAceitos);
                 foreach (var tipoInscricao in inscricoesOcultaveis)
                 {
-                    ihTiposInscricao.Add(EnumHelper.GetDescricao(tipoInscricao));
+                    tiposInscricaoOcultos.Add(EnumHelper.GetDescricao(tipoInscricao));
                 }
             }
-            tipoInscricaoComboBox.Filtro = ihTiposInscricao.ToArray();
+            tipoInscricaoComboBox.Filtro = tiposInscricaoOcultos.ToArray();
             // Nenhum is not a real choice; when exactly one other type remains, for example only
             // Cnpj, it is selected and the combo is locked.
-            li.Remove(TipoInscricao.Nenhum);
-            if (li.Count == 1)
+            tiposAceitos.Remove(TipoInscricao.Nenhum);
+            if (tiposAceitos.Count == 1)
             {
-                HabilitaESelecionaTipoInscricao(li[0]);
+                HabilitaESelecionaTipoInscricao(tiposAceitos[0]);
             }
         }
 
-        IEnumerable<TipoInscricao> MontaDiferencas(List<TipoInscricao> tiposIncricao) 
+        IEnumerable<TipoInscricao> MontaDiferencas(List<TipoInscricao> tiposInscricao) 
         {
-            return TodosTiposInscricao.Except(tiposIncricao);
+            return TodosTiposInscricao.Except(tiposInscricao);
         }
 
         private void HabilitaConta(bool habilita = true)
@@ -363,11 +363,11 @@ namespace FPTerc
 
 			// The FPAS and payment codes are required only for meal, insurance and rural producer
 			// third parties.
-			bool faixaObrigatoria = (tipo == TipoTerceiro.Alimentacao
+			bool codigosObrigatorios = (tipo == TipoTerceiro.Alimentacao
 				|| tipo == TipoTerceiro.Seguro
 				|| tipo == TipoTerceiro.ProdutorRural);
-			codigoFPASFieldValidator.Enabled = faixaObrigatoria;
-			codigoPagamentoFieldValidator.Enabled = faixaObrigatoria;
+			codigoFPASFieldValidator.Enabled = codigosObrigatorios;
+			codigoPagamentoFieldValidator.Enabled = codigosObrigatorios;
 		}
 
 		#region - Validators and Events handlers -
@@ -435,14 +435,14 @@ namespace FPTerc
 		}
 
 		#region - Tree view events -
-		private void atualizarClick(object sender, EventArgs e)
+		private void atualizarToolStripButton_Click(object sender, EventArgs e)
 		{
 			LimpaCampos();
 			treeView.Nodes.Clear();
 			treeView.PopulateTree();
 		}
 
-		private void treeView_AfterSelect(object sender, TerceiroTreeViewEventArgs e)
+		private void treeView_TerceiroAfterSelect(object sender, TerceiroTreeViewEventArgs e)
 		{
 			RegistroCollection listaRegistro = new RegistroCollection();
 			foreach (var terceiro in e.TerceirosSelecionados)
@@ -457,14 +457,14 @@ namespace FPTerc
 			// salva a máscara do grupo 
 			String mascara = formasAcesso.MascaraClassificacao;
 
-			PropriedadesForm mainForm = new PropriedadesForm();
-			if (mainForm.ShowDialog() == DialogResult.OK && ELDETEC.Radar.RadarInstance.TemEmpresaAberta)
+			PropriedadesForm propriedadesForm = new PropriedadesForm();
+			if (propriedadesForm.ShowDialog() == DialogResult.OK && ELDETEC.Radar.RadarInstance.TemEmpresaAberta)
 			{
-				if (mascara != mainForm.Mascara)
+				if (mascara != propriedadesForm.Mascara)
 				{
 					// A new mask rewrites every classification in the tree and saves each changed
 					// record, then reloads the grid and resets the editor to adding.
-					this.TrocaClassificacaoTree(this.treeView.Nodes.Count > 0 ? this.treeView.Nodes[0] : null, mainForm.Mascara);
+					this.TrocaClassificacaoTree(this.treeView.Nodes.Count > 0 ? this.treeView.Nodes[0] : null, propriedadesForm.Mascara);
 					System.Collections.IList lista = new System.Collections.ArrayList();
 					if (treeView.SelectedNode != null)
 					foreach (TreeNode nodeFilho in treeView.SelectedNode.Nodes)
@@ -513,7 +513,7 @@ namespace FPTerc
 			e.IsValid = (TipoInscricao)tipoInscricaoComboBox.SelectedEnumValue != TipoInscricao.Nenhum || grupoRadioButton.Checked;
 		}
 
-		private void dataCEIValidatorValidator_CustomValidation(object sender, CustomValidationEventArgs e)
+		private void dataCEIValidator_CustomValidation(object sender, CustomValidationEventArgs e)
 		{
 			// A CEI registration needs its date; DateTime.MinValue means the date was left blank.
 			e.IsValid = (TipoInscricao)tipoInscricaoComboBox.SelectedEnumValue != TipoInscricao.Cei || CEIDataTextBox.Data != DateTime.MinValue || grupoRadioButton.Checked;
@@ -602,12 +602,12 @@ namespace FPTerc
 				{
 					// Parse throws on non-numeric text or anything above 65535, which the catch
 					// reports as too large.
-					ushort cod = ushort.Parse(novoCodigoTextBox.Text);
-					if (cod != 0)
+					ushort codigo = ushort.Parse(novoCodigoTextBox.Text);
+					if (codigo != 0)
 					{
 						e.ErrorMessage = "Este código já existe.";
 						// Keeping the current code while editing is not a duplicate.
-						e.IsValid = Editor.TerceiroBiz.Existe((ushort)cod) == null || novoCodigoTextBox.Text == codigoTextBox.Text;
+						e.IsValid = Editor.TerceiroBiz.Existe(codigo) == null || novoCodigoTextBox.Text == codigoTextBox.Text;
 					}
 					else
 					{
@@ -646,12 +646,12 @@ namespace FPTerc
 			{
 				// Each dot-separated level must be a number from 1 to 65535; for example "1.0"
 				// fails on zero.
-				foreach (var v in this.classificacaoTextBox.Text.Split('.'))
+				foreach (var textoNivel in this.classificacaoTextBox.Text.Split('.'))
 				{
 					try
 					{
-						ushort classificacao = ushort.Parse(v);
-						if (classificacao == 0)
+						ushort nivel = ushort.Parse(textoNivel);
+						if (nivel == 0)
 						{
 							e.ErrorMessage = "A classificação nao pode ser 0(zero)";
 							e.IsValid = false;
@@ -705,20 +705,20 @@ namespace FPTerc
 		private void treeView_AfterSelect(object sender, TreeViewEventArgs e)
 		{
 			var lista = new System.Collections.ArrayList();
-			var nodeFilho = e.Node;
+			var node = e.Node;
 			// The root node lists every record; a non-group node lists its siblings, the children
 			// of its parent.
-			if (nodeFilho == this.treeView.Nodes[0])
+			if (node == this.treeView.Nodes[0])
 			{
-				lista.AddRange((System.Collections.ICollection)this.Editor.TerceiroBiz.Busca(null));
+				lista.AddRange(this.Editor.TerceiroBiz.Busca(null));
 			}
 			else
 			{
-				if ((nodeFilho.Tag != null) && (nodeFilho.Tag.GetType() != typeof(TerceiroGrupo)))
-					nodeFilho = e.Node.Parent;
+				if ((node.Tag != null) && (node.Tag.GetType() != typeof(TerceiroGrupo)))
+					node = e.Node.Parent;
 
-				foreach (TreeNode tn in nodeFilho.Nodes)
-					lista.Add(tn.Tag);
+				foreach (TreeNode filho in node.Nodes)
+					lista.Add(filho.Tag);
 			}
 			wkGrid.DataSource = lista;
 			wkGrid.Reload();
@@ -749,13 +749,13 @@ namespace FPTerc
             if (!terceiroRadioButton.Checked && !Editor.EmInclusao)
             {
                 TerceiroBase terceiro = Editor.RegistroAtual as TerceiroBase;
-                string oldClassificacao = terceiro.Classificacao;
-                if (oldClassificacao != this.classificacaoTextBox.Text)
+                string classificacaoAnterior = terceiro.Classificacao;
+                if (classificacaoAnterior != this.classificacaoTextBox.Text)
                 {
-                    System.Collections.IList grupos = Editor.DataSource as System.Collections.IList;
-                    foreach (TerceiroBase grupoBanco in grupos)
+                    System.Collections.IList registros = Editor.DataSource as System.Collections.IList;
+                    foreach (TerceiroBase registro in registros)
                     {
-                        if ((grupoBanco != terceiro) && (grupoBanco.Classificacao.IndexOf(oldClassificacao) == 0))
+                        if ((registro != terceiro) && (registro.Classificacao.IndexOf(classificacaoAnterior) == 0))
                         {
                             e.IsValid = false;
                             break;
@@ -770,7 +770,7 @@ namespace FPTerc
             get{ return !(formasAcesso == null) && formasAcesso.UtilizaCodigoProprio; }
         }
 
-        void OnLimpar(Object sender, EventArgs e)
+        void limparToolStripButton_Click(Object sender, EventArgs e)
         {
             this.LimpaCampos();
         }

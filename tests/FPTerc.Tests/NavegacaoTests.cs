@@ -47,7 +47,7 @@ namespace FPTerc.Tests
             using (var tela = new Tela())
             {
                 tela.Digita("codigoTextBox", "3");
-                tela.Chama("atualizarClick", tela.Form, System.EventArgs.Empty);
+                tela.Chama("atualizarToolStripButton_Click", tela.Form, System.EventArgs.Empty);
 
                 Assert.True(tela.Editor.EmInclusao);
                 Assert.Equal("", tela.C<TextBox>("nomeTextBox").Text);
@@ -82,7 +82,7 @@ namespace FPTerc.Tests
                 Assert.Equal("01.001 - Serviços", tela.C<TreeView>("treeView").Nodes[0].Nodes[0].Nodes[0].Text);
                 Assert.True(tela.Editor.EmInclusao);
                 Assert.Equal("99.999.9999", tela.C<ClassificacaoTextBox>("classificacaoTextBox").Mascara);
-                tela.Chama("OnLimpar", tela.Form, System.EventArgs.Empty);
+                tela.Chama("limparToolStripButton_Click", tela.Form, System.EventArgs.Empty);
                 Assert.False(tela.C<TextBox>("novoCodigoTextBox").Enabled);
                 Assert.Equal("5", tela.C<TextBox>("novoCodigoTextBox").Text);
                 tela.Digita("classificacaoTextBox", "1.1.7");
