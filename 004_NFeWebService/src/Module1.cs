@@ -13,12 +13,12 @@ internal partial class Module1
 	[SuppressUnmanagedCodeSecurity]
 	internal static extern void AfxThrowInvalidArgException();
 
-	[DllImport("mfc90.dll", ExactSpelling = false, CallingConvention = CallingConvention.ThisCall, SetLastError = true)]
+	[DllImport("mfc90.dll", EntryPoint = "ewh", ExactSpelling = false, CallingConvention = CallingConvention.ThisCall, SetLastError = true)]
 	[MethodImpl(MethodImplOptions.PreserveSig | MethodImplOptions.Unmanaged)]
 	[SuppressUnmanagedCodeSecurity]
 	internal unsafe static extern void ewh(CArchive* archive, void* buffer, uint count);
 
-	[DllImport("mfc90.dll", ExactSpelling = false, CallingConvention = CallingConvention.ThisCall, SetLastError = true)]
+	[DllImport("mfc90.dll", EntryPoint = "ewi", ExactSpelling = false, CallingConvention = CallingConvention.ThisCall, SetLastError = true)]
 	[MethodImpl(MethodImplOptions.PreserveSig | MethodImplOptions.Unmanaged)]
 	[SuppressUnmanagedCodeSecurity]
 	internal unsafe static extern uint ewi(CArchive* archive, void* buffer, uint count);
@@ -28,12 +28,12 @@ internal partial class Module1
 	[SuppressUnmanagedCodeSecurity]
 	internal unsafe static extern void AfxThrowArchiveException(int cause, sbyte* fileName);
 
-	[DllImport("mfc90.dll", ExactSpelling = false, CallingConvention = CallingConvention.ThisCall, SetLastError = true)]
+	[DllImport("mfc90.dll", EntryPoint = "ewj", ExactSpelling = false, CallingConvention = CallingConvention.ThisCall, SetLastError = true)]
 	[MethodImpl(MethodImplOptions.PreserveSig | MethodImplOptions.Unmanaged)]
 	[SuppressUnmanagedCodeSecurity]
 	internal unsafe static extern uint ewj(CArchive* archive);
 
-	[DllImport("mfc90.dll", ExactSpelling = false, CallingConvention = CallingConvention.ThisCall, SetLastError = true)]
+	[DllImport("mfc90.dll", EntryPoint = "ewk", ExactSpelling = false, CallingConvention = CallingConvention.ThisCall, SetLastError = true)]
 	[MethodImpl(MethodImplOptions.PreserveSig | MethodImplOptions.Unmanaged)]
 	[SuppressUnmanagedCodeSecurity]
 	internal unsafe static extern void ewk(CArchive* archive, uint count);
