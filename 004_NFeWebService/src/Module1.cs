@@ -301,16 +301,7 @@ internal partial class Module1
 	/// </summary>
 	internal unsafe static int cch(CConexaoCaxiasBase* self, string sArquivo)
 	{
-		bool flag;
-		if (*(int*)((byte*)self + 32) == 0)
-		{
-			flag = false;
-		}
-		else
-		{
-			flag = true;
-		}
-		if (flag && Module1.ern())
+		if (*(int*)((byte*)self + 32) != 0 && Module1.ern())
 		{
 			return 1;
 		}
@@ -357,7 +348,7 @@ internal partial class Module1
 		string resposta = Module1.dbm((CConexaoNFSeBase*)self, mensagemEnvio);
 		if (string.IsNullOrEmpty(resposta))
 		{
-			throw new CNFSAUTOException("O Web Service não retornou uma resposta plausível.", unchecked((int)2147500037L));
+			throw new CNFSAUTOException("O Web Service não retornou uma resposta plausível.", -2147467259);
 		}
 		// The send flag is set as soon as any non-empty reply arrives, before sit is checked, so a
 		// rejected batch is not sent again; cch then finds ListaErrosEnvioLote and stops.
@@ -438,9 +429,8 @@ internal partial class Module1
 			{
 				// Every child of motivos is copied into the error list, so a rejected invoice
 				// keeps all of its reasons, not only the first one.
-				foreach (object item in Module1.dbw((CConexaoNFSeBase*)self, "motivos", respostaDocument, 0, "", true).ChildNodes)
+				foreach (XmlNode motivo in Module1.dbw((CConexaoNFSeBase*)self, "motivos", respostaDocument, 0, "", true).ChildNodes)
 				{
-					XmlNode motivo = (XmlNode)item;
 					listaErros.AppendChild(docControle.ImportNode(motivo, true));
 				}
 				loteNode.AppendChild(listaErros);
@@ -756,9 +746,8 @@ internal partial class Module1
 			XmlElement listaMensagens = novoDocument.CreateElement("ListaMensagemRetorno");
 			XmlNode consultaNode = Module1.dbx((CConexaoNFSeBase*)self, "ConsultarLoteRpsResposta", retornoDocument, 0, "");
 			XmlElement mensagemRetorno = novoDocument.CreateElement("MensagemRetorno");
-			foreach (object item in consultaNode.ChildNodes)
+			foreach (XmlNode childNode in consultaNode.ChildNodes)
 			{
-				XmlNode childNode = (XmlNode)item;
 				if (childNode.LocalName == "MensagemRetorno")
 				{
 					mensagemRetorno.InnerXml += childNode.InnerXml;
@@ -777,7 +766,7 @@ internal partial class Module1
 		// Rewrites the batch query into a situation query and sends it. It returns true, with the
 		// reply renamed to the batch-reply element, only when the reply does not contain Situacao
 		// 3 or 4, written "<Situacao >n</Situacao>" (the service's text) or "<Situacao>n</Situacao>".
-		string consultaSituacao = ((string)sXmlConsultaSituacao).Replace("ConsultarLoteRpsEnvio", "ConsultarSituacaoLoteRpsEnvio");
+		string consultaSituacao = sXmlConsultaSituacao.Replace("ConsultarLoteRpsEnvio", "ConsultarSituacaoLoteRpsEnvio");
 		sXmlConsultaSituacao = consultaSituacao;
 		string resposta = Module1.dbr((CConexaoNFSeBase*)self, consultaSituacao);
 		if (!resposta.Contains("<Situacao >4</Situacao>") && !resposta.Contains("<Situacao >3</Situacao>")
