@@ -783,7 +783,7 @@ internal partial class Module1
 
 	internal unsafe static string cfh(CConexaoFisslex* self, string sRespostaMsg)
 	{
-		return Module1.cfe(self, sRespostaMsg, 1);
+		return Module1.cfe(self, sRespostaMsg, ServicoNFSe.ConsultarLote);
 	}
 
 	internal unsafe static int cfj(CConexaoFisslex* self, string sArquivo, tagREG_STATUS_NFSE_NFPS* RegNFSeStatus)
@@ -793,7 +793,7 @@ internal partial class Module1
 
 	internal unsafe static string cfl(CConexaoFisslex* self, string sRespostaMsg)
 	{
-		return Module1.cfe(self, sRespostaMsg, 3);
+		return Module1.cfe(self, sRespostaMsg, ServicoNFSe.ConsultarNfsePorRps);
 	}
 
 	internal unsafe static string cfp(CConexaoMaracanau* self)
