@@ -23,21 +23,11 @@ internal partial class Module1
     /// </summary>
     internal static unsafe int cye(CConexaoIPMBase* c, string sArquivo)
     {
-        int iControleAtivo;
-        if (*(int*)((byte*)c + 32) == 0)
-        {
-            iControleAtivo = 0;
-        }
-        else
-        {
-            iControleAtivo = 1;
-        }
-        if (iControleAtivo != 0 && ern())
+        if (*(int*)((byte*)c + 32) != 0 && ern())
         {
             return 1;
         }
 
-        string sArquivoControle = sArquivo;
         XmlDocument docLote = new XmlDocument();
         try
         {
@@ -71,10 +61,7 @@ internal partial class Module1
             // already accepted from being sent twice.
             if (nodeConseguiuEnviarLote.InnerText != "1")
             {
-                String msg;
-
-                msg = cyb(c, sArquivo);
-                string sRetorno = dbm((CConexaoNFSeBase*)c, msg);
+                string sRetorno = dbm((CConexaoNFSeBase*)c, cyb(c, sArquivo));
                 if (string.IsNullOrEmpty(sRetorno))
                 {
                     throw new CNFSAUTOException("O Web Service não retornou uma resposta plausível.",
@@ -146,9 +133,9 @@ internal partial class Module1
         {
             // The document is saved back in every case, including after an exception, as long as
             // the file still exists. Flags and errors set before a failure are kept.
-            if (System.IO.File.Exists(sArquivoControle))
+            if (System.IO.File.Exists(sArquivo))
             {
-                err(docLote, sArquivoControle);
+                err(docLote, sArquivo);
             }
         }
     }
