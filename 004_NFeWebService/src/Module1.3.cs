@@ -811,19 +811,12 @@ internal partial class Module1
 
         //Grafa arquivo de Controle
         string newFile;
-        XmlDocument xmlDocTemp;
+        XmlDocument docLote;
         XmlTextWriter xmlWriter;
-        Exception ex = null;
 
         XmlNode xmlLoteElement;
 
-        string sArquivoExclusao;
-
-        int iRetorno = 0;
-
         System.IO.File.Open(sArquivo, System.IO.FileMode.Open).Close();
-
-        sArquivoExclusao = sArquivo;
 
         // Renomeia RPS de lote como arquivo de controle
         newFile = sArquivo.Replace("RPS", "CONTROL");
@@ -836,16 +829,15 @@ internal partial class Module1
             return 0;
         }
 
-        xmlDocTemp = new XmlDocument();
+        docLote = new XmlDocument();
         try
         {
-            xmlDocTemp.Load(sArquivo);
+            docLote.Load(sArquivo);
         }
         catch (Exception exXml)
         {
-            ex = exXml;
             // Lança excessão de Xml mal formada
-            throw new CNFSAUTOException(string.Format("Arquivo Xml não é bem-formado ou há algum problema desconhcido.\n{0}", ex.Message),
+            throw new CNFSAUTOException(string.Format("Arquivo Xml não é bem-formado ou há algum problema desconhcido.\n{0}", exXml.Message),
                                      -2147216614);
         }
 
@@ -873,22 +865,22 @@ internal partial class Module1
         xmlWriter.Close();
 
         //Move nó de lote para Xml de controle
-        XmlDocument xmlDocTemp2 = new XmlDocument();
-        xmlDocTemp2.Load(newFile);
+        XmlDocument docControle = new XmlDocument();
+        docControle.Load(newFile);
 
-        xmlLoteElement = ero("LoteInfo", xmlDocTemp2, 0, string.Empty);
+        xmlLoteElement = ero("LoteInfo", docControle, 0, string.Empty);
         if (null != xmlLoteElement)
         {
             // The whole batch document is copied under LoteInfo, so the control file holds both
             // the flags and the batch.
-            xmlLoteElement.AppendChild(xmlDocTemp2.ImportNode(xmlDocTemp.DocumentElement, true));
+            xmlLoteElement.AppendChild(docControle.ImportNode(docLote.DocumentElement, true));
         }
-        xmlDocTemp2.Save(newFile);
+        docControle.Save(newFile);
 
         //Apagar Arquivo RPS    
-        System.IO.File.Delete(sArquivoExclusao);
+        System.IO.File.Delete(sArquivo);
 
-        return iRetorno;
+        return 0;
     }
 
     internal static unsafe string dha(CConexaoProdam* c, string sArquivoControle)
