@@ -174,9 +174,8 @@ internal partial class Module1
                 return false;
         }
 
-        string strTagErro = "Erro";
         // Cria os elementos do Xml para Protocolo da Operacao 
-        XmlElement eMsgErro = docLote.CreateElement(strTagErro);
+        XmlElement eMsgErro = docLote.CreateElement("Erro");
         eMsgErro.AppendChild(docLote.CreateTextNode(sElementValue));
         eErrosEnvioLote.AppendChild(eMsgErro);
         return true;
@@ -922,16 +921,16 @@ internal partial class Module1
 
     // Trata tag retorno do prodam para erros
     [return: MarshalAs(UnmanagedType.U1)]
-    internal static unsafe bool dhf(CConexaoProdam* c, string sTag, XmlElement elemListaErros, XmlDocument docRespsota, XmlDocument docLote)
+    internal static unsafe bool dhf(CConexaoProdam* c, string sTag, XmlElement elemListaErros, XmlDocument docResposta, XmlDocument docLote)
     {
         // Every direct child with the given tag becomes one Erro element that holds only its
         // Codigo and Descricao children. Other children are skipped.
-        var docElemet = docRespsota.DocumentElement;
-        if (null != docElemet)
+        var docElement = docResposta.DocumentElement;
+        if (null != docElement)
         {
-            if (docElemet.ChildNodes.Count > 0)
+            if (docElement.ChildNodes.Count > 0)
             {
-                foreach (XmlNode childNode in docElemet.ChildNodes)
+                foreach (XmlNode childNode in docElement.ChildNodes)
                 {
                     if (childNode.LocalName == sTag)
                     {
