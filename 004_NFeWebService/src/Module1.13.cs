@@ -59,7 +59,7 @@ internal partial class Module1
 
     internal unsafe static bool epv(REG_WKDMA* c, REG_WKDMA* regDma)
     {
-        return ((*((uint*)c) < *((uint*)regDma)) ? true : false);
+        return *((uint*)c) < *((uint*)regDma);
     }
 
     internal unsafe static CWKDma* epp(CWKDma* c)
@@ -176,32 +176,32 @@ internal partial class Module1
     {
         // Each of these accessors tests one bit of the flag word at offset 172 and returns that
         // bit's value or 0; for example a word of 0x24 gives 0x20 here and 4 from eqy.
-        return (int)(((*((uint*)((nint)c + 172)) & 0x20) != 0) ? 0x20 : 0);
+        return ((*((uint*)((nint)c + 172)) & 0x20) != 0) ? 0x20 : 0;
     }
 
     internal unsafe static int eqw(CWinApp* c)
     {
-        return (int)(((*((uint*)((nint)c + 172)) & 0x10) != 0) ? 0x10 : 0);
+        return ((*((uint*)((nint)c + 172)) & 0x10) != 0) ? 0x10 : 0;
     }
 
     internal unsafe static int eqx(CWinApp* c)
     {
-        return (int)(((*((uint*)((nint)c + 172)) & 8) != 0) ? 8 : 0);
+        return ((*((uint*)((nint)c + 172)) & 8) != 0) ? 8 : 0;
     }
 
     internal unsafe static int eqy(CWinApp* c)
     {
-        return (int)(((*((uint*)((nint)c + 172)) & 4) != 0) ? 4 : 0);
+        return ((*((uint*)((nint)c + 172)) & 4) != 0) ? 4 : 0;
     }
 
     internal unsafe static int eqz(CWinApp* c)
     {
-        return (int)(((*((uint*)((nint)c + 172)) & 2) != 0) ? 2 : 0);
+        return ((*((uint*)((nint)c + 172)) & 2) != 0) ? 2 : 0;
     }
 
     internal unsafe static int era(CWinApp* c)
     {
-        return (int)(((*((uint*)((nint)c + 172)) & 1) != 0) ? 1 : 0);
+        return ((*((uint*)((nint)c + 172)) & 1) != 0) ? 1 : 0;
     }
 
     internal unsafe static CAutoRun* NFLNFE_MONITORRVINFE_WKDISTRIBUICAO_new()
@@ -364,7 +364,7 @@ internal partial class Module1
             return false;
         }
         bool res;
-        if (!System.IO.Directory.Exists(new string((sbyte*)cDiretorio)))
+        if (!System.IO.Directory.Exists(new string(cDiretorio)))
         {
             res = false;
         }
@@ -377,23 +377,22 @@ internal partial class Module1
 
     internal unsafe static sbyte* erd(string sIn, sbyte* cOut, uint nSize)
     {
-        *cOut = (sbyte)0;
+        *cOut = 0;
         if (sIn != null)
         {
             IntPtr hGlobal = System.Runtime.InteropServices.Marshal.StringToHGlobalAnsi(sIn);
             sbyte* pstr = (sbyte*)hGlobal.ToPointer();
             // strncpy_s is called with the maximum count, which is truncate mode, so a long string
             // is cut to fit nSize including the terminator.
-            strncpy_s(cOut, (uint)nSize, pstr, 0xffffffff);
-            nint intPtr = new IntPtr(pstr);
-            System.Runtime.InteropServices.Marshal.FreeHGlobal(intPtr);
+            strncpy_s(cOut, nSize, pstr, _TRUNCATE);
+            System.Runtime.InteropServices.Marshal.FreeHGlobal(hGlobal);
         }
         return cOut;
     }
 
     internal unsafe static byte* erf(string sIn, byte* cOut, uint nSize)
     {
-        *((sbyte*)cOut) = (sbyte)0;
+        *cOut = 0;
         if (sIn != null)
         {
             IntPtr hGlobal = System.Runtime.InteropServices.Marshal.StringToHGlobalAnsi(sIn);
@@ -401,8 +400,7 @@ internal partial class Module1
             // At most nSize-1 bytes are copied, leaving room for the terminator in the nSize
             // buffer.
             _mbsncpy_s(cOut, nSize, pstr, nSize - 1);
-            nint intPtr = new IntPtr(pstr);
-            System.Runtime.InteropServices.Marshal.FreeHGlobal(intPtr);
+            System.Runtime.InteropServices.Marshal.FreeHGlobal(hGlobal);
         }
         return cOut;
     }
@@ -418,7 +416,7 @@ internal partial class Module1
     {
         int i;
         // The buffer starts at two hex characters per byte; for example {0x0A, 0xFF} gives "0AFF".
-        System.Text.StringBuilder stringBuilder = new System.Text.StringBuilder(ba.Length << 1, 0x7fffffff);
+        System.Text.StringBuilder stringBuilder = new System.Text.StringBuilder(ba.Length << 1, int.MaxValue);
         i = 0;
         if (i < ba.Length)
         {
@@ -839,7 +837,7 @@ internal partial class Module1
         }
         // Returns true when either of the first two fields is judged empty by exc, false only when
         // both pass.
-        return (((byte)((sbyte)preenchido)) == 0);
+        return preenchido == 0;
     }
 
     internal unsafe static bool ets(CWKSmtpDados* c, tagREG_NFE_MESTRE_NFSNFEPS* RegNFe)
@@ -871,7 +869,7 @@ internal partial class Module1
         {
             preenchido = 0;
         }
-        return (((byte)((sbyte)preenchido)) == 0);
+        return preenchido == 0;
     }
 
     internal unsafe static PostDllMain* ett(PostDllMain* c)
@@ -916,44 +914,44 @@ internal partial class Module1
 
     internal static bool eua()
     {
-        int num;
+        int emDllMain;
         if (__native_dllmain_reason == 0xFFFFFFFF)
         {
-            num = 0;
+            emDllMain = 0;
         }
         else
         {
-            num = 1;
+            emDllMain = 1;
         }
-        if (((sbyte)num) == 0)
+        if (emDllMain == 0)
         {
             return true;
         }
-        int num2;
+        int emVcclrit;
         if (__native_vcclrit_reason == 0xFFFFFFFF)
         {
-            num2 = 0;
+            emVcclrit = 0;
         }
         else
         {
-            num2 = 1;
+            emVcclrit = 1;
         }
-        if (((sbyte)num2) != 0)
+        if (emVcclrit != 0)
         {
             return true;
         }
-        int num3;
+        int seguro;
         // Unless a load is in progress or the loader reason has its unset sentinel, the result is
         // true only when the reason is neither 0 nor 1.
         if (((__native_dllmain_reason == 1) ? 1 : 0) == 0 && ((__native_dllmain_reason == 0) ? 1 : 0) == 0)
         {
-            num3 = 1;
+            seguro = 1;
         }
         else
         {
-            num3 = 0;
+            seguro = 0;
         }
-        return (((sbyte)num3) != 0);
+        return seguro != 0;
     }
 
     internal static void eub(System.Exception innerException, System.Exception nestedException)
@@ -988,23 +986,23 @@ internal partial class Module1
     [System.Security.SecuritySafeCritical]
     internal unsafe static int euh(void* cookie)
     {
-        GC.KeepAlive(2147483647);
+        GC.KeepAlive(int.MaxValue);
         return 0;
     }
 
     [System.Security.SecuritySafeCritical]
     internal static bool euk()
     {
-        int num;
+        int precisa;
         if ((eui() && !bzn) || (euj() && !bzp && __native_startup_state == __enative_startup_state.__uninitialized))
         {
-            num = 1;
+            precisa = 1;
         }
         else
         {
-            num = 0;
+            precisa = 0;
         }
-        return (((sbyte)num) != 0);
+        return precisa != 0;
     }
 
     internal static bool eul()
