@@ -40,11 +40,11 @@ internal partial class Module1
 		}
 		else
 		{
-			uint num = ewj(e);
-			dxy(c, (int)num, -1);
+			uint size = ewj(e);
+			dxy(c, (int)size, -1);
 		}
 		// The pointer and count are read after the resize because it may have replaced the buffer.
-		dxx((CArchive*)e, (tagREG_MESTRE_WEBSERVICE_NFSNFEPS*)(*(int*)((long)c + 4L)), *(int*)((long)c + 8L));
+		dxx(e, (tagREG_MESTRE_WEBSERVICE_NFSNFEPS*)(*(int*)((long)c + 4L)), *(int*)((long)c + 8L));
 	}
 
 	internal static unsafe int dvd(ea* c)
@@ -67,10 +67,10 @@ internal partial class Module1
 		}
 		else
 		{
-			uint num = ewj(e);
-			dxz(c, (int)num, -1);
+			uint size = ewj(e);
+			dxz(c, (int)size, -1);
 		}
-		dya((CArchive*)e, (tagREG_MESTRE_WEBSERVICE_UF_NFSNFEPS*)(*(int*)((long)c + 4L)), *(int*)((long)c + 8L));
+		dya(e, (tagREG_MESTRE_WEBSERVICE_UF_NFSNFEPS*)(*(int*)((long)c + 4L)), *(int*)((long)c + 8L));
 	}
 
 	internal static unsafe void dvk(eb* c, CArchive* e)
@@ -81,10 +81,10 @@ internal partial class Module1
 		}
 		else
 		{
-			uint num = ewj(e);
-			dvi(c, (int)num, -1);
+			uint size = ewj(e);
+			dvi(c, (int)size, -1);
 		}
-		dxx((CArchive*)e, (tagREG_MESTRE_WEBSERVICE_NFSNFEPS*)(*(int*)((long)c + 4L)), *(int*)((long)c + 8L));
+		dxx(e, (tagREG_MESTRE_WEBSERVICE_NFSNFEPS*)(*(int*)((long)c + 4L)), *(int*)((long)c + 8L));
 	}
 
 	internal static unsafe void dvn(ec* c, CArchive* e)
@@ -95,10 +95,10 @@ internal partial class Module1
 		}
 		else
 		{
-			uint num = ewj(e);
-			dvl(c, (int)num, -1);
+			uint size = ewj(e);
+			dvl(c, (int)size, -1);
 		}
-		dya((CArchive*)e, (tagREG_MESTRE_WEBSERVICE_UF_NFSNFEPS*)(*(int*)((long)c + 4L)), *(int*)((long)c + 8L));
+		dya(e, (tagREG_MESTRE_WEBSERVICE_UF_NFSNFEPS*)(*(int*)((long)c + 4L)), *(int*)((long)c + 8L));
 	}
 
 	internal static unsafe int dvp(ed* c)
@@ -119,10 +119,10 @@ internal partial class Module1
 		}
 		else
 		{
-			uint num = ewj(e);
-			dyb(c, (int)num, -1);
+			uint size = ewj(e);
+			dyb(c, (int)size, -1);
 		}
-		dys((CArchive*)e, (byte*)(*(int*)((long)c + 4L)), *(int*)((long)c + 8L));
+		dys(e, (byte*)(*(int*)((long)c + 4L)), *(int*)((long)c + 8L));
 	}
 
 	internal static unsafe void dvv(ee* c, CArchive* e)
@@ -133,10 +133,10 @@ internal partial class Module1
 		}
 		else
 		{
-			uint num = ewj(e);
-			dvt(c, (int)num, -1);
+			uint size = ewj(e);
+			dvt(c, (int)size, -1);
 		}
-		dya((CArchive*)e, (tagREG_MESTRE_WEBSERVICE_UF_NFSNFEPS*)(*(int*)((long)c + 4L)), *(int*)((long)c + 8L));
+		dya(e, (tagREG_MESTRE_WEBSERVICE_UF_NFSNFEPS*)(*(int*)((long)c + 4L)), *(int*)((long)c + 8L));
 	}
 
 	internal static unsafe int dvx(ef* c)
@@ -200,10 +200,10 @@ internal partial class Module1
 		}
 		else
 		{
-			uint num = ewj(e);
-			dyc(c, (int)num, -1);
+			uint size = ewj(e);
+			dyc(c, (int)size, -1);
 		}
-		dyd((CArchive*)e, (tagREG_NFECONSULTANF_RET_PROTNFE_NFSNFEPS*)(*(int*)((long)c + 4L)), *(int*)((long)c + 8L));
+		dyd(e, (tagREG_NFECONSULTANF_RET_PROTNFE_NFSNFEPS*)(*(int*)((long)c + 4L)), *(int*)((long)c + 8L));
 	}
 
 	internal static unsafe void dwm(eh* c, CArchive* e)
@@ -214,10 +214,10 @@ internal partial class Module1
 		}
 		else
 		{
-			uint num = ewj(e);
-			dye(c, (int)num, -1);
+			uint size = ewj(e);
+			dye(c, (int)size, -1);
 		}
-		dyf((CArchive*)e, (tagREG_NFECONSULTANF_RET_RETCANCNFE_NFSNFEPS*)(*(int*)((long)c + 4L)), *(int*)((long)c + 8L));
+		dyf(e, (tagREG_NFECONSULTANF_RET_RETCANCNFE_NFSNFEPS*)(*(int*)((long)c + 4L)), *(int*)((long)c + 8L));
 	}
 
 	internal static unsafe int dwn(a.ei* _Dest, sbyte* _Source, uint _Count)
@@ -244,10 +244,10 @@ internal partial class Module1
 		}
 		else
 		{
-			uint num = ewj(e);
-			dyg(c, (int)num, -1);
+			uint size = ewj(e);
+			dyg(c, (int)size, -1);
 		}
-		dyi((CArchive*)e, (tagREG_NFEDPEC_RECEPCAO_RET_NFSNFEPS*)(*(int*)((long)c + 4L)), *(int*)((long)c + 8L));
+		dyi(e, (tagREG_NFEDPEC_RECEPCAO_RET_NFSNFEPS*)(*(int*)((long)c + 4L)), *(int*)((long)c + 8L));
 	}
 
 	internal static unsafe void dwt(ek* c, CArchive* e)
@@ -258,10 +258,10 @@ internal partial class Module1
 		}
 		else
 		{
-			uint num = ewj(e);
-			dyj(c, (int)num, -1);
+			uint size = ewj(e);
+			dyj(c, (int)size, -1);
 		}
-		dyk((CArchive*)e, (tagREG_EVENTOCT_DETEVENTO_CCE_INFCORRECAO_NFSNFEPS*)(*(int*)((long)c + 4L)), *(int*)((long)c + 8L));
+		dyk(e, (tagREG_EVENTOCT_DETEVENTO_CCE_INFCORRECAO_NFSNFEPS*)(*(int*)((long)c + 4L)), *(int*)((long)c + 8L));
 	}
 
 	internal static unsafe tagREG_CTECONSULTACT_RET_PROTCTE_NFSNFEPS* dww(el* c, int nIndex)
@@ -300,10 +300,10 @@ internal partial class Module1
 		}
 		else
 		{
-			uint num = ewj(e);
-			dyl(c, (int)num, -1);
+			uint size = ewj(e);
+			dyl(c, (int)size, -1);
 		}
-		dym((CArchive*)e, (tagREG_CTECONSULTACT_RET_PROTCTE_NFSNFEPS*)(*(int*)((long)c + 4L)), *(int*)((long)c + 8L));
+		dym(e, (tagREG_CTECONSULTACT_RET_PROTCTE_NFSNFEPS*)(*(int*)((long)c + 4L)), *(int*)((long)c + 8L));
 	}
 
 	internal static unsafe void dxd(em* c, CArchive* e)
@@ -314,10 +314,10 @@ internal partial class Module1
 		}
 		else
 		{
-			uint num = ewj(e);
-			dyn(c, (int)num, -1);
+			uint size = ewj(e);
+			dyn(c, (int)size, -1);
 		}
-		dyo((CArchive*)e, (tagREG_CTECONSULTACT_RET_RETCANCCTE_NFSNFEPS*)(*(int*)((long)c + 4L)), *(int*)((long)c + 8L));
+		dyo(e, (tagREG_CTECONSULTACT_RET_RETCANCCTE_NFSNFEPS*)(*(int*)((long)c + 4L)), *(int*)((long)c + 8L));
 	}
 
 	internal static unsafe int dxf(en* c, tagREG_NFECONSULTACADASTRO_INFOCAD_NFSNFEPS newElement)
@@ -335,10 +335,10 @@ internal partial class Module1
 		}
 		else
 		{
-			uint num = ewj(e);
-			dyp(c, (int)num, -1);
+			uint size = ewj(e);
+			dyp(c, (int)size, -1);
 		}
-		dyr((CArchive*)e, (tagREG_NFECONSULTACADASTRO_INFOCAD_NFSNFEPS*)(*(int*)((long)c + 4L)), *(int*)((long)c + 8L));
+		dyr(e, (tagREG_NFECONSULTACADASTRO_INFOCAD_NFSNFEPS*)(*(int*)((long)c + 4L)), *(int*)((long)c + 8L));
 	}
 
 	internal static unsafe void dxx(CArchive* ar, tagREG_MESTRE_WEBSERVICE_NFSNFEPS* pElements, int nCount)
