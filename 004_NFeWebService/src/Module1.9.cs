@@ -29,7 +29,7 @@ internal unsafe partial class Module1
                 // same fields.
                 if (tipoXML.m_Versao.StartsWith("2."))
                 {
-                    {string nameSpace = "http://www.portalfiscal.inf.br/nfe"; node = ert(xmlDoc, xmlElement, "NFe", nameSpace, "/descendant::NFe:retInutNFe/@versao"); }
+                    node = ert(xmlDoc, xmlElement, "NFe", "http://www.portalfiscal.inf.br/nfe", "/descendant::NFe:retInutNFe/@versao");
 
                     if (node != null)
                     {
@@ -39,7 +39,7 @@ internal unsafe partial class Module1
                         pReg_nfe_ret->vs_versao_layout = Convert.ToUInt16(node.InnerText.Replace(".", ""));
                     }
 
-                    {string nameSpace = "http://www.portalfiscal.inf.br/nfe"; node = ert(xmlDoc, xmlElement, "NFe", nameSpace, "/descendant::NFe:retInutNFe/NFe:infInut/@Id"); }
+                    node = ert(xmlDoc, xmlElement, "NFe", "http://www.portalfiscal.inf.br/nfe", "/descendant::NFe:retInutNFe/NFe:infInut/@Id");
 
                     if (node != null)
                     {
@@ -48,7 +48,7 @@ internal unsafe partial class Module1
                         erd(node.InnerText, pReg_nfe_ret->msg_detEvento, 300);
                     }
 
-                    {string nameSpace = "http://www.portalfiscal.inf.br/nfe"; node = ert(xmlDoc, xmlElement, "NFe", nameSpace, "/descendant::NFe:retInutNFe/NFe:infInut/NFe:tpAmb"); }
+                    node = ert(xmlDoc, xmlElement, "NFe", "http://www.portalfiscal.inf.br/nfe", "/descendant::NFe:retInutNFe/NFe:infInut/NFe:tpAmb");
 
                     if (node != null)
                     {
@@ -57,84 +57,84 @@ internal unsafe partial class Module1
                         pReg_nfe_ret->em_tpAmbiente = (sbyte)Convert.ToInt32(node.InnerText);
                     }
 
-                    {string nameSpace = "http://www.portalfiscal.inf.br/nfe"; node = ert(xmlDoc, xmlElement, "NFe", nameSpace, "/descendant::NFe:retInutNFe/NFe:infInut/NFe:verAplic"); }
+                    node = ert(xmlDoc, xmlElement, "NFe", "http://www.portalfiscal.inf.br/nfe", "/descendant::NFe:retInutNFe/NFe:infInut/NFe:verAplic");
 
                     if (node != null)
                     {
                         erd(node.InnerText, pReg_nfe_ret->st_versaoAplicativo, 300);
                     }
 
-                    {string nameSpace = "http://www.portalfiscal.inf.br/nfe"; node = ert(xmlDoc, xmlElement, "NFe", nameSpace, "/descendant::NFe:retInutNFe/NFe:infInut/NFe:cStat"); }
+                    node = ert(xmlDoc, xmlElement, "NFe", "http://www.portalfiscal.inf.br/nfe", "/descendant::NFe:retInutNFe/NFe:infInut/NFe:cStat");
 
                     if (node != null)
                     {
                         pReg_nfe_ret->ul_codigoReposta = Convert.ToInt32(node.InnerText);
                     }
 
-                    {string nameSpace = "http://www.portalfiscal.inf.br/nfe"; node = ert(xmlDoc, xmlElement, "NFe", nameSpace, "/descendant::NFe:retInutNFe/NFe:infInut/NFe:xMotivo"); }
+                    node = ert(xmlDoc, xmlElement, "NFe", "http://www.portalfiscal.inf.br/nfe", "/descendant::NFe:retInutNFe/NFe:infInut/NFe:xMotivo");
 
                     if (node != null)
                     {
                         erd(node.InnerText, pReg_nfe_ret->msg_mensagemResposta, 300);
                     }
 
-                    {string nameSpace = "http://www.portalfiscal.inf.br/nfe"; node = ert(xmlDoc, xmlElement, "NFe", nameSpace, "/descendant::NFe:retInutNFe/NFe:infInut/NFe:cUF"); }
+                    node = ert(xmlDoc, xmlElement, "NFe", "http://www.portalfiscal.inf.br/nfe", "/descendant::NFe:retInutNFe/NFe:infInut/NFe:cUF");
 
                     if (node != null)
                     {
                         erd(node.InnerText, pReg_nfe_ret->msg_codigoUF, 300);
                     }
 
-                    {string nameSpace = "http://www.portalfiscal.inf.br/nfe"; node = ert(xmlDoc, xmlElement, "NFe", nameSpace, "/descendant::NFe:retInutNFe/NFe:infInut/NFe:ano"); }
+                    node = ert(xmlDoc, xmlElement, "NFe", "http://www.portalfiscal.inf.br/nfe", "/descendant::NFe:retInutNFe/NFe:infInut/NFe:ano");
 
                     if (node != null)
                     {
                         erd(node.InnerText, pReg_nfe_ret->msg_AnoInutilizacao, 300);
                     }
 
-                    {string nameSpace = "http://www.portalfiscal.inf.br/nfe"; node = ert(xmlDoc, xmlElement, "NFe", nameSpace, "/descendant::NFe:retInutNFe/NFe:infInut/NFe:CNPJ"); }
+                    node = ert(xmlDoc, xmlElement, "NFe", "http://www.portalfiscal.inf.br/nfe", "/descendant::NFe:retInutNFe/NFe:infInut/NFe:CNPJ");
 
                     if (node != null)
                     {
                         erd(node.InnerText, pReg_nfe_ret->msg_cnpjDestinatario, 300);
                     }
 
-                    {string nameSpace = "http://www.portalfiscal.inf.br/nfe"; node = ert(xmlDoc, xmlElement, "NFe", nameSpace, "/descendant::NFe:retInutNFe/NFe:infInut/NFe:mod"); }
+                    node = ert(xmlDoc, xmlElement, "NFe", "http://www.portalfiscal.inf.br/nfe", "/descendant::NFe:retInutNFe/NFe:infInut/NFe:mod");
 
                     if (node != null)
                     {
                         erd(node.InnerText, pReg_nfe_ret->msg_modelo, 300);
                     }
 
-                    {string nameSpace = "http://www.portalfiscal.inf.br/nfe"; node = ert(xmlDoc, xmlElement, "NFe", nameSpace, "/descendant::NFe:retInutNFe/NFe:infInut/NFe:serie"); }
+                    node = ert(xmlDoc, xmlElement, "NFe", "http://www.portalfiscal.inf.br/nfe", "/descendant::NFe:retInutNFe/NFe:infInut/NFe:serie");
 
                     if (node != null)
                     {
                         erd(node.InnerText, pReg_nfe_ret->msg_serieNFe, 300);
                     }
 
-                    {string nameSpace = "http://www.portalfiscal.inf.br/nfe"; node = ert(xmlDoc, xmlElement, "NFe", nameSpace, "/descendant::NFe:retInutNFe/NFe:infInut/NFe:nNFIni"); }
+                    node = ert(xmlDoc, xmlElement, "NFe", "http://www.portalfiscal.inf.br/nfe", "/descendant::NFe:retInutNFe/NFe:infInut/NFe:nNFIni");
 
                     if (node != null)
                     {
                         erd(node.InnerText, pReg_nfe_ret->msg_numeroNFIni, 300);
                     }
 
-                    {string nameSpace = "http://www.portalfiscal.inf.br/nfe"; node = ert(xmlDoc, xmlElement, "NFe", nameSpace, "/descendant::NFe:retInutNFe/NFe:infInut/NFe:nNFFin"); }
+                    node = ert(xmlDoc, xmlElement, "NFe", "http://www.portalfiscal.inf.br/nfe", "/descendant::NFe:retInutNFe/NFe:infInut/NFe:nNFFin");
 
                     if (node != null)
                     {
                         erd(node.InnerText, pReg_nfe_ret->msg_numeroNFFin, 300);
                     }
 
-                    {string nameSpace = "http://www.portalfiscal.inf.br/nfe"; node = ert(xmlDoc, xmlElement, "NFe", nameSpace, "/descendant::NFe:retInutNFe/NFe:infInut/NFe:dhRecbto"); }
+                    node = ert(xmlDoc, xmlElement, "NFe", "http://www.portalfiscal.inf.br/nfe", "/descendant::NFe:retInutNFe/NFe:infInut/NFe:dhRecbto");
 
                     if (node != null)
                     {
                         erd(node.InnerText, pReg_nfe_ret->dt_respostaData, 300);
                     }
 
-                    {string nameSpace = "http://www.portalfiscal.inf.br/nfe"; node = ert(xmlDoc, xmlElement, "NFe", nameSpace, "/descendant::NFe:retInutNFe/NFe:infInut/NFe:nProt"); }
+                    node = ert(xmlDoc, xmlElement, "NFe", "http://www.portalfiscal.inf.br/nfe", "/descendant::NFe:retInutNFe/NFe:infInut/NFe:nProt");
 
                     if (node != null)
                     {
@@ -145,105 +145,105 @@ internal unsafe partial class Module1
                 }
                 else
                 {
-                    {string nameSpace = "http://www.portalfiscal.inf.br/nfe"; node = ert(xmlDoc, xmlElement, "NFe", nameSpace, "/descendant::NFe:retInutNFe/@versao"); }
+                    node = ert(xmlDoc, xmlElement, "NFe", "http://www.portalfiscal.inf.br/nfe", "/descendant::NFe:retInutNFe/@versao");
 
                     if (node != null)
                     {
                         pReg_nfe_ret->vs_versao_layout = Convert.ToUInt16(node.InnerText.Replace(".", ""));
                     }
 
-                    {string nameSpace = "http://www.portalfiscal.inf.br/nfe"; node = ert(xmlDoc, xmlElement, "NFe", nameSpace, "/descendant::NFe:retInutNFe/NFe:infInut/@Id"); }
+                    node = ert(xmlDoc, xmlElement, "NFe", "http://www.portalfiscal.inf.br/nfe", "/descendant::NFe:retInutNFe/NFe:infInut/@Id");
 
                     if (node != null)
                     {
                         erd(node.InnerText, pReg_nfe_ret->msg_detEvento, 300);
                     }
 
-                    {string nameSpace = "http://www.portalfiscal.inf.br/nfe"; node = ert(xmlDoc, xmlElement, "NFe", nameSpace, "/descendant::NFe:retInutNFe/NFe:infInut/NFe:tpAmb"); }
+                    node = ert(xmlDoc, xmlElement, "NFe", "http://www.portalfiscal.inf.br/nfe", "/descendant::NFe:retInutNFe/NFe:infInut/NFe:tpAmb");
 
                     if (node != null)
                     {
                         pReg_nfe_ret->em_tpAmbiente = (sbyte)Convert.ToInt32(node.InnerText);
                     }
 
-                    {string nameSpace = "http://www.portalfiscal.inf.br/nfe"; node = ert(xmlDoc, xmlElement, "NFe", nameSpace, "/descendant::NFe:retInutNFe/NFe:infInut/NFe:verAplic"); }
+                    node = ert(xmlDoc, xmlElement, "NFe", "http://www.portalfiscal.inf.br/nfe", "/descendant::NFe:retInutNFe/NFe:infInut/NFe:verAplic");
 
                     if (node != null)
                     {
                         erd(node.InnerText, pReg_nfe_ret->st_versaoAplicativo, 300);
                     }
 
-                    {string nameSpace = "http://www.portalfiscal.inf.br/nfe"; node = ert(xmlDoc, xmlElement, "NFe", nameSpace, "/descendant::NFe:retInutNFe/NFe:infInut/NFe:cStat"); }
+                    node = ert(xmlDoc, xmlElement, "NFe", "http://www.portalfiscal.inf.br/nfe", "/descendant::NFe:retInutNFe/NFe:infInut/NFe:cStat");
 
                     if (node != null)
                     {
                         pReg_nfe_ret->ul_codigoReposta = Convert.ToInt32(node.InnerText);
                     }
 
-                    {string nameSpace = "http://www.portalfiscal.inf.br/nfe"; node = ert(xmlDoc, xmlElement, "NFe", nameSpace, "/descendant::NFe:retInutNFe/NFe:infInut/NFe:xMotivo"); }
+                    node = ert(xmlDoc, xmlElement, "NFe", "http://www.portalfiscal.inf.br/nfe", "/descendant::NFe:retInutNFe/NFe:infInut/NFe:xMotivo");
 
                     if (node != null)
                     {
                         erd(node.InnerText, pReg_nfe_ret->msg_mensagemResposta, 300);
                     }
 
-                    {string nameSpace = "http://www.portalfiscal.inf.br/nfe"; node = ert(xmlDoc, xmlElement, "NFe", nameSpace, "/descendant::NFe:retInutNFe/NFe:infInut/NFe:cUF"); }
+                    node = ert(xmlDoc, xmlElement, "NFe", "http://www.portalfiscal.inf.br/nfe", "/descendant::NFe:retInutNFe/NFe:infInut/NFe:cUF");
 
                     if (node != null)
                     {
                         erd(node.InnerText, pReg_nfe_ret->msg_codigoUF, 300);
                     }
 
-                    {string nameSpace = "http://www.portalfiscal.inf.br/nfe"; node = ert(xmlDoc, xmlElement, "NFe", nameSpace, "/descendant::NFe:retInutNFe/NFe:infInut/NFe:ano"); }
+                    node = ert(xmlDoc, xmlElement, "NFe", "http://www.portalfiscal.inf.br/nfe", "/descendant::NFe:retInutNFe/NFe:infInut/NFe:ano");
 
                     if (node != null)
                     {
                         erd(node.InnerText, pReg_nfe_ret->msg_AnoInutilizacao, 300);
                     }
 
-                    {string nameSpace = "http://www.portalfiscal.inf.br/nfe"; node = ert(xmlDoc, xmlElement, "NFe", nameSpace, "/descendant::NFe:retInutNFe/NFe:infInut/NFe:CNPJ"); }
+                    node = ert(xmlDoc, xmlElement, "NFe", "http://www.portalfiscal.inf.br/nfe", "/descendant::NFe:retInutNFe/NFe:infInut/NFe:CNPJ");
 
                     if (node != null)
                     {
                         erd(node.InnerText, pReg_nfe_ret->msg_cnpjDestinatario, 300);
                     }
 
-                    {string nameSpace = "http://www.portalfiscal.inf.br/nfe"; node = ert(xmlDoc, xmlElement, "NFe", nameSpace, "/descendant::NFe:retInutNFe/NFe:infInut/NFe:mod"); }
+                    node = ert(xmlDoc, xmlElement, "NFe", "http://www.portalfiscal.inf.br/nfe", "/descendant::NFe:retInutNFe/NFe:infInut/NFe:mod");
 
                     if (node != null)
                     {
                         erd(node.InnerText, pReg_nfe_ret->msg_modelo, 300);
                     }
 
-                    {string nameSpace = "http://www.portalfiscal.inf.br/nfe"; node = ert(xmlDoc, xmlElement, "NFe", nameSpace, "/descendant::NFe:retInutNFe/NFe:infInut/NFe:serie"); }
+                    node = ert(xmlDoc, xmlElement, "NFe", "http://www.portalfiscal.inf.br/nfe", "/descendant::NFe:retInutNFe/NFe:infInut/NFe:serie");
 
                     if (node != null)
                     {
                         erd(node.InnerText, pReg_nfe_ret->msg_serieNFe, 300);
                     }
 
-                    {string nameSpace = "http://www.portalfiscal.inf.br/nfe"; node = ert(xmlDoc, xmlElement, "NFe", nameSpace, "/descendant::NFe:retInutNFe/NFe:infInut/NFe:nNFIni"); }
+                    node = ert(xmlDoc, xmlElement, "NFe", "http://www.portalfiscal.inf.br/nfe", "/descendant::NFe:retInutNFe/NFe:infInut/NFe:nNFIni");
 
                     if (node != null)
                     {
                         erd(node.InnerText, pReg_nfe_ret->msg_numeroNFIni, 300);
                     }
 
-                    {string nameSpace = "http://www.portalfiscal.inf.br/nfe"; node = ert(xmlDoc, xmlElement, "NFe", nameSpace, "/descendant::NFe:retInutNFe/NFe:infInut/NFe:nNFFin"); }
+                    node = ert(xmlDoc, xmlElement, "NFe", "http://www.portalfiscal.inf.br/nfe", "/descendant::NFe:retInutNFe/NFe:infInut/NFe:nNFFin");
 
                     if (node != null)
                     {
                         erd(node.InnerText, pReg_nfe_ret->msg_numeroNFFin, 300);
                     }
 
-                    {string nameSpace = "http://www.portalfiscal.inf.br/nfe"; node = ert(xmlDoc, xmlElement, "NFe", nameSpace, "/descendant::NFe:retInutNFe/NFe:infInut/NFe:dhRecbto"); }
+                    node = ert(xmlDoc, xmlElement, "NFe", "http://www.portalfiscal.inf.br/nfe", "/descendant::NFe:retInutNFe/NFe:infInut/NFe:dhRecbto");
 
                     if (node != null)
                     {
                         erd(node.InnerText, pReg_nfe_ret->dt_respostaData, 300);
                     }
 
-                    {string nameSpace = "http://www.portalfiscal.inf.br/nfe"; node = ert(xmlDoc, xmlElement, "NFe", nameSpace, "/descendant::NFe:retInutNFe/NFe:infInut/NFe:nProt"); }
+                    node = ert(xmlDoc, xmlElement, "NFe", "http://www.portalfiscal.inf.br/nfe", "/descendant::NFe:retInutNFe/NFe:infInut/NFe:nProt");
 
                     if (node != null)
                     {
@@ -278,49 +278,49 @@ internal unsafe partial class Module1
 
             if (tipoXML != null && tipoXML.m_iTipo != Evento.EventoNFe.TpSchema.schNone)
             {
-                {string nameSpace = "http://www.portalfiscal.inf.br/nfe"; node = ert(xmlDoc, xmlElement, "NFe", nameSpace, "/descendant::NFe:retDPEC/@versao"); }
+                node = ert(xmlDoc, xmlElement, "NFe", "http://www.portalfiscal.inf.br/nfe", "/descendant::NFe:retDPEC/@versao");
 
                 if (node != null)
                 {
                     pReg_DPEC_ret->vs_versao_layout = Convert.ToUInt16(node.InnerText.Replace(".", ""));
                 }
-                {string nameSpace = "http://www.portalfiscal.inf.br/nfe"; node = ert(xmlDoc, xmlElement, "NFe", nameSpace, "/descendant::NFe:retDPEC/NFe:infDPECReg/@Id"); }
+                node = ert(xmlDoc, xmlElement, "NFe", "http://www.portalfiscal.inf.br/nfe", "/descendant::NFe:retDPEC/NFe:infDPECReg/@Id");
 
                 if (node != null)
                 {
                     erd(node.InnerText, pReg_DPEC_ret->msg_detEvento, 300);
                 }
-                {string nameSpace = "http://www.portalfiscal.inf.br/nfe"; node = ert(xmlDoc, xmlElement, "NFe", nameSpace, "/descendant::NFe:retDPEC/NFe:infDPECReg/NFe:tpAmb"); }
+                node = ert(xmlDoc, xmlElement, "NFe", "http://www.portalfiscal.inf.br/nfe", "/descendant::NFe:retDPEC/NFe:infDPECReg/NFe:tpAmb");
 
                 if (node != null)
                 {
                     pReg_DPEC_ret->em_tpAmbiente = (sbyte)Convert.ToInt32(node.InnerText);
                 }
-                {string nameSpace = "http://www.portalfiscal.inf.br/nfe"; node = ert(xmlDoc, xmlElement, "NFe", nameSpace, "/descendant::NFe:retDPEC/NFe:infDPECReg/NFe:verAplic"); }
+                node = ert(xmlDoc, xmlElement, "NFe", "http://www.portalfiscal.inf.br/nfe", "/descendant::NFe:retDPEC/NFe:infDPECReg/NFe:verAplic");
 
                 if (node != null)
                 {
                     erd(node.InnerText, pReg_DPEC_ret->st_versaoAplicativo, 300);
                 }
-                {string nameSpace = "http://www.portalfiscal.inf.br/nfe"; node = ert(xmlDoc, xmlElement, "NFe", nameSpace, "/descendant::NFe:retDPEC/NFe:infDPECReg/NFe:cStat"); }
+                node = ert(xmlDoc, xmlElement, "NFe", "http://www.portalfiscal.inf.br/nfe", "/descendant::NFe:retDPEC/NFe:infDPECReg/NFe:cStat");
 
                 if (node != null)
                 {
                     pReg_DPEC_ret->ul_codigoReposta = Convert.ToInt32(node.InnerText);
                 }
-                {string nameSpace = "http://www.portalfiscal.inf.br/nfe"; node = ert(xmlDoc, xmlElement, "NFe", nameSpace, "/descendant::NFe:retDPEC/NFe:infDPECReg/NFe:xMotivo"); }
+                node = ert(xmlDoc, xmlElement, "NFe", "http://www.portalfiscal.inf.br/nfe", "/descendant::NFe:retDPEC/NFe:infDPECReg/NFe:xMotivo");
 
                 if (node != null)
                 {
                     erd(node.InnerText, pReg_DPEC_ret->msg_mensagemResposta, 300);
                 }
-                {string nameSpace = "http://www.portalfiscal.inf.br/nfe"; node = ert(xmlDoc, xmlElement, "NFe", nameSpace, "/descendant::NFe:retDPEC/NFe:infDPECReg/NFe:dhRegDPEC"); }
+                node = ert(xmlDoc, xmlElement, "NFe", "http://www.portalfiscal.inf.br/nfe", "/descendant::NFe:retDPEC/NFe:infDPECReg/NFe:dhRegDPEC");
 
                 if (node != null)
                 {
                     erd(node.InnerText, pReg_DPEC_ret->dt_respostaData, 300);
                 }
-                {string nameSpace = "http://www.portalfiscal.inf.br/nfe"; node = ert(xmlDoc, xmlElement, "NFe", nameSpace, "/descendant::NFe:retDPEC/NFe:infDPECReg/NFe:nRegDPEC"); }
+                node = ert(xmlDoc, xmlElement, "NFe", "http://www.portalfiscal.inf.br/nfe", "/descendant::NFe:retDPEC/NFe:infDPECReg/NFe:nRegDPEC");
 
                 if (node != null)
                 {
@@ -328,7 +328,7 @@ internal unsafe partial class Module1
                     // field.
                     pReg_DPEC_ret->ll_numeroRecibo = (long)Convert.ToUInt64(node.InnerText);
                 }
-                {string nameSpace = "http://www.portalfiscal.inf.br/nfe"; node = ert(xmlDoc, xmlElement, "NFe", nameSpace, "/descendant::NFe:retDPEC/NFe:infDPECReg/NFe:chNFe"); }
+                node = ert(xmlDoc, xmlElement, "NFe", "http://www.portalfiscal.inf.br/nfe", "/descendant::NFe:retDPEC/NFe:infDPECReg/NFe:chNFe");
 
                 if (node != null)
                 {
@@ -360,7 +360,7 @@ internal unsafe partial class Module1
             {
                 if (tipoXML.m_Versao.StartsWith("1.") || tipoXML.m_Versao.StartsWith("2."))
                 {
-                    {string nameSpace = "http://www.portalfiscal.inf.br/cte"; node = ert(xmlDoc, xmlElement, "CTe", nameSpace, "/descendant::CTe:retConsStatServCte/@versao"); }
+                    node = ert(xmlDoc, xmlElement, "CTe", "http://www.portalfiscal.inf.br/cte", "/descendant::CTe:retConsStatServCte/@versao");
 
                     // Empty text is skipped as well as a missing node, because converting an empty
                     // string would throw a format exception.
@@ -369,48 +369,48 @@ internal unsafe partial class Module1
                         pReg_cte_ret->vs_versao = Convert.ToUInt16(node.InnerText.Replace(".", ""));
                     }
 
-                    {string nameSpace = "http://www.portalfiscal.inf.br/cte"; node = ert(xmlDoc, xmlElement, "CTe", nameSpace, "/descendant::CTe:retConsStatServCte/CTe:tpAmb"); }
+                    node = ert(xmlDoc, xmlElement, "CTe", "http://www.portalfiscal.inf.br/cte", "/descendant::CTe:retConsStatServCte/CTe:tpAmb");
 
                     if (node != null && !string.IsNullOrEmpty(node.InnerText))
                     {
                         pReg_cte_ret->em_tpAmbiente = (sbyte)Convert.ToInt32(node.InnerText);
                     }
-                    {string nameSpace = "http://www.portalfiscal.inf.br/cte"; node = ert(xmlDoc, xmlElement, "CTe", nameSpace, "/descendant::CTe:retConsStatServCte/CTe:verAplic"); }
+                    node = ert(xmlDoc, xmlElement, "CTe", "http://www.portalfiscal.inf.br/cte", "/descendant::CTe:retConsStatServCte/CTe:verAplic");
 
                     if (node != null && !string.IsNullOrEmpty(node.InnerText))
                     {
                         erd(node.InnerText, pReg_cte_ret->st_versaoAplicativo, 300);
                     }
 
-                    {string nameSpace = "http://www.portalfiscal.inf.br/cte"; node = ert(xmlDoc, xmlElement, "CTe", nameSpace, "/descendant::CTe:retConsStatServCte/CTe:cStat"); }
+                    node = ert(xmlDoc, xmlElement, "CTe", "http://www.portalfiscal.inf.br/cte", "/descendant::CTe:retConsStatServCte/CTe:cStat");
 
                     if (node != null && !string.IsNullOrEmpty(node.InnerText))
                     {
                         pReg_cte_ret->ul_codigoReposta = Convert.ToInt32(node.InnerText);
                     }
 
-                    {string nameSpace = "http://www.portalfiscal.inf.br/cte"; node = ert(xmlDoc, xmlElement, "CTe", nameSpace, "/descendant::CTe:retConsStatServCte/CTe:xMotivo"); }
+                    node = ert(xmlDoc, xmlElement, "CTe", "http://www.portalfiscal.inf.br/cte", "/descendant::CTe:retConsStatServCte/CTe:xMotivo");
 
                     if (node != null && !string.IsNullOrEmpty(node.InnerText))
                     {
                         erd(node.InnerText, pReg_cte_ret->msg_mensagemResposta, 300);
                     }
 
-                    {string nameSpace = "http://www.portalfiscal.inf.br/cte"; node = ert(xmlDoc, xmlElement, "CTe", nameSpace, "/descendant::CTe:retConsStatServCte/CTe:cUF"); }
+                    node = ert(xmlDoc, xmlElement, "CTe", "http://www.portalfiscal.inf.br/cte", "/descendant::CTe:retConsStatServCte/CTe:cUF");
 
                     if (node != null && !string.IsNullOrEmpty(node.InnerText))
                     {
                         erd(node.InnerText, pReg_cte_ret->msg_codigoUF, 300);
                     }
 
-                    {string nameSpace = "http://www.portalfiscal.inf.br/cte"; node = ert(xmlDoc, xmlElement, "CTe", nameSpace, "/descendant::CTe:retConsStatServCte/CTe:dhRecbto"); }
+                    node = ert(xmlDoc, xmlElement, "CTe", "http://www.portalfiscal.inf.br/cte", "/descendant::CTe:retConsStatServCte/CTe:dhRecbto");
 
                     if (node != null && !string.IsNullOrEmpty(node.InnerText))
                     {
                         erd(node.InnerText, pReg_cte_ret->dt_respostaData, 300);
                     }
 
-                    {string nameSpace = "http://www.portalfiscal.inf.br/cte"; node = ert(xmlDoc, xmlElement, "CTe", nameSpace, "/descendant::CTe:retConsStatServCte/CTe:tMed"); }
+                    node = ert(xmlDoc, xmlElement, "CTe", "http://www.portalfiscal.inf.br/cte", "/descendant::CTe:retConsStatServCte/CTe:tMed");
 
                     if (node != null && !string.IsNullOrEmpty(node.InnerText))
                     {
@@ -419,14 +419,14 @@ internal unsafe partial class Module1
                         pReg_cte_ret->ul_tempoMedio = Convert.ToInt32(node.InnerText);
                     }
 
-                    {string nameSpace = "http://www.portalfiscal.inf.br/cte"; node = ert(xmlDoc, xmlElement, "CTe", nameSpace, "/descendant::CTe:retConsStatServCte/CTe:dhRetorno"); }
+                    node = ert(xmlDoc, xmlElement, "CTe", "http://www.portalfiscal.inf.br/cte", "/descendant::CTe:retConsStatServCte/CTe:dhRetorno");
 
                     if (node != null && !string.IsNullOrEmpty(node.InnerText))
                     {
                         erd(node.InnerText, pReg_cte_ret->dt_dataRetorno, 300);
                     }
 
-                    {string nameSpace = "http://www.portalfiscal.inf.br/cte"; node = ert(xmlDoc, xmlElement, "CTe", nameSpace, "/descendant::CTe:retConsStatServCte/CTe:xObs"); }
+                    node = ert(xmlDoc, xmlElement, "CTe", "http://www.portalfiscal.inf.br/cte", "/descendant::CTe:retConsStatServCte/CTe:xObs");
 
                     if (node != null && !string.IsNullOrEmpty(node.InnerText))
                     {
@@ -453,32 +453,32 @@ internal unsafe partial class Module1
     {
         System.Xml.XmlNode node;
 
-        {string nameSpace = "http://www.portalfiscal.inf.br/cte"; node = ert(xmlDoc, xmlElement, "CTe", nameSpace, "./@versao"); }
+        node = ert(xmlDoc, xmlElement, "CTe", "http://www.portalfiscal.inf.br/cte", "./@versao");
 
         if (node != null && !string.IsNullOrEmpty(node.InnerText))
         {
             pRegretEvento->vs_versao = Convert.ToUInt16(node.InnerText.Replace(".", ""));
         }
-        {string nameSpace = "http://www.portalfiscal.inf.br/cte"; node = ert(xmlDoc, xmlElement, "CTe", nameSpace, "./CTe:infEvento/@Id"); }
+        node = ert(xmlDoc, xmlElement, "CTe", "http://www.portalfiscal.inf.br/cte", "./CTe:infEvento/@Id");
 
         if (node != null && !string.IsNullOrEmpty(node.InnerText))
         {
             // The address of the first element of the fixed buffer is passed as the destination.
             erd(node.InnerText, &pRegretEvento->msg_detEvento[0], 300);
         }
-        {string nameSpace = "http://www.portalfiscal.inf.br/cte"; node = ert(xmlDoc, xmlElement, "CTe", nameSpace, "./CTe:infEvento/CTe:tpAmb"); }
+        node = ert(xmlDoc, xmlElement, "CTe", "http://www.portalfiscal.inf.br/cte", "./CTe:infEvento/CTe:tpAmb");
 
         if (node != null && !string.IsNullOrEmpty(node.InnerText))
         {
             pRegretEvento->em_tpAmbiente = (sbyte)Convert.ToInt32(node.InnerText);
         }
-        {string nameSpace = "http://www.portalfiscal.inf.br/cte"; node = ert(xmlDoc, xmlElement, "CTe", nameSpace, "./CTe:infEvento/CTe:verAplic"); }
+        node = ert(xmlDoc, xmlElement, "CTe", "http://www.portalfiscal.inf.br/cte", "./CTe:infEvento/CTe:verAplic");
 
         if (node != null && !string.IsNullOrEmpty(node.InnerText))
         {
             erd(node.InnerText, &pRegretEvento->em_verAplic[0], 300);
         }
-        {string nameSpace = "http://www.portalfiscal.inf.br/cte"; node = ert(xmlDoc, xmlElement, "CTe", nameSpace, "./CTe:infEvento/CTe:cOrgao"); }
+        node = ert(xmlDoc, xmlElement, "CTe", "http://www.portalfiscal.inf.br/cte", "./CTe:infEvento/CTe:cOrgao");
 
         if (node != null && !string.IsNullOrEmpty(node.InnerText))
         {
@@ -486,32 +486,32 @@ internal unsafe partial class Module1
             // signed short.
             pRegretEvento->em_cOrgao = (short)Convert.ToUInt16(node.InnerText);
         }
-        {string nameSpace = "http://www.portalfiscal.inf.br/cte"; node = ert(xmlDoc, xmlElement, "CTe", nameSpace, "./CTe:infEvento/CTe:cStat"); }
+        node = ert(xmlDoc, xmlElement, "CTe", "http://www.portalfiscal.inf.br/cte", "./CTe:infEvento/CTe:cStat");
 
         if (node != null && !string.IsNullOrEmpty(node.InnerText))
         {
             // Parsed as unsigned 32-bit before being stored in the signed field.
             pRegretEvento->ul_cStat = (int)Convert.ToUInt32(node.InnerText);
         }
-        {string nameSpace = "http://www.portalfiscal.inf.br/cte"; node = ert(xmlDoc, xmlElement, "CTe", nameSpace, "./CTe:infEvento/CTe:xMotivo"); }
+        node = ert(xmlDoc, xmlElement, "CTe", "http://www.portalfiscal.inf.br/cte", "./CTe:infEvento/CTe:xMotivo");
 
         if (node != null && !string.IsNullOrEmpty(node.InnerText))
         {
             erd(node.InnerText, &pRegretEvento->em_MotivocStat[0], 300);
         }
-        {string nameSpace = "http://www.portalfiscal.inf.br/cte"; node = ert(xmlDoc, xmlElement, "CTe", nameSpace, "./CTe:infEvento/CTe:chCTe"); }
+        node = ert(xmlDoc, xmlElement, "CTe", "http://www.portalfiscal.inf.br/cte", "./CTe:infEvento/CTe:chCTe");
 
         if (node != null && !string.IsNullOrEmpty(node.InnerText))
         {
             erd(node.InnerText, &pRegretEvento->em_ChaveCTe[0], 300);
         }
-        {string nameSpace = "http://www.portalfiscal.inf.br/cte"; node = ert(xmlDoc, xmlElement, "CTe", nameSpace, "./CTe:infEvento/CTe:tpEvento"); }
+        node = ert(xmlDoc, xmlElement, "CTe", "http://www.portalfiscal.inf.br/cte", "./CTe:infEvento/CTe:tpEvento");
 
         if (node != null && !string.IsNullOrEmpty(node.InnerText))
         {
             pRegretEvento->ul_tpEvento = (int)Convert.ToUInt32(node.InnerText);
         }
-        {string nameSpace = "http://www.portalfiscal.inf.br/cte"; node = ert(xmlDoc, xmlElement, "CTe", nameSpace, "./CTe:infEvento/CTe:nSeqEvento"); }
+        node = ert(xmlDoc, xmlElement, "CTe", "http://www.portalfiscal.inf.br/cte", "./CTe:infEvento/CTe:nSeqEvento");
 
         if (node != null && !string.IsNullOrEmpty(node.InnerText))
         {
@@ -519,13 +519,13 @@ internal unsafe partial class Module1
             // method catches it.
             pRegretEvento->em_nSeqEvento = Convert.ToByte(node.InnerText);
         }
-        {string nameSpace = "http://www.portalfiscal.inf.br/cte"; node = ert(xmlDoc, xmlElement, "CTe", nameSpace, "./CTe:infEvento/CTe:dhRegEvento"); }
+        node = ert(xmlDoc, xmlElement, "CTe", "http://www.portalfiscal.inf.br/cte", "./CTe:infEvento/CTe:dhRegEvento");
 
         if (node != null && !string.IsNullOrEmpty(node.InnerText))
         {
             erd(node.InnerText, &pRegretEvento->dt_dataRegistroEvento[0], 300);
         }
-        {string nameSpace = "http://www.portalfiscal.inf.br/cte"; node = ert(xmlDoc, xmlElement, "CTe", nameSpace, "./CTe:infEvento/CTe:nProt"); }
+        node = ert(xmlDoc, xmlElement, "CTe", "http://www.portalfiscal.inf.br/cte", "./CTe:infEvento/CTe:nProt");
 
         if (node != null && !string.IsNullOrEmpty(node.InnerText))
         {
@@ -545,13 +545,13 @@ internal unsafe partial class Module1
 
         if (tipoXML != null && tipoXML.m_iTipo != Evento.EventoNFe.TpSchema.schNone)
         {
-            {string nameSpace = "http://www.portalfiscal.inf.br/cte"; node = ert(xmlDoc, xmlElement, "CTe", nameSpace, "./@versao"); }
+            node = ert(xmlDoc, xmlElement, "CTe", "http://www.portalfiscal.inf.br/cte", "./@versao");
 
             if (node != null && !string.IsNullOrEmpty(node.InnerText))
             {
                 pRegprocEventoCTe->vs_versao = Convert.ToUInt16(node.InnerText.Replace(".", ""));
             }
-            {string nameSpace = "http://www.portalfiscal.inf.br/cte"; node = ert(xmlDoc, xmlElement, "CTe", nameSpace, "./CTe:eventoCTe"); }
+            node = ert(xmlDoc, xmlElement, "CTe", "http://www.portalfiscal.inf.br/cte", "./CTe:eventoCTe");
 
             if (node != null)
             {
@@ -559,7 +559,7 @@ internal unsafe partial class Module1
                 // the return part.
                 duc(c, xmlDoc, (System.Xml.XmlElement)node, &pRegprocEventoCTe->eventoCTe);
             }
-            {string nameSpace = "http://www.portalfiscal.inf.br/cte"; node = ert(xmlDoc, xmlElement, "CTe", nameSpace, "./CTe:retEventoCTe"); }
+            node = ert(xmlDoc, xmlElement, "CTe", "http://www.portalfiscal.inf.br/cte", "./CTe:retEventoCTe");
 
             if (node != null)
             {
@@ -588,7 +588,7 @@ internal unsafe partial class Module1
             {
                 if (tipoXML.m_Versao.StartsWith("1."))
                 {
-                    {string nameSpace = "http://www.portalfiscal.inf.br/nfe"; node = ert(xmlDoc, xmlElement, "NFe", nameSpace, "/NFe:retDistDFeInt/@versao"); }
+                    node = ert(xmlDoc, xmlElement, "NFe", "http://www.portalfiscal.inf.br/nfe", "/NFe:retDistDFeInt/@versao");
 
                     // The absolute path only matches when retDistDFeInt is the document root.
                     if (node != null && !string.IsNullOrEmpty(node.InnerText))
@@ -596,27 +596,27 @@ internal unsafe partial class Module1
                         pRegretDistribuicao->vs_versao = Convert.ToUInt16(node.InnerText.Replace(".", ""));
                     }
 
-                    {string nameSpace = "http://www.portalfiscal.inf.br/nfe"; node = ert(xmlDoc, xmlElement, "NFe", nameSpace, "/NFe:retDistDFeInt/NFe:tpAmb"); }
+                    node = ert(xmlDoc, xmlElement, "NFe", "http://www.portalfiscal.inf.br/nfe", "/NFe:retDistDFeInt/NFe:tpAmb");
 
                     if (node != null && !string.IsNullOrEmpty(node.InnerText))
                     {
                         pRegretDistribuicao->em_tpAmbiente = (sbyte)Convert.ToInt32(node.InnerText);
                     }
-                    {string nameSpace = "http://www.portalfiscal.inf.br/nfe"; node = ert(xmlDoc, xmlElement, "NFe", nameSpace, "/NFe:retDistDFeInt/NFe:verAplic"); }
+                    node = ert(xmlDoc, xmlElement, "NFe", "http://www.portalfiscal.inf.br/nfe", "/NFe:retDistDFeInt/NFe:verAplic");
 
                     if (node != null && !string.IsNullOrEmpty(node.InnerText))
                     {
                         erd(node.InnerText, pRegretDistribuicao->st_versaoAplicativo, 300);
                     }
 
-                    {string nameSpace = "http://www.portalfiscal.inf.br/nfe"; node = ert(xmlDoc, xmlElement, "NFe", nameSpace, "/NFe:retDistDFeInt/NFe:cStat"); }
+                    node = ert(xmlDoc, xmlElement, "NFe", "http://www.portalfiscal.inf.br/nfe", "/NFe:retDistDFeInt/NFe:cStat");
 
                     if (node != null && !string.IsNullOrEmpty(node.InnerText))
                     {
                         pRegretDistribuicao->ul_codigoReposta = Convert.ToInt32(node.InnerText);
                     }
 
-                    {string nameSpace = "http://www.portalfiscal.inf.br/nfe"; node = ert(xmlDoc, xmlElement, "NFe", nameSpace, "/NFe:retDistDFeInt/NFe:xMotivo"); }
+                    node = ert(xmlDoc, xmlElement, "NFe", "http://www.portalfiscal.inf.br/nfe", "/NFe:retDistDFeInt/NFe:xMotivo");
 
                     if (node != null && !string.IsNullOrEmpty(node.InnerText))
                     {
