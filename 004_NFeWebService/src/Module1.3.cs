@@ -23,21 +23,11 @@ internal partial class Module1
     /// </summary>
     internal static unsafe int cye(CConexaoIPMBase* c, string sArquivo)
     {
-        int iControleAtivo;
-        if (*(int*)((byte*)c + 32) == 0)
-        {
-            iControleAtivo = 0;
-        }
-        else
-        {
-            iControleAtivo = 1;
-        }
-        if (iControleAtivo != 0 && ern())
+        if (*(int*)((byte*)c + 32) != 0 && ern())
         {
             return 1;
         }
 
-        string sArquivoControle = sArquivo;
         XmlDocument docLote = new XmlDocument();
         try
         {
@@ -71,10 +61,7 @@ internal partial class Module1
             // already accepted from being sent twice.
             if (nodeConseguiuEnviarLote.InnerText != "1")
             {
-                String msg;
-
-                msg = cyb(c, sArquivo);
-                string sRetorno = dbm((CConexaoNFSeBase*)c, msg);
+                string sRetorno = dbm((CConexaoNFSeBase*)c, cyb(c, sArquivo));
                 if (string.IsNullOrEmpty(sRetorno))
                 {
                     throw new CNFSAUTOException("O Web Service não retornou uma resposta plausível.",
@@ -146,9 +133,9 @@ internal partial class Module1
         {
             // The document is saved back in every case, including after an exception, as long as
             // the file still exists. Flags and errors set before a failure are kept.
-            if (System.IO.File.Exists(sArquivoControle))
+            if (System.IO.File.Exists(sArquivo))
             {
-                err(docLote, sArquivoControle);
+                err(docLote, sArquivo);
             }
         }
     }
@@ -187,9 +174,8 @@ internal partial class Module1
                 return false;
         }
 
-        string strTagErro = "Erro";
         // Cria os elementos do Xml para Protocolo da Operacao 
-        XmlElement eMsgErro = docLote.CreateElement(strTagErro);
+        XmlElement eMsgErro = docLote.CreateElement("Erro");
         eMsgErro.AppendChild(docLote.CreateTextNode(sElementValue));
         eErrosEnvioLote.AppendChild(eMsgErro);
         return true;
@@ -824,19 +810,12 @@ internal partial class Module1
 
         //Grafa arquivo de Controle
         string newFile;
-        XmlDocument xmlDocTemp;
+        XmlDocument docLote;
         XmlTextWriter xmlWriter;
-        Exception ex = null;
 
         XmlNode xmlLoteElement;
 
-        string sArquivoExclusao;
-
-        int iRetorno = 0;
-
         System.IO.File.Open(sArquivo, System.IO.FileMode.Open).Close();
-
-        sArquivoExclusao = sArquivo;
 
         // Renomeia RPS de lote como arquivo de controle
         newFile = sArquivo.Replace("RPS", "CONTROL");
@@ -849,16 +828,15 @@ internal partial class Module1
             return 0;
         }
 
-        xmlDocTemp = new XmlDocument();
+        docLote = new XmlDocument();
         try
         {
-            xmlDocTemp.Load(sArquivo);
+            docLote.Load(sArquivo);
         }
         catch (Exception exXml)
         {
-            ex = exXml;
             // Lança excessão de Xml mal formada
-            throw new CNFSAUTOException(string.Format("Arquivo Xml não é bem-formado ou há algum problema desconhcido.\n{0}", ex.Message),
+            throw new CNFSAUTOException(string.Format("Arquivo Xml não é bem-formado ou há algum problema desconhcido.\n{0}", exXml.Message),
                                      -2147216614);
         }
 
@@ -886,22 +864,22 @@ internal partial class Module1
         xmlWriter.Close();
 
         //Move nó de lote para Xml de controle
-        XmlDocument xmlDocTemp2 = new XmlDocument();
-        xmlDocTemp2.Load(newFile);
+        XmlDocument docControle = new XmlDocument();
+        docControle.Load(newFile);
 
-        xmlLoteElement = ero("LoteInfo", xmlDocTemp2, 0, string.Empty);
+        xmlLoteElement = ero("LoteInfo", docControle, 0, string.Empty);
         if (null != xmlLoteElement)
         {
             // The whole batch document is copied under LoteInfo, so the control file holds both
             // the flags and the batch.
-            xmlLoteElement.AppendChild(xmlDocTemp2.ImportNode(xmlDocTemp.DocumentElement, true));
+            xmlLoteElement.AppendChild(docControle.ImportNode(docLote.DocumentElement, true));
         }
-        xmlDocTemp2.Save(newFile);
+        docControle.Save(newFile);
 
         //Apagar Arquivo RPS    
-        System.IO.File.Delete(sArquivoExclusao);
+        System.IO.File.Delete(sArquivo);
 
-        return iRetorno;
+        return 0;
     }
 
     internal static unsafe string dha(CConexaoProdam* c, string sArquivoControle)
@@ -943,16 +921,16 @@ internal partial class Module1
 
     // Trata tag retorno do prodam para erros
     [return: MarshalAs(UnmanagedType.U1)]
-    internal static unsafe bool dhf(CConexaoProdam* c, string sTag, XmlElement elemListaErros, XmlDocument docRespsota, XmlDocument docLote)
+    internal static unsafe bool dhf(CConexaoProdam* c, string sTag, XmlElement elemListaErros, XmlDocument docResposta, XmlDocument docLote)
     {
         // Every direct child with the given tag becomes one Erro element that holds only its
         // Codigo and Descricao children. Other children are skipped.
-        var docElemet = docRespsota.DocumentElement;
-        if (null != docElemet)
+        var docElement = docResposta.DocumentElement;
+        if (null != docElement)
         {
-            if (docElemet.ChildNodes.Count > 0)
+            if (docElement.ChildNodes.Count > 0)
             {
-                foreach (XmlNode childNode in docElemet.ChildNodes)
+                foreach (XmlNode childNode in docElement.ChildNodes)
                 {
                     if (childNode.LocalName == sTag)
                     {
