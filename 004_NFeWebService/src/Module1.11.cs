@@ -273,7 +273,7 @@ internal partial class Module1 {
 
     [return: MarshalAs(UnmanagedType.U1)]
     internal static unsafe bool eae(ATL.u* str1, sbyte* psz2) {
-        return (byte)((eyj(str1, psz2) == 0) ? 1 : 0) != 0;
+        return eyj(str1, psz2) == 0;
     }
 
     internal static unsafe CWKDmaUSHORT* eaf(CWKDmaUSHORT* c) {
@@ -452,7 +452,7 @@ internal partial class Module1 {
                 // A short read means the archive ended early. An archive exception is raised
                 // rather than leaving the elements partly filled.
                 if (ewi(ar, ptr, bytes) != bytes) {
-                    AfxThrowArchiveException(3, 0);
+                    AfxThrowArchiveException(CArchiveException.endOfFile, 0);
                     break;
                 }
                 remaining -= chunk;
@@ -520,7 +520,7 @@ internal partial class Module1 {
                 uint chunk = remaining < 536870911u ? remaining : 536870911u;
                 uint bytes = chunk * 4u;
                 if (ewi(ar, ptr, bytes) != bytes) {
-                    AfxThrowArchiveException(3, 0);
+                    AfxThrowArchiveException(CArchiveException.endOfFile, 0);
                     break;
                 }
                 remaining -= chunk;
@@ -551,7 +551,7 @@ internal partial class Module1 {
                 uint chunk = remaining < 536870911u ? remaining : 536870911u;
                 uint bytes = chunk * 4u;
                 if (ewi(ar, ptr, bytes) != bytes) {
-                    AfxThrowArchiveException(3, 0);
+                    AfxThrowArchiveException(CArchiveException.endOfFile, 0);
                     break;
                 }
                 remaining -= chunk;
@@ -587,7 +587,7 @@ internal partial class Module1 {
                 uint chunk = remaining < 4194303u ? remaining : 4194303u;
                 uint bytes = chunk * 512u;
                 if (ewi(ar, ptr, bytes) != bytes) {
-                    AfxThrowArchiveException(3, 0);
+                    AfxThrowArchiveException(CArchiveException.endOfFile, 0);
                     break;
                 }
                 remaining -= chunk;
@@ -621,7 +621,7 @@ internal partial class Module1 {
                 uint chunk = remaining < 1073741823u ? remaining : 1073741823u;
                 uint bytes = chunk * 2u;
                 if (ewi(ar, ptr, bytes) != bytes) {
-                    AfxThrowArchiveException(3, 0);
+                    AfxThrowArchiveException(CArchiveException.endOfFile, 0);
                     break;
                 }
                 remaining -= chunk;
