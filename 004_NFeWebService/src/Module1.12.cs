@@ -56,13 +56,13 @@ partial class Module1
         (*c).m_pICFRT = ParampICFRT;
         (*c).m_pIPlano = ParampIPlano;
         (*c).m_pRegRetorno = ParamRegRetorno;
-        (*c).m_iRetCode = (int)0;
-        (*c).m_iErrorCode = (int)0;
+        (*c).m_iRetCode = 0;
+        (*c).m_iErrorCode = 0;
         (*c).m_pCNFe = null;
         (*c).m_pCNFe = null;
-        (*c).m_iSituacaoECHANFE = (int)0;
-        (*c).m_iUltimaERROR_FILE_NF_NUMBER = (int)0;
-        (*c).m_iExisteNotaFiscal = (int)0;
+        (*c).m_iSituacaoECHANFE = 0;
+        (*c).m_iUltimaERROR_FILE_NF_NUMBER = 0;
+        (*c).m_iExisteNotaFiscal = 0;
         return c;
     }
 
@@ -124,7 +124,7 @@ partial class Module1
         if (fhj((CAutoRun *)c))
             return 0;
 
-        hEventChange = FindFirstChangeNotificationA((sbyte *)c + 1600, (int)0, 125);
+        hEventChange = FindFirstChangeNotificationA((sbyte *)c + 1600, 0, 125);
         (*c).hEventChange = hEventChange;
         if (hEventChange == (IntPtr)(-1))
         {
@@ -144,8 +144,8 @@ partial class Module1
         uint SegWaitForSingleObject;
 
         *bEventoGerado = false;
-        TimeOutWaitForSingleObject = (uint) 300;
-        SegWaitForSingleObject = (uint) 15000;
+        TimeOutWaitForSingleObject = 300;
+        SegWaitForSingleObject = 15000;
 
         hEventChange = (*c).hEventChange;
         if (hEventChange != IntPtr.Zero)
@@ -352,7 +352,7 @@ partial class Module1
 
     internal unsafe static List<CWKRadarRVINFeXMLData> elt(CEmissaoNFeServico * c, List<CWKRadarRVINFeXMLData> ListaArquivosEmProcessamento, string tpEmis)
     {
-        return elt(c, ListaArquivosEmProcessamento, tpEmis, (string)null);
+        return elt(c, ListaArquivosEmProcessamento, tpEmis, null);
     }
 
     internal unsafe static void emc(CEmissaoNFeServico * c, System.IO.FileInfo fi, string sComentarioPequeno, string sComentario)
@@ -586,7 +586,7 @@ partial class Module1
             return (__POSITION *) pNode;
         }
 
-        return (__POSITION *)0;
+        return null;
     }
 
     internal unsafe static int eng(CObArray * c)
@@ -636,7 +636,7 @@ partial class Module1
             uint nNewSize;
 
             nNewSize = ewj(ar);
-            eot(c, (int)nNewSize, (int) -1);
+            eot(c, (int)nNewSize, -1);
         }
 
         eou(ar, (*c).nElems, (*c).nCount);
@@ -684,7 +684,7 @@ partial class Module1
             uint nNewSize;
 
             nNewSize = ewj(ar);
-            enz(c, (int)nNewSize, (int) - 1);
+            enz(c, (int)nNewSize, -1);
         }
 
         eoz(ar, (*c).pElems, (*c).nCount);
@@ -692,7 +692,7 @@ partial class Module1
 
     internal unsafe static int eog(sbyte ** _Dest, sbyte * _Source)
     {
-        return strcpy_s((sbyte *)_Dest, (uint)300, _Source);
+        return strcpy_s((sbyte *)_Dest, 300, _Source);
     }
 
     internal unsafe static void eok(CDumbContainer5 * c, CArchive * ar)
@@ -706,7 +706,7 @@ partial class Module1
             uint nNewSize;
 
             nNewSize = ewj(ar);
-            epa(c, (int)nNewSize, (int) - 1);
+            epa(c, (int)nNewSize, -1);
         }
 
         epb(ar, (*c).nElems, (*c).nCount);
@@ -737,7 +737,7 @@ partial class Module1
                     ewh(ar, ptr, i);
                     byteCount = byteCount - ChunkLen;
                     ptr = (tagREG_DADOS_CONTROLE *)((int)i + (long) ptr);
-                } while (((uint)byteCount > (uint)0));
+                } while (byteCount > 0);
             }
         }
         else
@@ -763,7 +763,7 @@ partial class Module1
 
                     nConstructed = nConstructed - ChunkLen;
                     pConstruct = (tagREG_DADOS_CONTROLE *)((int)bytesshouldread + (long) pConstruct);
-                } while (((uint)nConstructed > (uint)0));
+                } while (nConstructed > 0);
             }
         }
     }
@@ -793,7 +793,7 @@ partial class Module1
                     ewh(ar, ptr, i);
                     byteCount = byteCount - ChunkLen;
                     ptr = (tagREG_NFEDPEC_RECEPCAO_RESUMONFE_NFSNFEPS *)((int)i + (long) ptr);
-                } while (((uint)byteCount > (uint)0));
+                } while (byteCount > 0);
             }
         }
         else
@@ -819,7 +819,7 @@ partial class Module1
 
                     nConstructed = nConstructed - ChunkLen;
                     pConstruct = (tagREG_NFEDPEC_RECEPCAO_RESUMONFE_NFSNFEPS *)((int)bytesshouldread + (long) pConstruct);
-                } while (((uint)nConstructed > (uint)0));
+                } while (nConstructed > 0);
             }
         }
     }
@@ -849,7 +849,7 @@ partial class Module1
                     ewh(ar, ptr, i);
                     byteCount = byteCount - ChunkLen;
                     ptr = (tagREG_EVENTONF_RETEVENTO_NFSNFEPS *)((int)i + (long) ptr);
-                } while (((uint)byteCount > (uint)0));
+                } while (byteCount > 0);
             }
         }
         else
@@ -875,7 +875,7 @@ partial class Module1
 
                     nConstructed = nConstructed - ChunkLen;
                     pConstruct = (tagREG_EVENTONF_RETEVENTO_NFSNFEPS *)((int)bytesshouldread + (long) pConstruct);
-                } while (((uint)nConstructed > (uint)0));
+                } while (nConstructed > 0);
             }
         }
     }
@@ -905,7 +905,7 @@ partial class Module1
                     ewh(ar, ptr, i);
                     byteCount = byteCount - ChunkLen;
                     ptr = (tagREG_NFE_MONTADOCUMENTO_DOCUMENTOPS *)((int)i + (long) ptr);
-                } while (((uint)byteCount > (uint)0));
+                } while (byteCount > 0);
             }
         }
         else
@@ -931,7 +931,7 @@ partial class Module1
 
                     nConstructed = nConstructed - ChunkLen;
                     pConstruct = (tagREG_NFE_MONTADOCUMENTO_DOCUMENTOPS *)((int)bytesshouldread + (long) pConstruct);
-                } while (((uint)nConstructed > (uint)0));
+                } while (nConstructed > 0);
             }
         }
     }
@@ -960,7 +960,7 @@ partial class Module1
                     ewh(ar, ptr, ChunkLen);
                     byteCount = byteCount - ChunkLen;
                     ptr = (bool *)((int)ChunkLen + (long) ptr);
-                } while (((uint)byteCount > (uint)0));
+                } while (byteCount > 0);
             }
         }
         else
@@ -986,7 +986,7 @@ partial class Module1
 
                     nConstructed = nConstructed - ChunkLen;
                     pConstruct = (bool *)((int)bytesshouldread + (long) pConstruct);
-                } while (((uint)nConstructed > (uint)0));
+                } while (nConstructed > 0);
             }
         }
     }
