@@ -282,8 +282,7 @@ partial class Module1
                         pElem.AppendChild(pText);
                         doc.DocumentElement.AppendChild(pElem);
                     }
-                    var withBlock1 = reg.m_fi;
-                    doc.Save (withBlock1.FullName);
+                    doc.Save (reg.m_fi.FullName);
                 }
                 catch (System.Exception ex)
                 {
@@ -310,10 +309,7 @@ partial class Module1
                 else
                 {
                     /*** Move para pasta de controle de chaves ***/
-                    {
-                        var withBlock2 = reg.m_fi;
-                        System.IO.File.Move(withBlock2.FullName, strArquivo);
-                    }
+                    System.IO.File.Move(reg.m_fi.FullName, strArquivo);
                 }
                 if (reg != null)
                 {
@@ -754,8 +750,7 @@ partial class Module1
                     else
                         ChunkLen = 6972349;
                     var bytesshouldread = ChunkLen * 308;
-                    var bytesactuallyread = bytesshouldread;
-                    if (ewi(ar, pConstruct, bytesactuallyread) != bytesactuallyread)
+                    if (ewi(ar, pConstruct, bytesshouldread) != bytesshouldread)
                     {
                         AfxThrowArchiveException(CArchiveException.endOfFile, (CFile *)0);
                         break;
@@ -810,8 +805,7 @@ partial class Module1
                     else
                         ChunkLen = 1192384;
                     var bytesshouldread = ChunkLen * 1801;
-                    var bytesactuallyread = bytesshouldread;
-                    if (ewi(ar, pConstruct, bytesactuallyread) != bytesactuallyread)
+                    if (ewi(ar, pConstruct, bytesshouldread) != bytesshouldread)
                     {
                         AfxThrowArchiveException(CArchiveException.endOfFile, (CFile *)0);
                         break;
@@ -866,8 +860,7 @@ partial class Module1
                     else
                         ChunkLen = 885195;
                     var bytesshouldread = ChunkLen * 2426;
-                    var bytesactuallyread = bytesshouldread;
-                    if (ewi(ar, pConstruct, bytesactuallyread) != bytesactuallyread)
+                    if (ewi(ar, pConstruct, bytesshouldread) != bytesshouldread)
                     {
                         AfxThrowArchiveException(CArchiveException.endOfFile, (CFile *)0);
                         break;
@@ -922,8 +915,7 @@ partial class Module1
                     else
                         ChunkLen = 178956970;
                     var bytesshouldread = ChunkLen * 12;
-                    var bytesactuallyread = bytesshouldread;
-                    if (ewi(ar, pConstruct, bytesactuallyread) != bytesactuallyread)
+                    if (ewi(ar, pConstruct, bytesshouldread) != bytesshouldread)
                     {
                         AfxThrowArchiveException(CArchiveException.endOfFile, (CFile *)0);
                         break;
@@ -977,8 +969,7 @@ partial class Module1
                     else
                         ChunkLen = 2147483647;
                     var bytesshouldread = ChunkLen;
-                    var bytesactuallyread = bytesshouldread;
-                    if (ewi(ar, pConstruct, bytesactuallyread) != bytesactuallyread)
+                    if (ewi(ar, pConstruct, bytesshouldread) != bytesshouldread)
                     {
                         AfxThrowArchiveException(CArchiveException.endOfFile, (CFile *)0);
                         break;
