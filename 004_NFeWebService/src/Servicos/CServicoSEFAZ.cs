@@ -95,7 +95,7 @@ internal unsafe class CServicoSEFAZ
 		servico.m_sProxyServer_Senha = m_Cfg.sUF;
 		servico.m_sProxyServer_Dominio = m_Cfg.sProxy;
 		servico.m_iProxyPort = (int)m_Cfg.ulProxyPort;
-		servico.m_ProtocoloDeSeguranca = SecurityProtocolType.Tls | (SecurityProtocolType)768 | (SecurityProtocolType)3072;
+		servico.m_ProtocoloDeSeguranca = SecurityProtocolType.Tls | SecurityProtocolType.Tls11 | SecurityProtocolType.Tls12;
 		pedido.Save(sArquivoPedido);
 		using (servico)
 			return GravarRetorno(servico.Chamar(sVersao, iUF, pedido.DocumentElement), sArquivoRetorno);
@@ -239,8 +239,8 @@ internal unsafe class CServicoSEFAZ
 		XmlNode retEvento = ret.DocumentElement.SelectSingleNode("NFe:retEvento", ns);
 		if (retEvento == null)
 		{
-			string s = Module1.ert(ret, ret.DocumentElement, "NFe", NsNFe, "./NFe:cStat")?.InnerText;
-			pRet->retEvento.cStat = string.IsNullOrEmpty(s) ? 0 : Convert.ToInt32(s);
+			string sCStat = Module1.ert(ret, ret.DocumentElement, "NFe", NsNFe, "./NFe:cStat")?.InnerText;
+			pRet->retEvento.cStat = string.IsNullOrEmpty(sCStat) ? 0 : Convert.ToInt32(sCStat);
 			Module1.erd(Module1.ert(ret, ret.DocumentElement, "NFe", NsNFe, "./NFe:xMotivo")?.InnerText, pRet->retEvento.xMotivo, 300u);
 			return;
 		}
