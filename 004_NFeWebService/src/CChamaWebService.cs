@@ -50,7 +50,7 @@ internal class CChamaWebServiceParam
     public ushort m_iProxyPort { get; set; }
     public Uri m_UrlWebService { get; set; }
     public uint m_iQuantidadeTentativas { get; set; }
-    public SecurityProtocolType m_ProtocoloDeSeguranca { get; set; } = SecurityProtocolType.Tls | (SecurityProtocolType)768 | (SecurityProtocolType)3072;
+    public SecurityProtocolType m_ProtocoloDeSeguranca { get; set; } = SecurityProtocolType.Tls | SecurityProtocolType.Tls11 | SecurityProtocolType.Tls12;
     public sbyte m_cAmbiente { get; set; }
     public uint m_ltpSEFAZ { get; set; }
 }
@@ -68,7 +68,7 @@ internal abstract class CChamaWebService
 
     public XmlNode Executar(string sVersaoDados_CabecMsg, int iUF_CabecMsg, XmlNode xmlDadoscMsg)
     {
-        XmlNode functionReturnValue = null;
+        XmlNode xmlRetorno = null;
         var tentativas = 0u;
         bool bRetornoOK = false;
         while (tentativas < m_param.m_iQuantidadeTentativas && !bRetornoOK)
@@ -86,11 +86,11 @@ internal abstract class CChamaWebService
                 System.Net.ServicePointManager.MaxServicePoints = m_param.m_MaxServicePoints;
                 if (string.IsNullOrEmpty(m_param.m_ArquivoWSDL))
                 {
-                    functionReturnValue = ChamarStatico(sVersaoDados_CabecMsg, iUF_CabecMsg, xmlDadoscMsg);
+                    xmlRetorno = ChamarStatico(sVersaoDados_CabecMsg, iUF_CabecMsg, xmlDadoscMsg);
                 }
                 else
                 {
-                    functionReturnValue = ChamarDinamico(sVersaoDados_CabecMsg, iUF_CabecMsg, xmlDadoscMsg);
+                    xmlRetorno = ChamarDinamico(sVersaoDados_CabecMsg, iUF_CabecMsg, xmlDadoscMsg);
                 }
 
                 bRetornoOK = true;
@@ -115,14 +115,14 @@ internal abstract class CChamaWebService
             tentativas++;
         }
 
-        return functionReturnValue;
+        return xmlRetorno;
     }
 
     private XmlNode ChamarStatico(string sVersaoDados_CabecMsg, int iUF_CabecMsg, XmlNode xmlDadoscMsg)
     {
         if (m_param.m_sProxyServer.Length != 0)
         {
-            System.Net.WebRequest.DefaultWebProxy = new System.Net.WebProxy(m_param.m_sProxyServer, (int)m_param.m_iProxyPort);
+            System.Net.WebRequest.DefaultWebProxy = new System.Net.WebProxy(m_param.m_sProxyServer, m_param.m_iProxyPort);
             System.Net.WebRequest.DefaultWebProxy.Credentials = new System.Net.NetworkCredential(m_param.m_sProxyServer_Usuario, m_param.m_sProxyServer_Senha, m_param.m_sProxyServer_Dominio);
         }
 
@@ -215,17 +215,16 @@ internal abstract class CChamaWebService
 
     private Assembly CompileAssembly(ServiceDescriptionImporter descriptionImporter)
     {
-        var oCompileUnit = new CodeNamespace();
-        var devNS = new CodeCompileUnit();
+        var oCodeNamespace = new CodeNamespace();
+        var oCompileUnit = new CodeCompileUnit();
 
-        devNS.Namespaces.Add(oCompileUnit);
+        oCompileUnit.Namespaces.Add(oCodeNamespace);
 
-        var const_Identificador_de_WebService = 0;
-        if ((int)descriptionImporter.Import(oCompileUnit, devNS) == const_Identificador_de_WebService)
+        if (descriptionImporter.Import(oCodeNamespace, oCompileUnit) == 0)
         {
             var oCodeDomProvider = CodeDomProvider.CreateProvider("CSharp");
             var oCompilerParameter = GetParametroCompilacao();
-            CodeCompileUnit[] units = new[] { devNS };
+            CodeCompileUnit[] units = new[] { oCompileUnit };
             var oCompilerResults = oCodeDomProvider.CompileAssemblyFromDom(oCompilerParameter, units);
             if (oCompilerResults.Errors.Count > 0)
             {
@@ -395,12 +394,11 @@ internal abstract class CChamaWebService
         if (m_param.m_iTimeOut > 0u && m_param.m_iTimeOut <= 3600000u)
         {
             {
-                var withBlock = oCustomBinding;
                 var oTimeSpan = new TimeSpan((long)(m_param.m_iTimeOut * (double)10000));
-                withBlock.OpenTimeout = oTimeSpan;
-                withBlock.CloseTimeout = oTimeSpan;
-                withBlock.ReceiveTimeout = oTimeSpan;
-                withBlock.SendTimeout = oTimeSpan;
+                oCustomBinding.OpenTimeout = oTimeSpan;
+                oCustomBinding.CloseTimeout = oTimeSpan;
+                oCustomBinding.ReceiveTimeout = oTimeSpan;
+                oCustomBinding.SendTimeout = oTimeSpan;
             }
         }
 
