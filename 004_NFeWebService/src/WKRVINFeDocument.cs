@@ -24,25 +24,25 @@ m_docWKRadarRVINFe.LoadXml(new string(pcWKRadarRVINFe));
 }
 
 public System.Xml.XmlNode GetNodeEnviosSefaz() {
-System.Xml.XmlNodeList obj = m_docWKRadarRVINFe.GetElementsByTagName("EnviosSefaz");
-if  (obj != null) {
- return  obj.Item(0);
+System.Xml.XmlNodeList nodeList = m_docWKRadarRVINFe.GetElementsByTagName("EnviosSefaz");
+if  (nodeList != null) {
+ return  nodeList.Item(0);
 }
 return null;
 }
 
 public System.Xml.XmlNode GetNodeRetornosSefaz() {
-System.Xml.XmlNodeList obj = m_docWKRadarRVINFe.GetElementsByTagName("RetornosSefaz");
-if  (obj != null) {
- return  obj.Item(0);
+System.Xml.XmlNodeList nodeList = m_docWKRadarRVINFe.GetElementsByTagName("RetornosSefaz");
+if  (nodeList != null) {
+ return  nodeList.Item(0);
 }
 return null;
 }
 
 public System.Xml.XmlNode GetNodeControleExecucao() {
-System.Xml.XmlNodeList obj = m_docWKRadarRVINFe.GetElementsByTagName("ControleExecucao");
-if  (obj != null) {
- return  obj.Item(0);
+System.Xml.XmlNodeList nodeList = m_docWKRadarRVINFe.GetElementsByTagName("ControleExecucao");
+if  (nodeList != null) {
+ return  nodeList.Item(0);
 }
 return null;
 }
