@@ -7,13 +7,13 @@ internal class OrdenaProcessosPorLote : System.Collections.Generic.IComparer<CWK
     /// </summary>
     public virtual int Compare(CWKRadarRVINFeXMLData x, CWKRadarRVINFeXMLData y)
     {
-        System.UInt64 n1;
-        System.UInt64 n2;
-        n1 = System.Convert.ToUInt64(x.m_idLote);
-        n2 = System.Convert.ToUInt64(y.m_idLote);
-        if (n1 < n2)
+        System.UInt64 idLoteX;
+        System.UInt64 idLoteY;
+        idLoteX = System.Convert.ToUInt64(x.m_idLote);
+        idLoteY = System.Convert.ToUInt64(y.m_idLote);
+        if (idLoteX < idLoteY)
             return -1;
-        else if (n1 > n2)
+        else if (idLoteX > idLoteY)
             return 1;
         else
             return 0;
