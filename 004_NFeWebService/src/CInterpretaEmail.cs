@@ -67,12 +67,12 @@ class CInterpretaEmail {
 
 			if (iTagXPathInicio == -1) break;
 
-			int iTagXPathFim = Text.IndexOf(sTagXPathFim, iTagXPathInicio) - iTagXPathInicio;
+			int iComprimentoCampo = Text.IndexOf(sTagXPathFim, iTagXPathInicio) - iTagXPathInicio;
 
-			if (iTagXPathFim < 0) break;
+			if (iComprimentoCampo < 0) break;
 
-			String sTextoTransformacao = Text.Substring(sTagXPathInicio.Length + iTagXPathInicio, iTagXPathFim - sTagXPathInicio.Length);
-			String sTextoInterpretado = Text.Substring(iTagXPathInicio, sTagXPathFim.Length + iTagXPathFim);
+			String sTextoTransformacao = Text.Substring(sTagXPathInicio.Length + iTagXPathInicio, iComprimentoCampo - sTagXPathInicio.Length);
+			String sTextoInterpretado = Text.Substring(iTagXPathInicio, sTagXPathFim.Length + iComprimentoCampo);
 
 			if (!bNamespace) {
 				sTextoTransformacao = sTextoTransformacao.Replace("Nfse:", "");
@@ -100,9 +100,9 @@ class CInterpretaEmail {
 
 			StringWriter textWriter = new StringWriter();
 			xslt.Transform(sArquivoXMLNFSe, new XsltArgumentList(), textWriter);
-            String rs = textWriter.ToString();
-			Trace.WriteLine(String.Format("{0} - {1}", sTextoTransformacao, rs));
-			Text = Text.Replace(sTextoInterpretado, rs);
+            String sValor = textWriter.ToString();
+			Trace.WriteLine(String.Format("{0} - {1}", sTextoTransformacao, sValor));
+			Text = Text.Replace(sTextoInterpretado, sValor);
 		} while (true);
 
 		return Text;
@@ -120,8 +120,8 @@ class CInterpretaEmail {
 
 	protected string GerarArquivoTemporario(string Extension) {
 		string filename;
-		Guid guidGuid = System.Guid.NewGuid();
-		filename = guidGuid.ToString().ToUpper().Replace("-", "") + Extension;
+		Guid guid = System.Guid.NewGuid();
+		filename = guid.ToString().ToUpper().Replace("-", "") + Extension;
 		return System.IO.Path.Combine(this.m_sDiretorioRaizTemp, filename);
 	}
 }

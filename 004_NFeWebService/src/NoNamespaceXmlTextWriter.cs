@@ -126,7 +126,7 @@ internal class NoNamespaceXmlTextWriter : XmlTextWriter
         {
             NoNamespaceXmlTextWriter writer = new NoNamespaceXmlTextWriter(sb, settings);
             // The writer must be disposed before sb is read, so that buffered output reaches it.
-            using (var m_handle = new WriterHandle(writer))
+            using (var handle = new WriterHandle(writer))
             {
                 doc.WriteTo(writer);
             };

@@ -11,9 +11,9 @@ internal class WriterHandle : IDisposable
 {
     private NoNamespaceXmlTextWriter m_handle;
 
-    public WriterHandle(NoNamespaceXmlTextWriter _ptr)
+    public WriterHandle(NoNamespaceXmlTextWriter writer)
     {
-        m_handle = _ptr;
+        m_handle = writer;
     }
 
     /// <summary>
@@ -25,10 +25,10 @@ internal class WriterHandle : IDisposable
         {
             // Disposing the writer closes its StringWriter; the StringBuilder it wrote to stays
             // readable.
-            IDisposable tmp = m_handle;
-            if (tmp != null)
+            IDisposable writer = m_handle;
+            if (writer != null)
             {
-                tmp.Dispose();
+                writer.Dispose();
             };
         }
     }
