@@ -41,7 +41,7 @@ namespace RENLELIO
         public bool Faca(TextReader xmlText, string sArquivoXSD, string sNamespace)
         {
             XmlReader reader = null;
-            XmlReaderSettings booKSettings = null;
+            XmlReaderSettings settings = null;
             string errorMsg;
             Exception exc = null;
 
@@ -59,15 +59,15 @@ namespace RENLELIO
                     m_ListNodes.Clear();
                 }
 
-                booKSettings = new XmlReaderSettings();
+                settings = new XmlReaderSettings();
                 // The XSD is loaded again on every call; a schema whose target namespace differs
                 // from a non-null sNamespace makes Add throw, and the catch reports it.
-                booKSettings.Schemas.Add(sNamespace, sArquivoXSD);
-                booKSettings.ValidationType = ValidationType.Schema;
-                booKSettings.ValidationEventHandler += new System.Xml.Schema.ValidationEventHandler(this.EventoValidador);
-                booKSettings.ValidationFlags |= System.Xml.Schema.XmlSchemaValidationFlags.ReportValidationWarnings;
+                settings.Schemas.Add(sNamespace, sArquivoXSD);
+                settings.ValidationType = ValidationType.Schema;
+                settings.ValidationEventHandler += new System.Xml.Schema.ValidationEventHandler(this.EventoValidador);
+                settings.ValidationFlags |= System.Xml.Schema.XmlSchemaValidationFlags.ReportValidationWarnings;
 
-                reader = XmlReader.Create(xmlText, booKSettings);
+                reader = XmlReader.Create(xmlText, settings);
 
                 while (reader.Read())
                 {
