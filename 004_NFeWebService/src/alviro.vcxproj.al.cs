@@ -30,38 +30,38 @@ internal partial class Module1
                 // Only the declaration and ListaMensagemRetorno are added to the new document. The
                 // element made on the next line is never attached, so the result's root is
                 // ListaMensagemRetorno.
-                XmlDocument document2 = new XmlDocument();
-                document2.AppendChild(document2.CreateXmlDeclaration("1.0", "UTF-8", ""));
-                document2.CreateElement("ConsultarLoteRpsResposta");
-                XmlElement newChild = document2.CreateElement("ListaMensagemRetorno");
-                XmlNode node = dbw((CConexaoNFSeBase*) c, "ConsultarLoteRpsResposta", document, 0, "", true);
+                XmlDocument docErros = new XmlDocument();
+                docErros.AppendChild(docErros.CreateXmlDeclaration("1.0", "UTF-8", ""));
+                docErros.CreateElement("ConsultarLoteRpsResposta");
+                XmlElement elemListaMensagens = docErros.CreateElement("ListaMensagemRetorno");
+                XmlNode nodeResposta = dbw((CConexaoNFSeBase*) c, "ConsultarLoteRpsResposta", document, 0, "", true);
                 // Each source message gets its own MensagemRetorno element in the list.
-                foreach (XmlNode node2 in node.ChildNodes)
+                foreach (XmlNode nodeMensagem in nodeResposta.ChildNodes)
                 {
-                    if (node2.LocalName == "MensagemRetorno")
+                    if (nodeMensagem.LocalName == "MensagemRetorno")
                     {
-                        XmlElement element2 = document2.CreateElement("MensagemRetorno");
-                        element2.InnerXml = node2.InnerXml;
-                        newChild.AppendChild(element2);
+                        XmlElement elemMensagem = docErros.CreateElement("MensagemRetorno");
+                        elemMensagem.InnerXml = nodeMensagem.InnerXml;
+                        elemListaMensagens.AppendChild(elemMensagem);
                     }
                 }
-                document2.AppendChild(newChild);
-                return document2.InnerXml;
+                docErros.AppendChild(elemListaMensagens);
+                return docErros.InnerXml;
             }
             // Type 2 success replies fall through and return the original text unchanged.
             if (iEnum == 1)
             {
-                XmlNode node3 = dbx((CConexaoNFSeBase*) c, "InfNfse", document, 0, "");
-                if (node3 != null)
+                XmlNode nodeInfNfse = dbx((CConexaoNFSeBase*) c, "InfNfse", document, 0, "");
+                if (nodeInfNfse != null)
                 {
-                    foreach (XmlNode node4 in node3.ChildNodes)
+                    foreach (XmlNode nodeCampo in nodeInfNfse.ChildNodes)
                     {
                         // A DataEmissao of 10 characters or fewer is taken as date-only. A
                         // midnight time is added, so "2011-05-03" becomes "2011-05-03T00:00:00".
                         // Only the first DataEmissao under InfNfse is changed.
-                        if ((node4.LocalName == "DataEmissao") && (node4.InnerText.Length < 11))
+                        if ((nodeCampo.LocalName == "DataEmissao") && (nodeCampo.InnerText.Length < 11))
                         {
-                            node4.InnerText = node4.InnerText + "T00:00:00";
+                            nodeCampo.InnerText = nodeCampo.InnerText + "T00:00:00";
                             break;
                         }
                     }
@@ -73,32 +73,32 @@ internal partial class Module1
         {
             if (sMensagemXml.Contains("<Sucesso>false</Sucesso>"))
             {
-                XmlDocument document3 = new XmlDocument { XmlResolver = null };
-                document3.LoadXml(sMensagemXml);
-                XmlDocument document4 = new XmlDocument();
-                document4.AppendChild(document4.CreateXmlDeclaration("1.0", "UTF-8", ""));
-                XmlElement element3 = document4.CreateElement("CancelarNfseResposta");
+                XmlDocument docResposta = new XmlDocument { XmlResolver = null };
+                docResposta.LoadXml(sMensagemXml);
+                XmlDocument docCancelamento = new XmlDocument();
+                docCancelamento.AppendChild(docCancelamento.CreateXmlDeclaration("1.0", "UTF-8", ""));
+                XmlElement elemCancelarNfseResposta = docCancelamento.CreateElement("CancelarNfseResposta");
                 // The reply must hold DataHora and CancelarNfseResposta. The result of dbw is
                 // dereferenced with no null check.
-                XmlNode node5 = dbw((CConexaoNFSeBase*) c, "DataHora", document3, 0, "", true);
-                XmlElement element4 = document4.CreateElement("DataHora");
-                element4.AppendChild(document4.CreateTextNode(node5.InnerText));
-                element3.AppendChild(element4);
-                XmlElement parent = document4.CreateElement("ListaMensagemRetorno");
-                XmlNode node6 = dbw((CConexaoNFSeBase*) c, "CancelarNfseResposta", document3, 0, "", true);
+                XmlNode nodeDataHora = dbw((CConexaoNFSeBase*) c, "DataHora", docResposta, 0, "", true);
+                XmlElement elemDataHora = docCancelamento.CreateElement("DataHora");
+                elemDataHora.AppendChild(docCancelamento.CreateTextNode(nodeDataHora.InnerText));
+                elemCancelarNfseResposta.AppendChild(elemDataHora);
+                XmlElement elemListaMensagens = docCancelamento.CreateElement("ListaMensagemRetorno");
+                XmlNode nodeCancelarNfseResposta = dbw((CConexaoNFSeBase*) c, "CancelarNfseResposta", docResposta, 0, "", true);
                 // As with the query failure, each MensagemRetorno gets its own element.
-                foreach (XmlNode node7 in node6.ChildNodes)
+                foreach (XmlNode nodeMensagem in nodeCancelarNfseResposta.ChildNodes)
                 {
-                    if (node7.LocalName == "MensagemRetorno")
+                    if (nodeMensagem.LocalName == "MensagemRetorno")
                     {
-                        XmlElement newChild = document4.CreateElement("MensagemRetorno");
-                        newChild.InnerXml = node7.InnerXml;
-                        parent.AppendChild(newChild);
+                        XmlElement elemMensagem = docCancelamento.CreateElement("MensagemRetorno");
+                        elemMensagem.InnerXml = nodeMensagem.InnerXml;
+                        elemListaMensagens.AppendChild(elemMensagem);
                     }
                 }
-                element3.AppendChild(parent);
-                document4.AppendChild(element3);
-                return document4.InnerXml;
+                elemCancelarNfseResposta.AppendChild(elemListaMensagens);
+                docCancelamento.AppendChild(elemCancelarNfseResposta);
+                return docCancelamento.InnerXml;
             }
             // A successful cancel only has its confirmation element renamed to the standard name.
             sMensagemXml = sMensagemXml.Replace("InfConfirmacaoCancelamento", "Confirmacao");
@@ -217,10 +217,10 @@ internal partial class Module1
             File.Delete(sArquivo);
             return 0;
         }
-        XmlDocument document = new XmlDocument { XmlResolver = null };
+        XmlDocument docRps = new XmlDocument { XmlResolver = null };
         try
         {
-            document.Load(sArquivo);
+            docRps.Load(sArquivo);
         }
         catch (Exception exception)
         {
@@ -249,14 +249,14 @@ internal partial class Module1
         writer.WriteEndElement();
         writer.Flush();
         writer.Close();
-        XmlDocument doc = new XmlDocument();
-        doc.Load(sControlPathAndFileName);
-        XmlNode newChild = dbx((CConexaoNFSeBase*) c, "ListaRps", doc, 0, "");
-        if (newChild != null)
+        XmlDocument docControle = new XmlDocument();
+        docControle.Load(sControlPathAndFileName);
+        XmlNode nodeListaRps = dbx((CConexaoNFSeBase*) c, "ListaRps", docControle, 0, "");
+        if (nodeListaRps != null)
         {
-            newChild.AppendChild(doc.ImportNode(document.DocumentElement, true));
+            nodeListaRps.AppendChild(docControle.ImportNode(docRps.DocumentElement, true));
         }
-        doc.Save(sControlPathAndFileName);
+        docControle.Save(sControlPathAndFileName);
         // The source RPS file is deleted only after the control file has been saved, so a failure
         // before this point keeps the input.
         File.Delete(sPathAndFileName);
@@ -309,26 +309,26 @@ internal partial class Module1
     internal static unsafe string ObterCnpjPrestador(CConexaoAbrasf* c, string sMensagemXML)
     {
         string prestCPFCNPJ = null;
-        int num = sMensagemXML.IndexOf("<Cnpj>");
-        if (num >= 0)
+        int iPosCnpj = sMensagemXML.IndexOf("<Cnpj>");
+        if (iPosCnpj >= 0)
         {
             // Takes the 14 characters right after the 6-character "<Cnpj>" tag. Later matches
             // overwrite earlier ones, so a "<tc:Cnpj>" hit wins over "<tipos:Cnpj>", which wins
             // over a bare "<Cnpj>". Fewer than 14 characters left after the tag throws
             // ArgumentOutOfRangeException.
-            prestCPFCNPJ = sMensagemXML.Substring(num + 6, 14);
+            prestCPFCNPJ = sMensagemXML.Substring(iPosCnpj + 6, 14);
         }
-        int num2 = sMensagemXML.IndexOf("<tipos:Cnpj>");
-        if (num2 >= 0)
+        int iPosTiposCnpj = sMensagemXML.IndexOf("<tipos:Cnpj>");
+        if (iPosTiposCnpj >= 0)
         {
-            // The prefix "<tipos:Cnpj>" is 12 characters long, so the value starts at num2 + 12.
-            prestCPFCNPJ = sMensagemXML.Substring(num2 + 12, 14);
+            // The prefix "<tipos:Cnpj>" is 12 characters long, so the value starts at iPosTiposCnpj + 12.
+            prestCPFCNPJ = sMensagemXML.Substring(iPosTiposCnpj + 12, 14);
         }
-        int num3 = sMensagemXML.IndexOf("<tc:Cnpj>");
-        if (num3 >= 0)
+        int iPosTcCnpj = sMensagemXML.IndexOf("<tc:Cnpj>");
+        if (iPosTcCnpj >= 0)
         {
-            // The prefix "<tc:Cnpj>" is 9 characters long, so the value starts at num3 + 9.
-            prestCPFCNPJ = sMensagemXML.Substring(num3 + 9, 14);
+            // The prefix "<tc:Cnpj>" is 9 characters long, so the value starts at iPosTcCnpj + 9.
+            prestCPFCNPJ = sMensagemXML.Substring(iPosTcCnpj + 9, 14);
         }
         return prestCPFCNPJ;
     }
@@ -341,12 +341,12 @@ internal partial class Module1
     internal static unsafe string ObterCnpjPrestadorComNamespace(CConexaoAbrasf* c, string sMensagemXml)
     {
         string prestCPFCNPJ = null;
-        int num = sMensagemXml.IndexOf("<Cnpj xmlns");
-        if (num >= 0)
+        int iPosCnpj = sMensagemXml.IndexOf("<Cnpj xmlns");
+        if (iPosCnpj >= 0)
         {
             // 0x40 = 64 characters from "<Cnpj xmlns". A namespace URI of any other length makes
             // this return the wrong 14 characters.
-            prestCPFCNPJ = sMensagemXml.Substring(num + 0x40, 14);
+            prestCPFCNPJ = sMensagemXml.Substring(iPosCnpj + 0x40, 14);
         }
         return prestCPFCNPJ;
     }
@@ -393,10 +393,10 @@ internal partial class Module1
         // Here the load error is captured and rethrown after the catch block. Otherwise this does
         // the same steps as the Abrasf control file creation.
         Exception exception = null;
-        XmlDocument document = new XmlDocument { XmlResolver = null };
+        XmlDocument docRps = new XmlDocument { XmlResolver = null };
         try
         {
-            document.Load(sArquivo);
+            docRps.Load(sArquivo);
         }
         catch (Exception exception1)
         {
@@ -427,14 +427,14 @@ internal partial class Module1
         writer.WriteEndElement();
         writer.Flush();
         writer.Close();
-        XmlDocument doc = new XmlDocument();
-        doc.Load(sControlPathAndFileName);
-        XmlNode newChild = ero("ListaRps", doc, 0, string.Empty);
-        if (newChild != null)
+        XmlDocument docControle = new XmlDocument();
+        docControle.Load(sControlPathAndFileName);
+        XmlNode nodeListaRps = ero("ListaRps", docControle, 0, string.Empty);
+        if (nodeListaRps != null)
         {
-            newChild.AppendChild(doc.ImportNode(document.DocumentElement, true));
+            nodeListaRps.AppendChild(docControle.ImportNode(docRps.DocumentElement, true));
         }
-        doc.Save(sControlPathAndFileName);
+        docControle.Save(sControlPathAndFileName);
         File.Delete(sPathAndFileName);
         return 0;
     }
@@ -459,39 +459,39 @@ internal partial class Module1
         {
             File.Open(sArquivo, FileMode.Open).Close();
             doc.Load(sArquivo);
-            XmlNode node = dbw((CConexaoNFSeBase*) c, doc.DocumentElement);
+            XmlNode nodeLoteInfo = dbw((CConexaoNFSeBase*) c, doc.DocumentElement);
             // A non-zero result from chd stops processing with 1. This happens before the root
             // name check.
-            if (chd((CConexaoNFSe*) c, doc, node) != 0)
+            if (chd((CConexaoNFSe*) c, doc, nodeLoteInfo) != 0)
             {
                 return 1;
             }
-            if (node.LocalName != "LoteInfo")
+            if (nodeLoteInfo.LocalName != "LoteInfo")
             {
                 throw new CNFSAUTOException("Elemento raiz do arquivo de controle informado está incorreto", -2147467259);
             }
-            XmlNode node2 = ero("ConseguiuEnviarLote", doc, 0, string.Empty);
+            XmlNode nodeConseguiuEnviarLote = ero("ConseguiuEnviarLote", doc, 0, string.Empty);
             // A missing ConseguiuEnviarLote tag is added empty and saved. The next call will then
             // try the send.
-            if (node2 == null)
+            if (nodeConseguiuEnviarLote == null)
             {
-                node.AppendChild(doc.CreateElement("ConseguiuEnviarLote"));
+                nodeLoteInfo.AppendChild(doc.CreateElement("ConseguiuEnviarLote"));
                 return 1;
             }
-            if (node2.InnerText != "1")
+            if (nodeConseguiuEnviarLote.InnerText != "1")
             {
                 return cjl(c, sArquivo, doc);
             }
             // Batches with recorded send errors are not queried and finish with 0.
             if (ero("ListaErrosEnvioLote", doc, 0, string.Empty) == null)
             {
-                XmlNode node3 = ero("ConseguiuConsultarNFSe", doc, 0, string.Empty);
-                if (node3 == null)
+                XmlNode nodeConseguiuConsultarNFSe = ero("ConseguiuConsultarNFSe", doc, 0, string.Empty);
+                if (nodeConseguiuConsultarNFSe == null)
                 {
-                    node.AppendChild(doc.CreateElement("ConseguiuConsultarNFSe"));
+                    nodeLoteInfo.AppendChild(doc.CreateElement("ConseguiuConsultarNFSe"));
                     return 1;
                 }
-                if (node3.InnerText != "1")
+                if (nodeConseguiuConsultarNFSe.InnerText != "1")
                 {
                     return cjm(c, doc);
                 }
@@ -514,15 +514,15 @@ internal partial class Module1
     internal static unsafe string ObterCnpjPrestador(CConexaoAbrasf200* c, string sMensagemXML)
     {
         string prestCPFCNPJ = null;
-        int num = sMensagemXML.IndexOf("<Cnpj>");
-        if (num >= 0)
+        int iPosCnpj = sMensagemXML.IndexOf("<Cnpj>");
+        if (iPosCnpj >= 0)
         {
-            prestCPFCNPJ = sMensagemXML.Substring(num + 6, 14);
+            prestCPFCNPJ = sMensagemXML.Substring(iPosCnpj + 6, 14);
         }
-        int num2 = sMensagemXML.IndexOf("<tipos:Cnpj>");
-        if (num2 >= 0)
+        int iPosTiposCnpj = sMensagemXML.IndexOf("<tipos:Cnpj>");
+        if (iPosTiposCnpj >= 0)
         {
-            prestCPFCNPJ = sMensagemXML.Substring(num2 + 12, 14);
+            prestCPFCNPJ = sMensagemXML.Substring(iPosTiposCnpj + 12, 14);
         }
         return prestCPFCNPJ;
     }
@@ -671,12 +671,10 @@ internal partial class Module1
     /// </summary>
     internal static unsafe string MontarUrlNFSe(CConexaoBlumenau* c, XmlDocument docXML)
     {
-        string text1 = dbw((CConexaoNFSeBase*) c, "InscricaoPrestador", docXML, 0, "ChaveNFe", true).InnerText;
-        string str4 = string.Format("http://nfse.blumenau.sc.gov.br/bl0101/nfe.aspx?ccm={0}&nf={1}&cod={2}", text1, 
+        string sInscricaoPrestador = dbw((CConexaoNFSeBase*) c, "InscricaoPrestador", docXML, 0, "ChaveNFe", true).InnerText;
+        return string.Format("http://nfse.blumenau.sc.gov.br/bl0101/nfe.aspx?ccm={0}&nf={1}&cod={2}", sInscricaoPrestador, 
             dbw((CConexaoNFSeBase*) c, "NumeroNFe", docXML, 0, "ChaveNFe", true).InnerText, 
             dbw((CConexaoNFSeBase*) c, "CodigoVerificacao", docXML, 0, "ChaveNFe", true).InnerText.Replace("-", ""));
-        
-        return str4;
     }
 
     internal static unsafe string ObterCaminhoIdentificacaoRps(CConexaoBrodowski* c)
