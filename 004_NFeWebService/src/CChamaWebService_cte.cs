@@ -6,31 +6,31 @@ internal class CChamaWebService_cte : CChamaWebService
 
     protected override string OnGetCabecMsg(ushort iUF)
     {
-        string functionReturnValue;
+        string sNome;
         if (iUF == 50)
         {
-            functionReturnValue = "CTeCabecMsg";
+            sNome = "CTeCabecMsg";
         }
         else
         {
-            functionReturnValue = "cteCabecMsg";
+            sNome = "cteCabecMsg";
         }
 
-        return functionReturnValue;
+        return sNome;
     }
 
     protected override string OnGetCabecMsgValue(ushort iUF)
     {
-        string functionReturnValue;
+        string sNome;
         if (iUF == 50)
         {
-            functionReturnValue = "cteCabecMsg";
+            sNome = "cteCabecMsg";
         }
         else
         {
-            functionReturnValue = "cteCabecMsgValue";
+            sNome = "cteCabecMsgValue";
         }
 
-        return functionReturnValue;
+        return sNome;
     }
 }

@@ -6,7 +6,7 @@ internal class CChamaWebService_cteStatusServicoCT200 : CChamaWebService_cte
 
     protected override System.Xml.XmlNode OnChamarStatico(string sVersaoDados_CabecMsg, int iUF_CabecMsg, System.Xml.XmlNode xmlDadoscMsg)
     {
-        System.Xml.XmlNode functionReturnValue = default;
+        System.Xml.XmlNode xmlRetorno = default;
         switch (base.m_param.m_cAmbiente)
         {
             case 1:
@@ -15,34 +15,34 @@ internal class CChamaWebService_cteStatusServicoCT200 : CChamaWebService_cte
                     {
                         case 7u:
                             {
-                                var x = new selrovia.CteStatusServico200_Pro_SVC_RS.CteStatusServicoSoap12Client(base.OnGetCustomBinding(), base.OnGetEndpointAddress());
+                                var cliente = new selrovia.CteStatusServico200_Pro_SVC_RS.CteStatusServicoSoap12Client(base.OnGetCustomBinding(), base.OnGetEndpointAddress());
                                 var oCabecMsg = new selrovia.CteStatusServico200_Pro_SVC_RS.cteCabecMsg();
-                                ((System.ServiceModel.ClientBase<selrovia.CteStatusServico200_Pro_SVC_RS.CteStatusServicoSoap12>)x).ClientCredentials.ClientCertificate.Certificate = base.OnGetCertificate();
+                                cliente.ClientCredentials.ClientCertificate.Certificate = base.OnGetCertificate();
                                 oCabecMsg.cUF = System.Convert.ToString(iUF_CabecMsg);
                                 oCabecMsg.versaoDados = sVersaoDados_CabecMsg;
-                                functionReturnValue = x.cteStatusServicoCT(ref oCabecMsg, xmlDadoscMsg);
+                                xmlRetorno = cliente.cteStatusServicoCT(ref oCabecMsg, xmlDadoscMsg);
                                 break;
                             }
 
                         case 8u:
                             {
-                                var y = new selrovia.CteStatusServico200_Pro_SVC_SP.CteStatusServicoSoap12Client(base.OnGetCustomBinding(), base.OnGetEndpointAddress());
+                                var cliente = new selrovia.CteStatusServico200_Pro_SVC_SP.CteStatusServicoSoap12Client(base.OnGetCustomBinding(), base.OnGetEndpointAddress());
                                 var oCabecMsg = new selrovia.CteStatusServico200_Pro_SVC_SP.cteCabecMsg();
-                                ((System.ServiceModel.ClientBase<selrovia.CteStatusServico200_Pro_SVC_SP.CteStatusServicoSoap12>)y).ClientCredentials.ClientCertificate.Certificate = base.OnGetCertificate();
+                                cliente.ClientCredentials.ClientCertificate.Certificate = base.OnGetCertificate();
                                 oCabecMsg.cUF = System.Convert.ToString(iUF_CabecMsg);
                                 oCabecMsg.versaoDados = sVersaoDados_CabecMsg;
-                                functionReturnValue = y.cteStatusServicoCT(ref oCabecMsg, xmlDadoscMsg);
+                                xmlRetorno = cliente.cteStatusServicoCT(ref oCabecMsg, xmlDadoscMsg);
                                 break;
                             }
 
                         default:
                             {
-                                var x = new selrovia.CteStatusServico200_Pro_SVC_SP.CteStatusServicoSoap12Client(base.OnGetCustomBinding(), base.OnGetEndpointAddress());
+                                var cliente = new selrovia.CteStatusServico200_Pro_SVC_SP.CteStatusServicoSoap12Client(base.OnGetCustomBinding(), base.OnGetEndpointAddress());
                                 var oCabecMsg = new selrovia.CteStatusServico200_Pro_SVC_SP.cteCabecMsg();
-                                ((System.ServiceModel.ClientBase<selrovia.CteStatusServico200_Pro_SVC_SP.CteStatusServicoSoap12>)x).ClientCredentials.ClientCertificate.Certificate = base.OnGetCertificate();
+                                cliente.ClientCredentials.ClientCertificate.Certificate = base.OnGetCertificate();
                                 oCabecMsg.cUF = System.Convert.ToString(iUF_CabecMsg);
                                 oCabecMsg.versaoDados = sVersaoDados_CabecMsg;
-                                functionReturnValue = x.cteStatusServicoCT(ref oCabecMsg, xmlDadoscMsg);
+                                xmlRetorno = cliente.cteStatusServicoCT(ref oCabecMsg, xmlDadoscMsg);
                                 break;
                             }
                     }
@@ -56,34 +56,34 @@ internal class CChamaWebService_cteStatusServicoCT200 : CChamaWebService_cte
                     {
                         case 7u:
                             {
-                                var x = new selrovia.CteStatusServico200_Hom_SVC_RS.CteStatusServicoSoap12Client(base.OnGetCustomBinding(), base.OnGetEndpointAddress());
+                                var cliente = new selrovia.CteStatusServico200_Hom_SVC_RS.CteStatusServicoSoap12Client(base.OnGetCustomBinding(), base.OnGetEndpointAddress());
                                 var oCabecMsg = new selrovia.CteStatusServico200_Hom_SVC_RS.cteCabecMsg();
-                                ((System.ServiceModel.ClientBase<selrovia.CteStatusServico200_Hom_SVC_RS.CteStatusServicoSoap12>)x).ClientCredentials.ClientCertificate.Certificate = base.OnGetCertificate();
+                                cliente.ClientCredentials.ClientCertificate.Certificate = base.OnGetCertificate();
                                 oCabecMsg.cUF = System.Convert.ToString(iUF_CabecMsg);
                                 oCabecMsg.versaoDados = sVersaoDados_CabecMsg;
-                                functionReturnValue = x.cteStatusServicoCT(ref oCabecMsg, xmlDadoscMsg);
+                                xmlRetorno = cliente.cteStatusServicoCT(ref oCabecMsg, xmlDadoscMsg);
                                 break;
                             }
 
                         case 8u:
                             {
-                                var x = new selrovia.CteStatusServico200_Hom_SVC_SP.CteStatusServicoSoap12Client(base.OnGetCustomBinding(), base.OnGetEndpointAddress());
+                                var cliente = new selrovia.CteStatusServico200_Hom_SVC_SP.CteStatusServicoSoap12Client(base.OnGetCustomBinding(), base.OnGetEndpointAddress());
                                 var oCabecMsg = new selrovia.CteStatusServico200_Hom_SVC_SP.cteCabecMsg();
-                                ((System.ServiceModel.ClientBase<selrovia.CteStatusServico200_Hom_SVC_SP.CteStatusServicoSoap12>)x).ClientCredentials.ClientCertificate.Certificate = base.OnGetCertificate();
+                                cliente.ClientCredentials.ClientCertificate.Certificate = base.OnGetCertificate();
                                 oCabecMsg.cUF = System.Convert.ToString(iUF_CabecMsg);
                                 oCabecMsg.versaoDados = sVersaoDados_CabecMsg;
-                                functionReturnValue = x.cteStatusServicoCT(ref oCabecMsg, xmlDadoscMsg);
+                                xmlRetorno = cliente.cteStatusServicoCT(ref oCabecMsg, xmlDadoscMsg);
                                 break;
                             }
 
                         default:
                             {
-                                var x = new selrovia.CteStatusServico200_Hom_SVC_SP.CteStatusServicoSoap12Client(base.OnGetCustomBinding(), base.OnGetEndpointAddress());
+                                var cliente = new selrovia.CteStatusServico200_Hom_SVC_SP.CteStatusServicoSoap12Client(base.OnGetCustomBinding(), base.OnGetEndpointAddress());
                                 var oCabecMsg = new selrovia.CteStatusServico200_Hom_SVC_SP.cteCabecMsg();
-                                ((System.ServiceModel.ClientBase<selrovia.CteStatusServico200_Hom_SVC_SP.CteStatusServicoSoap12>)x).ClientCredentials.ClientCertificate.Certificate = base.OnGetCertificate();
+                                cliente.ClientCredentials.ClientCertificate.Certificate = base.OnGetCertificate();
                                 oCabecMsg.cUF = System.Convert.ToString(iUF_CabecMsg);
                                 oCabecMsg.versaoDados = sVersaoDados_CabecMsg;
-                                functionReturnValue = x.cteStatusServicoCT(ref oCabecMsg, xmlDadoscMsg);
+                                xmlRetorno = cliente.cteStatusServicoCT(ref oCabecMsg, xmlDadoscMsg);
                                 break;
                             }
                     }
@@ -92,7 +92,7 @@ internal class CChamaWebService_cteStatusServicoCT200 : CChamaWebService_cte
                 }
         }
 
-        return functionReturnValue;
+        return xmlRetorno;
     }
 
     protected override string OnGetServiceName(string sVersaoDados_CabecMsg, ushort iUF)
