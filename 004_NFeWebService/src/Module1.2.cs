@@ -128,48 +128,48 @@ internal partial class Module1
     /// </summary>
     internal static unsafe bool DSFBaseCarregarListaErros([In] CConexaoDSFBase* c, string sTag, XmlElement elemListaErros, [In] XmlDocument docResposta, [In] XmlDocument docLote)
     {
-        XmlNode node2;
+        XmlNode nodeCampo;
         IEnumerator enumerator;
-        XmlNode node = ero(sTag, docResposta, 0, string.Empty);
-        if (node != null)
+        XmlNode nodeLista = ero(sTag, docResposta, 0, string.Empty);
+        if (nodeLista != null)
         {
-            if (node.ChildNodes.Count <= 0)
+            if (nodeLista.ChildNodes.Count <= 0)
             {
                 return false;
             }
-            enumerator = node.ChildNodes.GetEnumerator();
+            enumerator = nodeLista.ChildNodes.GetEnumerator();
             try
             {
                 while (enumerator.MoveNext())
                 {
-                    IEnumerator enumerator2;
-                    XmlNode current = (XmlNode) enumerator.Current;
-                    XmlElement newChild = docLote.CreateElement("Erro");
-                    enumerator2 = current.ChildNodes.GetEnumerator();
+                    IEnumerator enumeratorCampos;
+                    XmlNode nodeErro = (XmlNode) enumerator.Current;
+                    XmlElement elemErro = docLote.CreateElement("Erro");
+                    enumeratorCampos = nodeErro.ChildNodes.GetEnumerator();
                     try
                     {
-                        while (enumerator2.MoveNext())
+                        while (enumeratorCampos.MoveNext())
                         {
-                            node2 = (XmlNode) enumerator2.Current;
-                            if ((node2.Name == "Codigo") || (node2.Name == "Descricao"))
+                            nodeCampo = (XmlNode) enumeratorCampos.Current;
+                            if ((nodeCampo.Name == "Codigo") || (nodeCampo.Name == "Descricao"))
                             {
                                 // Code 203 ends the scan at once. Erro elements already appended
                                 // stay in elemListaErros, and the rest of the list is not copied.
-                                if ((node2.Name == "Codigo") && (node2.InnerText == "203"))
+                                if ((nodeCampo.Name == "Codigo") && (nodeCampo.InnerText == "203"))
                                 {
                                     return true;
                                 }
-                                newChild.AppendChild(erq(node2, docLote));
+                                elemErro.AppendChild(erq(nodeCampo, docLote));
                             }
                             // This runs once per grandchild, but appending a node that already has
                             // this parent moves it instead of duplicating it. Each Erro therefore
                             // ends up once, in order.
-                            elemListaErros.AppendChild(newChild);
+                            elemListaErros.AppendChild(elemErro);
                         }
                     }
                     finally
                     {
-                        IDisposable disposable = enumerator2 as IDisposable;
+                        IDisposable disposable = enumeratorCampos as IDisposable;
                         if (disposable != null)
                         {
                             disposable.Dispose();
@@ -180,10 +180,10 @@ internal partial class Module1
             }
             finally
             {
-                IDisposable disposable3 = enumerator as IDisposable;
-                if (disposable3 != null)
+                IDisposable disposableLista = enumerator as IDisposable;
+                if (disposableLista != null)
                 {
-                    disposable3.Dispose();
+                    disposableLista.Dispose();
                 }
             }
         }
@@ -220,16 +220,16 @@ internal partial class Module1
             {
                 while (enumerator.MoveNext())
                 {
-                    XmlNode current = (XmlNode) enumerator.Current;
-                    if (current.LocalName == "Codigo")
+                    XmlNode nodeCampo = (XmlNode) enumerator.Current;
+                    if (nodeCampo.LocalName == "Codigo")
                     {
                         // For iPosicao = 2 the code goes at 0x260 + 2*0x138 = 608 + 624 = 1232
                         // bytes, and the description at 1238.
-                        erd(current.InnerText.Trim(), (sbyte*) ((byte*) RegStatusNFSe + ((iPosicao * 0x138) + 0x260)), 6);
+                        erd(nodeCampo.InnerText.Trim(), (sbyte*) ((byte*) RegStatusNFSe + ((iPosicao * 0x138) + 0x260)), 6);
                     }
-                    if (current.LocalName == "Descricao")
+                    if (nodeCampo.LocalName == "Descricao")
                     {
-                        erd(current.InnerText.Trim(), (sbyte*) ((byte*) RegStatusNFSe + ((iPosicao * 0x138) + 0x266)), 300);
+                        erd(nodeCampo.InnerText.Trim(), (sbyte*) ((byte*) RegStatusNFSe + ((iPosicao * 0x138) + 0x266)), 300);
                     }
                 }
             }
