@@ -52,22 +52,22 @@ namespace NFLNFe.Exemplo
             string pasta = Path.GetFullPath(args[1]);
             foreach (string sub in new[] { "solicitacoes", "controle", "log", "nfe", "temp" })
                 Directory.CreateDirectory(Path.Combine(pasta, sub));
-            Module1.erd(Path.Combine(pasta, "temp"), conexao->m_szPathTemp, 300);
-            Module1.erd(Path.Combine(pasta, "nfe"), conexao->m_szPathXML, 300);
+            Module1.CopiarTexto(Path.Combine(pasta, "temp"), conexao->m_szPathTemp, 300);
+            Module1.CopiarTexto(Path.Combine(pasta, "nfe"), conexao->m_szPathXML, 300);
             if (opcoes.ContainsKey("pfx"))
-                Module1.erd(Path.GetFullPath(opcoes["pfx"]), conexao->m_szArquivoCertificado, 300);
+                Module1.CopiarTexto(Path.GetFullPath(opcoes["pfx"]), conexao->m_szArquivoCertificado, 300);
 
             // Records the host hands in: root folder (@0), NF-e folder (@1200), master record with the SMTP account.
             byte* raiz = Registro(2700), diretorios = Registro(2700), mestre = Registro(3101);
             byte* servico = Registro(sizeof(CEmissaoNFeServico));
             try
             {
-                Module1.erd(pasta, (sbyte*)raiz, 300);
-                Module1.erd(Path.Combine(pasta, "nfe"), (sbyte*)(diretorios + 1200), 300);
+                Module1.CopiarTexto(pasta, (sbyte*)raiz, 300);
+                Module1.CopiarTexto(Path.Combine(pasta, "nfe"), (sbyte*)(diretorios + 1200), 300);
                 string[] smtp = Opcao("smtp", "127.0.0.1:8025").Split(':');
-                Module1.erd(smtp[0], (sbyte*)(mestre + 1900), 300);
+                Module1.CopiarTexto(smtp[0], (sbyte*)(mestre + 1900), 300);
                 *(ushort*)(mestre + 690) = Convert.ToUInt16(smtp[1]);
-                Module1.erd(Opcao("remetente", "nfe@localhost"), (sbyte*)(mestre + 2800), 300);
+                Module1.CopiarTexto(Opcao("remetente", "nfe@localhost"), (sbyte*)(mestre + 2800), 300);
                 var monitor = new CMonitorNFe
                 {
                     m_pRegDiretoriosRaiz = (tagREG_RAIZ_DIRETORIOS_NFSNFEPS*)raiz, m_pRegDiretoriosNFe = (tagREG_NFE_DIRETORIOS_NFSNFEPS*)diretorios,
@@ -77,18 +77,18 @@ namespace NFLNFe.Exemplo
                     m_sUsuarioPortal = Opcao("usuario", ""), m_sSenhaPortal = Opcao("senha", ""),
                 };
                 var emissao = (CEmissaoNFeServico*)servico;
-                Module1.erd(Path.Combine(pasta, "solicitacoes"), emissao->sPastaMonitorada, 300);
-                Module1.erd(Path.Combine(pasta, "controle"), emissao->sPastaControle, 300);
-                Module1.erd(Path.Combine(pasta, "log"), emissao->sPastaLog, 300);
+                Module1.CopiarTexto(Path.Combine(pasta, "solicitacoes"), emissao->sPastaMonitorada, 300);
+                Module1.CopiarTexto(Path.Combine(pasta, "controle"), emissao->sPastaControle, 300);
+                Module1.CopiarTexto(Path.Combine(pasta, "log"), emissao->sPastaLog, 300);
 
                 Func<int> passo;
                 int iIntervalo = 0;
                 switch (args[0])
                 {
-                    case "emissao": passo = () => monitor.ExecutarEmissao(emissao); Module1.ekx(emissao, &iIntervalo); break;
-                    case "distribuicao": passo = () => monitor.ExecutarDistribuicao((CDistribuicaoNFeServico*)servico); Module1.ekd((CDistribuicaoNFeServico*)servico, &iIntervalo); break;
-                    case "impressao": passo = () => monitor.ExecutarImpressao((CImpressaoNFeServico*)servico); Module1.eqe((CImpressaoNFeServico*)servico, &iIntervalo); break;
-                    case "armazenamento": passo = () => monitor.ExecutarArmazenamento((CWKPortalArmazenamento*)servico); Module1.efj((CWKPortalArmazenamento*)servico, &iIntervalo); break;
+                    case "emissao": passo = () => monitor.ExecutarEmissao(emissao); Module1.ObterIntervalo(emissao, &iIntervalo); break;
+                    case "distribuicao": passo = () => monitor.ExecutarDistribuicao((CDistribuicaoNFeServico*)servico); Module1.ObterIntervalo((CDistribuicaoNFeServico*)servico, &iIntervalo); break;
+                    case "impressao": passo = () => monitor.ExecutarImpressao((CImpressaoNFeServico*)servico); Module1.ObterIntervalo((CImpressaoNFeServico*)servico, &iIntervalo); break;
+                    case "armazenamento": passo = () => monitor.ExecutarArmazenamento((CWKPortalArmazenamento*)servico); Module1.ObterIntervalo((CWKPortalArmazenamento*)servico, &iIntervalo); break;
                     default: Console.Error.WriteLine(Uso); return 2;
                 }
                 if (!opcoes.ContainsKey("continuo"))
@@ -98,13 +98,13 @@ namespace NFLNFe.Exemplo
                 }
                 Console.CancelKeyPress += (s, e) => { e.Cancel = true; Module1.PararMonitor((CAutoRun*)servico); };
                 bool bEmissao = args[0] == "emissao";
-                if (bEmissao && Module1.ela(emissao) != 0)
+                if (bEmissao && Module1.CriarEvento(emissao) != 0)
                     throw new Exception("não foi possível observar " + new string(emissao->sPastaMonitorada));
                 Console.WriteLine("monitor " + args[0] + " em " + pasta + " (Ctrl-C encerra)");
-                while (!Module1.fhj((CAutoRun*)servico))
+                while (!Module1.ParadaSolicitada((CAutoRun*)servico))
                 {
                     bool bEvento = true;
-                    if (bEmissao) Module1.elb(emissao, &bEvento);
+                    if (bEmissao) Module1.AguardarEvento(emissao, &bEvento);
                     else Thread.Sleep(iIntervalo);
                     if (!bEvento)
                         continue;
@@ -152,14 +152,14 @@ namespace NFLNFe.Exemplo
                     {
                         var saida = new nflwcf.FenriVio.DadosValidacaoSaida();
                         var r = portal.ValidaLogin(new nflwcf.FenriVio.DadosValidacaoEntrada { Usuario = a[0], Senha = a[1] }, ref saida);
-                        Console.WriteLine((int)r + " - " + Module1.efp(null, (nflwcf.WKPortal.ResultadoGuardaNFe)(int)r));
+                        Console.WriteLine((int)r + " - " + Module1.ObterDescricaoResultado(null, (nflwcf.WKPortal.ResultadoGuardaNFe)(int)r));
                         return r == nflwcf.FenriVio.ResultadoGuardaNFe.Ok ? 0 : 1;
                     }
                 case "guardar" when a.Length == 3:
                     using (var portal = Cliente<CWSDL_FENRIVIO>())
                     {
                         var r = portal.GuardaNFe(a[0], a[1], new nflwcf.FenriVio.DadosXmlNFe { Xml = File.ReadAllText(a[2]) });
-                        Console.WriteLine((int)r + " - " + Module1.efp(null, (nflwcf.WKPortal.ResultadoGuardaNFe)(int)r));
+                        Console.WriteLine((int)r + " - " + Module1.ObterDescricaoResultado(null, (nflwcf.WKPortal.ResultadoGuardaNFe)(int)r));
                         return r == nflwcf.FenriVio.ResultadoGuardaNFe.Ok ? 0 : 1;
                     }
                 case "bloqueio" when a.Length == 1:

@@ -25,8 +25,8 @@ namespace NFLNFe.Exemplo
             try
             {
                 *conexao = default(CConexaoWebServiceNFeBase);
-                Module1.erd(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Esquemas"), conexao->m_szPathMsg, 300);
-                Module1.erd(Path.GetTempPath(), conexao->m_szPathTemp, 300);
+                Module1.CopiarTexto(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Esquemas"), conexao->m_szPathMsg, 300);
+                Module1.CopiarTexto(Path.GetTempPath(), conexao->m_szPathTemp, 300);
                 switch (args.Length > 0 ? args[0] : "")
                 {
                     case "validar" when args.Length == 2:

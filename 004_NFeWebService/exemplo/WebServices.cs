@@ -46,9 +46,9 @@ namespace NFLNFe.Exemplo
             int iUF = Convert.ToInt32(Opcao("uf", "43"));
             string pasta = Path.GetFullPath(Opcao("pasta", "."));
             Directory.CreateDirectory(pasta);
-            Module1.erd(pasta, conexao->m_szPathXML, 300);
-            Module1.erd(pasta, conexao->m_szPathTemp, 300);
-            Module1.erd(Path.GetFullPath(Opcao("pfx", "")), conexao->m_szArquivoCertificado, 300);
+            Module1.CopiarTexto(pasta, conexao->m_szPathXML, 300);
+            Module1.CopiarTexto(pasta, conexao->m_szPathTemp, 300);
+            Module1.CopiarTexto(Path.GetFullPath(Opcao("pfx", "")), conexao->m_szArquivoCertificado, 300);
             if (opcoes.TryGetValue("ca", out string ca))
                 ConfiarNaAC(new X509Certificate2(ca));
 

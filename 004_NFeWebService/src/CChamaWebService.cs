@@ -77,7 +77,7 @@ internal abstract class CChamaWebService
             {
                 if (m_param.m_bIgnorar_ServerCertificate)
                 {
-                    System.Net.ServicePointManager.ServerCertificateValidationCallback = new System.Net.Security.RemoteCertificateValidationCallback(Module1.ers);
+                    System.Net.ServicePointManager.ServerCertificateValidationCallback = new System.Net.Security.RemoteCertificateValidationCallback(Module1.ValidarCertificadoServidor);
                 }
 
                 System.Net.ServicePointManager.SecurityProtocol = m_param.m_ProtocoloDeSeguranca;

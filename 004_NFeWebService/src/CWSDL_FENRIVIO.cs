@@ -32,7 +32,7 @@ internal class CWSDL_FENRIVIO : CWSDL_SEFAZ
             {
                 if (m_bIgnorar_ServerCertificate)
                 {
-                    System.Net.ServicePointManager.ServerCertificateValidationCallback = Module1.ers;  // 15/04/2015
+                    System.Net.ServicePointManager.ServerCertificateValidationCallback = Module1.ValidarCertificadoServidor;  // 15/04/2015
                 }
 
                 System.Net.ServicePointManager.SecurityProtocol = m_ProtocoloDeSeguranca;
@@ -123,7 +123,7 @@ internal class CWSDL_FENRIVIO : CWSDL_SEFAZ
             {
                 if (m_bIgnorar_ServerCertificate)
                 {
-                    System.Net.ServicePointManager.ServerCertificateValidationCallback = Module1.ers;  // 15/04/2015
+                    System.Net.ServicePointManager.ServerCertificateValidationCallback = Module1.ValidarCertificadoServidor;  // 15/04/2015
                 }
 
                 System.Net.ServicePointManager.SecurityProtocol = m_ProtocoloDeSeguranca;
@@ -214,7 +214,7 @@ internal class CWSDL_FENRIVIO : CWSDL_SEFAZ
             {
                 if (m_bIgnorar_ServerCertificate)
                 {
-                    System.Net.ServicePointManager.ServerCertificateValidationCallback = Module1.ers;  // 15/04/2015
+                    System.Net.ServicePointManager.ServerCertificateValidationCallback = Module1.ValidarCertificadoServidor;  // 15/04/2015
                 }
 
                 System.Net.ServicePointManager.SecurityProtocol = m_ProtocoloDeSeguranca;
@@ -305,7 +305,7 @@ internal class CWSDL_FENRIVIO : CWSDL_SEFAZ
             {
                 if (m_bIgnorar_ServerCertificate)
                 {
-                    System.Net.ServicePointManager.ServerCertificateValidationCallback = Module1.ers;  // 15/04/2015
+                    System.Net.ServicePointManager.ServerCertificateValidationCallback = Module1.ValidarCertificadoServidor;  // 15/04/2015
                 }
 
                 System.Net.ServicePointManager.SecurityProtocol = m_ProtocoloDeSeguranca;
@@ -396,7 +396,7 @@ internal class CWSDL_FENRIVIO : CWSDL_SEFAZ
             {
                 if (m_bIgnorar_ServerCertificate)
                 {
-                    System.Net.ServicePointManager.ServerCertificateValidationCallback = Module1.ers;  // 15/04/2015
+                    System.Net.ServicePointManager.ServerCertificateValidationCallback = Module1.ValidarCertificadoServidor;  // 15/04/2015
                 }
                 System.Net.ServicePointManager.SecurityProtocol = m_ProtocoloDeSeguranca;
                 System.Net.ServicePointManager.Expect100Continue = m_Expect100Continue;
@@ -486,7 +486,7 @@ internal class CWSDL_FENRIVIO : CWSDL_SEFAZ
             {
                 if (m_bIgnorar_ServerCertificate)
                 {
-                    System.Net.ServicePointManager.ServerCertificateValidationCallback = Module1.ers;  // 15/04/2015
+                    System.Net.ServicePointManager.ServerCertificateValidationCallback = Module1.ValidarCertificadoServidor;  // 15/04/2015
                 }
 
                 System.Net.ServicePointManager.SecurityProtocol = m_ProtocoloDeSeguranca;
@@ -577,7 +577,7 @@ internal class CWSDL_FENRIVIO : CWSDL_SEFAZ
             {
                 if (m_bIgnorar_ServerCertificate)
                 {
-                    System.Net.ServicePointManager.ServerCertificateValidationCallback = Module1.ers;  // 15/04/2015
+                    System.Net.ServicePointManager.ServerCertificateValidationCallback = Module1.ValidarCertificadoServidor;  // 15/04/2015
                 }
                 System.Net.ServicePointManager.SecurityProtocol = m_ProtocoloDeSeguranca;
                 System.Net.ServicePointManager.Expect100Continue = m_Expect100Continue;

@@ -30,7 +30,7 @@ internal abstract class CWSDL_SEFAZ_WCF : CWSDL_SEFAZ
 			try
 			{
 				if (m_bIgnorar_ServerCertificate)
-					ServicePointManager.ServerCertificateValidationCallback = Module1.ers;
+					ServicePointManager.ServerCertificateValidationCallback = Module1.ValidarCertificadoServidor;
 				ServicePointManager.SecurityProtocol = m_ProtocoloDeSeguranca;
 				ServicePointManager.Expect100Continue = m_Expect100Continue;
 				ServicePointManager.MaxServicePointIdleTime = m_MaxServicePointIdleTime;

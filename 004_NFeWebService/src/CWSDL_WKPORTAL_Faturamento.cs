@@ -28,7 +28,7 @@ internal class CWSDL_WKPORTAL_Faturamento : CWSDL_SEFAZ
 			{
 				if (m_bIgnorar_ServerCertificate)
 				{
-					System.Net.ServicePointManager.ServerCertificateValidationCallback = new System.Net.Security.RemoteCertificateValidationCallback(Module1.ers);
+					System.Net.ServicePointManager.ServerCertificateValidationCallback = new System.Net.Security.RemoteCertificateValidationCallback(Module1.ValidarCertificadoServidor);
 				}
 				System.Net.ServicePointManager.SecurityProtocol = m_ProtocoloDeSeguranca;
 				System.Net.ServicePointManager.Expect100Continue = m_Expect100Continue;
@@ -96,7 +96,7 @@ internal class CWSDL_WKPORTAL_Faturamento : CWSDL_SEFAZ
 			{
 				if (m_bIgnorar_ServerCertificate)
 				{
-					System.Net.ServicePointManager.ServerCertificateValidationCallback = new System.Net.Security.RemoteCertificateValidationCallback(Module1.ers);
+					System.Net.ServicePointManager.ServerCertificateValidationCallback = new System.Net.Security.RemoteCertificateValidationCallback(Module1.ValidarCertificadoServidor);
 				}
 				System.Net.ServicePointManager.SecurityProtocol = m_ProtocoloDeSeguranca;
 				System.Net.ServicePointManager.Expect100Continue = m_Expect100Continue;

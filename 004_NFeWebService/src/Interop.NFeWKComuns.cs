@@ -7,15 +7,15 @@ using System.Xml;
 using System.Xml.Xsl;
 
 internal partial class Module1 {
-	internal static unsafe void SerializeIntArray(hf* array, CArchive* archive) {
+	internal static unsafe void SerializeIntArray(CArrayInt* array, CArchive* archive) {
 		// Bit 0 clear at offset 24 of the archive means storing: the element count is written
 		// first. When loading, the count is read first and the array is resized before the
 		// elements are read into it.
 		if ((*(int*)((byte*)archive + 24) & 1) == 0) {
-			ewk(archive, (uint)(*(int*)((byte*)array + 8)));
+			EscreverContagem(archive, (uint)(*(int*)((byte*)array + 8)));
 		} else {
-			uint size = ewj(archive);
-			egh(array, (int)size, -1);
+			uint size = LerContagem(archive);
+			DefinirTamanho(array, (int)size, -1);
 		}
 		// The data pointer and count are read after any resize on load, so the elements go into
 		// the newly sized buffer.
@@ -38,8 +38,8 @@ internal partial class Module1 {
 			uint chunk = remaining < 536870911u ? remaining : 536870911u;
 			uint bytes = chunk * 4u;
 			if (storing) {
-				ewh(ar, current, bytes);
-			} else if (ewi(ar, current, bytes) != bytes) {
+				Escrever(ar, current, bytes);
+			} else if (Ler(ar, current, bytes) != bytes) {
 				AfxThrowArchiveException(3, 0);
 				return;
 			}
@@ -153,19 +153,19 @@ internal partial class Module1 {
 	}
 
 	internal static unsafe string GetSmtpHost(CWKSmtpDados* smtp) {
-		return new string(ewz((ATL.bm*)smtp));
+		return new string(ObterTexto((ATL.CSimpleString*)smtp));
 	}
 
 	internal static unsafe string GetSmtpUser(CWKSmtpDados* smtp) {
-		return new string(ewz((ATL.bm*)((byte*)smtp + 4)));
+		return new string(ObterTexto((ATL.CSimpleString*)((byte*)smtp + 4)));
 	}
 
 	internal static unsafe string GetSmtpPassword(CWKSmtpDados* smtp) {
-		return new string(ewz((ATL.bm*)((byte*)smtp + 8)));
+		return new string(ObterTexto((ATL.CSimpleString*)((byte*)smtp + 8)));
 	}
 
 	internal static unsafe string GetSmtpFrom(CWKSmtpDados* smtp) {
-		return new string(ewz((ATL.bm*)((byte*)smtp + 12)));
+		return new string(ObterTexto((ATL.CSimpleString*)((byte*)smtp + 12)));
 	}
 
 	internal static unsafe ushort GetSmtpPort(CWKSmtpDados* smtp) {
@@ -191,15 +191,15 @@ internal partial class Module1 {
 	}
 
 	internal static unsafe int AutoRunInitialize(CNFeWKBase* self) {
-		return fig((CAutoRun*)self);
+		return Inicializar((CAutoRun*)self);
 	}
 
 	internal static unsafe int AutoRunFinalize(CNFeWKBase* self) {
-		return fif((CAutoRun*)self);
+		return Finalizar((CAutoRun*)self);
 	}
 
 	internal static unsafe int AutoRunExecute(CNFeWKBase* self, bool* bContinuarExecutando) {
-		return fie((CAutoRun*)self, bContinuarExecutando);
+		return Executar((CAutoRun*)self, bContinuarExecutando);
 	}
 
 	/// <summary>
@@ -330,18 +330,18 @@ internal partial class Module1 {
 			foreach (XmlNode rule in config.SelectNodes("/configuracao/impressao/regras/regra[not(@desconsiderar=\"Sim\")]")) {
 				// The & 1 turns the result into a 0/1 flag. Each later condition is ANDed into it,
 				// so one failing condition rejects the rule.
-				int match = eii(self, rule.SelectNodes("./condicao/cUF"), NFe.SelectNodes("./nfe:infNFe/nfe:ide/nfe:cUF", ns)) & 1;
-				match &= eii(self, rule.SelectNodes("./condicao/serie"), NFe.SelectNodes("./nfe:infNFe/nfe:ide/nfe:serie", ns));
-				match &= eii(self, rule.SelectNodes("./condicao/tpNF"), NFe.SelectNodes("./nfe:infNFe/nfe:ide/nfe:tpNF", ns));
-				match &= eii(self, rule.SelectNodes("./condicao/tpImp"), NFe.SelectNodes("./nfe:infNFe/nfe:ide/nfe:tpImp", ns));
-				match &= eii(self, rule.SelectNodes("./condicao/tpEmis"), NFe.SelectNodes("./nfe:infNFe/nfe:ide/nfe:tpEmis", ns));
-				match &= eii(self, rule.SelectNodes("./condicao/tpAmb"), NFe.SelectNodes("./nfe:infNFe/nfe:ide/nfe:tpAmb", ns));
-				match &= eii(self, rule.SelectNodes("./condicao/finNFe"), NFe.SelectNodes("./nfe:infNFe/nfe:ide/nfe:finNFe", ns));
-				match &= eii(self, rule.SelectNodes("./condicao/prodCFOP"), NFe.SelectNodes("./nfe:infNFe/nfe:det/nfe:prod/nfe:CFOP", ns));
-				match &= eii(self, rule.SelectNodes("./condicao/emitCNPJ"), NFe.SelectNodes("./nfe:infNFe/nfe:emit/nfe:CNPJ", ns));
-				match &= eii(self, rule.SelectNodes("./condicao/destCNPJ"), NFe.SelectNodes("./nfe:infNFe/nfe:dest/nfe:CNPJ", ns));
-				match &= eii(self, rule.SelectNodes("./condicao/destCPF"), NFe.SelectNodes("./nfe:infNFe/nfe:dest/nfe:CPF", ns));
-				match &= eii(self, rule.SelectNodes("./condicao/transpCNPJ"), NFe.SelectNodes("./nfe:infNFe/nfe:transp/nfe:CNPJ", ns));
+				int match = VerificarCondicao(self, rule.SelectNodes("./condicao/cUF"), NFe.SelectNodes("./nfe:infNFe/nfe:ide/nfe:cUF", ns)) & 1;
+				match &= VerificarCondicao(self, rule.SelectNodes("./condicao/serie"), NFe.SelectNodes("./nfe:infNFe/nfe:ide/nfe:serie", ns));
+				match &= VerificarCondicao(self, rule.SelectNodes("./condicao/tpNF"), NFe.SelectNodes("./nfe:infNFe/nfe:ide/nfe:tpNF", ns));
+				match &= VerificarCondicao(self, rule.SelectNodes("./condicao/tpImp"), NFe.SelectNodes("./nfe:infNFe/nfe:ide/nfe:tpImp", ns));
+				match &= VerificarCondicao(self, rule.SelectNodes("./condicao/tpEmis"), NFe.SelectNodes("./nfe:infNFe/nfe:ide/nfe:tpEmis", ns));
+				match &= VerificarCondicao(self, rule.SelectNodes("./condicao/tpAmb"), NFe.SelectNodes("./nfe:infNFe/nfe:ide/nfe:tpAmb", ns));
+				match &= VerificarCondicao(self, rule.SelectNodes("./condicao/finNFe"), NFe.SelectNodes("./nfe:infNFe/nfe:ide/nfe:finNFe", ns));
+				match &= VerificarCondicao(self, rule.SelectNodes("./condicao/prodCFOP"), NFe.SelectNodes("./nfe:infNFe/nfe:det/nfe:prod/nfe:CFOP", ns));
+				match &= VerificarCondicao(self, rule.SelectNodes("./condicao/emitCNPJ"), NFe.SelectNodes("./nfe:infNFe/nfe:emit/nfe:CNPJ", ns));
+				match &= VerificarCondicao(self, rule.SelectNodes("./condicao/destCNPJ"), NFe.SelectNodes("./nfe:infNFe/nfe:dest/nfe:CNPJ", ns));
+				match &= VerificarCondicao(self, rule.SelectNodes("./condicao/destCPF"), NFe.SelectNodes("./nfe:infNFe/nfe:dest/nfe:CPF", ns));
+				match &= VerificarCondicao(self, rule.SelectNodes("./condicao/transpCNPJ"), NFe.SelectNodes("./nfe:infNFe/nfe:transp/nfe:CNPJ", ns));
 				// Every xPath condition must select at least one node in the invoice.
 				foreach (XmlNode xPath in rule.SelectNodes("./condicao/xPath")) {
 					match &= NFe.SelectSingleNode(xPath.InnerText, ns) == null ? 0 : 1;
@@ -349,7 +349,7 @@ internal partial class Module1 {
 				if (match != 0) {
 					XmlNode printer = rule.SelectSingleNode("./impressao/impressora");
 					if (printer != null && !string.IsNullOrEmpty(printer.InnerText)) {
-						erd(printer.InnerText, (sbyte*)((byte*)RegGeraDANFE + 4352), 300u);
+						CopiarTexto(printer.InnerText, (sbyte*)((byte*)RegGeraDANFE + 4352), 300u);
 					}
 					XmlNode fileType = rule.SelectSingleNode("./impressao/tipoArquivo");
 					if (fileType != null && !string.IsNullOrEmpty(fileType.InnerText)) {
@@ -363,7 +363,7 @@ internal partial class Module1 {
 					}
 					XmlNode layout = rule.SelectSingleNode("./impressao/leiaute");
 					if (layout != null && !string.IsNullOrEmpty(layout.InnerText)) {
-						erd(layout.InnerText, (sbyte*)((byte*)RegGeraDANFE + 4052), 300u);
+						CopiarTexto(layout.InnerText, (sbyte*)((byte*)RegGeraDANFE + 4052), 300u);
 					}
 					XmlNode copies = rule.SelectSingleNode("./impressao/copias");
 					if (copies != null && !string.IsNullOrEmpty(copies.InnerText)) {
@@ -462,7 +462,7 @@ internal partial class Module1 {
 					message += "Source" + "<br>" + ex.Source + "<br><br>";
 					message += "StackTrace" + "<br>" + ex.StackTrace + "<br><br>";
 					message += "TargetSite" + "<br>" + ex.TargetSite.ToString() + "<br><br>";
-					message += "XLT" + "<br>" + eih(self, stylesheet, true, false) + "<br>";
+					message += "XLT" + "<br>" + EscaparTextoHtml(self, stylesheet, true, false) + "<br>";
 					Text = Text.Replace(field, message);
 				}
 			}
@@ -530,7 +530,7 @@ internal partial class Module1 {
 		return *(ATL.ht**)holder;
 	}
 
-	internal static unsafe byte* ByteArrayElementAt(ed* array, int nIndex) {
+	internal static unsafe byte* ByteArrayElementAt(CArrayByte* array, int nIndex) {
 		// The bounds check uses the size at offset 8. An index outside 0..size-1 throws an
 		// invalid-argument exception instead of returning a pointer.
 		if (nIndex >= 0 && nIndex < *(int*)((byte*)array + 8)) {
@@ -540,11 +540,11 @@ internal partial class Module1 {
 		return null;
 	}
 
-	internal static unsafe int GetDestinatariosCount(hu* array) {
+	internal static unsafe int GetDestinatariosCount(CArrayDestinatarios* array) {
 		return *(int*)((byte*)array + 8);
 	}
 
-	internal static unsafe tagREG_NFE_MESTRENFE_DESTINATARIOS_NFSNFEPS* DestinatarioAt(hu* array, int nIndex) {
+	internal static unsafe tagREG_NFE_MESTRENFE_DESTINATARIOS_NFSNFEPS* DestinatarioAt(CArrayDestinatarios* array, int nIndex) {
 		if (nIndex >= 0 && nIndex < *(int*)((byte*)array + 8)) {
 			// Recipient records are 800 bytes apart, matching the element size used when
 			// serializing.
@@ -554,16 +554,16 @@ internal partial class Module1 {
 		return null;
 	}
 
-	internal static unsafe tagREG_NFE_MESTRENFE_DESTINATARIOS_NFSNFEPS* GetDestinatariosData(hu* array) {
+	internal static unsafe tagREG_NFE_MESTRENFE_DESTINATARIOS_NFSNFEPS* GetDestinatariosData(CArrayDestinatarios* array) {
 		return *(tagREG_NFE_MESTRENFE_DESTINATARIOS_NFSNFEPS**)((byte*)array + 4);
 	}
 
-	internal static unsafe void SerializeDestinatarios(hu* array, CArchive* archive) {
+	internal static unsafe void SerializeDestinatarios(CArrayDestinatarios* array, CArchive* archive) {
 		if ((*(int*)((byte*)archive + 24) & 1) == 0) {
-			ewk(archive, (uint)(*(int*)((byte*)array + 8)));
+			EscreverContagem(archive, (uint)(*(int*)((byte*)array + 8)));
 		} else {
-			uint size = ewj(archive);
-			ejj(array, (int)size, -1);
+			uint size = LerContagem(archive);
+			DefinirTamanho(array, (int)size, -1);
 		}
 		SerializeDestinatarioElements(archive, *(tagREG_NFE_MESTRENFE_DESTINATARIOS_NFSNFEPS**)((byte*)array + 4), *(int*)((byte*)array + 8));
 	}
@@ -581,8 +581,8 @@ internal partial class Module1 {
 			uint chunk = remaining < 2684354u ? remaining : 2684354u;
 			uint bytes = chunk * 800u;
 			if (storing) {
-				ewh(ar, current, bytes);
-			} else if (ewi(ar, current, bytes) != bytes) {
+				Escrever(ar, current, bytes);
+			} else if (Ler(ar, current, bytes) != bytes) {
 				AfxThrowArchiveException(3, 0);
 				return;
 			}

@@ -2,7 +2,7 @@ using ADODB;
 
 internal partial class Module1
 {
-	internal static unsafe void duz(dz* c, int nIndex, int nCount)
+	internal static unsafe void RemoverElementos(CArrayMestreWebService2* c, int nIndex, int nCount)
 	{
 		int num = nIndex + nCount;
 		// The rule is 0 ≤ nIndex, 0 ≤ nCount and nIndex + nCount ≤ count, where the count is the
@@ -24,122 +24,122 @@ internal partial class Module1
 			// the space it came from.
 			uint num3 = (uint)(num2 * 1206);
 			int num4 = *(int*)((long)c + 4L);
-			dyt((void*)(nIndex * 1206 + num4), num3, (void*)(num * 1206 + num4), num3);
+			MoverMemoria((void*)(nIndex * 1206 + num4), num3, (void*)(num * 1206 + num4), num3);
 		}
 		*(int*)((long)c + 8L) = *(int*)((long)c + 8L) - nCount;
 	}
 
-	internal static unsafe void dvb(dz* c, CArchive* e)
+	internal static unsafe void Serializar(CArrayMestreWebService2* c, CArchive* e)
 	{
 		// On store, only the count is written here and the elements follow. On load, the count is
 		// read first and passed to the resize call, so the buffer holds that many elements before
 		// its pointer and count are read again below. That order must be kept.
 		if ((*(int*)((long)e + 24L) & 1) == 0)
 		{
-			ewk(e, (uint)(*(int*)((long)c + 8L)));
+			EscreverContagem(e, (uint)(*(int*)((long)c + 8L)));
 		}
 		else
 		{
-			uint size = ewj(e);
-			dxy(c, (int)size, -1);
+			uint size = LerContagem(e);
+			DefinirTamanho(c, (int)size, -1);
 		}
 		// The pointer and count are read after the resize because it may have replaced the buffer.
-		dxx(e, (tagREG_MESTRE_WEBSERVICE_NFSNFEPS*)(*(int*)((long)c + 4L)), *(int*)((long)c + 8L));
+		SerializarElementos(e, (tagREG_MESTRE_WEBSERVICE_NFSNFEPS*)(*(int*)((long)c + 4L)), *(int*)((long)c + 8L));
 	}
 
-	internal static unsafe int dvd(ea* c)
+	internal static unsafe int ObterTamanho(CArrayMestreWebServiceUF* c)
 	{
 		// The element count lives at offset 8 of every array record in this file.
 		return *(int*)((long)c + 8L);
 	}
 
-	internal static unsafe tagREG_MESTRE_WEBSERVICE_UF_NFSNFEPS* dve(ea* c)
+	internal static unsafe tagREG_MESTRE_WEBSERVICE_UF_NFSNFEPS* ObterDados(CArrayMestreWebServiceUF* c)
 	{
 		// Returns the raw buffer pointer at offset 4. It is invalidated by any resize.
 		return (tagREG_MESTRE_WEBSERVICE_UF_NFSNFEPS*)(*(int*)((long)c + 4L));
 	}
 
-	internal static unsafe void dvh(ea* c, CArchive* e)
+	internal static unsafe void Serializar(CArrayMestreWebServiceUF* c, CArchive* e)
 	{
 		if ((*(int*)((long)e + 24L) & 1) == 0)
 		{
-			ewk(e, (uint)(*(int*)((long)c + 8L)));
+			EscreverContagem(e, (uint)(*(int*)((long)c + 8L)));
 		}
 		else
 		{
-			uint size = ewj(e);
-			dxz(c, (int)size, -1);
+			uint size = LerContagem(e);
+			DefinirTamanho(c, (int)size, -1);
 		}
-		dya(e, (tagREG_MESTRE_WEBSERVICE_UF_NFSNFEPS*)(*(int*)((long)c + 4L)), *(int*)((long)c + 8L));
+		SerializarElementos(e, (tagREG_MESTRE_WEBSERVICE_UF_NFSNFEPS*)(*(int*)((long)c + 4L)), *(int*)((long)c + 8L));
 	}
 
-	internal static unsafe void dvk(eb* c, CArchive* e)
+	internal static unsafe void Serializar(CArrayMestreWebService3* c, CArchive* e)
 	{
 		if ((*(int*)((long)e + 24L) & 1) == 0)
 		{
-			ewk(e, (uint)(*(int*)((long)c + 8L)));
+			EscreverContagem(e, (uint)(*(int*)((long)c + 8L)));
 		}
 		else
 		{
-			uint size = ewj(e);
-			dvi(c, (int)size, -1);
+			uint size = LerContagem(e);
+			DefinirTamanho(c, (int)size, -1);
 		}
-		dxx(e, (tagREG_MESTRE_WEBSERVICE_NFSNFEPS*)(*(int*)((long)c + 4L)), *(int*)((long)c + 8L));
+		SerializarElementos(e, (tagREG_MESTRE_WEBSERVICE_NFSNFEPS*)(*(int*)((long)c + 4L)), *(int*)((long)c + 8L));
 	}
 
-	internal static unsafe void dvn(ec* c, CArchive* e)
+	internal static unsafe void Serializar(CArrayMestreWebServiceUF2* c, CArchive* e)
 	{
 		if ((*(int*)((long)e + 24L) & 1) == 0)
 		{
-			ewk(e, (uint)(*(int*)((long)c + 8L)));
+			EscreverContagem(e, (uint)(*(int*)((long)c + 8L)));
 		}
 		else
 		{
-			uint size = ewj(e);
-			dvl(c, (int)size, -1);
+			uint size = LerContagem(e);
+			DefinirTamanho(c, (int)size, -1);
 		}
-		dya(e, (tagREG_MESTRE_WEBSERVICE_UF_NFSNFEPS*)(*(int*)((long)c + 4L)), *(int*)((long)c + 8L));
+		SerializarElementos(e, (tagREG_MESTRE_WEBSERVICE_UF_NFSNFEPS*)(*(int*)((long)c + 4L)), *(int*)((long)c + 8L));
 	}
 
-	internal static unsafe int dvp(ed* c)
+	internal static unsafe int ObterTamanho(CArrayByte* c)
 	{
 		return *(int*)((long)c + 8L);
 	}
 
-	internal static unsafe byte* dvq(ed* c)
+	internal static unsafe byte* ObterDados(CArrayByte* c)
 	{
 		return (byte*)(*(int*)((long)c + 4L));
 	}
 
-	internal static unsafe void dvs(ed* c, CArchive* e)
+	internal static unsafe void Serializar(CArrayByte* c, CArchive* e)
 	{
 		if ((*(int*)((long)e + 24L) & 1) == 0)
 		{
-			ewk(e, (uint)(*(int*)((long)c + 8L)));
+			EscreverContagem(e, (uint)(*(int*)((long)c + 8L)));
 		}
 		else
 		{
-			uint size = ewj(e);
-			dyb(c, (int)size, -1);
+			uint size = LerContagem(e);
+			DefinirTamanho(c, (int)size, -1);
 		}
-		dys(e, (byte*)(*(int*)((long)c + 4L)), *(int*)((long)c + 8L));
+		SerializarElementos(e, (byte*)(*(int*)((long)c + 4L)), *(int*)((long)c + 8L));
 	}
 
-	internal static unsafe void dvv(ee* c, CArchive* e)
+	internal static unsafe void Serializar(CArrayMestreWebServiceUF3* c, CArchive* e)
 	{
 		if ((*(int*)((long)e + 24L) & 1) == 0)
 		{
-			ewk(e, (uint)(*(int*)((long)c + 8L)));
+			EscreverContagem(e, (uint)(*(int*)((long)c + 8L)));
 		}
 		else
 		{
-			uint size = ewj(e);
-			dvt(c, (int)size, -1);
+			uint size = LerContagem(e);
+			DefinirTamanho(c, (int)size, -1);
 		}
-		dya(e, (tagREG_MESTRE_WEBSERVICE_UF_NFSNFEPS*)(*(int*)((long)c + 4L)), *(int*)((long)c + 8L));
+		SerializarElementos(e, (tagREG_MESTRE_WEBSERVICE_UF_NFSNFEPS*)(*(int*)((long)c + 4L)), *(int*)((long)c + 8L));
 	}
 
-	internal static unsafe int dvx(ef* c)
+	internal static unsafe int ObterTamanho(CArrayByte2* c)
 	{
 		return *(int*)((long)c + 8L);
 	}
@@ -148,7 +148,7 @@ internal partial class Module1
 	/// Index bounds are checked against the count at offset 8. Out of range, an invalid-argument
 	/// exception is raised and null is returned only if it comes back.
 	/// </summary>
-	internal static unsafe byte* dvz(ef* c, int nIndex)
+	internal static unsafe byte* ObterElemento(CArrayByte2* c, int nIndex)
 	{
 		if (nIndex >= 0 && nIndex < *(int*)((long)c + 8L))
 		{
@@ -158,12 +158,12 @@ internal partial class Module1
 		return null;
 	}
 
-	internal static unsafe byte* dwa(ef* c)
+	internal static unsafe byte* ObterDados(CArrayByte2* c)
 	{
 		return (byte*)(*(int*)((long)c + 4L));
 	}
 
-	internal static unsafe tagREG_NFECONSULTANF_RET_PROTNFE_NFSNFEPS* dwf(eg* c, int nIndex)
+	internal static unsafe tagREG_NFECONSULTANF_RET_PROTNFE_NFSNFEPS* ObterElemento(CArrayProtNFe* c, int nIndex)
 	{
 		if (nIndex >= 0 && nIndex < *(int*)((long)c + 8L))
 		{
@@ -174,7 +174,7 @@ internal partial class Module1
 		return null;
 	}
 
-	internal static unsafe void dwg(eg* c, int nIndex, int nCount)
+	internal static unsafe void RemoverElementos(CArrayProtNFe* c, int nIndex, int nCount)
 	{
 		int num = nIndex + nCount;
 		if (nIndex < 0 || nCount < 0 || num > *(int*)((long)c + 8L) || num < nIndex || num < nCount)
@@ -187,84 +187,84 @@ internal partial class Module1
 		{
 			uint num3 = (uint)(num2 * 1520);
 			int num4 = *(int*)((long)c + 4L);
-			dyt((void*)(nIndex * 1520 + num4), num3, (void*)(num * 1520 + num4), num3);
+			MoverMemoria((void*)(nIndex * 1520 + num4), num3, (void*)(num * 1520 + num4), num3);
 		}
 		*(int*)((long)c + 8L) = *(int*)((long)c + 8L) - nCount;
 	}
 
-	internal static unsafe void dwi(eg* c, CArchive* e)
+	internal static unsafe void Serializar(CArrayProtNFe* c, CArchive* e)
 	{
 		if ((*(int*)((long)e + 24L) & 1) == 0)
 		{
-			ewk(e, (uint)(*(int*)((long)c + 8L)));
+			EscreverContagem(e, (uint)(*(int*)((long)c + 8L)));
 		}
 		else
 		{
-			uint size = ewj(e);
-			dyc(c, (int)size, -1);
+			uint size = LerContagem(e);
+			DefinirTamanho(c, (int)size, -1);
 		}
-		dyd(e, (tagREG_NFECONSULTANF_RET_PROTNFE_NFSNFEPS*)(*(int*)((long)c + 4L)), *(int*)((long)c + 8L));
+		SerializarElementos(e, (tagREG_NFECONSULTANF_RET_PROTNFE_NFSNFEPS*)(*(int*)((long)c + 4L)), *(int*)((long)c + 8L));
 	}
 
-	internal static unsafe void dwm(eh* c, CArchive* e)
+	internal static unsafe void Serializar(CArrayRetCancNFe* c, CArchive* e)
 	{
 		if ((*(int*)((long)e + 24L) & 1) == 0)
 		{
-			ewk(e, (uint)(*(int*)((long)c + 8L)));
+			EscreverContagem(e, (uint)(*(int*)((long)c + 8L)));
 		}
 		else
 		{
-			uint size = ewj(e);
-			dye(c, (int)size, -1);
+			uint size = LerContagem(e);
+			DefinirTamanho(c, (int)size, -1);
 		}
-		dyf(e, (tagREG_NFECONSULTANF_RET_RETCANCNFE_NFSNFEPS*)(*(int*)((long)c + 4L)), *(int*)((long)c + 8L));
+		SerializarElementos(e, (tagREG_NFECONSULTANF_RET_RETCANCNFE_NFSNFEPS*)(*(int*)((long)c + 4L)), *(int*)((long)c + 8L));
 	}
 
-	internal static unsafe int dwn(a.ei* _Dest, sbyte* _Source, uint _Count)
+	internal static unsafe int strncpy_s(a.CharArray300* _Dest, sbyte* _Source, uint _Count)
 	{
 		// The destination is treated as a 300-byte buffer. strncpy_s returns an error code instead
 		// of truncating when the copy does not fit.
 		return strncpy_s((sbyte*)_Dest, 300u, _Source, _Count);
 	}
 
-	internal static unsafe int dwp(ej* c, tagREG_NFEDPEC_RECEPCAO_RET_NFSNFEPS newElement)
+	internal static unsafe int Adicionar(CArrayRetDPEC* c, tagREG_NFEDPEC_RECEPCAO_RET_NFSNFEPS newElement)
 	{
 		// The current count is the index the new element gets. It is stored there and that index
 		// is returned.
 		int num = *(int*)((long)c + 8L);
-		dyh(c, num, newElement);
+		DefinirElemento(c, num, newElement);
 		return num;
 	}
 
-	internal static unsafe void dwr(ej* c, CArchive* e)
+	internal static unsafe void Serializar(CArrayRetDPEC* c, CArchive* e)
 	{
 		if ((*(int*)((long)e + 24L) & 1) == 0)
 		{
-			ewk(e, (uint)(*(int*)((long)c + 8L)));
+			EscreverContagem(e, (uint)(*(int*)((long)c + 8L)));
 		}
 		else
 		{
-			uint size = ewj(e);
-			dyg(c, (int)size, -1);
+			uint size = LerContagem(e);
+			DefinirTamanho(c, (int)size, -1);
 		}
-		dyi(e, (tagREG_NFEDPEC_RECEPCAO_RET_NFSNFEPS*)(*(int*)((long)c + 4L)), *(int*)((long)c + 8L));
+		SerializarElementos(e, (tagREG_NFEDPEC_RECEPCAO_RET_NFSNFEPS*)(*(int*)((long)c + 4L)), *(int*)((long)c + 8L));
 	}
 
-	internal static unsafe void dwt(ek* c, CArchive* e)
+	internal static unsafe void Serializar(CArrayInfCorrecaoCTe* c, CArchive* e)
 	{
 		if ((*(int*)((long)e + 24L) & 1) == 0)
 		{
-			ewk(e, (uint)(*(int*)((long)c + 8L)));
+			EscreverContagem(e, (uint)(*(int*)((long)c + 8L)));
 		}
 		else
 		{
-			uint size = ewj(e);
-			dyj(c, (int)size, -1);
+			uint size = LerContagem(e);
+			DefinirTamanho(c, (int)size, -1);
 		}
-		dyk(e, (tagREG_EVENTOCT_DETEVENTO_CCE_INFCORRECAO_NFSNFEPS*)(*(int*)((long)c + 4L)), *(int*)((long)c + 8L));
+		SerializarElementos(e, (tagREG_EVENTOCT_DETEVENTO_CCE_INFCORRECAO_NFSNFEPS*)(*(int*)((long)c + 4L)), *(int*)((long)c + 8L));
 	}
 
-	internal static unsafe tagREG_CTECONSULTACT_RET_PROTCTE_NFSNFEPS* dww(el* c, int nIndex)
+	internal static unsafe tagREG_CTECONSULTACT_RET_PROTCTE_NFSNFEPS* ObterElemento(CArrayProtCTe* c, int nIndex)
 	{
 		if (nIndex >= 0 && nIndex < *(int*)((long)c + 8L))
 		{
@@ -274,7 +274,7 @@ internal partial class Module1
 		return null;
 	}
 
-	internal static unsafe void dwx(el* c, int nIndex, int nCount)
+	internal static unsafe void RemoverElementos(CArrayProtCTe* c, int nIndex, int nCount)
 	{
 		int num = nIndex + nCount;
 		if (nIndex < 0 || nCount < 0 || num > *(int*)((long)c + 8L) || num < nIndex || num < nCount)
@@ -287,61 +287,61 @@ internal partial class Module1
 		{
 			uint num3 = (uint)(num2 * 1520);
 			int num4 = *(int*)((long)c + 4L);
-			dyt((void*)(nIndex * 1520 + num4), num3, (void*)(num * 1520 + num4), num3);
+			MoverMemoria((void*)(nIndex * 1520 + num4), num3, (void*)(num * 1520 + num4), num3);
 		}
 		*(int*)((long)c + 8L) = *(int*)((long)c + 8L) - nCount;
 	}
 
-	internal static unsafe void dwz(el* c, CArchive* e)
+	internal static unsafe void Serializar(CArrayProtCTe* c, CArchive* e)
 	{
 		if ((*(int*)((long)e + 24L) & 1) == 0)
 		{
-			ewk(e, (uint)(*(int*)((long)c + 8L)));
+			EscreverContagem(e, (uint)(*(int*)((long)c + 8L)));
 		}
 		else
 		{
-			uint size = ewj(e);
-			dyl(c, (int)size, -1);
+			uint size = LerContagem(e);
+			DefinirTamanho(c, (int)size, -1);
 		}
-		dym(e, (tagREG_CTECONSULTACT_RET_PROTCTE_NFSNFEPS*)(*(int*)((long)c + 4L)), *(int*)((long)c + 8L));
+		SerializarElementos(e, (tagREG_CTECONSULTACT_RET_PROTCTE_NFSNFEPS*)(*(int*)((long)c + 4L)), *(int*)((long)c + 8L));
 	}
 
-	internal static unsafe void dxd(em* c, CArchive* e)
+	internal static unsafe void Serializar(CArrayRetCancCTe* c, CArchive* e)
 	{
 		if ((*(int*)((long)e + 24L) & 1) == 0)
 		{
-			ewk(e, (uint)(*(int*)((long)c + 8L)));
+			EscreverContagem(e, (uint)(*(int*)((long)c + 8L)));
 		}
 		else
 		{
-			uint size = ewj(e);
-			dyn(c, (int)size, -1);
+			uint size = LerContagem(e);
+			DefinirTamanho(c, (int)size, -1);
 		}
-		dyo(e, (tagREG_CTECONSULTACT_RET_RETCANCCTE_NFSNFEPS*)(*(int*)((long)c + 4L)), *(int*)((long)c + 8L));
+		SerializarElementos(e, (tagREG_CTECONSULTACT_RET_RETCANCCTE_NFSNFEPS*)(*(int*)((long)c + 4L)), *(int*)((long)c + 8L));
 	}
 
-	internal static unsafe int dxf(en* c, tagREG_NFECONSULTACADASTRO_INFOCAD_NFSNFEPS newElement)
+	internal static unsafe int Adicionar(CArrayInfCad* c, tagREG_NFECONSULTACADASTRO_INFOCAD_NFSNFEPS newElement)
 	{
 		int num = *(int*)((long)c + 8L);
-		dyq(c, num, newElement);
+		DefinirElemento(c, num, newElement);
 		return num;
 	}
 
-	internal static unsafe void dxh(en* c, CArchive* e)
+	internal static unsafe void Serializar(CArrayInfCad* c, CArchive* e)
 	{
 		if ((*(int*)((long)e + 24L) & 1) == 0)
 		{
-			ewk(e, (uint)(*(int*)((long)c + 8L)));
+			EscreverContagem(e, (uint)(*(int*)((long)c + 8L)));
 		}
 		else
 		{
-			uint size = ewj(e);
-			dyp(c, (int)size, -1);
+			uint size = LerContagem(e);
+			DefinirTamanho(c, (int)size, -1);
 		}
-		dyr(e, (tagREG_NFECONSULTACADASTRO_INFOCAD_NFSNFEPS*)(*(int*)((long)c + 4L)), *(int*)((long)c + 8L));
+		SerializarElementos(e, (tagREG_NFECONSULTACADASTRO_INFOCAD_NFSNFEPS*)(*(int*)((long)c + 4L)), *(int*)((long)c + 8L));
 	}
 
-	internal static unsafe void dxx(CArchive* ar, tagREG_MESTRE_WEBSERVICE_NFSNFEPS* pElements, int nCount)
+	internal static unsafe void SerializarElementos(CArchive* ar, tagREG_MESTRE_WEBSERVICE_NFSNFEPS* pElements, int nCount)
 	{
 		// A null buffer is allowed only when the count is zero. Zero elements returns without
 		// touching the archive in either direction.
@@ -366,7 +366,7 @@ internal partial class Module1
 					// 6900 = 2147480100.
 					uint num3 = ((num < 1780666U) ? num : 1780666U);
 					uint num2 = num3 * 1206U;
-					ewh(ar, ptr, num2);
+					Escrever(ar, ptr, num2);
 					num -= num3;
 					ptr = (tagREG_MESTRE_WEBSERVICE_NFSNFEPS*)((long)(int)num2 + (long)ptr);
 				}
@@ -389,7 +389,7 @@ internal partial class Module1
 				uint num7 = num6;
 				// A short read means the archive ran out of data. The loop breaks with elements
 				// still pending, and that falls through to the archive exception below.
-				if (ewi(ar, ptr2, num7) != num7)
+				if (Ler(ar, ptr2, num7) != num7)
 				{
 					break;
 				}
@@ -407,7 +407,7 @@ internal partial class Module1
 		AfxThrowArchiveException(3, 0);
 	}
 
-	internal static unsafe void dya(CArchive* ar, tagREG_MESTRE_WEBSERVICE_UF_NFSNFEPS* pElements, int nCount)
+	internal static unsafe void SerializarElementos(CArchive* ar, tagREG_MESTRE_WEBSERVICE_UF_NFSNFEPS* pElements, int nCount)
 	{
 		if (nCount != 0 && pElements == null)
 		{
@@ -423,7 +423,7 @@ internal partial class Module1
 				{
 					uint num3 = ((num < 1786592U) ? num : 1786592U);
 					uint num2 = num3 * 1202U;
-					ewh(ar, ptr, num2);
+					Escrever(ar, ptr, num2);
 					num -= num3;
 					ptr = (tagREG_MESTRE_WEBSERVICE_UF_NFSNFEPS*)((long)(int)num2 + (long)ptr);
 				}
@@ -444,7 +444,7 @@ internal partial class Module1
 				uint num5 = ((num4 < 1786592U) ? num4 : 1786592U);
 				uint num6 = num5 * 1202U;
 				uint num7 = num6;
-				if (ewi(ar, ptr2, num7) != num7)
+				if (Ler(ar, ptr2, num7) != num7)
 				{
 					break;
 				}
@@ -460,7 +460,7 @@ internal partial class Module1
 		AfxThrowArchiveException(3, 0);
 	}
 
-	internal static unsafe void dyd(CArchive* ar, tagREG_NFECONSULTANF_RET_PROTNFE_NFSNFEPS* pElements, int nCount)
+	internal static unsafe void SerializarElementos(CArchive* ar, tagREG_NFECONSULTANF_RET_PROTNFE_NFSNFEPS* pElements, int nCount)
 	{
 		if (nCount != 0 && pElements == null)
 		{
@@ -476,7 +476,7 @@ internal partial class Module1
 				{
 					uint num3 = ((num < 1412818U) ? num : 1412818U);
 					uint num2 = num3 * 1520U;
-					ewh(ar, ptr, num2);
+					Escrever(ar, ptr, num2);
 					num -= num3;
 					ptr = (tagREG_NFECONSULTANF_RET_PROTNFE_NFSNFEPS*)((long)(int)num2 + (long)ptr);
 				}
@@ -497,7 +497,7 @@ internal partial class Module1
 				uint num5 = ((num4 < 1412818U) ? num4 : 1412818U);
 				uint num6 = num5 * 1520U;
 				uint num7 = num6;
-				if (ewi(ar, ptr2, num7) != num7)
+				if (Ler(ar, ptr2, num7) != num7)
 				{
 					break;
 				}
@@ -513,7 +513,7 @@ internal partial class Module1
 		AfxThrowArchiveException(3, 0);
 	}
 
-	internal static unsafe void dyf(CArchive* ar, tagREG_NFECONSULTANF_RET_RETCANCNFE_NFSNFEPS* pElements, int nCount)
+	internal static unsafe void SerializarElementos(CArchive* ar, tagREG_NFECONSULTANF_RET_RETCANCNFE_NFSNFEPS* pElements, int nCount)
 	{
 		if (nCount != 0 && pElements == null)
 		{
@@ -529,7 +529,7 @@ internal partial class Module1
 				{
 					uint num3 = ((num < 1412818U) ? num : 1412818U);
 					uint num2 = num3 * 1520U;
-					ewh(ar, ptr, num2);
+					Escrever(ar, ptr, num2);
 					num -= num3;
 					ptr = (tagREG_NFECONSULTANF_RET_RETCANCNFE_NFSNFEPS*)((long)(int)num2 + (long)ptr);
 				}
@@ -550,7 +550,7 @@ internal partial class Module1
 				uint num5 = ((num4 < 1412818U) ? num4 : 1412818U);
 				uint num6 = num5 * 1520U;
 				uint num7 = num6;
-				if (ewi(ar, ptr2, num7) != num7)
+				if (Ler(ar, ptr2, num7) != num7)
 				{
 					break;
 				}
@@ -566,7 +566,7 @@ internal partial class Module1
 		AfxThrowArchiveException(3, 0);
 	}
 
-	internal static unsafe void dyi(CArchive* ar, tagREG_NFEDPEC_RECEPCAO_RET_NFSNFEPS* pElements, int nCount)
+	internal static unsafe void SerializarElementos(CArchive* ar, tagREG_NFEDPEC_RECEPCAO_RET_NFSNFEPS* pElements, int nCount)
 	{
 		if (nCount != 0 && pElements == null)
 		{
@@ -582,7 +582,7 @@ internal partial class Module1
 				{
 					uint num3 = ((num < 441505U) ? num : 441505U);
 					uint num2 = num3 * 4864U;
-					ewh(ar, ptr, num2);
+					Escrever(ar, ptr, num2);
 					num -= num3;
 					ptr = (tagREG_NFEDPEC_RECEPCAO_RET_NFSNFEPS*)((long)(int)num2 + (long)ptr);
 				}
@@ -603,7 +603,7 @@ internal partial class Module1
 				uint num5 = ((num4 < 441505U) ? num4 : 441505U);
 				uint num6 = num5 * 4864U;
 				uint num7 = num6;
-				if (ewi(ar, ptr2, num7) != num7)
+				if (Ler(ar, ptr2, num7) != num7)
 				{
 					break;
 				}
@@ -619,7 +619,7 @@ internal partial class Module1
 		AfxThrowArchiveException(3, 0);
 	}
 
-	internal static unsafe void dyk(CArchive* ar, tagREG_EVENTOCT_DETEVENTO_CCE_INFCORRECAO_NFSNFEPS* pElements, int nCount)
+	internal static unsafe void SerializarElementos(CArchive* ar, tagREG_EVENTOCT_DETEVENTO_CCE_INFCORRECAO_NFSNFEPS* pElements, int nCount)
 	{
 		if (nCount != 0 && pElements == null)
 		{
@@ -635,7 +635,7 @@ internal partial class Module1
 				{
 					uint num3 = ((num < 3904515U) ? num : 3904515U);
 					uint num2 = num3 * 550U;
-					ewh(ar, ptr, num2);
+					Escrever(ar, ptr, num2);
 					num -= num3;
 					ptr = (tagREG_EVENTOCT_DETEVENTO_CCE_INFCORRECAO_NFSNFEPS*)((long)(int)num2 + (long)ptr);
 				}
@@ -656,7 +656,7 @@ internal partial class Module1
 				uint num5 = ((num4 < 3904515U) ? num4 : 3904515U);
 				uint num6 = num5 * 550U;
 				uint num7 = num6;
-				if (ewi(ar, ptr2, num7) != num7)
+				if (Ler(ar, ptr2, num7) != num7)
 				{
 					break;
 				}
@@ -672,7 +672,7 @@ internal partial class Module1
 		AfxThrowArchiveException(3, 0);
 	}
 
-	internal static unsafe void dym(CArchive* ar, tagREG_CTECONSULTACT_RET_PROTCTE_NFSNFEPS* pElements, int nCount)
+	internal static unsafe void SerializarElementos(CArchive* ar, tagREG_CTECONSULTACT_RET_PROTCTE_NFSNFEPS* pElements, int nCount)
 	{
 		if (nCount != 0 && pElements == null)
 		{
@@ -688,7 +688,7 @@ internal partial class Module1
 				{
 					uint num3 = ((num < 1412818U) ? num : 1412818U);
 					uint num2 = num3 * 1520U;
-					ewh(ar, ptr, num2);
+					Escrever(ar, ptr, num2);
 					num -= num3;
 					ptr = (tagREG_CTECONSULTACT_RET_PROTCTE_NFSNFEPS*)((long)(int)num2 + (long)ptr);
 				}
@@ -709,7 +709,7 @@ internal partial class Module1
 				uint num5 = ((num4 < 1412818U) ? num4 : 1412818U);
 				uint num6 = num5 * 1520U;
 				uint num7 = num6;
-				if (ewi(ar, ptr2, num7) != num7)
+				if (Ler(ar, ptr2, num7) != num7)
 				{
 					break;
 				}
@@ -725,7 +725,7 @@ internal partial class Module1
 		AfxThrowArchiveException(3, 0);
 	}
 
-	internal static unsafe void dyo(CArchive* ar, tagREG_CTECONSULTACT_RET_RETCANCCTE_NFSNFEPS* pElements, int nCount)
+	internal static unsafe void SerializarElementos(CArchive* ar, tagREG_CTECONSULTACT_RET_RETCANCCTE_NFSNFEPS* pElements, int nCount)
 	{
 		if (nCount != 0 && pElements == null)
 		{
@@ -741,7 +741,7 @@ internal partial class Module1
 				{
 					uint num3 = ((num < 1412818U) ? num : 1412818U);
 					uint num2 = num3 * 1520U;
-					ewh(ar, ptr, num2);
+					Escrever(ar, ptr, num2);
 					num -= num3;
 					ptr = (tagREG_CTECONSULTACT_RET_RETCANCCTE_NFSNFEPS*)((long)(int)num2 + (long)ptr);
 				}
@@ -762,7 +762,7 @@ internal partial class Module1
 				uint num5 = ((num4 < 1412818U) ? num4 : 1412818U);
 				uint num6 = num5 * 1520U;
 				uint num7 = num6;
-				if (ewi(ar, ptr2, num7) != num7)
+				if (Ler(ar, ptr2, num7) != num7)
 				{
 					break;
 				}
@@ -778,7 +778,7 @@ internal partial class Module1
 		AfxThrowArchiveException(3, 0);
 	}
 
-	internal static unsafe void dyr(CArchive* ar, tagREG_NFECONSULTACADASTRO_INFOCAD_NFSNFEPS* pElements, int nCount)
+	internal static unsafe void SerializarElementos(CArchive* ar, tagREG_NFECONSULTACADASTRO_INFOCAD_NFSNFEPS* pElements, int nCount)
 	{
 		if (nCount != 0 && pElements == null)
 		{
@@ -794,7 +794,7 @@ internal partial class Module1
 				{
 					uint num3 = ((num < 311229U) ? num : 311229U);
 					uint num2 = num3 * 6900U;
-					ewh(ar, ptr, num2);
+					Escrever(ar, ptr, num2);
 					num -= num3;
 					ptr = (tagREG_NFECONSULTACADASTRO_INFOCAD_NFSNFEPS*)((long)(int)num2 + (long)ptr);
 				}
@@ -815,7 +815,7 @@ internal partial class Module1
 				uint num5 = ((num4 < 311229U) ? num4 : 311229U);
 				uint num6 = num5 * 6900U;
 				uint num7 = num6;
-				if (ewi(ar, ptr2, num7) != num7)
+				if (Ler(ar, ptr2, num7) != num7)
 				{
 					break;
 				}
@@ -831,7 +831,7 @@ internal partial class Module1
 		AfxThrowArchiveException(3, 0);
 	}
 
-	internal static unsafe void dys(CArchive* ar, byte* pElements, int nCount)
+	internal static unsafe void SerializarElementos(CArchive* ar, byte* pElements, int nCount)
 	{
 		if (nCount != 0 && pElements == null)
 		{
@@ -848,7 +848,7 @@ internal partial class Module1
 					// For raw bytes the chunk is simply capped at int.MaxValue, keeping each write
 					// and read length in int range.
 					uint num3 = ((num < int.MaxValue) ? num : int.MaxValue);
-					ewh(ar, ptr, num3);
+					Escrever(ar, ptr, num3);
 					num -= num3;
 					ptr = num3 + ptr;
 				}
@@ -868,7 +868,7 @@ internal partial class Module1
 			{
 				uint num5 = ((num4 < int.MaxValue) ? num4 : int.MaxValue);
 				uint num6 = num5;
-				if (ewi(ar, ptr2, num6) != num6)
+				if (Ler(ar, ptr2, num6) != num6)
 				{
 					break;
 				}
@@ -885,11 +885,11 @@ internal partial class Module1
 	}
 
 	/// <summary>
-	/// memmove_s is used rather than memcpy because duz, dwg and dwx shift elements inside one
+	/// memmove_s is used rather than memcpy because RemoverElementos, RemoverElementos and RemoverElementos shift elements inside one
 	/// buffer, so source and destination overlap. Returns 0 and 80 are taken as success, 12
 	/// (ENOMEM) raises a memory exception, and any other code raises an invalid-argument exception.
 	/// </summary>
-	internal static unsafe void dyt(void* _S1, uint _S1max, void* _S2, uint _N)
+	internal static unsafe void MoverMemoria(void* _S1, uint _S1max, void* _S2, uint _N)
 	{
 		switch (memmove_s(_S1, _S1max, _S2, _N))
 		{

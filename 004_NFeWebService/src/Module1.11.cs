@@ -188,15 +188,15 @@ internal partial class Module1 {
     /// array grows to 4 and the new element is copied into slot 3. A negative count is rejected
     /// before resizing.
     /// </summary>
-    internal static unsafe int dyu(dx* c, ATL.u* newElement) {
+    internal static unsafe int Adicionar(CArrayCString* c, ATL.CString* newElement) {
         int num = *(int*)((byte*)c + 8);
         if (num < 0) {
             AfxThrowInvalidArgException();
         }
-        dyx(c, num + 1, -1);
+        DefinirTamanho(c, num + 1, -1);
         // The copy happens after the resize because the resize may move the buffer. The data
         // pointer is re-read here for that reason.
-        ewg((ATL.u*)(*(byte**)((byte*)c + 4) + num * 4), newElement);
+        Atribuir((ATL.CString*)(*(byte**)((byte*)c + 4) + num * 4), newElement);
         return num;
     }
 
@@ -208,17 +208,17 @@ internal partial class Module1 {
     /// Destroys every element, frees the buffer, then resets both size and capacity. An array with
     /// no buffer only gets its counters reset.
     /// </summary>
-    internal static unsafe void dyv(dx* c) {
+    internal static unsafe void RemoverTodos(CArrayCString* c) {
         byte* data = *(byte**)((byte*)c + 4);
         if (data != null) {
             int num = 0;
             if (0 < *(int*)((byte*)c + 8)) {
                 do {
-                    ewm((ATL.u*)(data + num * 4));
+                    DestruirCString((ATL.CString*)(data + num * 4));
                     num = num + 1;
                 } while (num < *(int*)((byte*)c + 8));
             }
-            ewe(data);
+            LiberarMemoria(data);
             *(int*)((byte*)c + 4) = 0;
         }
         *(int*)((byte*)c + 12) = 0;
@@ -230,14 +230,14 @@ internal partial class Module1 {
     /// When it is set, the count is read and the array is resized to hold it before the elements
     /// are transferred.
     /// </summary>
-    internal static unsafe void dyy(dx* c, CArchive* e) {
+    internal static unsafe void Serializar(CArrayCString* c, CArchive* e) {
         if ((*(int*)((byte*)e + 24) & 1) == 0) {
-            ewk(e, (uint)(*(int*)((byte*)c + 8)));
+            EscreverContagem(e, (uint)(*(int*)((byte*)c + 8)));
         } else {
-            uint num = ewj(e);
-            dyx(c, (int)num, -1);
+            uint num = LerContagem(e);
+            DefinirTamanho(c, (int)num, -1);
         }
-        eyd(e, *(ATL.u**)((byte*)c + 4), *(int*)((byte*)c + 8));
+        SerializarElementos(e, *(ATL.CString**)((byte*)c + 4), *(int*)((byte*)c + 8));
     }
 
     internal static unsafe int dzd(CGeradorRel* c) {
@@ -260,23 +260,23 @@ internal partial class Module1 {
     /// Writes the value into the layout field once for each occurrence the layout reports for this
     /// code. A count of zero or less writes nothing.
     /// </summary>
-    internal static unsafe void dzi(CGeradorRel* c, CWKDFCLay* layout, short iCodigo, sbyte* pPeloValor) {
-        int num, num2 = ezh(layout, (ushort)iCodigo);
+    internal static unsafe void PreencherCampo(CGeradorRel* c, CWKDFCLay* layout, short iCodigo, sbyte* pPeloValor) {
+        int num, num2 = ObterQuantidadeCampo(layout, (ushort)iCodigo);
         if (0 < num2) {
             num = num2;
             do {
-                ezg(layout, (ushort)iCodigo, pPeloValor);
+                PreencherCampo(layout, (ushort)iCodigo, pPeloValor);
                 num--;
             } while (num != 0);
         }
     }
 
     [return: MarshalAs(UnmanagedType.U1)]
-    internal static unsafe bool eae(ATL.u* str1, sbyte* psz2) {
-        return eyj(str1, psz2) == 0;
+    internal static unsafe bool EhIgual(ATL.CString* str1, sbyte* psz2) {
+        return Comparar(str1, psz2) == 0;
     }
 
-    internal static unsafe CWKDmaUSHORT* eaf(CWKDmaUSHORT* c) {
+    internal static unsafe CWKDmaUSHORT* ConstruirCWKDmaUSHORT(CWKDmaUSHORT* c) {
         *(short*)c = 0;
         return c;
     }
@@ -285,9 +285,9 @@ internal partial class Module1 {
     /// Unpacks the report record into its parts by fixed offsets, so these offsets must match the
     /// native record layout.
     /// </summary>
-    internal static unsafe void eag(CGeradorRelCCe* c, tagREG_GERADANFE_NFSNFEPS* RegGeraDANFE) {
+    internal static unsafe void GerarRelatorio(CGeradorRelCCe* c, tagREG_GERADANFE_NFSNFEPS* RegGeraDANFE) {
         byte* reg = (byte*)RegGeraDANFE;
-        eag(c, (tagREG_GERADANFE_NFE_NFSNFEPS*)RegGeraDANFE, (tagREG_EVENTONF_PROCEVENTONFE_NFSNFEPS*)(reg + 40), (sbyte*)(reg + 4052), (sbyte*)(reg + 4352), (sbyte*)(reg + 4952), *(int*)(reg + 4028), *(int*)(reg + 4022), *(int*)(reg + 4032), *(int*)(reg + 4036));
+        GerarRelatorio(c, (tagREG_GERADANFE_NFE_NFSNFEPS*)RegGeraDANFE, (tagREG_EVENTONF_PROCEVENTONFE_NFSNFEPS*)(reg + 40), (sbyte*)(reg + 4052), (sbyte*)(reg + 4352), (sbyte*)(reg + 4952), *(int*)(reg + 4028), *(int*)(reg + 4022), *(int*)(reg + 4032), *(int*)(reg + 4036));
     }
 
     /// <summary>
@@ -295,92 +295,92 @@ internal partial class Module1 {
     /// from offset 36, and codes 1–12, 100–112, 150–158, 200–216 and 250–262 map to them in order.
     /// A new field must keep code and offset paired.
     /// </summary>
-    internal static unsafe void eal(CGeradorRelCCe* c, CWKDFCLay* layout) {
+    internal static unsafe void PreencherCampos(CGeradorRelCCe* c, CWKDFCLay* layout) {
         CGeradorRel* rel = (CGeradorRel*)c;
         byte* b = (byte*)c;
-        dzi(rel, layout, 1, ewz((ATL.bm*)(b + 36)));
-        dzi(rel, layout, 2, ewz((ATL.bm*)(b + 40)));
-        dzi(rel, layout, 3, ewz((ATL.bm*)(b + 44)));
-        dzi(rel, layout, 4, ewz((ATL.bm*)(b + 48)));
-        dzi(rel, layout, 5, ewz((ATL.bm*)(b + 52)));
-        dzi(rel, layout, 6, ewz((ATL.bm*)(b + 56)));
-        dzi(rel, layout, 7, ewz((ATL.bm*)(b + 60)));
-        dzi(rel, layout, 8, ewz((ATL.bm*)(b + 64)));
-        dzi(rel, layout, 9, ewz((ATL.bm*)(b + 68)));
-        dzi(rel, layout, 10, ewz((ATL.bm*)(b + 72)));
-        dzi(rel, layout, 11, ewz((ATL.bm*)(b + 76)));
-        dzi(rel, layout, 12, ewz((ATL.bm*)(b + 80)));
-        dzi(rel, layout, 100, ewz((ATL.bm*)(b + 84)));
-        dzi(rel, layout, 101, ewz((ATL.bm*)(b + 88)));
-        dzi(rel, layout, 102, ewz((ATL.bm*)(b + 92)));
-        dzi(rel, layout, 103, ewz((ATL.bm*)(b + 96)));
-        dzi(rel, layout, 104, ewz((ATL.bm*)(b + 100)));
-        dzi(rel, layout, 105, ewz((ATL.bm*)(b + 104)));
-        dzi(rel, layout, 106, ewz((ATL.bm*)(b + 108)));
-        dzi(rel, layout, 107, ewz((ATL.bm*)(b + 112)));
-        dzi(rel, layout, 108, ewz((ATL.bm*)(b + 116)));
-        dzi(rel, layout, 109, ewz((ATL.bm*)(b + 120)));
-        dzi(rel, layout, 110, ewz((ATL.bm*)(b + 124)));
-        dzi(rel, layout, 111, ewz((ATL.bm*)(b + 128)));
-        dzi(rel, layout, 112, ewz((ATL.bm*)(b + 132)));
-        dzi(rel, layout, 150, ewz((ATL.bm*)(b + 136)));
-        dzi(rel, layout, 151, ewz((ATL.bm*)(b + 140)));
-        dzi(rel, layout, 152, ewz((ATL.bm*)(b + 144)));
-        dzi(rel, layout, 153, ewz((ATL.bm*)(b + 148)));
-        dzi(rel, layout, 154, ewz((ATL.bm*)(b + 152)));
-        dzi(rel, layout, 155, ewz((ATL.bm*)(b + 156)));
-        dzi(rel, layout, 156, ewz((ATL.bm*)(b + 160)));
-        dzi(rel, layout, 157, ewz((ATL.bm*)(b + 164)));
-        dzi(rel, layout, 158, ewz((ATL.bm*)(b + 168)));
-        dzi(rel, layout, 200, ewz((ATL.bm*)(b + 172)));
-        dzi(rel, layout, 201, ewz((ATL.bm*)(b + 176)));
-        dzi(rel, layout, 202, ewz((ATL.bm*)(b + 180)));
-        dzi(rel, layout, 203, ewz((ATL.bm*)(b + 184)));
-        dzi(rel, layout, 204, ewz((ATL.bm*)(b + 188)));
-        dzi(rel, layout, 205, ewz((ATL.bm*)(b + 192)));
-        dzi(rel, layout, 206, ewz((ATL.bm*)(b + 196)));
-        dzi(rel, layout, 207, ewz((ATL.bm*)(b + 200)));
-        dzi(rel, layout, 208, ewz((ATL.bm*)(b + 204)));
-        dzi(rel, layout, 209, ewz((ATL.bm*)(b + 208)));
-        dzi(rel, layout, 210, ewz((ATL.bm*)(b + 212)));
-        dzi(rel, layout, 211, ewz((ATL.bm*)(b + 216)));
-        dzi(rel, layout, 212, ewz((ATL.bm*)(b + 220)));
-        dzi(rel, layout, 213, ewz((ATL.bm*)(b + 224)));
-        dzi(rel, layout, 214, ewz((ATL.bm*)(b + 228)));
-        dzi(rel, layout, 215, ewz((ATL.bm*)(b + 232)));
-        dzi(rel, layout, 216, ewz((ATL.bm*)(b + 236)));
-        dzi(rel, layout, 250, ewz((ATL.bm*)(b + 240)));
-        dzi(rel, layout, 251, ewz((ATL.bm*)(b + 244)));
-        dzi(rel, layout, 252, ewz((ATL.bm*)(b + 248)));
-        dzi(rel, layout, 253, ewz((ATL.bm*)(b + 252)));
-        dzi(rel, layout, 254, ewz((ATL.bm*)(b + 256)));
-        dzi(rel, layout, 255, ewz((ATL.bm*)(b + 260)));
-        dzi(rel, layout, 256, ewz((ATL.bm*)(b + 264)));
-        dzi(rel, layout, 257, ewz((ATL.bm*)(b + 268)));
-        dzi(rel, layout, 258, ewz((ATL.bm*)(b + 272)));
-        dzi(rel, layout, 259, ewz((ATL.bm*)(b + 276)));
-        dzi(rel, layout, 260, ewz((ATL.bm*)(b + 280)));
-        dzi(rel, layout, 261, ewz((ATL.bm*)(b + 284)));
-        dzi(rel, layout, 262, ewz((ATL.bm*)(b + 288)));
+        PreencherCampo(rel, layout, 1, ObterTexto((ATL.CSimpleString*)(b + 36)));
+        PreencherCampo(rel, layout, 2, ObterTexto((ATL.CSimpleString*)(b + 40)));
+        PreencherCampo(rel, layout, 3, ObterTexto((ATL.CSimpleString*)(b + 44)));
+        PreencherCampo(rel, layout, 4, ObterTexto((ATL.CSimpleString*)(b + 48)));
+        PreencherCampo(rel, layout, 5, ObterTexto((ATL.CSimpleString*)(b + 52)));
+        PreencherCampo(rel, layout, 6, ObterTexto((ATL.CSimpleString*)(b + 56)));
+        PreencherCampo(rel, layout, 7, ObterTexto((ATL.CSimpleString*)(b + 60)));
+        PreencherCampo(rel, layout, 8, ObterTexto((ATL.CSimpleString*)(b + 64)));
+        PreencherCampo(rel, layout, 9, ObterTexto((ATL.CSimpleString*)(b + 68)));
+        PreencherCampo(rel, layout, 10, ObterTexto((ATL.CSimpleString*)(b + 72)));
+        PreencherCampo(rel, layout, 11, ObterTexto((ATL.CSimpleString*)(b + 76)));
+        PreencherCampo(rel, layout, 12, ObterTexto((ATL.CSimpleString*)(b + 80)));
+        PreencherCampo(rel, layout, 100, ObterTexto((ATL.CSimpleString*)(b + 84)));
+        PreencherCampo(rel, layout, 101, ObterTexto((ATL.CSimpleString*)(b + 88)));
+        PreencherCampo(rel, layout, 102, ObterTexto((ATL.CSimpleString*)(b + 92)));
+        PreencherCampo(rel, layout, 103, ObterTexto((ATL.CSimpleString*)(b + 96)));
+        PreencherCampo(rel, layout, 104, ObterTexto((ATL.CSimpleString*)(b + 100)));
+        PreencherCampo(rel, layout, 105, ObterTexto((ATL.CSimpleString*)(b + 104)));
+        PreencherCampo(rel, layout, 106, ObterTexto((ATL.CSimpleString*)(b + 108)));
+        PreencherCampo(rel, layout, 107, ObterTexto((ATL.CSimpleString*)(b + 112)));
+        PreencherCampo(rel, layout, 108, ObterTexto((ATL.CSimpleString*)(b + 116)));
+        PreencherCampo(rel, layout, 109, ObterTexto((ATL.CSimpleString*)(b + 120)));
+        PreencherCampo(rel, layout, 110, ObterTexto((ATL.CSimpleString*)(b + 124)));
+        PreencherCampo(rel, layout, 111, ObterTexto((ATL.CSimpleString*)(b + 128)));
+        PreencherCampo(rel, layout, 112, ObterTexto((ATL.CSimpleString*)(b + 132)));
+        PreencherCampo(rel, layout, 150, ObterTexto((ATL.CSimpleString*)(b + 136)));
+        PreencherCampo(rel, layout, 151, ObterTexto((ATL.CSimpleString*)(b + 140)));
+        PreencherCampo(rel, layout, 152, ObterTexto((ATL.CSimpleString*)(b + 144)));
+        PreencherCampo(rel, layout, 153, ObterTexto((ATL.CSimpleString*)(b + 148)));
+        PreencherCampo(rel, layout, 154, ObterTexto((ATL.CSimpleString*)(b + 152)));
+        PreencherCampo(rel, layout, 155, ObterTexto((ATL.CSimpleString*)(b + 156)));
+        PreencherCampo(rel, layout, 156, ObterTexto((ATL.CSimpleString*)(b + 160)));
+        PreencherCampo(rel, layout, 157, ObterTexto((ATL.CSimpleString*)(b + 164)));
+        PreencherCampo(rel, layout, 158, ObterTexto((ATL.CSimpleString*)(b + 168)));
+        PreencherCampo(rel, layout, 200, ObterTexto((ATL.CSimpleString*)(b + 172)));
+        PreencherCampo(rel, layout, 201, ObterTexto((ATL.CSimpleString*)(b + 176)));
+        PreencherCampo(rel, layout, 202, ObterTexto((ATL.CSimpleString*)(b + 180)));
+        PreencherCampo(rel, layout, 203, ObterTexto((ATL.CSimpleString*)(b + 184)));
+        PreencherCampo(rel, layout, 204, ObterTexto((ATL.CSimpleString*)(b + 188)));
+        PreencherCampo(rel, layout, 205, ObterTexto((ATL.CSimpleString*)(b + 192)));
+        PreencherCampo(rel, layout, 206, ObterTexto((ATL.CSimpleString*)(b + 196)));
+        PreencherCampo(rel, layout, 207, ObterTexto((ATL.CSimpleString*)(b + 200)));
+        PreencherCampo(rel, layout, 208, ObterTexto((ATL.CSimpleString*)(b + 204)));
+        PreencherCampo(rel, layout, 209, ObterTexto((ATL.CSimpleString*)(b + 208)));
+        PreencherCampo(rel, layout, 210, ObterTexto((ATL.CSimpleString*)(b + 212)));
+        PreencherCampo(rel, layout, 211, ObterTexto((ATL.CSimpleString*)(b + 216)));
+        PreencherCampo(rel, layout, 212, ObterTexto((ATL.CSimpleString*)(b + 220)));
+        PreencherCampo(rel, layout, 213, ObterTexto((ATL.CSimpleString*)(b + 224)));
+        PreencherCampo(rel, layout, 214, ObterTexto((ATL.CSimpleString*)(b + 228)));
+        PreencherCampo(rel, layout, 215, ObterTexto((ATL.CSimpleString*)(b + 232)));
+        PreencherCampo(rel, layout, 216, ObterTexto((ATL.CSimpleString*)(b + 236)));
+        PreencherCampo(rel, layout, 250, ObterTexto((ATL.CSimpleString*)(b + 240)));
+        PreencherCampo(rel, layout, 251, ObterTexto((ATL.CSimpleString*)(b + 244)));
+        PreencherCampo(rel, layout, 252, ObterTexto((ATL.CSimpleString*)(b + 248)));
+        PreencherCampo(rel, layout, 253, ObterTexto((ATL.CSimpleString*)(b + 252)));
+        PreencherCampo(rel, layout, 254, ObterTexto((ATL.CSimpleString*)(b + 256)));
+        PreencherCampo(rel, layout, 255, ObterTexto((ATL.CSimpleString*)(b + 260)));
+        PreencherCampo(rel, layout, 256, ObterTexto((ATL.CSimpleString*)(b + 264)));
+        PreencherCampo(rel, layout, 257, ObterTexto((ATL.CSimpleString*)(b + 268)));
+        PreencherCampo(rel, layout, 258, ObterTexto((ATL.CSimpleString*)(b + 272)));
+        PreencherCampo(rel, layout, 259, ObterTexto((ATL.CSimpleString*)(b + 276)));
+        PreencherCampo(rel, layout, 260, ObterTexto((ATL.CSimpleString*)(b + 280)));
+        PreencherCampo(rel, layout, 261, ObterTexto((ATL.CSimpleString*)(b + 284)));
+        PreencherCampo(rel, layout, 262, ObterTexto((ATL.CSimpleString*)(b + 288)));
     }
 
-    internal static unsafe void ean(CGeradorRelDANFECampoItem* c) {
-        ewm((ATL.u*)((byte*)c + 4));
+    internal static unsafe void DestruirCGeradorRelDANFECampoItem(CGeradorRelDANFECampoItem* c) {
+        DestruirCString((ATL.CString*)((byte*)c + 4));
     }
 
     /// <summary>
     /// Returns '1' (49) if any character lies between '1' and '9', otherwise '2' (50). "000" and an
     /// empty string both give '2'. "0050" gives '1'.
     /// </summary>
-    internal static unsafe sbyte eba(CGeradorRelDANFE* c, ATL.u* sValor) {
-        if (0 < ewy((ATL.bm*)sValor)) {
+    internal static unsafe sbyte ObterIndicadorValor(CGeradorRelDANFE* c, ATL.CString* sValor) {
+        if (0 < ObterComprimento((ATL.CSimpleString*)sValor)) {
             int num = 0;
             do {
-                if (exb((ATL.bm*)sValor, num) >= 49 && exb((ATL.bm*)sValor, num) <= 57) {
+                if (ObterCaractere((ATL.CSimpleString*)sValor, num) >= 49 && ObterCaractere((ATL.CSimpleString*)sValor, num) <= 57) {
                     return 49;
                 }
                 num++;
-            } while (num < ewy((ATL.bm*)sValor));
+            } while (num < ObterComprimento((ATL.CSimpleString*)sValor));
         }
         return 50;
     }
@@ -388,17 +388,17 @@ internal partial class Module1 {
     /// <summary>
     /// Items are 8 bytes each, and the string destroyed lies at offset 4 of each item.
     /// </summary>
-    internal static unsafe void ebm(fx* c) {
+    internal static unsafe void RemoverTodos(CArrayCampoItem* c) {
         byte* items = *(byte**)((byte*)c + 4);
         if (items != null) {
             int num = 0;
             if (0 < *(int*)((byte*)c + 8)) {
                 do {
-                    ewm((ATL.u*)(items + num * 8 + 4));
+                    DestruirCString((ATL.CString*)(items + num * 8 + 4));
                     num++;
                 } while (num < *(int*)((byte*)c + 8));
             }
-            ewe(items);
+            LiberarMemoria(items);
             *(int*)((byte*)c + 4) = 0;
         }
         *(int*)((byte*)c + 12) = 0;
@@ -409,7 +409,7 @@ internal partial class Module1 {
     /// Index must be in [0, count). Out of range throws, and the null return is never reached in
     /// normal flow.
     /// </summary>
-    internal static unsafe CGeradorRelDANFECampoItem* ebn(fx* c, int nIndex) {
+    internal static unsafe CGeradorRelDANFECampoItem* ObterElemento(CArrayCampoItem* c, int nIndex) {
         if (nIndex >= 0 && nIndex < *(int*)((byte*)c + 8)) {
             return (CGeradorRelDANFECampoItem*)(*(byte**)((byte*)c + 4) + nIndex * 8);
         }
@@ -417,21 +417,21 @@ internal partial class Module1 {
         return null;
     }
 
-    internal static unsafe void ebp(fx* c, CArchive* e) {
+    internal static unsafe void Serializar(CArrayCampoItem* c, CArchive* e) {
         if ((*(int*)((byte*)e + 24) & 1) == 0) {
-            ewk(e, (uint)(*(int*)((byte*)c + 8)));
+            EscreverContagem(e, (uint)(*(int*)((byte*)c + 8)));
         } else {
-            uint num = ewj(e);
-            ebr(c, (int)num, -1);
+            uint num = LerContagem(e);
+            DefinirTamanho(c, (int)num, -1);
         }
-        ebs(e, *(CGeradorRelDANFECampoItem**)((byte*)c + 4), *(int*)((byte*)c + 8));
+        SerializarElementos(e, *(CGeradorRelDANFECampoItem**)((byte*)c + 4), *(int*)((byte*)c + 8));
     }
 
     /// <summary>
     /// Moves elements in chunks so the byte count for one call stays below 2^31. 268435455 items ×
     /// 8 bytes = 2147483640 bytes.
     /// </summary>
-    internal static unsafe void ebs(CArchive* ar, CGeradorRelDANFECampoItem* pElements, int nCount) {
+    internal static unsafe void SerializarElementos(CArchive* ar, CGeradorRelDANFECampoItem* pElements, int nCount) {
         // A null buffer is allowed only when the count is zero.
         if (nCount != 0 && pElements == null) {
             AfxThrowInvalidArgException();
@@ -441,7 +441,7 @@ internal partial class Module1 {
         if ((*(int*)((byte*)ar + 24) & 1) == 0) {
             while (remaining > 0u) {
                 uint chunk = remaining < 268435455u ? remaining : 268435455u;
-                ewh(ar, ptr, chunk * 8u);
+                Escrever(ar, ptr, chunk * 8u);
                 remaining -= chunk;
                 ptr += chunk * 8u;
             }
@@ -451,7 +451,7 @@ internal partial class Module1 {
                 uint bytes = chunk * 8u;
                 // A short read means the archive ended early. An archive exception is raised
                 // rather than leaving the elements partly filled.
-                if (ewi(ar, ptr, bytes) != bytes) {
+                if (Ler(ar, ptr, bytes) != bytes) {
                     AfxThrowArchiveException(CArchiveException.endOfFile, 0);
                     break;
                 }
@@ -464,7 +464,7 @@ internal partial class Module1 {
     internal static unsafe void delete(void* c, void* e) {
     }
 
-    internal static unsafe void ebt(void* p) {
+    internal static unsafe void LiberarAlocacao(void* p) {
         delete(p);
     }
 
@@ -472,10 +472,10 @@ internal partial class Module1 {
     /// A negative result from the first call triggers the second call before the result is passed
     /// back unchanged.
     /// </summary>
-    internal static unsafe int ebx(CGerenciadorConexoesNFSe* c) {
-        int num = eca(c);
+    internal static unsafe int Inicializar(CGerenciadorConexoesNFSe* c) {
+        int num = InicializarConexoes(c);
         if (num < 0) {
-            ebz(c);
+            LiberarConexoes(c);
         }
         return num;
     }
@@ -491,18 +491,18 @@ internal partial class Module1 {
     /// <summary>
     /// The connection is looked up by the municipality code held in this manager.
     /// </summary>
-    internal static unsafe CConexaoNFSe* ech(CGerenciadorNFSe* c) {
-        return ecb((CGerenciadorConexoesNFSe*)((byte*)c + 80), (CCodigoMunicipioIBGE.CodigoMunicipioIBGE)(*(int*)((byte*)c + 76)));
+    internal static unsafe CConexaoNFSe* ObterConexao(CGerenciadorNFSe* c) {
+        return ObterConexao((CGerenciadorConexoesNFSe*)((byte*)c + 80), (CCodigoMunicipioIBGE.CodigoMunicipioIBGE)(*(int*)((byte*)c + 76)));
     }
 
-    internal static unsafe void ecv(gc* c, CCodigoMunicipioIBGE.CodigoMunicipioIBGE key, CConexaoNFSe* newValue) {
-        *(CConexaoNFSe**)edb(c, key) = newValue;
+    internal static unsafe void DefinirValor(CMapConexoesNFSe* c, CCodigoMunicipioIBGE.CodigoMunicipioIBGE key, CConexaoNFSe* newValue) {
+        *(CConexaoNFSe**)ObterValor(c, key) = newValue;
     }
 
     /// <summary>
     /// Same chunking with 4-byte elements: 536870911 × 4 = 2147483644 bytes per call at most.
     /// </summary>
-    internal static unsafe void edd(CArchive* ar, CCodigoMunicipioIBGE.CodigoMunicipioIBGE* pElements, int nCount) {
+    internal static unsafe void SerializarElementos(CArchive* ar, CCodigoMunicipioIBGE.CodigoMunicipioIBGE* pElements, int nCount) {
         if (nCount != 0 && pElements == null) {
             AfxThrowInvalidArgException();
         }
@@ -511,7 +511,7 @@ internal partial class Module1 {
         if ((*(int*)((byte*)ar + 24) & 1) == 0) {
             while (remaining > 0u) {
                 uint chunk = remaining < 536870911u ? remaining : 536870911u;
-                ewh(ar, ptr, chunk * 4u);
+                Escrever(ar, ptr, chunk * 4u);
                 remaining -= chunk;
                 ptr += chunk * 4u;
             }
@@ -519,7 +519,7 @@ internal partial class Module1 {
             while (remaining > 0u) {
                 uint chunk = remaining < 536870911u ? remaining : 536870911u;
                 uint bytes = chunk * 4u;
-                if (ewi(ar, ptr, bytes) != bytes) {
+                if (Ler(ar, ptr, bytes) != bytes) {
                     AfxThrowArchiveException(CArchiveException.endOfFile, 0);
                     break;
                 }
@@ -533,7 +533,7 @@ internal partial class Module1 {
     /// Pointers are stored as raw 4-byte values. 536870911 per chunk keeps each call below 2^31
     /// bytes.
     /// </summary>
-    internal static unsafe void ede(CArchive* ar, CConexaoNFSe** pElements, int nCount) {
+    internal static unsafe void SerializarElementos(CArchive* ar, CConexaoNFSe** pElements, int nCount) {
         if (nCount != 0 && pElements == null) {
             AfxThrowInvalidArgException();
         }
@@ -542,7 +542,7 @@ internal partial class Module1 {
         if ((*(int*)((byte*)ar + 24) & 1) == 0) {
             while (remaining > 0u) {
                 uint chunk = remaining < 536870911u ? remaining : 536870911u;
-                ewh(ar, ptr, chunk * 4u);
+                Escrever(ar, ptr, chunk * 4u);
                 remaining -= chunk;
                 ptr += chunk * 4u;
             }
@@ -550,7 +550,7 @@ internal partial class Module1 {
             while (remaining > 0u) {
                 uint chunk = remaining < 536870911u ? remaining : 536870911u;
                 uint bytes = chunk * 4u;
-                if (ewi(ar, ptr, bytes) != bytes) {
+                if (Ler(ar, ptr, bytes) != bytes) {
                     AfxThrowArchiveException(CArchiveException.endOfFile, 0);
                     break;
                 }
@@ -569,7 +569,7 @@ internal partial class Module1 {
     /// <summary>
     /// Certificate records are 512 bytes. 4194303 × 512 = 2147483136 bytes per chunk at most.
     /// </summary>
-    internal static unsafe void eei(CArchive* ar, tagREG_DF_CERTIFICADO_INFOPS* pElements, int nCount) {
+    internal static unsafe void SerializarElementos(CArchive* ar, tagREG_DF_CERTIFICADO_INFOPS* pElements, int nCount) {
         if (nCount != 0 && pElements == null) {
             AfxThrowInvalidArgException();
         }
@@ -578,7 +578,7 @@ internal partial class Module1 {
         if ((*(int*)((byte*)ar + 24) & 1) == 0) {
             while (remaining > 0u) {
                 uint chunk = remaining < 4194303u ? remaining : 4194303u;
-                ewh(ar, ptr, chunk * 512u);
+                Escrever(ar, ptr, chunk * 512u);
                 remaining -= chunk;
                 ptr += chunk * 512u;
             }
@@ -586,7 +586,7 @@ internal partial class Module1 {
             while (remaining > 0u) {
                 uint chunk = remaining < 4194303u ? remaining : 4194303u;
                 uint bytes = chunk * 512u;
-                if (ewi(ar, ptr, bytes) != bytes) {
+                if (Ler(ar, ptr, bytes) != bytes) {
                     AfxThrowArchiveException(CArchiveException.endOfFile, 0);
                     break;
                 }
@@ -596,14 +596,14 @@ internal partial class Module1 {
         }
     }
 
-    internal static unsafe void een(v.CAssoc* c) {
-        ewm((ATL.u*)c);
+    internal static unsafe void DestruirCAssoc(v.CAssoc* c) {
+        DestruirCString((ATL.CString*)c);
     }
 
     /// <summary>
     /// 2-byte elements. 1073741823 × 2 = 2147483646 bytes per chunk at most.
     /// </summary>
-    internal static unsafe void ees(CArchive* ar, ushort* pElements, int nCount) {
+    internal static unsafe void SerializarElementos(CArchive* ar, ushort* pElements, int nCount) {
         if (nCount != 0 && pElements == null) {
             AfxThrowInvalidArgException();
         }
@@ -612,7 +612,7 @@ internal partial class Module1 {
         if ((*(int*)((byte*)ar + 24) & 1) == 0) {
             while (remaining > 0u) {
                 uint chunk = remaining < 1073741823u ? remaining : 1073741823u;
-                ewh(ar, ptr, chunk * 2u);
+                Escrever(ar, ptr, chunk * 2u);
                 remaining -= chunk;
                 ptr += chunk * 2u;
             }
@@ -620,7 +620,7 @@ internal partial class Module1 {
             while (remaining > 0u) {
                 uint chunk = remaining < 1073741823u ? remaining : 1073741823u;
                 uint bytes = chunk * 2u;
-                if (ewi(ar, ptr, bytes) != bytes) {
+                if (Ler(ar, ptr, bytes) != bytes) {
                     AfxThrowArchiveException(CArchiveException.endOfFile, 0);
                     break;
                 }
@@ -630,11 +630,11 @@ internal partial class Module1 {
         }
     }
 
-    internal static unsafe char* eet(ATL.CComBSTR* c) {
+    internal static unsafe char* ObterTexto(ATL.CComBSTR* c) {
         return *(char**)c;
     }
 
-    internal static unsafe void eeu(ATL.CComBSTR* c) {
+    internal static unsafe void DestruirCComBSTR(ATL.CComBSTR* c) {
         SysFreeString(*(char**)c);
     }
 
@@ -642,14 +642,14 @@ internal partial class Module1 {
     /// A null source leaves the BSTR null without error. A failed conversion reports E_OUTOFMEMORY
     /// through the error handler.
     /// </summary>
-    internal static unsafe ATL.CComBSTR* eew(ATL.CComBSTR* c, sbyte* pSrc) {
+    internal static unsafe ATL.CComBSTR* ConstruirCComBSTR(ATL.CComBSTR* c, sbyte* pSrc) {
         if (pSrc != null) {
             char* num = A2WBSTR(pSrc, -1);
             *(char**)c = num;
             if (num != null) {
                 return c;
             }
-            chv(-2147024882);
+            LancarExcecaoHResult(-2147024882);
         }
         *(char**)c = null;
         return c;
@@ -659,7 +659,7 @@ internal partial class Module1 {
     /// Removes the pending-storage marker from the directory text at offset 1200. File.Delete does
     /// not throw when the file is absent.
     /// </summary>
-    internal static unsafe void eex(CNFeWKBase* c, tagREG_NFE_DIRETORIOS_NFSNFEPS* RegDiretoriosNFe) {
+    internal static unsafe void ApagarSolicitacaoArmazenamento(CNFeWKBase* c, tagREG_NFE_DIRETORIOS_NFSNFEPS* RegDiretoriosNFe) {
         string sArq2 = "armazenar.dat";
         File.Delete(Path.Combine(new string((sbyte*)RegDiretoriosNFe + 1200), sArq2));
     }
@@ -669,7 +669,7 @@ internal partial class Module1 {
     /// path as the delete above.
     /// </summary>
     [return: MarshalAs(UnmanagedType.U1)]
-    internal static unsafe bool eey(CNFeWKBase* c, tagREG_NFE_DIRETORIOS_NFSNFEPS* RegDiretoriosNFe) {
+    internal static unsafe bool ExisteSolicitacaoArmazenamento(CNFeWKBase* c, tagREG_NFE_DIRETORIOS_NFSNFEPS* RegDiretoriosNFe) {
         string sArq2 = "armazenar.dat";
         return File.Exists(Path.Combine(new string((sbyte*)RegDiretoriosNFe + 1200), sArq2));
     }
@@ -677,13 +677,13 @@ internal partial class Module1 {
     /// <summary>
     /// Always reports a 5000 interval and success.
     /// </summary>
-    internal static unsafe int efj(CWKPortalArmazenamento* c, int* iIntervalo) {
+    internal static unsafe int ObterIntervalo(CWKPortalArmazenamento* c, int* iIntervalo) {
         *iIntervalo = 5000;
         return 0;
     }
 
     [return: MarshalAs(UnmanagedType.U1)]
-    internal static unsafe bool efl(CWKPortalArmazenamento* c) {
+    internal static unsafe bool UsaEvento(CWKPortalArmazenamento* c) {
         return false;
     }
 
@@ -692,7 +692,7 @@ internal partial class Module1 {
         return false;
     }
 
-    internal static unsafe uint efn(CWKPortalArmazenamento* c) {
+    internal static unsafe uint ObterCodigoServico(CWKPortalArmazenamento* c) {
         return 15u;
     }
 
@@ -700,7 +700,7 @@ internal partial class Module1 {
     /// Portal codes 1–9 get fixed messages. Any other value falls back to a generic text that
     /// includes the raw value.
     /// </summary>
-    internal static unsafe string efp(CWKPortalArmazenamento* c, ResultadoGuardaNFe Erro) {
+    internal static unsafe string ObterDescricaoResultado(CWKPortalArmazenamento* c, ResultadoGuardaNFe Erro) {
         return (int)Erro switch {
             1 => "Ok",
             2 => "Login inválido",
@@ -715,48 +715,48 @@ internal partial class Module1 {
         };
     }
 
-    internal static unsafe ATL.gp* efq(ATL.gq* c) {
+    internal static unsafe ATL.gp* ObterPonteiro(ATL.gq* c) {
         return *(ATL.gp**)c;
     }
 
-    internal static unsafe ATL.gy* efs(ATL.gy* c) {
+    internal static unsafe ATL.gy* ConstruirPonteiro(ATL.gy* c) {
         *(int*)c = 0;
         return c;
     }
 
-    internal static unsafe ATL.cv* eft(ATL.hb* c) {
+    internal static unsafe ATL.cv* ObterPonteiro(ATL.hb* c) {
         return *(ATL.cv**)c;
     }
 
-    internal static unsafe ATL.gz* efw(ATL.gz* c) {
+    internal static unsafe ATL.gz* ConstruirPonteiro(ATL.gz* c) {
         *(int*)c = 0;
         return c;
     }
 
-    internal static unsafe ATL.hd* efx(ATL.hc* c) {
+    internal static unsafe ATL.hd* ObterPonteiro(ATL.hc* c) {
         return *(ATL.hd**)c;
     }
 
-    internal static unsafe ATL.ha* efz(ATL.ha* c) {
+    internal static unsafe ATL.ha* ConstruirPonteiro(ATL.ha* c) {
         *(int*)c = 0;
         return c;
     }
 
-    internal static unsafe ATL.ct* ega(ATL.he* c) {
+    internal static unsafe ATL.ct* ObterPonteiro(ATL.he* c) {
         return *(ATL.ct**)c;
     }
 
     /// <summary>
     /// Returns 1 when the count is zero, else 0.
     /// </summary>
-    internal static unsafe int egd(ed* c) {
+    internal static unsafe int EstaVazio(CArrayByte* c) {
         return (*(int*)((byte*)c + 8) == 0) ? 1 : 0;
     }
 
     /// <summary>
     /// Index must be in [0, count). Elements are single bytes, so the address is base + index.
     /// </summary>
-    internal static unsafe byte* ege(ed* c, int nIndex) {
+    internal static unsafe byte* ObterElemento(CArrayByte* c, int nIndex) {
         if (nIndex >= 0 && nIndex < *(int*)((byte*)c + 8)) {
             return *(byte**)((byte*)c + 4) + nIndex;
         }
@@ -764,14 +764,14 @@ internal partial class Module1 {
         return null;
     }
 
-    internal static unsafe int egg(hf* c) {
+    internal static unsafe int ObterTamanho(CArrayInt* c) {
         return *(int*)((byte*)c + 8);
     }
 
     /// <summary>
     /// Index must be in [0, count). Pointer arithmetic on int* steps 4 bytes per index.
     /// </summary>
-    internal static unsafe int* egi(hf* c, int nIndex) {
+    internal static unsafe int* ObterElemento(CArrayInt* c, int nIndex) {
         if (nIndex >= 0 && nIndex < *(int*)((byte*)c + 8)) {
             return *(int**)((byte*)c + 4) + nIndex;
         }
@@ -779,7 +779,7 @@ internal partial class Module1 {
         return null;
     }
 
-    internal static unsafe int* egj(hf* c) {
+    internal static unsafe int* ObterDados(CArrayInt* c) {
         return *(int**)((byte*)c + 4);
     }
 }

@@ -49,7 +49,7 @@ partial class Module1
         return DeleteFileA(lpFileName);
     }
 
-    internal unsafe static CNFeDistribuirBasicoDados *ejs(CNFeDistribuirBasicoDados * c, CNFeParametrosNFSDWS * ParampINFe, CONFIGURACOES_COMERCIAIS_NFSNFEPS * ParampIComercial, CONFIG_CORP_FRANQ_RETAG_TELEMKT_NFSNFEPS * ParampICFRT, DADOS_PLANORETAG_NFSNFEPS * ParampIPlano, tagREG_BASE_RET_NFSNFEPS * ParamRegRetorno)
+    internal unsafe static CNFeDistribuirBasicoDados *ConstruirCNFeDistribuirBasicoDados(CNFeDistribuirBasicoDados * c, CNFeParametrosNFSDWS * ParampINFe, CONFIGURACOES_COMERCIAIS_NFSNFEPS * ParampIComercial, CONFIG_CORP_FRANQ_RETAG_TELEMKT_NFSNFEPS * ParampICFRT, DADOS_PLANORETAG_NFSNFEPS * ParampIPlano, tagREG_BASE_RET_NFSNFEPS * ParamRegRetorno)
     {
         (*c).m_pINFe = ParampINFe;
         (*c).m_pIComercial = ParampIComercial;
@@ -66,7 +66,7 @@ partial class Module1
         return c;
     }
 
-    internal unsafe static void ejt(CNFeWKBase * c, tagREG_NFE_DIRETORIOS_NFSNFEPS * RegDiretoriosNFe)
+    internal unsafe static void ApagarSolicitacaoDistribuicao(CNFeWKBase * c, tagREG_NFE_DIRETORIOS_NFSNFEPS * RegDiretoriosNFe)
     {
         string nome_arquivo_ecf, dir;
 
@@ -75,7 +75,7 @@ partial class Module1
         System.IO.File.Delete(System.IO.Path.Combine(dir, nome_arquivo_ecf));
     }
 
-    internal unsafe static bool eju(CNFeWKBase * c, tagREG_NFE_DIRETORIOS_NFSNFEPS * RegDiretoriosNFe)
+    internal unsafe static bool ExisteSolicitacaoDistribuicao(CNFeWKBase * c, tagREG_NFE_DIRETORIOS_NFSNFEPS * RegDiretoriosNFe)
     {
         string nome_arquivo_ecf, dir;
 
@@ -84,13 +84,13 @@ partial class Module1
         return System.IO.File.Exists(System.IO.Path.Combine(dir, nome_arquivo_ecf));
     }
 
-    internal unsafe static int ekd(CDistribuicaoNFeServico * c, int * iIntervalo)
+    internal unsafe static int ObterIntervalo(CDistribuicaoNFeServico * c, int * iIntervalo)
     {
         *iIntervalo = 5000;
         return 0;
     }
 
-    internal unsafe static bool ekf(CDistribuicaoNFeServico * c)
+    internal unsafe static bool UsaEvento(CDistribuicaoNFeServico * c)
     {
         return false;
     }
@@ -100,28 +100,28 @@ partial class Module1
         return false;
     }
 
-    internal unsafe static uint ekh(CDistribuicaoNFeServico * c)
+    internal unsafe static uint ObterCodigoServico(CDistribuicaoNFeServico * c)
     {
         return 13;
     }
 
-    internal unsafe static int ekx(CEmissaoNFeServico * c, int * iIntervalo)
+    internal unsafe static int ObterIntervalo(CEmissaoNFeServico * c, int * iIntervalo)
     {
         *iIntervalo = 1000;
         return 0;
     }
 
-    internal unsafe static bool ekz(CEmissaoNFeServico * c)
+    internal unsafe static bool UsaEvento(CEmissaoNFeServico * c)
     {
         return true;
     }
 
-    internal unsafe static int ela(CEmissaoNFeServico * c)
+    internal unsafe static int CriarEvento(CEmissaoNFeServico * c)
     {
         IntPtr hEventChange;
         uint dwLastError;
 
-        if (fhj((CAutoRun *)c))
+        if (ParadaSolicitada((CAutoRun *)c))
             return 0;
 
         hEventChange = FindFirstChangeNotificationA((sbyte *)c + 1600, 0, 125);
@@ -134,7 +134,7 @@ partial class Module1
         return 0;
     }
 
-    internal unsafe static int elb(CEmissaoNFeServico * c, bool * bEventoGerado)
+    internal unsafe static int AguardarEvento(CEmissaoNFeServico * c, bool * bEventoGerado)
     {
         IntPtr hEventChange;
         uint dwLastError;
@@ -184,12 +184,12 @@ partial class Module1
         return false;
     }
 
-    internal unsafe static uint eld(CEmissaoNFeServico * c)
+    internal unsafe static uint ObterCodigoServico(CEmissaoNFeServico * c)
     {
         return 12;
     }
 
-    internal unsafe static List<CWKRadarRVINFeXMLData> elf(CEmissaoNFeServico * c)
+    internal unsafe static List<CWKRadarRVINFeXMLData> ListarArquivosNovos(CEmissaoNFeServico * c)
     {
         /*** varre a pasta procurando novas solicitações ***/
         DirectoryInfo di;
@@ -207,14 +207,14 @@ partial class Module1
         foreach(var item in rgFiles)
         {
             fi = item;
-            if (fhj ((CAutoRun *)c))
+            if (ParadaSolicitada ((CAutoRun *)c))
                 continue;
 
             string strfullname = fi.FullName;
             tOut = 0;
             do
             {
-                bRet = emf (c, strfullname);
+                bRet = ArquivoEmUso (c, strfullname);
                 if (bRet == true)
                     System.Threading.Thread.Sleep(100);
                 tOut++;
@@ -230,7 +230,7 @@ partial class Module1
         return ListaArquivosNovos;
     }
 
-    internal unsafe static void elh(CEmissaoNFeServico * c, List<CWKRadarRVINFeXMLData> ListaArquivosNovos)
+    internal unsafe static void MoverArquivosParaControle(CEmissaoNFeServico * c, List<CWKRadarRVINFeXMLData> ListaArquivosNovos)
     {
         string gpath;
         CWKRadarRVINFeXMLData reg;
@@ -243,7 +243,7 @@ partial class Module1
             foreach(var item in ListaArquivosNovos)
             {
                 reg = item;
-                if (fhj ((CAutoRun *)c))
+                if (ParadaSolicitada ((CAutoRun *)c))
                 {
                     if (reg != null)
                         reg.Dispose();
@@ -254,7 +254,7 @@ partial class Module1
                 int tOut = 0;
                 do
                 {
-                    bRet = emf (c, strfullname);
+                    bRet = ArquivoEmUso (c, strfullname);
                     if (bRet == true)
                         System.Threading.Thread.Sleep(100);
                     tOut++;
@@ -287,7 +287,7 @@ partial class Module1
                 catch (System.Exception ex)
                 {
                     /*** grava arquivo de retorno indicando o erro ***/
-                    emc (c, reg.m_fi, "Solicitação de NF-e inválida", ex.Message);
+                    GravarLogErro (c, reg.m_fi, "Solicitação de NF-e inválida", ex.Message);
                     if (reg != null)
                         reg.Dispose();
                     continue;
@@ -304,7 +304,7 @@ partial class Module1
                 if (System.IO.File.Exists(strArquivo))
                 {
                     /*** grava arquivo de retorno indicando o erro ***/
-                    emc (c, reg.m_fi, "Duplicidade de Solicitação de NF-e", "NF-e já está em processamento.");
+                    GravarLogErro (c, reg.m_fi, "Duplicidade de Solicitação de NF-e", "NF-e já está em processamento.");
                 }
                 else
                 {
@@ -319,7 +319,7 @@ partial class Module1
         }
     }
 
-    internal unsafe static List<CWKRadarRVINFeXMLData> elp(CEmissaoNFeServico * c, List<CWKRadarRVINFeXMLData> ListaArquivosEmProcessamento)
+    internal unsafe static List<CWKRadarRVINFeXMLData> OrdenarPorLote(CEmissaoNFeServico * c, List<CWKRadarRVINFeXMLData> ListaArquivosEmProcessamento)
     {
         if (ListaArquivosEmProcessamento == null)
             return null;
@@ -334,7 +334,7 @@ partial class Module1
         foreach(var item in TabelaArquivosEmProcessamento)
         {
             ctrl = item;
-            if (fhj ((CAutoRun *)c))
+            if (ParadaSolicitada ((CAutoRun *)c))
             {
                 if (ctrl != null)
                     ctrl.Dispose();
@@ -346,12 +346,12 @@ partial class Module1
         return ListaAtualizada;
     }
 
-    internal unsafe static List<CWKRadarRVINFeXMLData> elt(CEmissaoNFeServico * c, List<CWKRadarRVINFeXMLData> ListaArquivosEmProcessamento, string tpEmis)
+    internal unsafe static List<CWKRadarRVINFeXMLData> FiltrarPorTipoEmissao(CEmissaoNFeServico * c, List<CWKRadarRVINFeXMLData> ListaArquivosEmProcessamento, string tpEmis)
     {
-        return elt(c, ListaArquivosEmProcessamento, tpEmis, null);
+        return FiltrarPorTipoEmissao(c, ListaArquivosEmProcessamento, tpEmis, null);
     }
 
-    internal unsafe static void emc(CEmissaoNFeServico * c, System.IO.FileInfo fi, string sComentarioPequeno, string sComentario)
+    internal unsafe static void GravarLogErro(CEmissaoNFeServico * c, System.IO.FileInfo fi, string sComentarioPequeno, string sComentario)
     {
         System.IO.StreamWriter sw = null;
         try
@@ -397,7 +397,7 @@ partial class Module1
         }
     }
 
-    internal unsafe static void eme(CEmissaoNFeServico * c, System.Xml.XmlNode node)
+    internal unsafe static void ValidarPreenchimentoCampos(CEmissaoNFeServico * c, System.Xml.XmlNode node)
     {
         if (node != null)
         {
@@ -432,7 +432,7 @@ partial class Module1
                         throw new System.Exception(string.Format("‘ (sinal de apóstrofo) não permitido:\r\n<{0}>{1}</{0}>", subnode.ParentNode.Name, subnode.Value));
                 }
 
-                eme (c, subnode);
+                ValidarPreenchimentoCampos (c, subnode);
             }
 
             if (node.Attributes != null)
@@ -440,13 +440,13 @@ partial class Module1
                 foreach(var attr in node.Attributes)
                 {
                     var subnode = (System.Xml.XmlAttribute) attr;
-                    eme (c, subnode);
+                    ValidarPreenchimentoCampos (c, subnode);
                 }
             }
         }
     }
 
-    internal unsafe static bool emf(CEmissaoNFeServico * c, string Arquivo)
+    internal unsafe static bool ArquivoEmUso(CEmissaoNFeServico * c, string Arquivo)
     {
         var bArqEmUso = false;
         try
@@ -468,13 +468,13 @@ partial class Module1
         return bArqEmUso;
     }
 
-    internal unsafe static bool emg(CEmissaoNFeServico * c, string Arquivo)
+    internal unsafe static bool ArquivoPermaneceEmUso(CEmissaoNFeServico * c, string Arquivo)
     {
         var tmpOut = 0;
         var bArqEmUso = true;
         do
         {
-            bArqEmUso = emf (c, Arquivo);
+            bArqEmUso = ArquivoEmUso (c, Arquivo);
             if (bArqEmUso == true)
                 System.Threading.Thread.Sleep(100);
             tmpOut = tmpOut + 1;
@@ -482,11 +482,11 @@ partial class Module1
         return bArqEmUso;
     }
 
-    internal unsafe static tagREG_NFE_MESTRENFE_CONTINGENCIA_NFSNFEPS * emh(CEmissaoNFeServico * c, CWKRadarRVINFeXMLData ctrl)
+    internal unsafe static tagREG_NFE_MESTRENFE_CONTINGENCIA_NFSNFEPS * ObterRegistroContingencia(CEmissaoNFeServico * c, CWKRadarRVINFeXMLData ctrl)
     {
         System.Xml.XmlNode node = null;
         if (ctrl != null)
-            node = ert(ctrl.m_xmlDoc, "NFe", NameSpaceNFe(), "/descendant::NFe:infNFe/NFe:ide/NFe:mod");
+            node = SelecionarNo(ctrl.m_xmlDoc, "NFe", NameSpaceNFe(), "/descendant::NFe:infNFe/NFe:ide/NFe:mod");
         if (node != null)
         {
             if (node.InnerText == "65")
@@ -497,7 +497,7 @@ partial class Module1
         return (*c).pRegNFeConting + ctrl.m_iIndiceFilial * 5598 + 2832;
     }
 
-    internal unsafe static tagREG_DADOS_CONTROLE * emi(CEmissaoNFeServico * c, string sArquivo)
+    internal unsafe static tagREG_DADOS_CONTROLE * ProcurarDadosControle(CEmissaoNFeServico * c, string sArquivo)
     {
         for (__POSITION *pos = (*c).pRegControle; pos != null; pos = (*pos).next)
         {
@@ -509,41 +509,41 @@ partial class Module1
         return null;
     }
 
-    internal unsafe static void emj(CEmissaoNFeServico * c, string sArquivo)
+    internal unsafe static void IniciarContagemTempo(CEmissaoNFeServico * c, string sArquivo)
     {
         tagREG_DADOS_CONTROLE * reg;
 
-        reg = emi(c, sArquivo);
+        reg = ProcurarDadosControle(c, sArquivo);
         if (reg != null)
             (*reg).dwTickCount = GetTickCount();
     }
 
-    internal unsafe static void emk(CEmissaoNFeServico * c, string sArquivo)
+    internal unsafe static void IncrementarTentativasDuplicidade(CEmissaoNFeServico * c, string sArquivo)
     {
         tagREG_DADOS_CONTROLE * reg;
 
-        reg = emi(c, sArquivo);
+        reg = ProcurarDadosControle(c, sArquivo);
         if (reg != null)
             (*reg).bTentativasDuplicidade = (*reg).bTentativasDuplicidade + 1;
     }
 
-    internal unsafe static bool emx(CWKConfigFactory * c, IWKCN_Filial * pT)
+    internal unsafe static bool EhOutraFilial(CWKConfigFactory * c, IWKCN_Filial * pT)
     {
         return (*c).pFilial != pT;
     }
 
-    internal unsafe static CWKCN_EmpStringRetener *emy(CWKCN_EmpStringRetener * c)
+    internal unsafe static CWKCN_EmpStringRetener *ConstruirCWKCN_EmpStringRetener(CWKCN_EmpStringRetener * c)
     {
         (*c).m_pVector = null;
         return c;
     }
 
-    internal unsafe static sbyte ** emz(CWKCN_EmpStringRetener * c)
+    internal unsafe static sbyte ** ObterVetor(CWKCN_EmpStringRetener * c)
     {
         return (sbyte **)(*c).m_pVector;
     }
 
-    internal unsafe static void enb(CPtrList * c)
+    internal unsafe static void RemoverTodos(CPtrList * c)
     {
         CPtrList.CNode * pNext;
 
@@ -559,11 +559,11 @@ partial class Module1
         (*c).m_pNodeHead = null;
         (*c).m_pNodeTail = null;
         (*c).m_pNodeFree = null;
-        fgd((*c).m_pBlocks);
+        LiberarCadeiaBlocos((*c).m_pBlocks);
         (*c).m_pBlocks = null;
     }
 
-    internal unsafe static __POSITION *enc(CPtrList * c, int nIndex)
+    internal unsafe static __POSITION *ProcurarIndice(CPtrList * c, int nIndex)
     {
         CPtrList.CNode * pNode;
 
@@ -585,12 +585,12 @@ partial class Module1
         return null;
     }
 
-    internal unsafe static int eng(CObArray * c)
+    internal unsafe static int ObterTamanho(CObArray * c)
     {
         return (*c).m_nSize;
     }
 
-    internal unsafe static sbyte * eni(CObArray * c, int nIndex)
+    internal unsafe static sbyte * ObterElemento(CObArray * c, int nIndex)
     {
         if (nIndex >= 0 && nIndex < (*c).m_nSize)
             return (*c).m_pData + (nIndex << 2);
@@ -598,12 +598,12 @@ partial class Module1
         return null;
     }
 
-    internal unsafe static sbyte * enj(CObArray * c)
+    internal unsafe static sbyte * ObterDados(CObArray * c)
     {
         return (*c).m_pData;
     }
 
-    internal unsafe static int * enl(CDWordArray * c, int nIndex)
+    internal unsafe static int * ObterElemento(CDWordArray * c, int nIndex)
     {
         if (nIndex >= 0 && nIndex < (*c).m_nSize)
             return (int *)((nIndex << 2) + (*c).m_pData);
@@ -611,57 +611,57 @@ partial class Module1
         return null;
     }
 
-    internal unsafe static int enn(CDumbContainer2 * c)
+    internal unsafe static int ObterTamanho(CDumbContainer2 * c)
     {
         return (*c).nCount;
     }
 
-    internal unsafe static tagREG_NFEDPEC_RECEPCAO_RESUMONFE_NFSNFEPS * eno(CDumbContainer2 * c)
+    internal unsafe static tagREG_NFEDPEC_RECEPCAO_RESUMONFE_NFSNFEPS * ObterDados(CDumbContainer2 * c)
     {
         return (*c).nElems;
     }
 
-    internal unsafe static void enr(CDumbContainer2 * c, CArchive * ar)
+    internal unsafe static void Serializar(CDumbContainer2 * c, CArchive * ar)
     {
         if (((*ar).m_nMode & 1) == 0)
         {
-            ewk(ar, (uint)((*c).nCount));
+            EscreverContagem(ar, (uint)((*c).nCount));
         }
         else
         {
             uint nNewSize;
 
-            nNewSize = ewj(ar);
-            eot(c, (int)nNewSize, -1);
+            nNewSize = LerContagem(ar);
+            DefinirTamanho(c, (int)nNewSize, -1);
         }
 
-        eou(ar, (*c).nElems, (*c).nCount);
+        SerializarElementos(ar, (*c).nElems, (*c).nCount);
     }
 
-    internal unsafe static int eny(CDumbContainer3 * c)
+    internal unsafe static int ObterTamanho(CDumbContainer3 * c)
     {
         return (*c).nCount;
     }
 
-    internal unsafe static void eoa(CDumbContainer3 * c)
+    internal unsafe static void RemoverTodos(CDumbContainer3 * c)
     {
         uint ptr;
         ptr = (uint)((*c).pElems);
         if (ptr != 0)
         {
-            ewe(ptr);
+            LiberarMemoria(ptr);
             (*c).pElems = null;
         }
         (*c).nMax = 0;
         (*c).nCount = 0;
     }
 
-    internal unsafe static tagREG_EVENTONF_RETEVENTO_NFSNFEPS * eob(CDumbContainer3 * c)
+    internal unsafe static tagREG_EVENTONF_RETEVENTO_NFSNFEPS * ObterDados(CDumbContainer3 * c)
     {
         return (*c).pElems;
     }
 
-    internal unsafe static tagREG_EVENTONF_RETEVENTO_NFSNFEPS * eoc(CDumbContainer3 * c, int nIndex)
+    internal unsafe static tagREG_EVENTONF_RETEVENTO_NFSNFEPS * ObterElemento(CDumbContainer3 * c, int nIndex)
     {
         if (nIndex >= 0 && nIndex < (*c).nCount)
             return (tagREG_EVENTONF_RETEVENTO_NFSNFEPS *)((byte *)(*c).pElems + nIndex * 2426);
@@ -669,46 +669,46 @@ partial class Module1
         return null;
     }
 
-    internal unsafe static void eoe(CDumbContainer3 * c, CArchive * ar)
+    internal unsafe static void Serializar(CDumbContainer3 * c, CArchive * ar)
     {
         if (((*ar).m_nMode & 1) == 0)
         {
-            ewk(ar, (uint)((*c).nCount));
+            EscreverContagem(ar, (uint)((*c).nCount));
         }
         else
         {
             uint nNewSize;
 
-            nNewSize = ewj(ar);
-            enz(c, (int)nNewSize, -1);
+            nNewSize = LerContagem(ar);
+            DefinirTamanho(c, (int)nNewSize, -1);
         }
 
-        eoz(ar, (*c).pElems, (*c).nCount);
+        SerializarElementos(ar, (*c).pElems, (*c).nCount);
     }
 
-    internal unsafe static int eog(sbyte ** _Dest, sbyte * _Source)
+    internal unsafe static int strcpy_s(sbyte ** _Dest, sbyte * _Source)
     {
         return strcpy_s((sbyte *)_Dest, 300, _Source);
     }
 
-    internal unsafe static void eok(CDumbContainer5 * c, CArchive * ar)
+    internal unsafe static void Serializar(CDumbContainer5 * c, CArchive * ar)
     {
         if (((*ar).m_nMode & 1) == 0)
         {
-            ewk(ar, (uint)((*c).nCount));
+            EscreverContagem(ar, (uint)((*c).nCount));
         }
         else
         {
             uint nNewSize;
 
-            nNewSize = ewj(ar);
-            epa(c, (int)nNewSize, -1);
+            nNewSize = LerContagem(ar);
+            DefinirTamanho(c, (int)nNewSize, -1);
         }
 
-        epb(ar, (*c).nElems, (*c).nCount);
+        SerializarElementos(ar, (*c).nElems, (*c).nCount);
     }
 
-    internal unsafe static void eos(CArchive * ar, tagREG_DADOS_CONTROLE * pElements, int nCount)
+    internal unsafe static void SerializarElementos(CArchive * ar, tagREG_DADOS_CONTROLE * pElements, int nCount)
     {
         if (nCount != 0 && pElements == null)
         {
@@ -730,7 +730,7 @@ partial class Module1
                     else
                         ChunkLen = 6972349;
                     uint i = ChunkLen * 308;
-                    ewh(ar, ptr, i);
+                    Escrever(ar, ptr, i);
                     byteCount = byteCount - ChunkLen;
                     ptr = (tagREG_DADOS_CONTROLE *)((int)i + (long) ptr);
                 } while (byteCount > 0);
@@ -750,7 +750,7 @@ partial class Module1
                     else
                         ChunkLen = 6972349;
                     var bytesshouldread = ChunkLen * 308;
-                    if (ewi(ar, pConstruct, bytesshouldread) != bytesshouldread)
+                    if (Ler(ar, pConstruct, bytesshouldread) != bytesshouldread)
                     {
                         AfxThrowArchiveException(CArchiveException.endOfFile, (CFile *)0);
                         break;
@@ -763,7 +763,7 @@ partial class Module1
         }
     }
 
-    internal unsafe static void eou(CArchive * ar, tagREG_NFEDPEC_RECEPCAO_RESUMONFE_NFSNFEPS * pElements, int nCount)
+    internal unsafe static void SerializarElementos(CArchive * ar, tagREG_NFEDPEC_RECEPCAO_RESUMONFE_NFSNFEPS * pElements, int nCount)
     {
         if (nCount != 0 && pElements == null)
         {
@@ -785,7 +785,7 @@ partial class Module1
                     else
                         ChunkLen = 1192384;
                     uint i = ChunkLen * 1801;
-                    ewh(ar, ptr, i);
+                    Escrever(ar, ptr, i);
                     byteCount = byteCount - ChunkLen;
                     ptr = (tagREG_NFEDPEC_RECEPCAO_RESUMONFE_NFSNFEPS *)((int)i + (long) ptr);
                 } while (byteCount > 0);
@@ -805,7 +805,7 @@ partial class Module1
                     else
                         ChunkLen = 1192384;
                     var bytesshouldread = ChunkLen * 1801;
-                    if (ewi(ar, pConstruct, bytesshouldread) != bytesshouldread)
+                    if (Ler(ar, pConstruct, bytesshouldread) != bytesshouldread)
                     {
                         AfxThrowArchiveException(CArchiveException.endOfFile, (CFile *)0);
                         break;
@@ -818,7 +818,7 @@ partial class Module1
         }
     }
 
-    internal unsafe static void eoz(CArchive * ar, tagREG_EVENTONF_RETEVENTO_NFSNFEPS * pElements, int nCount)
+    internal unsafe static void SerializarElementos(CArchive * ar, tagREG_EVENTONF_RETEVENTO_NFSNFEPS * pElements, int nCount)
     {
         if (nCount != 0 && pElements == null)
         {
@@ -840,7 +840,7 @@ partial class Module1
                     else
                         ChunkLen = 885195;
                     uint i = ChunkLen * 2426;
-                    ewh(ar, ptr, i);
+                    Escrever(ar, ptr, i);
                     byteCount = byteCount - ChunkLen;
                     ptr = (tagREG_EVENTONF_RETEVENTO_NFSNFEPS *)((int)i + (long) ptr);
                 } while (byteCount > 0);
@@ -860,7 +860,7 @@ partial class Module1
                     else
                         ChunkLen = 885195;
                     var bytesshouldread = ChunkLen * 2426;
-                    if (ewi(ar, pConstruct, bytesshouldread) != bytesshouldread)
+                    if (Ler(ar, pConstruct, bytesshouldread) != bytesshouldread)
                     {
                         AfxThrowArchiveException(CArchiveException.endOfFile, (CFile *)0);
                         break;
@@ -873,7 +873,7 @@ partial class Module1
         }
     }
 
-    internal unsafe static void epb(CArchive * ar, tagREG_NFE_MONTADOCUMENTO_DOCUMENTOPS * pElements, int nCount)
+    internal unsafe static void SerializarElementos(CArchive * ar, tagREG_NFE_MONTADOCUMENTO_DOCUMENTOPS * pElements, int nCount)
     {
         if (nCount != 0 && pElements == null)
         {
@@ -895,7 +895,7 @@ partial class Module1
                     else
                         ChunkLen = 178956970;
                     uint i = ChunkLen * 12;
-                    ewh(ar, ptr, i);
+                    Escrever(ar, ptr, i);
                     byteCount = byteCount - ChunkLen;
                     ptr = (tagREG_NFE_MONTADOCUMENTO_DOCUMENTOPS *)((int)i + (long) ptr);
                 } while (byteCount > 0);
@@ -915,7 +915,7 @@ partial class Module1
                     else
                         ChunkLen = 178956970;
                     var bytesshouldread = ChunkLen * 12;
-                    if (ewi(ar, pConstruct, bytesshouldread) != bytesshouldread)
+                    if (Ler(ar, pConstruct, bytesshouldread) != bytesshouldread)
                     {
                         AfxThrowArchiveException(CArchiveException.endOfFile, (CFile *)0);
                         break;
@@ -928,7 +928,7 @@ partial class Module1
         }
     }
 
-    internal unsafe static void epe(CArchive * ar, bool * pElements, int nCount)
+    internal unsafe static void SerializarElementos(CArchive * ar, bool * pElements, int nCount)
     {
         if (nCount != 0 && pElements == null)
         {
@@ -949,7 +949,7 @@ partial class Module1
                         ChunkLen = byteCount;
                     else
                         ChunkLen = 2147483647;
-                    ewh(ar, ptr, ChunkLen);
+                    Escrever(ar, ptr, ChunkLen);
                     byteCount = byteCount - ChunkLen;
                     ptr = (bool *)((int)ChunkLen + (long) ptr);
                 } while (byteCount > 0);
@@ -969,7 +969,7 @@ partial class Module1
                     else
                         ChunkLen = 2147483647;
                     var bytesshouldread = ChunkLen;
-                    if (ewi(ar, pConstruct, bytesshouldread) != bytesshouldread)
+                    if (Ler(ar, pConstruct, bytesshouldread) != bytesshouldread)
                     {
                         AfxThrowArchiveException(CArchiveException.endOfFile, (CFile *)0);
                         break;
@@ -982,7 +982,7 @@ partial class Module1
         }
     }
 
-    internal unsafe static REG_WKDMA *epg(CWKDma * c)
+    internal unsafe static REG_WKDMA *ObterRegistro(CWKDma * c)
     {
         return (REG_WKDMA *)c;
     }
@@ -1006,9 +1006,9 @@ partial class Module1
         (*pReg).nMaxProtocoloRecebimento = 0;
     }
 
-    internal unsafe static CWKDmaUSHORT * eaf(CWKDmaUSHORT * c, ushort iDia, ushort iMes, ushort iAno)
+    internal unsafe static CWKDmaUSHORT * ConstruirCWKDmaUSHORT(CWKDmaUSHORT * c, ushort iDia, ushort iMes, ushort iAno)
     {
-        fjf(c, iDia, iMes, iAno);
+        DefinirData(c, iDia, iMes, iAno);
         return c;
     }
 }

@@ -8,14 +8,14 @@ using System.Threading;
 
 internal partial class Module1
 {
-    internal unsafe static int epk(CWKDma* c, CWKDma* Dma)
+    internal unsafe static int Comparar(CWKDma* c, CWKDma* Dma)
     {
         // Returns a negative, zero or positive difference of the leading ints. Very large values
         // of opposite sign can overflow.
         return *((int*)c) - *((int*)Dma);
     }
 
-    internal unsafe static bool epl(REG_WKDMA* c)
+    internal unsafe static bool EhValido(REG_WKDMA* c)
     {
         bool e;
         uint p = *((uint*)c);
@@ -31,7 +31,7 @@ internal partial class Module1
         return e;
     }
 
-    internal unsafe static bool epm(REG_WKDMA* c)
+    internal unsafe static bool EhPreenchido(REG_WKDMA* c)
     {
         bool e;
         if (*((uint*)c) == 0)
@@ -45,42 +45,42 @@ internal partial class Module1
         return e;
     }
 
-    internal unsafe static CWKMaUSHORT* epr(CWKMaUSHORT* c, ushort iMa)
+    internal unsafe static CWKMaUSHORT* ConstruirCWKMaUSHORT(CWKMaUSHORT* c, ushort iMa)
     {
         *((ushort*)c) = iMa;
         return c;
     }
 
-    internal unsafe static CWKMa* epu(CWKMa* c)
+    internal unsafe static CWKMa* ConstruirCWKMa(CWKMa* c)
     {
         *((short*)c) = 0;
         return c;
     }
 
-    internal unsafe static bool epv(REG_WKDMA* c, REG_WKDMA* regDma)
+    internal unsafe static bool EhAnterior(REG_WKDMA* c, REG_WKDMA* regDma)
     {
         return *((uint*)c) < *((uint*)regDma);
     }
 
-    internal unsafe static CWKDma* epp(CWKDma* c)
+    internal unsafe static CWKDma* ConstruirCWKDma(CWKDma* c)
     {
         *((int*)c) = 0;
         return c;
     }
 
-    internal unsafe static void epw(CNFeWKBase* c, tagREG_NFE_DIRETORIOS_NFSNFEPS* RegDiretoriosNFe)
+    internal unsafe static void ApagarSolicitacaoImpressao(CNFeWKBase* c, tagREG_NFE_DIRETORIOS_NFSNFEPS* RegDiretoriosNFe)
     {
         string e = "imprimir.dat";
         System.IO.File.Delete(System.IO.Path.Combine(new string((sbyte*)((byte*)RegDiretoriosNFe + 1200)), e));
     }
 
-    internal unsafe static bool epx(CNFeWKBase* c, tagREG_NFE_DIRETORIOS_NFSNFEPS* RegDiretoriosNFe)
+    internal unsafe static bool ExisteSolicitacaoImpressao(CNFeWKBase* c, tagREG_NFE_DIRETORIOS_NFSNFEPS* RegDiretoriosNFe)
     {
         string e = "imprimir.dat";
         return System.IO.File.Exists(System.IO.Path.Combine(new string((sbyte*)((byte*)RegDiretoriosNFe + 1200)), e));
     }
 
-    internal unsafe static int eqe(CImpressaoNFeServico* c, int* iIntervalo)
+    internal unsafe static int ObterIntervalo(CImpressaoNFeServico* c, int* iIntervalo)
     {
         *iIntervalo = 5000;
         return 0;
@@ -96,12 +96,12 @@ internal partial class Module1
         return false;
     }
 
-    internal unsafe static uint eqi(CImpressaoNFeServico* c)
+    internal unsafe static uint ObterCodigoServico(CImpressaoNFeServico* c)
     {
         return 0xE;
     }
 
-    internal unsafe static int eqj(hf* c, hf* src)
+    internal unsafe static int Acrescentar(CArrayInt* c, CArrayInt* src)
     {
         // Appending an array to itself is rejected, because the source would change size while it
         // is being copied.
@@ -117,7 +117,7 @@ internal partial class Module1
         t = x;
         // Grow first to the combined count; the data pointer and the source count are read only
         // after this, since growing can move the buffer.
-        egh(c, x + *((int*)((nint)src + 8)), -1);
+        DefinirTamanho(c, x + *((int*)((nint)src + 8)), -1);
         s = *((int*)((nint)src + 8));
         p = *((int**)((nint)src + 4));
         e = *((int**)((nint)c + 4)) + t;
@@ -142,11 +142,11 @@ internal partial class Module1
         return t;
     }
 
-    internal unsafe static void eqo(CNFLNFeApp* c) { fkh((CWinApp*)c); }
+    internal unsafe static void DestruirCNFLNFeApp(CNFLNFeApp* c) { DestruirCWinApp((CWinApp*)c); }
 
-    internal unsafe static int eqr(CNFLNFeApp* c)
+    internal unsafe static int InicializarInstancia(CNFLNFeApp* c)
     {
-        fkg((CWinApp*)c);
+        InicializarInstancia((CWinApp*)c);
         // The process-wide ServicePointManager and proxy settings are saved right after base
         // initialisation, before any call can change them, so they can be restored later.
         RENLELIO.CVariaveisPublicasOriginais.RemoteCertificateValidationCallback = System.Net.ServicePointManager.ServerCertificateValidationCallback;
@@ -157,56 +157,56 @@ internal partial class Module1
         return 1;
     }
 
-    internal unsafe static uint eqs(CWinApp* c)
+    internal unsafe static uint ObterIntervaloPingRecuperacao(CWinApp* c)
     {
         return 0x1388;
     }
 
-    internal unsafe static void* eqt(CWinApp* c)
+    internal unsafe static void* ObterParametroRecuperacao(CWinApp* c)
     {
         return null;
     }
 
-    internal unsafe static uint equ(CWinApp* c)
+    internal unsafe static uint ObterFlagsReinicio(CWinApp* c)
     {
         return 0;
     }
 
-    internal unsafe static int eqv(CWinApp* c)
+    internal unsafe static int RestaurarArquivosSalvosAoReiniciar(CWinApp* c)
     {
         // Each of these accessors tests one bit of the flag word at offset 172 and returns that
-        // bit's value or 0; for example a word of 0x24 gives 0x20 here and 4 from eqy.
+        // bit's value or 0; for example a word of 0x24 gives 0x20 here and 4 from SuportaSalvamentoAutomaticoAoReiniciar.
         return ((*((uint*)((nint)c + 172)) & 0x20) != 0) ? 0x20 : 0;
     }
 
-    internal unsafe static int eqw(CWinApp* c)
+    internal unsafe static int ReabrirArquivosAnterioresAoReiniciar(CWinApp* c)
     {
         return ((*((uint*)((nint)c + 172)) & 0x10) != 0) ? 0x10 : 0;
     }
 
-    internal unsafe static int eqx(CWinApp* c)
+    internal unsafe static int SuportaSalvamentoAutomaticoPorIntervalo(CWinApp* c)
     {
         return ((*((uint*)((nint)c + 172)) & 8) != 0) ? 8 : 0;
     }
 
-    internal unsafe static int eqy(CWinApp* c)
+    internal unsafe static int SuportaSalvamentoAutomaticoAoReiniciar(CWinApp* c)
     {
         return ((*((uint*)((nint)c + 172)) & 4) != 0) ? 4 : 0;
     }
 
-    internal unsafe static int eqz(CWinApp* c)
+    internal unsafe static int SuportaRecuperacaoAplicacao(CWinApp* c)
     {
         return ((*((uint*)((nint)c + 172)) & 2) != 0) ? 2 : 0;
     }
 
-    internal unsafe static int era(CWinApp* c)
+    internal unsafe static int SuportaGerenciadorReinicio(CWinApp* c)
     {
         return ((*((uint*)((nint)c + 172)) & 1) != 0) ? 1 : 0;
     }
 
     internal unsafe static CAutoRun* NFLNFE_MONITORRVINFE_WKDISTRIBUICAO_new()
     {
-        // When the constructor throws, the finally block releases the raw allocation through ebt;
+        // When the constructor throws, the finally block releases the raw allocation through LiberarAlocacao;
         // an allocation that returns null yields null without calling a constructor.
         CDistribuicaoNFeServico* servico = (CDistribuicaoNFeServico*)@new(0x3008U);
         bool done = false;
@@ -215,7 +215,7 @@ internal partial class Module1
         {
             if (servico != null)
             {
-                res = ejv(servico);
+                res = ConstruirCDistribuicaoNFeServico(servico);
                 done = true;
             }
             else
@@ -228,7 +228,7 @@ internal partial class Module1
         {
             if (!done)
             {
-                ___CxxCallUnwindDelDtor((delegate*<void*, void>)(&ebt), servico);
+                ___CxxCallUnwindDelDtor((delegate*<void*, void>)(&LiberarAlocacao), servico);
             }
         }
         return (CAutoRun*)res;
@@ -243,7 +243,7 @@ internal partial class Module1
         {
             if (servico != null)
             {
-                res = epy(servico);
+                res = ConstruirCImpressaoNFeServico(servico);
                 done = true;
             }
             else
@@ -256,7 +256,7 @@ internal partial class Module1
         {
             if (!done)
             {
-                ___CxxCallUnwindDelDtor((delegate*<void*, void>)(&ebt), servico);
+                ___CxxCallUnwindDelDtor((delegate*<void*, void>)(&LiberarAlocacao), servico);
             }
         }
         return (CAutoRun*)res;
@@ -271,7 +271,7 @@ internal partial class Module1
         {
             if (servico != null)
             {
-                res = ekr(servico);
+                res = ConstruirCEmissaoNFeServico(servico);
                 done = true;
             }
             else
@@ -284,7 +284,7 @@ internal partial class Module1
         {
             if (!done)
             {
-                ___CxxCallUnwindDelDtor((delegate*<void*, void>)(&ebt), servico);
+                ___CxxCallUnwindDelDtor((delegate*<void*, void>)(&LiberarAlocacao), servico);
             }
         }
         return (CAutoRun*)res;
@@ -299,7 +299,7 @@ internal partial class Module1
         {
             if (servico != null)
             {
-                res = eez(servico);
+                res = ConstruirCWKPortalArmazenamento(servico);
                 done = true;
             }
             else
@@ -312,7 +312,7 @@ internal partial class Module1
         {
             if (!done)
             {
-                ___CxxCallUnwindDelDtor((delegate*<void*, void>)(&ebt), servico);
+                ___CxxCallUnwindDelDtor((delegate*<void*, void>)(&LiberarAlocacao), servico);
             }
         }
         return (CAutoRun*)res;
@@ -329,7 +329,7 @@ internal partial class Module1
         {
             if (conexao != null)
             {
-                res = cwt(conexao);
+                res = ConstruirCConexaoGNRE(conexao);
                 done = true;
             }
             else
@@ -348,7 +348,7 @@ internal partial class Module1
         return res;
     }
 
-    internal unsafe static bool erb(sbyte* cDiretorio)
+    internal unsafe static bool ExisteDiretorio(sbyte* cDiretorio)
     {
         sbyte* fim = cDiretorio;
         if (*cDiretorio != 0)
@@ -375,7 +375,7 @@ internal partial class Module1
         return res;
     }
 
-    internal unsafe static sbyte* erd(string sIn, sbyte* cOut, uint nSize)
+    internal unsafe static sbyte* CopiarTexto(string sIn, sbyte* cOut, uint nSize)
     {
         *cOut = 0;
         if (sIn != null)
@@ -390,7 +390,7 @@ internal partial class Module1
         return cOut;
     }
 
-    internal unsafe static byte* erf(string sIn, byte* cOut, uint nSize)
+    internal unsafe static byte* CopiarTexto(string sIn, byte* cOut, uint nSize)
     {
         *cOut = 0;
         if (sIn != null)
@@ -405,14 +405,14 @@ internal partial class Module1
         return cOut;
     }
 
-    internal static System.IO.MemoryStream erj(string strXml)
+    internal static System.IO.MemoryStream CriarStreamXml(string strXml)
     {
         System.IO.MemoryStream memoryStream = new System.IO.MemoryStream(new System.Text.UTF8Encoding().GetBytes(strXml));
         memoryStream.Seek(0, System.IO.SeekOrigin.Begin);
         return memoryStream;
     }
 
-    internal static string erm(byte[] ba)
+    internal static string ConverterBytesParaHex(byte[] ba)
     {
         int i;
         // The buffer starts at two hex characters per byte; for example {0x0A, 0xFF} gives "0AFF".
@@ -429,7 +429,7 @@ internal partial class Module1
         return stringBuilder.ToString();
     }
 
-    internal static bool ern()
+    internal static bool AguardandoIntervalo()
     {
         // Returns false and restarts the timer once more than bum ms have passed since bun. The
         // subtraction is done in int, so it still works after TickCount wraps.
@@ -441,7 +441,7 @@ internal partial class Module1
         return true;
     }
 
-    internal static System.Xml.XmlNode ero(string str, System.Xml.XmlDocument doc, int index, string parentNodeName)
+    internal static System.Xml.XmlNode ObterElemento(string str, System.Xml.XmlDocument doc, int index, string parentNodeName)
     {
         System.Xml.XmlNodeList elementsByTagName = doc.GetElementsByTagName(str);
         // The search starts at index; an empty parentNodeName returns the match at index,
@@ -470,10 +470,10 @@ internal partial class Module1
         return null;
     }
 
-    internal static System.Xml.XmlNode erp(string sNodeCollectionName, string sNodeName, string sAttributeName, string sAttributeValue, System.Xml.XmlDocument doc)
+    internal static System.Xml.XmlNode ObterElementoPorAtributo(string sNodeCollectionName, string sNodeName, string sAttributeName, string sAttributeValue, System.Xml.XmlDocument doc)
     {
         // Only the direct children of the first element named sNodeCollectionName are searched.
-        System.Xml.XmlNode colecao = ero(sNodeCollectionName, doc, 0, string.Empty);
+        System.Xml.XmlNode colecao = ObterElemento(sNodeCollectionName, doc, 0, string.Empty);
         int i, j;
         if (colecao != null)
         {
@@ -510,7 +510,7 @@ internal partial class Module1
         return null;
     }
 
-    internal static System.Xml.XmlNode erq(System.Xml.XmlNode node, System.Xml.XmlDocument doc)
+    internal static System.Xml.XmlNode CopiarElemento(System.Xml.XmlNode node, System.Xml.XmlDocument doc)
     {
         // The copy keeps only the name and text; attributes and child elements are dropped.
         System.Xml.XmlElement xmlElement = doc.CreateElement(node.Name);
@@ -518,7 +518,7 @@ internal partial class Module1
         return xmlElement;
     }
 
-    internal static System.Xml.XmlNode err(System.Xml.XmlNode node, string Arquivo)
+    internal static System.Xml.XmlNode GravarXml(System.Xml.XmlNode node, string Arquivo)
     {
         // The file is overwritten as indented UTF-8; the writer is not closed if WriteTo throws.
         System.Xml.XmlTextWriter xmlTextWriter = new System.Xml.XmlTextWriter(Arquivo, System.Text.Encoding.UTF8);
@@ -529,13 +529,13 @@ internal partial class Module1
         return node;
     }
 
-    internal static bool ers(object sender, System.Security.Cryptography.X509Certificates.X509Certificate certificate, System.Security.Cryptography.X509Certificates.X509Chain chain, System.Net.Security.SslPolicyErrors sslPolicyErrors)
+    internal static bool ValidarCertificadoServidor(object sender, System.Security.Cryptography.X509Certificates.X509Certificate certificate, System.Security.Cryptography.X509Certificates.X509Chain chain, System.Net.Security.SslPolicyErrors sslPolicyErrors)
     {
         // Accepts a server certificate only when there are no SSL policy errors.
         return sslPolicyErrors == System.Net.Security.SslPolicyErrors.None;
     }
 
-    internal static System.Xml.XmlNode ert(string xmlNFe, string prefixoNamespace, string Namespace, string Chave)
+    internal static System.Xml.XmlNode SelecionarNo(string xmlNFe, string prefixoNamespace, string Namespace, string Chave)
     {
         System.Xml.XmlDocument xmlDocument = new System.Xml.XmlDocument();
         xmlDocument.LoadXml(xmlNFe);
@@ -544,43 +544,43 @@ internal partial class Module1
         return xmlDocument.SelectSingleNode(Chave, xmlNamespaceManager);
     }
 
-    internal static System.Xml.XmlNode ert(System.Xml.XmlDocument xml, string prefixoNamespace, string Namespace, string Chave)
+    internal static System.Xml.XmlNode SelecionarNo(System.Xml.XmlDocument xml, string prefixoNamespace, string Namespace, string Chave)
     {
         System.Xml.XmlNamespaceManager xmlNamespaceManager = new System.Xml.XmlNamespaceManager(xml.NameTable);
         xmlNamespaceManager.AddNamespace(prefixoNamespace, Namespace);
         return xml.SelectSingleNode(Chave, xmlNamespaceManager);
     }
 
-    internal static System.Xml.XmlNode ert(System.Xml.XmlDocument xmlDoc, System.Xml.XmlElement xmlElement, string prefixoNamespace, string Namespace, string Chave)
+    internal static System.Xml.XmlNode SelecionarNo(System.Xml.XmlDocument xmlDoc, System.Xml.XmlElement xmlElement, string prefixoNamespace, string Namespace, string Chave)
     {
         System.Xml.XmlNamespaceManager xmlNamespaceManager = new System.Xml.XmlNamespaceManager(xmlDoc.NameTable);
         xmlNamespaceManager.AddNamespace(prefixoNamespace, Namespace);
         return xmlElement.SelectSingleNode(Chave, xmlNamespaceManager);
     }
 
-    internal static System.Xml.XmlNodeList eru(System.Xml.XmlDocument xmlDoc, System.Xml.XmlElement xmlElement, string prefixoNamespace, string Namespace, string Chave)
+    internal static System.Xml.XmlNodeList SelecionarNos(System.Xml.XmlDocument xmlDoc, System.Xml.XmlElement xmlElement, string prefixoNamespace, string Namespace, string Chave)
     {
         System.Xml.XmlNamespaceManager xmlNamespaceManager = new System.Xml.XmlNamespaceManager(xmlDoc.NameTable);
         xmlNamespaceManager.AddNamespace(prefixoNamespace, Namespace);
         return xmlElement.SelectNodes(Chave, xmlNamespaceManager);
     }
 
-    internal static void erw()
+    internal static void IniciarIntervalo()
     {
         bun = Environment.TickCount;
     }
 
-    internal unsafe static void ete()
+    internal unsafe static void RegistrarDestruicaoObjetoGlobal()
     {
-        _atexit_m((delegate*<void>)(&etf));
+        _atexit_m((delegate*<void>)(&DestruirObjetoGlobal));
     }
 
-    internal static void etm()
+    internal static void IniciarContagemTempo()
     {
         bvd = Environment.TickCount;
     }
 
-    internal static string etn(string mensagemXML, System.Security.Cryptography.X509Certificates.X509Certificate2 certificado)
+    internal static string AssinarMensagem(string mensagemXML, System.Security.Cryptography.X509Certificates.X509Certificate2 certificado)
     {
         System.Security.Cryptography.Xml.SignedXml signedXml;
         System.Xml.XmlDocument xmlDocument = new System.Xml.XmlDocument();
@@ -608,19 +608,19 @@ internal partial class Module1
         return xmlDocument.InnerXml;
     }
 
-    internal static string eto(string conteudoXML, System.Security.Cryptography.X509Certificates.X509Certificate2 certificado, string tag, bool bSemTagId)
+    internal static string AssinarTag(string conteudoXML, System.Security.Cryptography.X509Certificates.X509Certificate2 certificado, string tag, bool bSemTagId)
     {
-        return eto(conteudoXML, certificado, tag, tag, bSemTagId);
+        return AssinarTag(conteudoXML, certificado, tag, tag, bSemTagId);
     }
 
-    internal static string eto(string conteudoXML, System.Security.Cryptography.X509Certificates.X509Certificate2 certificado, string tag, string tagId, bool bSemTagId)
+    internal static string AssinarTag(string conteudoXML, System.Security.Cryptography.X509Certificates.X509Certificate2 certificado, string tag, string tagId, bool bSemTagId)
     {
         System.Xml.XmlDocument xmlDocument = new System.Xml.XmlDocument();
         System.Xml.XmlTextWriter xmlTextWriter;
         System.IO.StringWriter stringWriter;
         // The text is parsed as it is, so accented characters are signed unchanged.
         xmlDocument.LoadXml(conteudoXML);
-        eto(xmlDocument, certificado, tag, tagId, bSemTagId);
+        AssinarTag(xmlDocument, certificado, tag, tagId, bSemTagId);
         stringWriter = new System.IO.StringWriter();
         xmlTextWriter = new System.Xml.XmlTextWriter(stringWriter);
         // Output has no indentation, since added whitespace would change the canonical form of the
@@ -630,7 +630,7 @@ internal partial class Module1
         return stringWriter.ToString();
     }
 
-    internal static void eto(System.Xml.XmlDocument doc, System.Security.Cryptography.X509Certificates.X509Certificate2 certificado, string tag, string tagId, bool bSemTagId)
+    internal static void AssinarTag(System.Xml.XmlDocument doc, System.Security.Cryptography.X509Certificates.X509Certificate2 certificado, string tag, string tagId, bool bSemTagId)
     {
         System.Xml.XmlElement elementoId;
         System.Security.Cryptography.Xml.SignedXml signedXml;
@@ -742,14 +742,14 @@ internal partial class Module1
         }
     }
 
-    internal static string etp(string conteudoXML)
+    internal static string RemoverAssinaturas(string conteudoXML)
     {
         System.Xml.XmlDocument xmlDocument = new System.Xml.XmlDocument();
         System.Xml.XmlTextWriter xmlTextWriter;
         System.IO.StringWriter stringWriter;
         // Parsed as it is, as on the signing path; accented characters are kept.
         xmlDocument.LoadXml(conteudoXML);
-        etp(xmlDocument);
+        RemoverAssinaturas(xmlDocument);
         stringWriter = new System.IO.StringWriter();
         xmlTextWriter = new System.Xml.XmlTextWriter(stringWriter);
         xmlTextWriter.Formatting = System.Xml.Formatting.None;
@@ -757,7 +757,7 @@ internal partial class Module1
         return stringWriter.ToString();
     }
 
-    internal static void etp(System.Xml.XmlDocument doc)
+    internal static void RemoverAssinaturas(System.Xml.XmlDocument doc)
     {
         // GetElementsByTagName gives a live list, so removing item 0 shrinks it, and the loop ends
         // when no Signature remains at any depth.
@@ -771,7 +771,7 @@ internal partial class Module1
         }
     }
 
-    internal unsafe static void etq(System.Web.Services.Protocols.SoapHttpClientProtocol soapHttpProtocol, System.Security.Cryptography.X509Certificates.X509Certificate2 cer, tagREG_NFE_MESTRE_NFSNFEPS* regMestre)
+    internal unsafe static void ConfigurarServico(System.Web.Services.Protocols.SoapHttpClientProtocol soapHttpProtocol, System.Security.Cryptography.X509Certificates.X509Certificate2 cer, tagREG_NFE_MESTRE_NFSNFEPS* regMestre)
     {
         try
         {
@@ -805,29 +805,29 @@ internal partial class Module1
         }
     }
 
-    internal unsafe static bool ets(CWKSmtpDados* c, tagREG_NFE_MESTRENFE_FILIAL_NFSNFEPS* RegFilial)
+    internal unsafe static bool CarregarDadosSmtp(CWKSmtpDados* c, tagREG_NFE_MESTRENFE_FILIAL_NFSNFEPS* RegFilial)
     {
-        fkw((ATL.bm*)c);
-        fkw((ATL.bm*)((byte*)c + 4));
+        Esvaziar((ATL.CSimpleString*)c);
+        Esvaziar((ATL.CSimpleString*)((byte*)c + 4));
         int preenchido;
         CWKSmtpDados* campo3;
         campo3 = (CWKSmtpDados*)((byte*)c + 8);
-        fkw((ATL.bm*)campo3);
+        Esvaziar((ATL.CSimpleString*)campo3);
         CWKSmtpDados* campo4 = (CWKSmtpDados*)((byte*)c + 12);
-        fkw((ATL.bm*)campo4);
+        Esvaziar((ATL.CSimpleString*)campo4);
         *((short*)((byte*)c + 16)) = 0;
         *((sbyte*)((byte*)c + 18)) = 0;
         // The four strings come from 300-byte slots starting at 4092; the port is at 5292 and the
         // flag byte at 5294.
-        ewg((ATL.u*)c, (sbyte*)((byte*)RegFilial + 4092));
-        ewg((ATL.u*)((byte*)c + 4), (sbyte*)((byte*)RegFilial + 4392));
-        ewg((ATL.u*)campo3, (sbyte*)((byte*)RegFilial + 4692));
-        ewg((ATL.u*)campo4, (sbyte*)((byte*)RegFilial + 4992));
+        Atribuir((ATL.CString*)c, (sbyte*)((byte*)RegFilial + 4092));
+        Atribuir((ATL.CString*)((byte*)c + 4), (sbyte*)((byte*)RegFilial + 4392));
+        Atribuir((ATL.CString*)campo3, (sbyte*)((byte*)RegFilial + 4692));
+        Atribuir((ATL.CString*)campo4, (sbyte*)((byte*)RegFilial + 4992));
         *((ushort*)((byte*)c + 16)) = *((ushort*)((byte*)RegFilial + 5292));
         // The flag is set only for a byte equal to exactly 1; any other value stores 0.
         int flag = (((*((sbyte*)((byte*)RegFilial + 5294))) == 1) ? 1 : 0);
         *((sbyte*)((byte*)c + 18)) = (sbyte)flag;
-        if (exc((ATL.bm*)((byte*)c + 4)) && exc((ATL.bm*)c))
+        if (EstaVazio((ATL.CSimpleString*)((byte*)c + 4)) && EstaVazio((ATL.CSimpleString*)c))
         {
             preenchido = 1;
         }
@@ -835,33 +835,33 @@ internal partial class Module1
         {
             preenchido = 0;
         }
-        // Returns true when either of the first two fields is judged empty by exc, false only when
+        // Returns true when either of the first two fields is judged empty by EstaVazio, false only when
         // both pass.
         return preenchido == 0;
     }
 
-    internal unsafe static bool ets(CWKSmtpDados* c, tagREG_NFE_MESTRE_NFSNFEPS* RegNFe)
+    internal unsafe static bool CarregarDadosSmtp(CWKSmtpDados* c, tagREG_NFE_MESTRE_NFSNFEPS* RegNFe)
     {
-        fkw((ATL.bm*)c);
-        fkw((ATL.bm*)((byte*)c + 4));
+        Esvaziar((ATL.CSimpleString*)c);
+        Esvaziar((ATL.CSimpleString*)((byte*)c + 4));
         int preenchido;
         CWKSmtpDados* campo3;
         campo3 = (CWKSmtpDados*)((byte*)c + 8);
-        fkw((ATL.bm*)campo3);
+        Esvaziar((ATL.CSimpleString*)campo3);
         CWKSmtpDados* campo4 = (CWKSmtpDados*)((byte*)c + 12);
-        fkw((ATL.bm*)campo4);
+        Esvaziar((ATL.CSimpleString*)campo4);
         *((short*)((byte*)c + 16)) = 0;
         *((sbyte*)((byte*)c + 18)) = 0;
         // This is the same layout as the branch overload, here with the master record's slots at
         // 1900, 2200, 2500 and 2800, the port at 690 and the flag at 3100.
-        ewg((ATL.u*)c, (sbyte*)((byte*)RegNFe + 1900));
-        ewg((ATL.u*)((byte*)c + 4), (sbyte*)((byte*)RegNFe + 2200));
-        ewg((ATL.u*)campo3, (sbyte*)((byte*)RegNFe + 2500));
-        ewg((ATL.u*)campo4, (sbyte*)((byte*)RegNFe + 2800));
+        Atribuir((ATL.CString*)c, (sbyte*)((byte*)RegNFe + 1900));
+        Atribuir((ATL.CString*)((byte*)c + 4), (sbyte*)((byte*)RegNFe + 2200));
+        Atribuir((ATL.CString*)campo3, (sbyte*)((byte*)RegNFe + 2500));
+        Atribuir((ATL.CString*)campo4, (sbyte*)((byte*)RegNFe + 2800));
         *((ushort*)((byte*)c + 16)) = *((ushort*)((byte*)RegNFe + 690));
         int flag = (((*((sbyte*)((byte*)RegNFe + 3100))) == 1) ? 1 : 0);
         *((sbyte*)((byte*)c + 18)) = (sbyte)flag;
-        if (exc((ATL.bm*)((byte*)c + 4)) && exc((ATL.bm*)c))
+        if (EstaVazio((ATL.CSimpleString*)((byte*)c + 4)) && EstaVazio((ATL.CSimpleString*)c))
         {
             preenchido = 1;
         }
@@ -872,13 +872,13 @@ internal partial class Module1
         return preenchido == 0;
     }
 
-    internal unsafe static PostDllMain* ett(PostDllMain* c)
+    internal unsafe static PostDllMain* ConstruirPostDllMain(PostDllMain* c)
     {
         *((int*)c) = 0;
         *((int*)c) = AfxIsModuleDll();
         HINSTANCE__* hInstance = AfxGetInstanceHandleHelper();
         *((HINSTANCE__**)((byte*)c + 4)) = hInstance;
-        // DLL attach runs only when the module is a DLL, and etu detaches under the same condition
+        // DLL attach runs only when the module is a DLL, and DestruirPostDllMain detaches under the same condition
         // with the saved instance handle.
         if (*((int*)c) != 0)
         {
@@ -887,7 +887,7 @@ internal partial class Module1
         return c;
     }
 
-    internal unsafe static void etu(PostDllMain* c)
+    internal unsafe static void DestruirPostDllMain(PostDllMain* c)
     {
         if (*((int*)c) != 0)
         {
@@ -895,24 +895,24 @@ internal partial class Module1
         }
     }
 
-    internal unsafe static PostRawDllMain* etx(PostRawDllMain* c)
+    internal unsafe static PostRawDllMain* ConstruirPostRawDllMain(PostRawDllMain* c)
     {
         RawDllMain(0, 1, 0);
         return c;
     }
 
-    internal unsafe static void ety()
+    internal unsafe static void IniciarRawDllMain()
     {
         RawDllMain(0, 1, 0);
-        _atexit_m((delegate*<void>)(&etz));
+        _atexit_m((delegate*<void>)(&EncerrarRawDllMain));
     }
 
-    internal unsafe static void etz()
+    internal unsafe static void EncerrarRawDllMain()
     {
         RawDllMain(0, 0, 0);
     }
 
-    internal static bool eua()
+    internal static bool IsSafeForManagedCode()
     {
         int emDllMain;
         if (__native_dllmain_reason == 0xFFFFFFFF)
@@ -954,28 +954,28 @@ internal partial class Module1
         return seguro != 0;
     }
 
-    internal static void eub(System.Exception innerException, System.Exception nestedException)
+    internal static void ThrowNestedModuleLoadException(System.Exception innerException, System.Exception nestedException)
     {
         throw new b.ModuleLoadExceptionHandlerException("A nested exception occurred after the primary exception that caused the C++ module to fail to load.\n", innerException, nestedException);
     }
 
-    internal static void euc(string errorMessage)
+    internal static void ThrowModuleLoadException(string errorMessage)
     {
         throw new b.ModuleLoadException(errorMessage);
     }
 
-    internal static void euc(string errorMessage, System.Exception innerException)
+    internal static void ThrowModuleLoadException(string errorMessage, System.Exception innerException)
     {
         throw new b.ModuleLoadException(errorMessage, innerException);
     }
 
-    internal static void eud(EventHandler handler)
+    internal static void RegisterModuleUninitializer(EventHandler handler)
     {
         ModuleSupport.ModuleUninitializer._ModuleUninitializer.AddHandler(handler);
     }
 
     [System.Security.SecuritySafeCritical]
-    internal unsafe static Guid eue(_GUID* guid)
+    internal unsafe static Guid FromGUID(_GUID* guid)
     {
         // The layout follows the GUID struct: a 4-byte field, two 2-byte fields, then 8 single
         // bytes.
@@ -984,17 +984,17 @@ internal partial class Module1
     }
 
     [System.Security.SecuritySafeCritical]
-    internal unsafe static int euh(void* cookie)
+    internal unsafe static int DoNothing(void* cookie)
     {
         GC.KeepAlive(int.MaxValue);
         return 0;
     }
 
     [System.Security.SecuritySafeCritical]
-    internal static bool euk()
+    internal static bool DefaultDomainNeedsInitialization()
     {
         int precisa;
-        if ((eui() && !bzn) || (euj() && !bzp && __native_startup_state == __enative_startup_state.__uninitialized))
+        if ((DefaultDomainHasPerProcess() && !bzn) || (DefaultDomainHasNative() && !bzp && __native_startup_state == __enative_startup_state.__uninitialized))
         {
             precisa = 1;
         }
@@ -1005,12 +1005,12 @@ internal partial class Module1
         return precisa != 0;
     }
 
-    internal static bool eul()
+    internal static bool DefaultDomainNeedsUninitialization()
     {
         return bzo;
     }
 
-    internal static void eun()
+    internal static void ZerarContadorGlobal()
     {
         bzf = 0;
     }

@@ -39,9 +39,9 @@ internal partial class Module1
     {
         XmlNode node;
         XmlNode node2;
-        XmlNode node3 = dbw((CConexaoNFSeBase*) c, "Cnpj", docXML, 0, "IdentificacaoPrestador", true);
-        node2 = dbw((CConexaoNFSeBase*) c, "Numero", docXML, 0, "InfNfse", true);
-        node = dbw((CConexaoNFSeBase*) c, "CodigoVerificacao", docXML, 0, "InfNfse", true);
+        XmlNode node3 = ObterElementoObrigatorio((CConexaoNFSeBase*) c, "Cnpj", docXML, 0, "IdentificacaoPrestador", true);
+        node2 = ObterElementoObrigatorio((CConexaoNFSeBase*) c, "Numero", docXML, 0, "InfNfse", true);
+        node = ObterElementoObrigatorio((CConexaoNFSeBase*) c, "CodigoVerificacao", docXML, 0, "InfNfse", true);
         return string.Format("https://isscuritiba.curitiba.pr.gov.br/portalnfse/Default.aspx?doc={0}&num={1}&cod={2}", node3.InnerText, node2.InnerText, node.InnerText);
     }
 
@@ -109,7 +109,7 @@ internal partial class Module1
         writer.Close();
         XmlDocument docControle = new XmlDocument();
         docControle.Load(sArquivoControle);
-        XmlNode nodeLoteInfo = ero("LoteInfo", docControle, 0, string.Empty);
+        XmlNode nodeLoteInfo = ObterElemento("LoteInfo", docControle, 0, string.Empty);
         if (nodeLoteInfo != null)
         {
             nodeLoteInfo.AppendChild(docControle.ImportNode(docRps.DocumentElement, true));
@@ -130,7 +130,7 @@ internal partial class Module1
     {
         XmlNode nodeCampo;
         IEnumerator enumerator;
-        XmlNode nodeLista = ero(sTag, docResposta, 0, string.Empty);
+        XmlNode nodeLista = ObterElemento(sTag, docResposta, 0, string.Empty);
         if (nodeLista != null)
         {
             if (nodeLista.ChildNodes.Count <= 0)
@@ -159,7 +159,7 @@ internal partial class Module1
                                 {
                                     return true;
                                 }
-                                elemErro.AppendChild(erq(nodeCampo, docLote));
+                                elemErro.AppendChild(CopiarElemento(nodeCampo, docLote));
                             }
                             // This runs once per grandchild, but appending a node that already has
                             // this parent moves it instead of duplicating it. Each Erro therefore
@@ -202,8 +202,8 @@ internal partial class Module1
         // and iPosicao is left unchanged.
         if (nNode == null)
         {
-            erd("3", (sbyte*) ((byte*) RegStatusNFSe + 0x260), 6);
-            erd("Processado com Erro", (sbyte*) ((byte*) RegStatusNFSe + 0x266), 300);
+            CopiarTexto("3", (sbyte*) ((byte*) RegStatusNFSe + 0x260), 6);
+            CopiarTexto("Processado com Erro", (sbyte*) ((byte*) RegStatusNFSe + 0x266), 300);
             return true;
         }
         // An empty node writes nothing and returns false. Callers can use this to tell "no errors"
@@ -225,11 +225,11 @@ internal partial class Module1
                     {
                         // For iPosicao = 2 the code goes at 0x260 + 2*0x138 = 608 + 624 = 1232
                         // bytes, and the description at 1238.
-                        erd(nodeCampo.InnerText.Trim(), (sbyte*) ((byte*) RegStatusNFSe + ((iPosicao * 0x138) + 0x260)), 6);
+                        CopiarTexto(nodeCampo.InnerText.Trim(), (sbyte*) ((byte*) RegStatusNFSe + ((iPosicao * 0x138) + 0x260)), 6);
                     }
                     if (nodeCampo.LocalName == "Descricao")
                     {
-                        erd(nodeCampo.InnerText.Trim(), (sbyte*) ((byte*) RegStatusNFSe + ((iPosicao * 0x138) + 0x266)), 300);
+                        CopiarTexto(nodeCampo.InnerText.Trim(), (sbyte*) ((byte*) RegStatusNFSe + ((iPosicao * 0x138) + 0x266)), 300);
                     }
                 }
             }
@@ -358,12 +358,12 @@ internal partial class Module1
             node = document.SelectSingleNode("/EnvNfe");
         }
         // The leading slash makes this path absolute, so it only matches when EnvNfe is the
-        // document root. The control-file layout (LoteInfo/EnvNfe) falls through to the ero lookup
+        // document root. The control-file layout (LoteInfo/EnvNfe) falls through to the ObterElemento lookup
         // below.
         XmlNode oldChild = node.SelectSingleNode("/EnvNfe/Extensions");
         if (oldChild == null)
         {
-            oldChild = ero("Extensions", document, 0, string.Empty);
+            oldChild = ObterElemento("Extensions", document, 0, string.Empty);
         }
         if (oldChild != null)
         {
@@ -438,8 +438,8 @@ internal partial class Module1
         // Throws NullReferenceException when the CNPJPrestador field is absent. Prefixes must
         // match the ns1 namespace URI exactly.
         string innerText = document.SelectSingleNode("/ns1:Requisicao/ns1:Extensions/ns1:Field[@Id='CNPJPrestador']", nsmgr).InnerText;
-        XmlNode oldChild = ero("Extensions", document, 0, string.Empty);
-        ero("Requisicao", document, 0, string.Empty).RemoveChild(oldChild);
+        XmlNode oldChild = ObterElemento("Extensions", document, 0, string.Empty);
+        ObterElemento("Requisicao", document, 0, string.Empty).RemoveChild(oldChild);
         return innerText;
     }
 
@@ -541,7 +541,7 @@ internal partial class Module1
         writer.Close();
         XmlDocument docControle = new XmlDocument();
         docControle.Load(sArquivoControle);
-        XmlNode nodeLoteInfo = ero("LoteInfo", docControle, 0, string.Empty);
+        XmlNode nodeLoteInfo = ObterElemento("LoteInfo", docControle, 0, string.Empty);
         if (nodeLoteInfo != null)
         {
             nodeLoteInfo.AppendChild(docControle.ImportNode(docRps.DocumentElement, true));
@@ -567,7 +567,7 @@ internal partial class Module1
             XmlElement child = docLote.CreateElement("ErroConsultaLote");
             // Creates ErroConsultaLote under /LoteInfo on first use and looks it up again. Returns
             // false when it still cannot be found.
-            dbw((CConexaoNFSeBase*) c, docLote.SelectSingleNode("/LoteInfo")).AppendChild(child);
+            ObterElementoObrigatorio((CConexaoNFSeBase*) c, docLote.SelectSingleNode("/LoteInfo")).AppendChild(child);
             node = docLote.SelectSingleNode("/LoteInfo/ErroConsultaLote");
             if (node == null)
             {
@@ -765,7 +765,7 @@ internal partial class Module1
     {
         string str = sXmlConsultaSituacao.Replace("ConsultarLoteRpsEnvio", "ConsultarSituacaoLoteRpsEnvio");
         sXmlConsultaSituacao = str;
-        string str2 = dbr((CConexaoNFSeBase*) c, str);
+        string str2 = ConsultarSituacaoLote((CConexaoNFSeBase*) c, str);
         // Situacao 3 or 4 returns false and leaves sXmlConsultaSituacao holding the renamed
         // request, not the response. Any other situation returns true with the response renamed
         // back to ConsultarLoteRpsResposta, so it can be parsed like a lote query reply.
@@ -779,7 +779,7 @@ internal partial class Module1
 
     internal static unsafe CConexaoGNRE* GNRECopiar([In] CConexaoGNRE* c, [In] CConexaoGNRE* e)
     {
-        exe((CWKInicializador*) c, (CWKInicializador*) e);
+        Copiar((CWKInicializador*) c, (CWKInicializador*) e);
         return c;
     }
 
@@ -895,7 +895,7 @@ internal partial class Module1
         webRequest.ContentType = "multipart/form-data; boundary=" + str;
         webRequest.Method = "POST";
         webRequest.KeepAlive = true;
-        cxv(c, webRequest);
+        ConfigurarRequisicao(c, webRequest);
         // The body is built in memory first so that ContentLength can be set before the request
         // stream is opened. Large files are held entirely in memory.
         requestStream = new MemoryStream();
@@ -1007,7 +1007,7 @@ internal partial class Module1
         writer.Close();
         XmlDocument docControle = new XmlDocument();
         docControle.Load(sArquivoControle);
-        XmlNode nodeLoteInfo = ero("LoteInfo", docControle, 0, string.Empty);
+        XmlNode nodeLoteInfo = ObterElemento("LoteInfo", docControle, 0, string.Empty);
         if (nodeLoteInfo != null)
         {
             nodeLoteInfo.AppendChild(docControle.ImportNode(docRps.DocumentElement, true));

@@ -18,12 +18,12 @@ internal partial class Module1
 {
 
     /// <summary>
-    /// Returns 1 without touching the file when the flag at offset 32 is set and ern() reports
+    /// Returns 1 without touching the file when the flag at offset 32 is set and AguardandoIntervalo() reports
     /// true; 0 means the control file was processed.
     /// </summary>
-    internal static unsafe int cye(CConexaoIPMBase* c, string sArquivo)
+    internal static unsafe int ProcessarArquivoControle(CConexaoIPMBase* c, string sArquivo)
     {
-        if (*(int*)((byte*)c + 32) != 0 && ern())
+        if (*(int*)((byte*)c + 32) != 0 && AguardandoIntervalo())
         {
             return 1;
         }
@@ -39,7 +39,7 @@ internal partial class Module1
 
             docLote.Load(sArquivo);
 
-            eCabec = dbw((CConexaoNFSeBase*)c, docLote.DocumentElement);
+            eCabec = ObterElementoObrigatorio((CConexaoNFSeBase*)c, docLote.DocumentElement);
             if (eCabec.LocalName != "LoteInfo")
             {
                 throw new CNFSAUTOException("Elemento raiz do arquivo de controle informado está incorreto",
@@ -61,7 +61,7 @@ internal partial class Module1
             // already accepted from being sent twice.
             if (nodeConseguiuEnviarLote.InnerText != "1")
             {
-                string sRetorno = dbm((CConexaoNFSeBase*)c, cyb(c, sArquivo));
+                string sRetorno = EnviarLote((CConexaoNFSeBase*)c, MontarMensagemEnvioLote(c, sArquivo));
                 if (string.IsNullOrEmpty(sRetorno))
                 {
                     throw new CNFSAUTOException("O Web Service não retornou uma resposta plausível.",
@@ -99,31 +99,31 @@ internal partial class Module1
                     {
                         if (nodeMensagem.InnerText == "00001 - Sucesso")
                         {
-                            // Every field is required here. dbw throws when any of them is missing
+                            // Every field is required here. ObterElementoObrigatorio throws when any of them is missing
                             // from the reply.
-                            XmlNode nodeNumNFSe = dbw((CConexaoNFSeBase*)c, docRetorno.SelectSingleNode("/retorno/numero_nfse"));
-                            XmlNode nodeSerieNFSe = dbw((CConexaoNFSeBase*)c, docRetorno.SelectSingleNode("/retorno/serie_nfse"));
-                            XmlNode nodeDataNFSe = dbw((CConexaoNFSeBase*)c, docRetorno.SelectSingleNode("/retorno/data_nfse"));
-                            XmlNode nodeHoraNFSe = dbw((CConexaoNFSeBase*)c, docRetorno.SelectSingleNode("/retorno/hora_nfse"));
-                            XmlNode nodeLinkNFSe = dbw((CConexaoNFSeBase*)c, docRetorno.SelectSingleNode("/retorno/link_nfse"));
-                            XmlNode nodeCodigoVerificadorNFSe = dbw((CConexaoNFSeBase*)c, docRetorno.SelectSingleNode("/retorno/cod_verificador_autenticidade"));
+                            XmlNode nodeNumNFSe = ObterElementoObrigatorio((CConexaoNFSeBase*)c, docRetorno.SelectSingleNode("/retorno/numero_nfse"));
+                            XmlNode nodeSerieNFSe = ObterElementoObrigatorio((CConexaoNFSeBase*)c, docRetorno.SelectSingleNode("/retorno/serie_nfse"));
+                            XmlNode nodeDataNFSe = ObterElementoObrigatorio((CConexaoNFSeBase*)c, docRetorno.SelectSingleNode("/retorno/data_nfse"));
+                            XmlNode nodeHoraNFSe = ObterElementoObrigatorio((CConexaoNFSeBase*)c, docRetorno.SelectSingleNode("/retorno/hora_nfse"));
+                            XmlNode nodeLinkNFSe = ObterElementoObrigatorio((CConexaoNFSeBase*)c, docRetorno.SelectSingleNode("/retorno/link_nfse"));
+                            XmlNode nodeCodigoVerificadorNFSe = ObterElementoObrigatorio((CConexaoNFSeBase*)c, docRetorno.SelectSingleNode("/retorno/cod_verificador_autenticidade"));
 
-                            cyi(c, eCabec, docLote, "NumeroNFSe", nodeNumNFSe.InnerText);
-                            cyi(c, eCabec, docLote, "SerieNFSe", nodeSerieNFSe.InnerText);
-                            cyi(c, eCabec, docLote, "DataNFSe", nodeDataNFSe.InnerText);
-                            cyi(c, eCabec, docLote, "HoraNFSe", nodeHoraNFSe.InnerText);
-                            cyi(c, eCabec, docLote, "LinkNFSe", nodeLinkNFSe.InnerText);
-                            cyi(c, eCabec, docLote, "CodigoVerificadorNFSe", nodeCodigoVerificadorNFSe.InnerText);
+                            AdicionarElemento(c, eCabec, docLote, "NumeroNFSe", nodeNumNFSe.InnerText);
+                            AdicionarElemento(c, eCabec, docLote, "SerieNFSe", nodeSerieNFSe.InnerText);
+                            AdicionarElemento(c, eCabec, docLote, "DataNFSe", nodeDataNFSe.InnerText);
+                            AdicionarElemento(c, eCabec, docLote, "HoraNFSe", nodeHoraNFSe.InnerText);
+                            AdicionarElemento(c, eCabec, docLote, "LinkNFSe", nodeLinkNFSe.InnerText);
+                            AdicionarElemento(c, eCabec, docLote, "CodigoVerificadorNFSe", nodeCodigoVerificadorNFSe.InnerText);
                         }
                         else
                         {
-                            cyj(c, docLote, nodeMensagem.InnerText);
+                            AdicionarErroEnvioLote(c, docLote, nodeMensagem.InnerText);
                         }
                     }
                 }
                 else
                 {
-                    cyj(c, docLote, sRetorno);
+                    AdicionarErroEnvioLote(c, docLote, sRetorno);
                 }
             }
 
@@ -135,13 +135,13 @@ internal partial class Module1
             // the file still exists. Flags and errors set before a failure are kept.
             if (System.IO.File.Exists(sArquivo))
             {
-                err(docLote, sArquivo);
+                GravarXml(docLote, sArquivo);
             }
         }
     }
 
     [return: MarshalAs(UnmanagedType.U1)]
-    internal static unsafe bool cyi(CConexaoIPMBase* c, XmlNode node, XmlDocument doc, string sElementTag,
+    internal static unsafe bool AdicionarElemento(CConexaoIPMBase* c, XmlNode node, XmlDocument doc, string sElementTag,
                string sElementValue)
     {
         // Cria os elementos do Xml para Protocolo da Operacao 
@@ -157,7 +157,7 @@ internal partial class Module1
     }
 
     [return: MarshalAs(UnmanagedType.U1)]
-    internal static unsafe bool cyj(CConexaoIPMBase* c, XmlDocument docLote, string sElementValue)
+    internal static unsafe bool AdicionarErroEnvioLote(CConexaoIPMBase* c, XmlDocument docLote, string sElementValue)
     {
 
         // The error list is created on first use, so older control files without it still accept
@@ -167,7 +167,7 @@ internal partial class Module1
         {
             // Padroniza contorle atualizado em versões anteriores
             XmlElement eErros = docLote.CreateElement("ErroEnvioLote");
-            dbw((CConexaoNFSeBase*)c, docLote.SelectSingleNode("/LoteInfo")).AppendChild(eErros);
+            ObterElementoObrigatorio((CConexaoNFSeBase*)c, docLote.SelectSingleNode("/LoteInfo")).AppendChild(eErros);
             eErrosEnvioLote = docLote.SelectSingleNode("/LoteInfo/ErroEnvioLote");
             // Returns false only if the list still cannot be found after it was added.
             if (null == eErrosEnvioLote)
@@ -181,111 +181,111 @@ internal partial class Module1
         return true;
     }
 
-    internal static unsafe string cym(CConexaoItajai* c)
+    internal static unsafe string ObterPrefixoArquivo(CConexaoItajai* c)
     {
         return "nfseItajai_v";
     }
 
-    internal static unsafe string cyn(CConexaoItajai* c)
+    internal static unsafe string ObterVersaoSchema(CConexaoItajai* c)
     {
         return "1.00";
     }
 
-    internal static unsafe string cyo(CConexaoItajai* c)
+    internal static unsafe string ObterVersaoDados(CConexaoItajai* c)
     {
         return "1.00";
     }
 
-    internal static unsafe string cyp(CConexaoItajai* c)
+    internal static unsafe string ObterLocalizacaoSchema(CConexaoItajai* c)
     {
         return "http://www.publica.inf.br";
     }
 
-    internal static unsafe string cyq(CConexaoItajai* c)
+    internal static unsafe string ObterNamespace(CConexaoItajai* c)
     {
         return "http://www.publica.inf.br";
     }
 
-    internal static unsafe string cyu(CConexaoItajai* c)
+    internal static unsafe string ObterTagDataHoraCancelamento(CConexaoItajai* c)
     {
         return "DataHoraCancelamento";
     }
-    internal static unsafe string cyy(CConexaoItajai* c, XmlDocument docXML)
+    internal static unsafe string MontarUrlNFSe(CConexaoItajai* c, XmlDocument docXML)
     {
-        // All three values are required, and dbw throws when one is missing.
-        XmlNode elemIdPrestador = dbw((CConexaoNFSeBase*)c, "Cnpj", docXML, 0, "IdentificacaoPrestador", true);
+        // All three values are required, and ObterElementoObrigatorio throws when one is missing.
+        XmlNode elemIdPrestador = ObterElementoObrigatorio((CConexaoNFSeBase*)c, "Cnpj", docXML, 0, "IdentificacaoPrestador", true);
         string sCnpj = elemIdPrestador.InnerText;
 
-        XmlNode elemNroNFSE = dbw((CConexaoNFSeBase*)c, "Numero", docXML, 0, "InfNfse", true);
+        XmlNode elemNroNFSE = ObterElementoObrigatorio((CConexaoNFSeBase*)c, "Numero", docXML, 0, "InfNfse", true);
         // The first four characters of the invoice number are dropped before they go into the
         // link. Numbers shorter than four characters throw.
         string sNrNFSE = elemNroNFSE.InnerText.Substring(4);
 
-        XmlNode elemCodVerificador = dbw((CConexaoNFSeBase*)c, "CodigoVerificacao", docXML, 0, "InfNfse", true);
+        XmlNode elemCodVerificador = ObterElementoObrigatorio((CConexaoNFSeBase*)c, "CodigoVerificacao", docXML, 0, "InfNfse", true);
         string sCodAutentica = elemCodVerificador.InnerText;
 
         return string.Format("http://nfse.itajai.sc.gov.br/nfse/jsp/nfs/nfp/externo/consulta.jsp?cnpj_cpf={0}&numero={1}&chave_validacao={2}", sCnpj, sNrNFSE, sCodAutentica);
     }
-    internal static unsafe string czi(CConexaoJuizDeFora* c)
+    internal static unsafe string ObterPrefixoArquivo(CConexaoJuizDeFora* c)
     {
         return "nfseJuizDeFora_v";
     }
 
-    internal static unsafe string czj(CConexaoJuizDeFora* c)
+    internal static unsafe string ObterVersaoSchema(CConexaoJuizDeFora* c)
     {
         return "1.00";
     }
 
-    internal static unsafe string czk(CConexaoJuizDeFora* c)
+    internal static unsafe string ObterVersaoDados(CConexaoJuizDeFora* c)
     {
         return "1.00";
     }
 
-    internal static unsafe string czl(CConexaoJuizDeFora* c)
+    internal static unsafe string ObterLocalizacaoSchema(CConexaoJuizDeFora* c)
     {
         return "http://www.abrasf.org.br/nfse.xsd";
     }
 
-    internal static unsafe string czm(CConexaoJuizDeFora* c)
+    internal static unsafe string ObterNamespace(CConexaoJuizDeFora* c)
     {
         return "http://www.abrasf.org.br/nfse.xsd";
     }
 
-    internal static unsafe string czq(CConexaoJuizDeFora* c)
+    internal static unsafe string ObterTagDataHoraCancelamento(CConexaoJuizDeFora* c)
     {
         return "DataHora";
     }
-    internal static unsafe string czz(CConexaoMacae* c)
+    internal static unsafe string ObterPrefixoArquivo(CConexaoMacae* c)
     {
         return "nfseMacae_v";
     }
 
-    internal static unsafe string daa(CConexaoMacae* c)
+    internal static unsafe string ObterVersaoSchema(CConexaoMacae* c)
     {
         return "1.00";
     }
 
-    internal static unsafe string dab(CConexaoMacae* c)
+    internal static unsafe string ObterVersaoDados(CConexaoMacae* c)
     {
         return "1.00";
     }
 
-    internal static unsafe string dac(CConexaoMacae* c)
+    internal static unsafe string ObterLocalizacaoSchema(CConexaoMacae* c)
     {
         return "http://www.abrasf.org.br/ABRASF/arquivos/nfse.xsd";
     }
 
-    internal static unsafe string dad(CConexaoMacae* c)
+    internal static unsafe string ObterNamespace(CConexaoMacae* c)
     {
         return "http://www.abrasf.org.br/ABRASF/arquivos/nfse.xsd";
     }
 
-    internal static unsafe string dah(CConexaoMacae* c)
+    internal static unsafe string ObterTagDataHoraCancelamento(CConexaoMacae* c)
     {
         return "DataHora";
     }
 
-    internal static unsafe void daj(CConexaoMacae* c, XmlElement eLote, string sNumLote)
+    internal static unsafe void DefinirIdLote(CConexaoMacae* c, XmlElement eLote, string sNumLote)
     {
         if (null != eLote)
         {
@@ -294,45 +294,45 @@ internal partial class Module1
             eLote.SetAttribute("Id", string.Format("Lote_{0}", sNumLote));
         }
     }
-    internal static unsafe string dau(CConexaoNatal* c)
+    internal static unsafe string ObterPrefixoArquivo(CConexaoNatal* c)
     {
         return "nfseNatal_v";
     }
 
-    internal static unsafe string dav(CConexaoNatal* c)
+    internal static unsafe string ObterVersaoSchema(CConexaoNatal* c)
     {
         return "1.00";
     }
 
-    internal static unsafe string daw(CConexaoNatal* c)
+    internal static unsafe string ObterVersaoDados(CConexaoNatal* c)
     {
         return "1.00";
     }
 
-    internal static unsafe string dax(CConexaoNatal* c)
+    internal static unsafe string ObterLocalizacaoSchema(CConexaoNatal* c)
     {
         return "http://www.abrasf.org.br/ABRASF/arquivos/nfse.xsd";
     }
 
-    internal static unsafe string day(CConexaoNatal* c)
+    internal static unsafe string ObterNamespace(CConexaoNatal* c)
     {
         return "http://www.abrasf.org.br/ABRASF/arquivos/nfse.xsd";
     }
 
-    internal static unsafe void daz(CConexaoNatal* c, XmlElement eCabec)
+    internal static unsafe void PreencherCabecalho(CConexaoNatal* c, XmlElement eCabec)
     {
     }
 
-    internal static unsafe void dba(CConexaoNatal* c, XmlElement eLote, string sNumLote)
+    internal static unsafe void DefinirIdLote(CConexaoNatal* c, XmlElement eLote, string sNumLote)
     {
     }
 
-    internal static unsafe string dbb(CConexaoNatal* c)
+    internal static unsafe string ObterNamespaceAssinatura(CConexaoNatal* c)
     {
         return "";
     }
 
-    internal static unsafe int dbk(CConexaoNFSeBase* c)
+    internal static unsafe int LiberarRegistroMestre(CConexaoNFSeBase* c)
     {
         // Releases the master record held at offset 5444 of the connection.
         RELEASE_REG_NFE_MESTRE_NFSNFEPS((tagREG_NFE_MESTRE_NFSNFEPS*)((byte*)c + 5444));
@@ -342,7 +342,7 @@ internal partial class Module1
     /// Turns a missing node into the standard exception, so callers can use the result without a
     /// null check.
     /// </summary>
-    internal static unsafe XmlNode dbw(CConexaoNFSeBase* c, XmlNode node)
+    internal static unsafe XmlNode ObterElementoObrigatorio(CConexaoNFSeBase* c, XmlNode node)
     {
         if (null == node)
         {
@@ -352,11 +352,11 @@ internal partial class Module1
         return node;
     }
 
-    internal static unsafe XmlNode dbw(CConexaoNFSeBase* c, string str, XmlDocument doc, int index, string strParent, [MarshalAs(UnmanagedType.U1)] bool bExceptIfNoExists)
+    internal static unsafe XmlNode ObterElementoObrigatorio(CConexaoNFSeBase* c, string str, XmlDocument doc, int index, string strParent, [MarshalAs(UnmanagedType.U1)] bool bExceptIfNoExists)
     {
-        XmlNode node = ero(str, doc, index, strParent);
+        XmlNode node = ObterElemento(str, doc, index, strParent);
         // Throws only when asked to. Otherwise a missing element comes back as null, the same as
-        // dbx.
+        // ObterElemento.
         if (null == node && bExceptIfNoExists)
         {
             throw new CNFSAUTOException(string.Format("Não foi possível encontrar o elemento \"{0}\" na posição \"{1}\" no documento de elemento raiz \"{2}\".", str, index, doc.DocumentElement.Name),
@@ -365,41 +365,41 @@ internal partial class Module1
 
         return node;
     }
-    internal static unsafe XmlNode dbx(CConexaoNFSeBase* c, string str, XmlDocument doc, int index, string strParent)
+    internal static unsafe XmlNode ObterElemento(CConexaoNFSeBase* c, string str, XmlDocument doc, int index, string strParent)
     {
-        return ero(str, doc, index, strParent);
+        return ObterElemento(str, doc, index, strParent);
     }
 
-    internal static unsafe int dce(cy* c)
+    internal static unsafe int ObterTamanho(CArrayChar* c)
     {
         return *(int*)((byte*)c + 8);
     }
 
-    internal static unsafe sbyte* dcg(cy* c)
+    internal static unsafe sbyte* ObterDados(CArrayChar* c)
     {
         return (sbyte*)(*(int*)((byte*)c + 4));
     }
 
-    internal static unsafe void dci(cy* c, CArchive* ar)
+    internal static unsafe void Serializar(CArrayChar* c, CArchive* ar)
     {
         // Bit 0 of the archive flags decides the direction. When it is clear the archive is
         // writing: the count goes out first, then the bytes.
         bool bGravando = ((*(int*)((byte*)ar + 24) & 1) == 0);
         if (bGravando)
         {
-            ewk(ar, (uint)(*(int*)((byte*)c + 8)));
+            EscreverContagem(ar, (uint)(*(int*)((byte*)c + 8)));
         }
         else
         {
-            // When reading, the stored count comes first and dcf resizes the buffer to it, so dck
+            // When reading, the stored count comes first and DefinirTamanho resizes the buffer to it, so SerializarElementos
             // then has room for exactly that many bytes.
-            uint nTamanho = ewj(ar);
-            dcf(c, (int)nTamanho, -1);
+            uint nTamanho = LerContagem(ar);
+            DefinirTamanho(c, (int)nTamanho, -1);
         }
-        dck(ar, (sbyte*)(*(int*)((byte*)c + 4)), *(int*)((byte*)c + 8));
+        SerializarElementos(ar, (sbyte*)(*(int*)((byte*)c + 4)), *(int*)((byte*)c + 8));
     }
 
-    internal static unsafe void dck(CArchive* ar, sbyte* pElements, int nCount)
+    internal static unsafe void SerializarElementos(CArchive* ar, sbyte* pElements, int nCount)
     {
         // A null buffer is only accepted when the count is zero.
         if (nCount != 0 && pElements == null)
@@ -427,7 +427,7 @@ internal partial class Module1
                     {
                         nBloco = nRestante;
                     }
-                    ewh(ar, (void*)pAtual, nBloco);
+                    Escrever(ar, (void*)pAtual, nBloco);
                     nRestante = nRestante - nBloco;
                     pAtual = pAtual + nBloco;
                 }
@@ -455,7 +455,7 @@ internal partial class Module1
             }
             // A short read means the archive ended early, and an archive exception is thrown
             // instead of returning a partly filled buffer.
-            if (ewi(ar, (void*)pDestino, nLido) != nLido)
+            if (Ler(ar, (void*)pDestino, nLido) != nLido)
             {
                 AfxThrowArchiveException(3, 0);
                 break;
@@ -471,7 +471,7 @@ internal partial class Module1
     /// bit of one word and the low 31 bits of the next; the result is shifted and, when odd, also
     /// XORed with the constant.
     /// </summary>
-    internal static unsafe void dcl(std.tr1.cw* c)
+    internal static unsafe void RegenerarMetadeInferior(std.tr1.mersenne_twister* c)
     {
         byte* pEstado = (byte*)c + 2500;
         // The first 227 words mix with the word 397 positions ahead.
@@ -534,7 +534,7 @@ internal partial class Module1
         *(int*)c = 0;
     }
 
-    internal static unsafe void dcm(std.tr1.cw* c)
+    internal static unsafe void RegenerarMetadeSuperior(std.tr1.mersenne_twister* c)
     {
         byte* pEstado = (byte*)c + 1592;
         // The same 624-word rebuild, done as 104 groups of 6 words (104 × 6 = 624). The results
@@ -566,7 +566,7 @@ internal partial class Module1
     }
 
 
-    internal static unsafe void dco(std.cq* c)
+    internal static unsafe void LiberarTexto(std.basic_string* c)
     {
         // A capacity of 16 or more at offset 20 means the text lives in a heap buffer that must be
         // freed. Below that, the characters are stored inside the object.
@@ -581,7 +581,7 @@ internal partial class Module1
     }
 
     [return: MarshalAs(UnmanagedType.U1)]
-    internal static unsafe bool dcp(std.cq* c, sbyte* _Ptr)
+    internal static unsafe bool ContemPonteiro(std.basic_string* c, sbyte* _Ptr)
     {
         // The start address depends on the same capacity rule: the heap buffer or the object
         // itself.
@@ -591,138 +591,138 @@ internal partial class Module1
         return null != _Ptr && _Ptr >= pInicio && pInicio + *(int*)((byte*)c + 16) > _Ptr;
     }
 
-    internal static unsafe string dcx(CConexaoNiteroi* c)
+    internal static unsafe string ObterPrefixoArquivo(CConexaoNiteroi* c)
     {
         return "nfseNiteroi_v";
     }
 
-    internal static unsafe string dcy(CConexaoNiteroi* c)
+    internal static unsafe string ObterVersaoSchema(CConexaoNiteroi* c)
     {
         return "1.00";
     }
 
-    internal static unsafe string dcz(CConexaoNiteroi* c)
+    internal static unsafe string ObterVersaoDados(CConexaoNiteroi* c)
     {
         return "1.00";
     }
 
-    internal static unsafe string dda(CConexaoNiteroi* c)
+    internal static unsafe string ObterLocalizacaoSchema(CConexaoNiteroi* c)
     {
         return "http://www.abrasf.org.br/nfse";
     }
 
-    internal static unsafe string ddb(CConexaoNiteroi* c)
+    internal static unsafe string ObterNamespace(CConexaoNiteroi* c)
     {
         return "http://www.abrasf.org.br/nfse";
     }
 
-    internal static unsafe string ddf(CConexaoNiteroi* c)
+    internal static unsafe string ObterTagDataHoraCancelamento(CConexaoNiteroi* c)
     {
         return "DataHora";
     }
 
-    internal static unsafe void ddh(CConexaoNiteroi* c, XmlElement eLote, string sNumLote)
+    internal static unsafe void DefinirIdLote(CConexaoNiteroi* c, XmlElement eLote, string sNumLote)
     {
         if (null != eLote)
             eLote.SetAttribute("Id", string.Format("Lote_{0}", sNumLote));
     }
 
-    internal static unsafe SoapHttpClientProtocol dds(CConexaoNovoHamburgo* c)
+    internal static unsafe SoapHttpClientProtocol CriarServico(CConexaoNovoHamburgo* c)
     {
         return new selrovia.NovoHamburgo_Pro.Servicos();
     }
 
-    internal static unsafe string ddt(CConexaoNovoHamburgo* c, SoapHttpClientProtocol Service, string sMensagemEnvio)
+    internal static unsafe string EnviarLote(CConexaoNovoHamburgo* c, SoapHttpClientProtocol Service, string sMensagemEnvio)
     {
         return ((selrovia.NovoHamburgo_Pro.Servicos)Service).RecepcionarLoteRps(sMensagemEnvio);
     }
 
-    internal static unsafe string ddu(CConexaoNovoHamburgo* c, SoapHttpClientProtocol Service, string sMensagemEnvio)
+    internal static unsafe string ConsultarLote(CConexaoNovoHamburgo* c, SoapHttpClientProtocol Service, string sMensagemEnvio)
     {
         return ((selrovia.NovoHamburgo_Pro.Servicos)Service).ConsultarLoteRps(sMensagemEnvio);
     }
 
-    internal static unsafe string ddv(CConexaoNovoHamburgo* c, SoapHttpClientProtocol Service, string sMensagemEnvio)
+    internal static unsafe string ConsultarNFSePorRps(CConexaoNovoHamburgo* c, SoapHttpClientProtocol Service, string sMensagemEnvio)
     {
         return ((selrovia.NovoHamburgo_Pro.Servicos)Service).ConsultaNFSePorRPS(sMensagemEnvio);
     }
 
-    internal static unsafe string ddw(CConexaoNovoHamburgo* c, SoapHttpClientProtocol Service, string sMensagemEnvio)
+    internal static unsafe string CancelarNFSe(CConexaoNovoHamburgo* c, SoapHttpClientProtocol Service, string sMensagemEnvio)
     {
         return ((selrovia.NovoHamburgo_Pro.Servicos)Service).CancelarNfse(sMensagemEnvio);
     }
 
-    internal static unsafe string ddx(CConexaoNovoHamburgo* c, SoapHttpClientProtocol Service, string sMensagemEnvio)
+    internal static unsafe string ConsultarUrlVisualizacaoNFSe(CConexaoNovoHamburgo* c, SoapHttpClientProtocol Service, string sMensagemEnvio)
     {
         return ((selrovia.NovoHamburgo_Pro.Servicos)Service).ConsultarUrlVisualizacaoNfse(sMensagemEnvio);
     }
-    internal static unsafe string ddz(CConexaoPontaGrossa* c)
+    internal static unsafe string ObterPrefixoArquivo(CConexaoPontaGrossa* c)
     {
         return "nfsePontaGrossa_v";
     }
 
-    internal static unsafe string dea(CConexaoPontaGrossa* c)
+    internal static unsafe string ObterVersaoSchema(CConexaoPontaGrossa* c)
     {
         // This city reports a schema version of "3" and a version of "2.00". The other cities use
         // "1.00" for both.
         return "3";
     }
 
-    internal static unsafe string deb(CConexaoPontaGrossa* c)
+    internal static unsafe string ObterVersaoDados(CConexaoPontaGrossa* c)
     {
         return "2.00";
     }
 
-    internal static unsafe string dec(CConexaoPontaGrossa* c)
+    internal static unsafe string ObterLocalizacaoSchema(CConexaoPontaGrossa* c)
     {
         return "http://iss.pontagrossa.pr.gov.br/Arquivos/nfse.xsd";
     }
 
-    internal static unsafe string ded(CConexaoPontaGrossa* c)
+    internal static unsafe string ObterNamespace(CConexaoPontaGrossa* c)
     {
         return "http://iss.pontagrossa.pr.gov.br/Arquivos/nfse.xsd";
     }
 
-    internal static unsafe string deh(CConexaoPontaGrossa* c)
+    internal static unsafe string ObterTagDataHoraCancelamento(CConexaoPontaGrossa* c)
     {
         return "DataHora";
     }
-    internal static unsafe string der(CConexaoPortoAlegre* c)
+    internal static unsafe string ObterPrefixoArquivo(CConexaoPortoAlegre* c)
     {
         return "nfsePortoAlegre_v";
     }
 
-    internal static unsafe string des(CConexaoPortoAlegre* c)
+    internal static unsafe string ObterVersaoSchema(CConexaoPortoAlegre* c)
     {
         return "1.00";
     }
 
-    internal static unsafe string deu(CConexaoPortoAlegre* c)
+    internal static unsafe string ObterVersaoDados(CConexaoPortoAlegre* c)
     {
         return "1.00";
     }
 
-    internal static unsafe string dev(CConexaoPortoAlegre* c)
+    internal static unsafe string ObterLocalizacaoSchema(CConexaoPortoAlegre* c)
     {
         return "http://www.abrasf.org.br/nfse.xsd";
     }
 
-    internal static unsafe string dew(CConexaoPortoAlegre* c)
+    internal static unsafe string ObterNamespace(CConexaoPortoAlegre* c)
     {
         return "http://www.abrasf.org.br/nfse.xsd";
     }
 
-    internal static unsafe string dfa(CConexaoPortoAlegre* c)
+    internal static unsafe string ObterTagDataHoraCancelamento(CConexaoPortoAlegre* c)
     {
         return "DataHora";
     }
 
-    internal static unsafe string dfn(CConexaoISSNetOnline* c)
+    internal static unsafe string ObterTagDataHoraCancelamento(CConexaoISSNetOnline* c)
     {
         return "DataHora";
     }
 
-    internal static unsafe void dfp(CConexaoISSNetOnline* c, XmlElement eLote, string sNumLote)
+    internal static unsafe void DefinirIdLote(CConexaoISSNetOnline* c, XmlElement eLote, string sNumLote)
     {
         if (null != eLote)
         {
@@ -732,18 +732,18 @@ internal partial class Module1
         }
     }
 
-    internal static unsafe string dfw(CConexaoISSNetOnline* c, string sRespostaMsg)
+    internal static unsafe string TratarRetornoEnvioLote(CConexaoISSNetOnline* c, string sRespostaMsg)
     {
         // Only the "tc:" prefix is stripped from element tags. Namespace declarations and prefixed
         // attributes are left unchanged.
         return sRespostaMsg.Replace("<tc:", "<").Replace("</tc:", "</");
     }
 
-    internal static unsafe string dfz(CConexaoISSNetOnline* c, string sRespostaMsg)
+    internal static unsafe string TratarRetornoConsultaNFSePorRps(CConexaoISSNetOnline* c, string sRespostaMsg)
     {
         return sRespostaMsg.Replace("<tc:", "<").Replace("</tc:", "</");
     }
-    internal static unsafe string dge(CConexaoISSNetOnline* c, string sMensagemXml, int iEnum)
+    internal static unsafe string TratarRetornoPorOperacao(CConexaoISSNetOnline* c, string sMensagemXml, int iEnum)
     {
         switch (iEnum)
         {
@@ -762,50 +762,50 @@ internal partial class Module1
                     doc.LoadXml(sMensagemXml);
 
                     // Operation 6 throws when the reply has no UrlVisualizacao.
-                    return dbw((CConexaoNFSeBase*)c, "UrlVisualizacao", doc, 0, "ConsultarUrlVisualizacaoNfseResposta", true).InnerText;
+                    return ObterElementoObrigatorio((CConexaoNFSeBase*)c, "UrlVisualizacao", doc, 0, "ConsultarUrlVisualizacaoNfseResposta", true).InnerText;
                 }
         }
         return sMensagemXml;
     }
 
-    internal static unsafe SoapHttpClientProtocol dgj(CConexaoPraiaGrande* c)
+    internal static unsafe SoapHttpClientProtocol CriarServico(CConexaoPraiaGrande* c)
     {
         return new selrovia.PraiaGrande_Pro.Servicos();
     }
 
-    internal static unsafe string dgk(CConexaoPraiaGrande* c, SoapHttpClientProtocol Service, string sMensagemEnvio)
+    internal static unsafe string EnviarLote(CConexaoPraiaGrande* c, SoapHttpClientProtocol Service, string sMensagemEnvio)
     {
         return ((selrovia.PraiaGrande_Pro.Servicos)Service).RecepcionarLoteRps(sMensagemEnvio);
     }
 
-    internal static unsafe string dgl(CConexaoPraiaGrande* c, SoapHttpClientProtocol Service, string sMensagemEnvio)
+    internal static unsafe string ConsultarLote(CConexaoPraiaGrande* c, SoapHttpClientProtocol Service, string sMensagemEnvio)
     {
         return ((selrovia.PraiaGrande_Pro.Servicos)Service).ConsultarLoteRps(sMensagemEnvio);
     }
 
-    internal static unsafe string dgm(CConexaoPraiaGrande* c, SoapHttpClientProtocol Service, string sMensagemEnvio)
+    internal static unsafe string ConsultarNFSePorRps(CConexaoPraiaGrande* c, SoapHttpClientProtocol Service, string sMensagemEnvio)
     {
         return ((selrovia.PraiaGrande_Pro.Servicos)Service).ConsultaNFSePorRPS(sMensagemEnvio);
     }
 
-    internal static unsafe string dgn(CConexaoPraiaGrande* c, SoapHttpClientProtocol Service, string sMensagemEnvio)
+    internal static unsafe string CancelarNFSe(CConexaoPraiaGrande* c, SoapHttpClientProtocol Service, string sMensagemEnvio)
     {
         return ((selrovia.PraiaGrande_Pro.Servicos)Service).CancelarNfse(sMensagemEnvio);
 
     }
 
-    internal static unsafe string dgo(CConexaoPraiaGrande* c, SoapHttpClientProtocol Service, string sMensagemEnvio)
+    internal static unsafe string ConsultarUrlVisualizacaoNFSe(CConexaoPraiaGrande* c, SoapHttpClientProtocol Service, string sMensagemEnvio)
     {
         return ((selrovia.PraiaGrande_Pro.Servicos)Service).ConsultarUrlVisualizacaoNfse(sMensagemEnvio);
     }
 
-    internal static unsafe string dgq(CConexaoProdam* c)
+    internal static unsafe string ObterCaminhoRetornoConsulta(CConexaoProdam* c)
     {
         return "/RetornoConsulta/NFe";
     }
 
 
-    internal static unsafe int dgu(CConexaoProdam* c, string sArquivo)
+    internal static unsafe int CriarArquivoControle(CConexaoProdam* c, string sArquivo)
     {
 
         //Grafa arquivo de Controle
@@ -867,7 +867,7 @@ internal partial class Module1
         XmlDocument docControle = new XmlDocument();
         docControle.Load(newFile);
 
-        xmlLoteElement = ero("LoteInfo", docControle, 0, string.Empty);
+        xmlLoteElement = ObterElemento("LoteInfo", docControle, 0, string.Empty);
         if (null != xmlLoteElement)
         {
             // The whole batch document is copied under LoteInfo, so the control file holds both
@@ -882,7 +882,7 @@ internal partial class Module1
         return 0;
     }
 
-    internal static unsafe string dha(CConexaoProdam* c, string sArquivoControle)
+    internal static unsafe string MontarMensagemConsultaNFSePorRps(CConexaoProdam* c, string sArquivoControle)
     {
         XmlDocument xmlDocLote = new XmlDocument();
 
@@ -892,13 +892,13 @@ internal partial class Module1
         XmlNode nodeSerie;
 
         // Uses the first child of CPFCNPJRemetente, which may be either CNPJ or CPF.
-        sCNPJEmitente = dbw((CConexaoNFSeBase*)c, "CPFCNPJRemetente", xmlDocLote, 0, "Cabecalho", true).ChildNodes[0].InnerText;
-        String sInscricaoMunicip = dbw((CConexaoNFSeBase*)c, "InscricaoPrestador", xmlDocLote, 0, "ChaveRPS", true).InnerText;
+        sCNPJEmitente = ObterElementoObrigatorio((CConexaoNFSeBase*)c, "CPFCNPJRemetente", xmlDocLote, 0, "Cabecalho", true).ChildNodes[0].InnerText;
+        String sInscricaoMunicip = ObterElementoObrigatorio((CConexaoNFSeBase*)c, "InscricaoPrestador", xmlDocLote, 0, "ChaveRPS", true).InnerText;
 
 
         // The RPS series is optional and becomes an empty string when the element is missing.
         // Prestador registration and RPS number must exist.
-        nodeSerie = dbx((CConexaoNFSeBase*)c, "SerieRPS", xmlDocLote, 0, "ChaveRPS");
+        nodeSerie = ObterElemento((CConexaoNFSeBase*)c, "SerieRPS", xmlDocLote, 0, "ChaveRPS");
         String sNumSerieRPS;
         if (null != nodeSerie)
         {
@@ -909,9 +909,9 @@ internal partial class Module1
             sNumSerieRPS = "";
         }
 
-        String sNumRPS = dbw((CConexaoNFSeBase*)c, "NumeroRPS", xmlDocLote, 0, "ChaveRPS", true).InnerText;
+        String sNumRPS = ObterElementoObrigatorio((CConexaoNFSeBase*)c, "NumeroRPS", xmlDocLote, 0, "ChaveRPS", true).InnerText;
 
-        return dha(c,
+        return MontarMensagemConsultaNFSePorRps(c,
             sCNPJEmitente,
             sInscricaoMunicip,
             sNumSerieRPS,
@@ -921,7 +921,7 @@ internal partial class Module1
 
     // Trata tag retorno do prodam para erros
     [return: MarshalAs(UnmanagedType.U1)]
-    internal static unsafe bool dhf(CConexaoProdam* c, string sTag, XmlElement elemListaErros, XmlDocument docResposta, XmlDocument docLote)
+    internal static unsafe bool CarregarListaErros(CConexaoProdam* c, string sTag, XmlElement elemListaErros, XmlDocument docResposta, XmlDocument docLote)
     {
         // Every direct child with the given tag becomes one Erro element that holds only its
         // Codigo and Descricao children. Other children are skipped.
@@ -939,7 +939,7 @@ internal partial class Module1
                         {
                             if (childNodeErro.Name == "Codigo" || childNodeErro.Name == "Descricao")
                             {
-                                elemErro.AppendChild(erq(childNodeErro, docLote));
+                                elemErro.AppendChild(CopiarElemento(childNodeErro, docLote));
                             }
                         }
                         elemListaErros.AppendChild(elemErro);
@@ -952,7 +952,7 @@ internal partial class Module1
         return false;
     }
 
-    internal static string dhg(string sTexto, X509Certificate2 cer)
+    internal static string AssinarTexto(string sTexto, X509Certificate2 cer)
     {
         // The certificate must carry an RSA private key of this provider type. Any other key makes
         // the cast throw.
@@ -965,7 +965,7 @@ internal partial class Module1
     }
 
 
-    internal static unsafe string dhh(CConexaoProdam* c, string sMensagemXML)
+    internal static unsafe string ObterCnpjPrestador(CConexaoProdam* c, string sMensagemXML)
     {
         string id = null;
 
@@ -981,22 +981,22 @@ internal partial class Module1
         return id;
     }
 
-    internal static unsafe string dhl(CConexaoRioDasOstras* c)
+    internal static unsafe string ObterPrefixoArquivo(CConexaoRioDasOstras* c)
     {
         return "nfseRioDasOstras_v";
     }
 
-    internal static unsafe string dhm(CConexaoRioDasOstras* c)
+    internal static unsafe string ObterVersaoSchema(CConexaoRioDasOstras* c)
     {
         return "1.00";
     }
 
-    internal static unsafe string dhn(CConexaoRioDasOstras* c)
+    internal static unsafe string ObterVersaoDados(CConexaoRioDasOstras* c)
     {
         return "1.00";
     }
 
-    internal static unsafe string dho(CConexaoRioDasOstras* c)
+    internal static unsafe string ObterLocalizacaoSchema(CConexaoRioDasOstras* c)
     {
         return "http://www.abrasf.org.br/ABRASF/arquivos/nfse.xsd";
     }

@@ -36,11 +36,11 @@ internal partial class Module1
      {
          string sCodigoVerifica;
          string sNumeroNota;
-         string sInscricaoMunicipal = dbw((CConexaoNFSeBase*)c, "InscricaoMunicipal", docXML, 0, "IdentificacaoPrestador", true).InnerText;
-         sNumeroNota = dbw((CConexaoNFSeBase*)c, "Numero", docXML, 0, "InfNfse", true).InnerText;
+         string sInscricaoMunicipal = ObterElementoObrigatorio((CConexaoNFSeBase*)c, "InscricaoMunicipal", docXML, 0, "IdentificacaoPrestador", true).InnerText;
+         sNumeroNota = ObterElementoObrigatorio((CConexaoNFSeBase*)c, "Numero", docXML, 0, "InfNfse", true).InnerText;
          // Hyphens are taken out of the verification code before it goes into the link, so
          // "AB-12-CD" becomes "AB12CD".
-         sCodigoVerifica = dbw((CConexaoNFSeBase*)c, "CodigoVerificacao", docXML, 0, "InfNfse", true).InnerText.Replace("-", "");
+         sCodigoVerifica = ObterElementoObrigatorio((CConexaoNFSeBase*)c, "CodigoVerificacao", docXML, 0, "InfNfse", true).InnerText.Replace("-", "");
          string result;
 
          result = string.Format("https://spe.riodasostras.rj.gov.br/nfse/nfse.aspx?ccm={0}&nf={1}&cod={2}", sInscricaoMunicipal, sNumeroNota, sCodigoVerifica);
@@ -94,11 +94,11 @@ internal partial class Module1
      {
          string sCodigoVerifica;
          string sNumeroNota;
-         string sInscricaoMunicipal = dbw((CConexaoNFSeBase*)c, "InscricaoMunicipal", docXML, 0, "IdentificacaoPrestador", true).InnerText;
-         sNumeroNota = dbw((CConexaoNFSeBase*)c, "Numero", docXML, 0, "InfNfse", true).InnerText;
+         string sInscricaoMunicipal = ObterElementoObrigatorio((CConexaoNFSeBase*)c, "InscricaoMunicipal", docXML, 0, "IdentificacaoPrestador", true).InnerText;
+         sNumeroNota = ObterElementoObrigatorio((CConexaoNFSeBase*)c, "Numero", docXML, 0, "InfNfse", true).InnerText;
          // Hyphens are taken out of the verification code, so "AB-12-CD" becomes "AB12CD" in the
          // link.
-         sCodigoVerifica = dbw((CConexaoNFSeBase*)c, "CodigoVerificacao", docXML, 0, "InfNfse", true).InnerText.Replace("-", "");
+         sCodigoVerifica = ObterElementoObrigatorio((CConexaoNFSeBase*)c, "CodigoVerificacao", docXML, 0, "InfNfse", true).InnerText.Replace("-", "");
          string result;
 
          result = string.Format("https://notacarioca.rio.gov.br/nfse.aspx?ccm={0}&nf={1}&cod={2}", sInscricaoMunicipal, sNumeroNota, sCodigoVerifica);
@@ -153,10 +153,10 @@ internal partial class Module1
      {
          string sCodigoVerifica;
          string sNumeroNota;
-         string sInscricaoMunicipal = dbw((CConexaoNFSeBase*)c, "InscricaoMunicipal", docXML, 0, "IdentificacaoPrestador", true).InnerText;
-         sNumeroNota = dbw((CConexaoNFSeBase*)c, "Numero", docXML, 0, "InfNfse", true).InnerText;
+         string sInscricaoMunicipal = ObterElementoObrigatorio((CConexaoNFSeBase*)c, "InscricaoMunicipal", docXML, 0, "IdentificacaoPrestador", true).InnerText;
+         sNumeroNota = ObterElementoObrigatorio((CConexaoNFSeBase*)c, "Numero", docXML, 0, "InfNfse", true).InnerText;
          // Here the verification code is kept with its hyphens, unlike the Rio links.
-         sCodigoVerifica = dbw((CConexaoNFSeBase*)c, "CodigoVerificacao", docXML, 0, "InfNfse", true).InnerText;
+         sCodigoVerifica = ObterElementoObrigatorio((CConexaoNFSeBase*)c, "CodigoVerificacao", docXML, 0, "InfNfse", true).InnerText;
          string result;
 
 
@@ -369,9 +369,9 @@ internal partial class Module1
      {
          string sCodigoVerifica;
          string sNumeroNota;
-         string sInscricaoMunicipal = dbw((CConexaoNFSeBase*)c, "InscricaoPrestador", docXML, 0, "ChaveNFe", true).InnerText;
-         sNumeroNota = dbw((CConexaoNFSeBase*)c, "NumeroNFe", docXML, 0, "ChaveNFe", true).InnerText;
-         sCodigoVerifica = dbw((CConexaoNFSeBase*)c, "CodigoVerificacao", docXML, 0, "ChaveNFe", true).InnerText.Replace("-", "");
+         string sInscricaoMunicipal = ObterElementoObrigatorio((CConexaoNFSeBase*)c, "InscricaoPrestador", docXML, 0, "ChaveNFe", true).InnerText;
+         sNumeroNota = ObterElementoObrigatorio((CConexaoNFSeBase*)c, "NumeroNFe", docXML, 0, "ChaveNFe", true).InnerText;
+         sCodigoVerifica = ObterElementoObrigatorio((CConexaoNFSeBase*)c, "CodigoVerificacao", docXML, 0, "ChaveNFe", true).InnerText.Replace("-", "");
          string result;
 
          result = string.Format("https://nfe.prefeitura.sp.gov.br/contribuinte/notaprint.aspx?inscricao={0}&nf={1}&verificacao={2}", sInscricaoMunicipal, sNumeroNota, sCodigoVerifica);
@@ -426,7 +426,7 @@ internal partial class Module1
      }
 
      /// <summary>
-     /// Turns the lot query into a lot status query and sends it through dbr. On return,
+     /// Turns the lot query into a lot status query and sends it through ConsultarSituacaoLote. On return,
      /// sXmlConsultaSituacao holds one of two things. If the reply contains Situacao 4, it holds
      /// the rewritten request and the method returns false. Otherwise it holds the reply with its
      /// root renamed to ConsultarLoteRpsResposta, and the method returns true.
@@ -442,7 +442,7 @@ internal partial class Module1
          var xmlDocS = sXmlConsultaSituacao.Replace("ConsultarLoteRpsEnvio", "ConsultarSituacaoLoteRpsEnvio");
          sXmlConsultaSituacao = xmlDocS;
 
-         xmlDoc = dbr((CConexaoNFSeBase*)c, xmlDocS);
+         xmlDoc = ConsultarSituacaoLote((CConexaoNFSeBase*)c, xmlDocS);
 
          // The check is an exact text match. The same status written with whitespace or attributes
          // would not count as 4.
@@ -463,7 +463,7 @@ internal partial class Module1
 
          // false is passed here, in contrast to the other lookups, because a missing node is
          // expected and handled by the null check below.
-         var oXmlNode = dbw((CConexaoNFSeBase*)c, "OutrasInformacoes", docXML, 0, "InfNfse", false);
+         var oXmlNode = ObterElementoObrigatorio((CConexaoNFSeBase*)c, "OutrasInformacoes", docXML, 0, "InfNfse", false);
 
          if (oXmlNode != null)
          {
@@ -491,7 +491,7 @@ internal partial class Module1
 
          xmlDocument.LoadXml(sRespostaMsg);
 
-         oXmlEnviarLoteRpsResposta = dbw((CConexaoNFSeBase*)c, "EnviarLoteRpsResposta", xmlDocument, 0, "", true);
+         oXmlEnviarLoteRpsResposta = ObterElementoObrigatorio((CConexaoNFSeBase*)c, "EnviarLoteRpsResposta", xmlDocument, 0, "", true);
 
          return oXmlEnviarLoteRpsResposta.OuterXml;
      }
@@ -503,7 +503,7 @@ internal partial class Module1
 
          xmlDocument.LoadXml(sRespostaMsg);
 
-         oXmlConsultarLoteRpsResposta = dbw((CConexaoNFSeBase*)c, "ConsultarLoteRpsResposta", xmlDocument, 0, "", true);
+         oXmlConsultarLoteRpsResposta = ObterElementoObrigatorio((CConexaoNFSeBase*)c, "ConsultarLoteRpsResposta", xmlDocument, 0, "", true);
 
          // ComplNfse is renamed to CompNfse by substring replace across the whole inner XML. Text
          // content that happens to contain ComplNfse is changed as well.
@@ -517,7 +517,7 @@ internal partial class Module1
 
          xmlDocument.LoadXml(sRespostaMsg);
 
-         oXmlConsultarNfseRpsResposta = dbw((CConexaoNFSeBase*)c, "ConsultarNfseRpsResposta", xmlDocument, 0, "", true);
+         oXmlConsultarNfseRpsResposta = ObterElementoObrigatorio((CConexaoNFSeBase*)c, "ConsultarNfseRpsResposta", xmlDocument, 0, "", true);
 
          return oXmlConsultarNfseRpsResposta.InnerXml.Replace("ComplNfse", "CompNfse");
      }
@@ -529,7 +529,7 @@ internal partial class Module1
 
          xmlDocument.LoadXml(sRespostaMsg);
 
-         oXmlConsultaSituacaoLoteRpsResposta = dbw((CConexaoNFSeBase*)c, "ConsultarSituacaoLoteRpsResposta", xmlDocument, 0, "", true);
+         oXmlConsultaSituacaoLoteRpsResposta = ObterElementoObrigatorio((CConexaoNFSeBase*)c, "ConsultarSituacaoLoteRpsResposta", xmlDocument, 0, "", true);
 
          return oXmlConsultaSituacaoLoteRpsResposta.InnerXml.Replace("ComplNfse", "CompNfse");
      }
@@ -542,7 +542,7 @@ internal partial class Module1
 
          xmlDocument.LoadXml(sRespostaMsg);
 
-         oXmlCancelarNfseResposta = dbw((CConexaoNFSeBase*)c, "CancelarNfseResposta", xmlDocument, 0, "", true);
+         oXmlCancelarNfseResposta = ObterElementoObrigatorio((CConexaoNFSeBase*)c, "CancelarNfseResposta", xmlDocument, 0, "", true);
 
          sRespostaMsg2 = oXmlCancelarNfseResposta.InnerXml;
 
@@ -629,7 +629,7 @@ internal partial class Module1
 
 
      /// <summary>
-     /// Builds the correction-letter event request. The result is whatever dpd returns, followed
+     /// Builds the correction-letter event request. The result is whatever ObterDeclaracaoXml returns, followed
      /// directly by the envEvento element. The one versao value fills four places: the envEvento
      /// and evento versao attributes, verEvento, and the detEvento versao attribute.
      /// </summary>
@@ -659,19 +659,19 @@ internal partial class Module1
          else
              str3 = string.Format("<CPF>{0}</CPF>", infEvento_CNPJouCPF);
 
-         // Only the correction text goes through duk. Every other argument is inserted exactly as
+         // Only the correction text goes through EscaparTextoXml. Every other argument is inserted exactly as
          // passed, so callers must supply text that is already valid for XML.
          result = string.Format("{0}<envEvento xmlns='{1}' versao='{2}'><idLote>{3}</idLote><evento xmlns='{1}' versao='{2}'>" +
              "<infEvento Id='{4}'><cOrgao>{5}</cOrgao><tpAmb>{6}</tpAmb>{7}<chNFe>{8}</chNFe><dhEvento>{9}</dhEvento>" +
              "<tpEvento>{10}</tpEvento><nSeqEvento>{11}</nSeqEvento><verEvento>{2}</verEvento><detEvento versao='{2}'>" +
              "<descEvento>{12}</descEvento><xCorrecao>{13}</xCorrecao><xCondUso>{14}</xCondUso></detEvento></infEvento>" +
              "</evento></envEvento>",
-             dpd(c),
+             ObterDeclaracaoXml(c),
              NameSpaceNFe(),
              versao,
              idLote, infEvento_Id, infEvento_cOrgao, cAmbiente, str3, infEvento_chNFe,
              infEvento_dhEvento, infEvento_tpEvento, infEvento_nSeqEvento,
-             detEvento_descEvento, duk(detEvento_xCorrecao, false, true), str);
+             detEvento_descEvento, EscaparTextoXml(detEvento_xCorrecao, false, true), str);
 
          return result;
      }
@@ -705,15 +705,15 @@ internal partial class Module1
              str2 = string.Format("<CPF>{0}</CPF>", infEvento_CNPJouCPF);
 
          // xJust is always present here, even when the justification is empty. It is escaped
-         // through duk, just like xCorrecao.
+         // through EscaparTextoXml, just like xCorrecao.
          result = string.Format("{0}<envEvento xmlns='{1}' versao='{2}'><idLote>{3}</idLote><evento xmlns='{1}' versao='{2}'>" +
              "<infEvento Id='{4}'><cOrgao>{5}</cOrgao><tpAmb>{6}</tpAmb>{7}<chNFe>{8}</chNFe><dhEvento>{9}</dhEvento>" +
              "<tpEvento>{10}</tpEvento><nSeqEvento>{11}</nSeqEvento><verEvento>{2}</verEvento><detEvento versao='{2}'>" +
              "<descEvento>{12}</descEvento><nProt>{13}</nProt><xJust>{14}</xJust></detEvento></infEvento>" +
              "</evento></envEvento>",
-             dpd(c), NameSpaceNFe(), versao, idLote, infEvento_Id, infEvento_cOrgao, cAmbiente, str2, infEvento_chNFe,
+             ObterDeclaracaoXml(c), NameSpaceNFe(), versao, idLote, infEvento_Id, infEvento_cOrgao, cAmbiente, str2, infEvento_chNFe,
              infEvento_dhEvento, infEvento_tpEvento, infEvento_nSeqEvento,
-             detEvento_descEvento, detEvento_nProtocolo, duk(detEvento_xJust, false, true));
+             detEvento_descEvento, detEvento_nProtocolo, EscaparTextoXml(detEvento_xJust, false, true));
 
          return result;
      }
@@ -744,7 +744,7 @@ internal partial class Module1
          // The xJust element is added only when there is text, so an empty string and null give
          // the same output.
          if (!string.IsNullOrEmpty(detEvento_xJust))
-             str = string.Format("<xJust>{0}</xJust>", duk(detEvento_xJust, false, true));
+             str = string.Format("<xJust>{0}</xJust>", EscaparTextoXml(detEvento_xJust, false, true));
 
          if (bCNPJ != 0)
              str2 = string.Format("<CNPJ>{0}</CNPJ>", infEvento_CNPJouCPF);
@@ -756,7 +756,7 @@ internal partial class Module1
              "<tpEvento>{10}</tpEvento><nSeqEvento>{11}</nSeqEvento><verEvento>{2}</verEvento><detEvento versao='{2}'>" +
              "<descEvento>{12}</descEvento>{13}</detEvento></infEvento>" +
              "</evento></envEvento>",
-         dpd(c), NameSpaceNFe(), versao, idLote, infEvento_Id, infEvento_cOrgao, cAmbiente, str2, infEvento_chNFe,
+         ObterDeclaracaoXml(c), NameSpaceNFe(), versao, idLote, infEvento_Id, infEvento_cOrgao, cAmbiente, str2, infEvento_chNFe,
          infEvento_dhEvento, infEvento_tpEvento, infEvento_nSeqEvento, detEvento_descEvento, str);
 
          return result;

@@ -450,7 +450,7 @@ internal partial class Module1
                     {
                         strName = null;
                         string namespaceURI = "http://www.portalfiscal.inf.br/nfe";
-                        XmlNode node1 = ert(xmlElement.OwnerDocument, xmlElement, "NFe", namespaceURI, "/descendant::NFe:tpEvento");
+                        XmlNode node1 = SelecionarNo(xmlElement.OwnerDocument, xmlElement, "NFe", namespaceURI, "/descendant::NFe:tpEvento");
                         if (node1 != null)
                         {
                             strName = node1.InnerText;
@@ -507,7 +507,7 @@ internal partial class Module1
                     {
                         strName = null;
                         string namespaceURI = "http://www.portalfiscal.inf.br/nfe";
-                        XmlNode node1 = ert(xmlElement.OwnerDocument, xmlElement, "NFe", namespaceURI, "/descendant::NFe:tpEvento");
+                        XmlNode node1 = SelecionarNo(xmlElement.OwnerDocument, xmlElement, "NFe", namespaceURI, "/descendant::NFe:tpEvento");
                         if (node1 != null)
                         {
                             strName = node1.InnerText;
@@ -546,7 +546,7 @@ internal partial class Module1
                 // Unlike the two branches above, empty text here reaches Convert.ToInt32 and
                 // throws. The exception is caught, so the type stays unset.
                 num = 0;
-                XmlNode node3 = ert(xmlElement.OwnerDocument, xmlElement, "NFe", "http://www.portalfiscal.inf.br/nfe", "/descendant::NFe:tpEvento");
+                XmlNode node3 = SelecionarNo(xmlElement.OwnerDocument, xmlElement, "NFe", "http://www.portalfiscal.inf.br/nfe", "/descendant::NFe:tpEvento");
                 if (node3 != null)
                 {
                     num = System.Convert.ToInt32(node3.InnerText);

@@ -18,7 +18,7 @@ using System.Windows.Forms;
     /// exactly once, if a Signature remains after removing the first one, if the certificate has no
     /// private key, or if the element has no Id attribute.
     /// </summary>
-    internal static  unsafe void dto(CConexaoWebServiceNFeBase* c,System.Xml.XmlDocument oXmlDocument, System.Xml.XmlElement oXmlElement,  string uri , string Namespace,System.Security.Cryptography.X509Certificates.X509Certificate2 certificado) 	 
+    internal static  unsafe void AssinarElemento(CConexaoWebServiceNFeBase* c,System.Xml.XmlDocument oXmlDocument, System.Xml.XmlElement oXmlElement,  string uri , string Namespace,System.Security.Cryptography.X509Certificates.X509Certificate2 certificado) 	 
 	 {
     Reference Ref = new Reference();
     XmlNode Node = null;
@@ -113,7 +113,7 @@ using System.Windows.Forms;
     /// untouched. Text that does not fit the target type makes Convert throw, and the exception
     /// reaches the caller.
     /// </summary>
-    internal static  unsafe void dtp(CConexaoWebServiceNFeBase* c, System.Xml.XmlDocument xmlDoc, System.Xml.XmlElement xmlElement, tagREG_EVENTONF_RETEVENTO_NFSNFEPS* pRegretEvento) 	 
+    internal static  unsafe void LerRetEventoNFe(CConexaoWebServiceNFeBase* c, System.Xml.XmlDocument xmlDoc, System.Xml.XmlElement xmlElement, tagREG_EVENTONF_RETEVENTO_NFSNFEPS* pRegretEvento) 	 
 	 {
 		XmlNode Node;
         const string strNS = "http://www.portalfiscal.inf.br/nfe";
@@ -121,22 +121,22 @@ using System.Windows.Forms;
         // The version text loses its dots before conversion, so "1.00" becomes 100 and "2.01"
         // becomes 201. Versions that differ only by dot position, such as "1.02" and "10.2", map
         // to the same number.
-        Node = ert(xmlDoc, xmlElement, "NFe", strNS, "./@versao");if  (Node != null && !string.IsNullOrEmpty(Node.InnerText))	 //Converte versão de formato texto para formato uint. Ex.: 1.02 -> 102
+        Node = SelecionarNo(xmlDoc, xmlElement, "NFe", strNS, "./@versao");if  (Node != null && !string.IsNullOrEmpty(Node.InnerText))	 //Converte versão de formato texto para formato uint. Ex.: 1.02 -> 102
 	 
             {
             	pRegretEvento->versao = System.Convert.ToUInt16(Node.InnerText.Replace(".", ""));
             }
             const string strNS2 = "http://www.portalfiscal.inf.br/nfe";
-            XmlNode Node2 = ert(xmlDoc, xmlElement, "NFe", strNS2, "./NFe:infEvento/@Id");
+            XmlNode Node2 = SelecionarNo(xmlDoc, xmlElement, "NFe", strNS2, "./NFe:infEvento/@Id");
             if (Node2 != null && !string.IsNullOrEmpty(Node2.InnerText)) 	 
 	 
             {
-            	// Text fields are handed to erd with 300 as the third argument for every field in
+            	// Text fields are handed to CopiarTexto with 300 as the third argument for every field in
             	// this file.
-            	erd(Node2.InnerText,pRegretEvento->Id,300);
+            	CopiarTexto(Node2.InnerText,pRegretEvento->Id,300);
             }
             const string strNS3 = "http://www.portalfiscal.inf.br/nfe";
-            XmlNode Node3 = ert(xmlDoc, xmlElement, "NFe", strNS3, "./NFe:infEvento/NFe:tpAmb");
+            XmlNode Node3 = SelecionarNo(xmlDoc, xmlElement, "NFe", strNS3, "./NFe:infEvento/NFe:tpAmb");
             if (Node3 != null && !string.IsNullOrEmpty(Node3.InnerText)) 	 
 	 
             {
@@ -146,15 +146,15 @@ using System.Windows.Forms;
             }
 
             const string strNS4 = "http://www.portalfiscal.inf.br/nfe";
-            XmlNode Node4 = ert(xmlDoc, xmlElement, "NFe", strNS4, "./NFe:infEvento/NFe:verAplic");
+            XmlNode Node4 = SelecionarNo(xmlDoc, xmlElement, "NFe", strNS4, "./NFe:infEvento/NFe:verAplic");
             if (Node4 != null && !string.IsNullOrEmpty(Node4.InnerText)) 	 
 	 
             {
-            	erd(Node4.InnerText,pRegretEvento->verAplic,300);
+            	CopiarTexto(Node4.InnerText,pRegretEvento->verAplic,300);
             }
 
             const string strNS5 = "http://www.portalfiscal.inf.br/nfe";
-            XmlNode Node5 = ert(xmlDoc, xmlElement, "NFe", strNS5, "./NFe:infEvento/NFe:cOrgao");
+            XmlNode Node5 = SelecionarNo(xmlDoc, xmlElement, "NFe", strNS5, "./NFe:infEvento/NFe:cOrgao");
             if (Node5 != null && !string.IsNullOrEmpty(Node5.InnerText)) 	 
 	 
             {
@@ -164,7 +164,7 @@ using System.Windows.Forms;
             }
 
             const string strNS6 = "http://www.portalfiscal.inf.br/nfe";
-            XmlNode Node6 = ert(xmlDoc, xmlElement, "NFe", strNS6, "./NFe:infEvento/NFe:cStat");
+            XmlNode Node6 = SelecionarNo(xmlDoc, xmlElement, "NFe", strNS6, "./NFe:infEvento/NFe:cStat");
             if (Node6 != null && !string.IsNullOrEmpty(Node6.InnerText)) 	 
 	 
             {
@@ -174,23 +174,23 @@ using System.Windows.Forms;
             }
 
             const string strNS7 = "http://www.portalfiscal.inf.br/nfe";
-            XmlNode Node7 = ert(xmlDoc, xmlElement, "NFe", strNS7, "./NFe:infEvento/NFe:xMotivo");
+            XmlNode Node7 = SelecionarNo(xmlDoc, xmlElement, "NFe", strNS7, "./NFe:infEvento/NFe:xMotivo");
             if (Node7 != null && !string.IsNullOrEmpty(Node7.InnerText)) 	 
 	 
             {
-            	erd(Node7.InnerText,pRegretEvento->xMotivo,300);
+            	CopiarTexto(Node7.InnerText,pRegretEvento->xMotivo,300);
             }
 
             const string strNS8 = "http://www.portalfiscal.inf.br/nfe";
-            XmlNode Node8 = ert(xmlDoc, xmlElement, "NFe", strNS8, "./NFe:infEvento/NFe:chNFe");
+            XmlNode Node8 = SelecionarNo(xmlDoc, xmlElement, "NFe", strNS8, "./NFe:infEvento/NFe:chNFe");
             if (Node8 != null && !string.IsNullOrEmpty(Node8.InnerText)) 	 
 	 
             {
-            	erd(Node8.InnerText,pRegretEvento->chNFe,300);
+            	CopiarTexto(Node8.InnerText,pRegretEvento->chNFe,300);
             }
 
             const string strNS9 = "http://www.portalfiscal.inf.br/nfe";
-            XmlNode Node9 = ert(xmlDoc, xmlElement, "NFe", strNS9, "./NFe:infEvento/NFe:tpEvento");
+            XmlNode Node9 = SelecionarNo(xmlDoc, xmlElement, "NFe", strNS9, "./NFe:infEvento/NFe:tpEvento");
             if (Node9 != null && !string.IsNullOrEmpty(Node9.InnerText)) 	 
 	 
             {
@@ -198,7 +198,7 @@ using System.Windows.Forms;
             }
 
             const string strNS10 = "http://www.portalfiscal.inf.br/nfe";
-            XmlNode Node10 = ert(xmlDoc, xmlElement, "NFe", strNS10, "./NFe:infEvento/NFe:nSeqEvento");
+            XmlNode Node10 = SelecionarNo(xmlDoc, xmlElement, "NFe", strNS10, "./NFe:infEvento/NFe:nSeqEvento");
             if (Node10 != null && !string.IsNullOrEmpty(Node10.InnerText)) 	 
 	 
             {
@@ -207,39 +207,39 @@ using System.Windows.Forms;
             }
 
             const string strNS11 = "http://www.portalfiscal.inf.br/nfe";
-            XmlNode Node11 = ert(xmlDoc, xmlElement, "NFe", strNS11, "./NFe:infEvento/NFe:CNPJDest");
+            XmlNode Node11 = SelecionarNo(xmlDoc, xmlElement, "NFe", strNS11, "./NFe:infEvento/NFe:CNPJDest");
             if (Node11 != null && !string.IsNullOrEmpty(Node11.InnerText)) 	 
 	 
             {
-            	erd(Node11.InnerText,pRegretEvento->cNPJDest,300);
+            	CopiarTexto(Node11.InnerText,pRegretEvento->cNPJDest,300);
             }
 
             const string strNS12 = "http://www.portalfiscal.inf.br/nfe";
-            XmlNode Node12 = ert(xmlDoc, xmlElement, "NFe", strNS12, "./NFe:infEvento/NFe:CPFDest");
+            XmlNode Node12 = SelecionarNo(xmlDoc, xmlElement, "NFe", strNS12, "./NFe:infEvento/NFe:CPFDest");
             if (Node12 != null && !string.IsNullOrEmpty(Node12.InnerText)) 	 
 	 
             {
-            	erd(Node12.InnerText,pRegretEvento->cPFDest,300);
+            	CopiarTexto(Node12.InnerText,pRegretEvento->cPFDest,300);
             }
 
             const string strNS13 = "http://www.portalfiscal.inf.br/nfe";
-            XmlNode Node13 = ert(xmlDoc, xmlElement, "NFe", strNS13, "./NFe:infEvento/NFe:emailDest");
+            XmlNode Node13 = SelecionarNo(xmlDoc, xmlElement, "NFe", strNS13, "./NFe:infEvento/NFe:emailDest");
             if (Node13 != null && !string.IsNullOrEmpty(Node13.InnerText)) 	 
 	 
             {
-            	erd(Node13.InnerText,pRegretEvento->emailDest,300);
+            	CopiarTexto(Node13.InnerText,pRegretEvento->emailDest,300);
             }
 
             const string strNS14 = "http://www.portalfiscal.inf.br/nfe";
-            XmlNode Node14 = ert(xmlDoc, xmlElement, "NFe", strNS14, "./NFe:infEvento/NFe:dhRegEvento");
+            XmlNode Node14 = SelecionarNo(xmlDoc, xmlElement, "NFe", strNS14, "./NFe:infEvento/NFe:dhRegEvento");
             if (Node14 != null && !string.IsNullOrEmpty(Node14.InnerText)) 	 
 	 
             {
-            	erd(Node14.InnerText,pRegretEvento->dhRegEvento,300);
+            	CopiarTexto(Node14.InnerText,pRegretEvento->dhRegEvento,300);
             }
 
             const string strNS15 = "http://www.portalfiscal.inf.br/nfe";
-            XmlNode Node15 = ert(xmlDoc, xmlElement, "NFe", strNS15, "./NFe:infEvento/NFe:nProt");
+            XmlNode Node15 = SelecionarNo(xmlDoc, xmlElement, "NFe", strNS15, "./NFe:infEvento/NFe:nProt");
             if (Node15 != null && !string.IsNullOrEmpty(Node15.InnerText)) 	 
 	 
             {
@@ -249,11 +249,11 @@ using System.Windows.Forms;
             }
 	}
     /// <summary>
-    /// Fills a procEventoNFe record by passing the evento node to dtq and the retEvento node to
-    /// dtp. Either sub-record stays as it was when its node is missing. An unrecognised schema or
+    /// Fills a procEventoNFe record by passing the evento node to LerEventoNFe and the retEvento node to
+    /// LerRetEventoNFe. Either sub-record stays as it was when its node is missing. An unrecognised schema or
     /// version throws.
     /// </summary>
-    internal static  unsafe void dtr(CConexaoWebServiceNFeBase* c, System.Xml.XmlDocument xmlDoc, System.Xml.XmlElement xmlElement, tagREG_EVENTONF_PROCEVENTONFE_NFSNFEPS* pRegprocEventoNFe) 	 
+    internal static  unsafe void LerProcEventoNFe(CConexaoWebServiceNFeBase* c, System.Xml.XmlDocument xmlDoc, System.Xml.XmlElement xmlElement, tagREG_EVENTONF_PROCEVENTONFE_NFSNFEPS* pRegprocEventoNFe) 	 
 	 {
 		// Get_TipoXML returning null or a type of 0 means the document could not be classified, and that
 		// leads to the exception below.
@@ -261,25 +261,25 @@ using System.Windows.Forms;
 
 	if (oServico != null && oServico.m_iTipo != 0)
 	{
-            XmlNode Node = ert(xmlDoc, xmlElement, "NFe", "http://www.portalfiscal.inf.br/nfe", "./@versao");
+            XmlNode Node = SelecionarNo(xmlDoc, xmlElement, "NFe", "http://www.portalfiscal.inf.br/nfe", "./@versao");
             if (Node != null && !string.IsNullOrEmpty(Node.InnerText))
 	        {
 	        pRegprocEventoNFe->versao = System.Convert.ToUInt16(Node.InnerText.Replace(".", ""));
 	        }
 
-	        XmlNode Node2= ert(xmlDoc, xmlElement, "NFe", "http://www.portalfiscal.inf.br/nfe", "./NFe:evento");
+	        XmlNode Node2= SelecionarNo(xmlDoc, xmlElement, "NFe", "http://www.portalfiscal.inf.br/nfe", "./NFe:evento");
             if (Node2 != null)
 	        {
-                // The cast assumes ert returns an element for this path, and an element is what an
+                // The cast assumes SelecionarNo returns an element for this path, and an element is what an
                 // element-selecting XPath yields.
-                dtq(c ,xmlDoc,(XmlElement)Node2,&pRegprocEventoNFe->evento);
+                LerEventoNFe(c ,xmlDoc,(XmlElement)Node2,&pRegprocEventoNFe->evento);
 	        }
 
 
-	        XmlNode Node3 = ert(xmlDoc, xmlElement, "NFe", "http://www.portalfiscal.inf.br/nfe", "./NFe:retEvento");
+	        XmlNode Node3 = SelecionarNo(xmlDoc, xmlElement, "NFe", "http://www.portalfiscal.inf.br/nfe", "./NFe:retEvento");
             if (Node3 != null)
 	        {
-                dtp(c, xmlDoc,(XmlElement)Node3,&pRegprocEventoNFe->retEvento  );
+                LerRetEventoNFe(c, xmlDoc,(XmlElement)Node3,&pRegprocEventoNFe->retEvento  );
 	        }
 	}
 	else
@@ -294,7 +294,7 @@ using System.Windows.Forms;
     /// m_pOpRetBase, so nothing propagates to the caller. Fields written before a failure keep
     /// their values.
     /// </summary>
-    internal static  unsafe void dtt(CConexaoWebServiceNFeBase* c, System.Xml.XmlDocument xmlDoc, System.Xml.XmlElement xmlElement, tagREG_NFESTATUSSERVICONF_RET_NFSNFEPS* pReg_nfe_ret) 
+    internal static  unsafe void LerRetConsStatServNFe(CConexaoWebServiceNFeBase* c, System.Xml.XmlDocument xmlDoc, System.Xml.XmlElement xmlElement, tagREG_NFESTATUSSERVICONF_RET_NFSNFEPS* pReg_nfe_ret) 
     {
         try 	 
 	 	
@@ -310,7 +310,7 @@ using System.Windows.Forms;
 	 
             {
                 const string strNS = "http://www.portalfiscal.inf.br/nfe";
-                Node = ert(xmlDoc, xmlElement, "NFe", strNS, "./@versao");
+                Node = SelecionarNo(xmlDoc, xmlElement, "NFe", strNS, "./@versao");
                 if (Node != null && !string.IsNullOrEmpty(Node.InnerText)) 	 
 	 
                 {
@@ -318,22 +318,22 @@ using System.Windows.Forms;
                 	pReg_nfe_ret->versao = System.Convert.ToUInt16(Node.InnerText.Replace(".", ""));
                 }
                 const string strNS2 = "http://www.portalfiscal.inf.br/nfe";
-                Node = ert(xmlDoc, xmlElement, "NFe", strNS2, "./NFe:tpAmb");
+                Node = SelecionarNo(xmlDoc, xmlElement, "NFe", strNS2, "./NFe:tpAmb");
                 if (Node != null && !string.IsNullOrEmpty(Node.InnerText)) 	 
 	 
                 {
                 	pReg_nfe_ret->tpAmb = (sbyte)System.Convert.ToInt32(Node.InnerText);
                 }
                 const string strNS3 = "http://www.portalfiscal.inf.br/nfe";
-                Node = ert(xmlDoc, xmlElement, "NFe", strNS3, "./NFe:verAplic");
+                Node = SelecionarNo(xmlDoc, xmlElement, "NFe", strNS3, "./NFe:verAplic");
                 if (Node != null && !string.IsNullOrEmpty(Node.InnerText)) 	 
 	 
                 {
-                	erd(Node.InnerText,pReg_nfe_ret->verAplic,300);
+                	CopiarTexto(Node.InnerText,pReg_nfe_ret->verAplic,300);
                 }
 
                 const string strNS4 = "http://www.portalfiscal.inf.br/nfe";
-                Node = ert(xmlDoc, xmlElement, "NFe", strNS4, "./NFe:cStat");
+                Node = SelecionarNo(xmlDoc, xmlElement, "NFe", strNS4, "./NFe:cStat");
                 if (Node != null && !string.IsNullOrEmpty(Node.InnerText)) 	 
 	 
                 {
@@ -341,79 +341,79 @@ using System.Windows.Forms;
                 }
 
                 const string strNS5 = "http://www.portalfiscal.inf.br/nfe";
-                Node = ert(xmlDoc, xmlElement, "NFe", strNS5, "./NFe:xMotivo");
+                Node = SelecionarNo(xmlDoc, xmlElement, "NFe", strNS5, "./NFe:xMotivo");
                 if (Node != null && !string.IsNullOrEmpty(Node.InnerText)) 	 
 	 
                 {
-                	erd(Node.InnerText,pReg_nfe_ret->xMotivo,300);
+                	CopiarTexto(Node.InnerText,pReg_nfe_ret->xMotivo,300);
                 }
 
                 const string strNS6 = "http://www.portalfiscal.inf.br/nfe";
-                Node = ert(xmlDoc, xmlElement, "NFe", strNS6, "./NFe:cUF");
+                Node = SelecionarNo(xmlDoc, xmlElement, "NFe", strNS6, "./NFe:cUF");
                 if (Node != null && !string.IsNullOrEmpty(Node.InnerText)) 	 
 	 
                 {
                 	// cUF is stored as text, not converted to a number.
-                	erd(Node.InnerText,pReg_nfe_ret->cUF,300);
+                	CopiarTexto(Node.InnerText,pReg_nfe_ret->cUF,300);
                 }
 
                 const string strNS7 = "http://www.portalfiscal.inf.br/nfe";
-                Node = ert(xmlDoc, xmlElement, "NFe", strNS7, "./NFe:dhRecbto");
+                Node = SelecionarNo(xmlDoc, xmlElement, "NFe", strNS7, "./NFe:dhRecbto");
                 if (Node != null && !string.IsNullOrEmpty(Node.InnerText)) 	 
 	 
                 {
-                	erd(Node.InnerText,pReg_nfe_ret->dhRecbto,300);
+                	CopiarTexto(Node.InnerText,pReg_nfe_ret->dhRecbto,300);
                 }
                 const string strNS8 = "http://www.portalfiscal.inf.br/nfe";
-                Node = ert(xmlDoc, xmlElement, "NFe", strNS8, "./NFe:tMed");
+                Node = SelecionarNo(xmlDoc, xmlElement, "NFe", strNS8, "./NFe:tMed");
                 if (Node != null && !string.IsNullOrEmpty(Node.InnerText)) 	 
 	 
                 {
                 	pReg_nfe_ret->tMed = System.Convert.ToInt32(Node.InnerText);
                 }
                 const string strNS9 = "http://www.portalfiscal.inf.br/nfe";
-                Node = ert(xmlDoc, xmlElement, "NFe", strNS9, "./NFe:dhRetorno");
+                Node = SelecionarNo(xmlDoc, xmlElement, "NFe", strNS9, "./NFe:dhRetorno");
                 if (Node != null && !string.IsNullOrEmpty(Node.InnerText)) 	 
 	 
                 {
-                	erd(Node.InnerText,pReg_nfe_ret->dhRetorno,300);
+                	CopiarTexto(Node.InnerText,pReg_nfe_ret->dhRetorno,300);
                 }
 
                 const string strNS10 = "http://www.portalfiscal.inf.br/nfe";
-                Node = ert(xmlDoc, xmlElement, "NFe", strNS10, "./NFe:xObs");
+                Node = SelecionarNo(xmlDoc, xmlElement, "NFe", strNS10, "./NFe:xObs");
                 if (Node != null && !string.IsNullOrEmpty(Node.InnerText)) 	 
 	 
                 {
-                	erd(Node.InnerText,pReg_nfe_ret->xObs,300);
+                	CopiarTexto(Node.InnerText,pReg_nfe_ret->xObs,300);
                 }
             }
             else if (oServicoRet.m_Versao.StartsWith("1.")) 	 
 	 
             {
                 const string strNS = "http://www.portalfiscal.inf.br/nfe";
-                Node = ert(xmlDoc, xmlElement, "NFe", strNS, "./@versao");
+                Node = SelecionarNo(xmlDoc, xmlElement, "NFe", strNS, "./@versao");
                 if (Node != null && !string.IsNullOrEmpty(Node.InnerText)) 	 
 	 
                 {
                 	pReg_nfe_ret->versao = System.Convert.ToUInt16(Node.InnerText.Replace(".", ""));
                 }
                 const string strNS2 = "http://www.portalfiscal.inf.br/nfe";
-                Node = ert(xmlDoc, xmlElement, "NFe", strNS2, "./NFe:tpAmb");
+                Node = SelecionarNo(xmlDoc, xmlElement, "NFe", strNS2, "./NFe:tpAmb");
                 if (Node != null && !string.IsNullOrEmpty(Node.InnerText)) 	 
 	 
                 {
                 	pReg_nfe_ret->tpAmb = (sbyte)System.Convert.ToInt32(Node.InnerText);
                 }
                 const string strNS3 = "http://www.portalfiscal.inf.br/nfe";
-                Node = ert(xmlDoc, xmlElement, "NFe", strNS3, "./NFe:verAplic");
+                Node = SelecionarNo(xmlDoc, xmlElement, "NFe", strNS3, "./NFe:verAplic");
                 if (Node != null && !string.IsNullOrEmpty(Node.InnerText)) 	 
 	 
                 {
-                	erd(Node.InnerText,pReg_nfe_ret->verAplic,300);
+                	CopiarTexto(Node.InnerText,pReg_nfe_ret->verAplic,300);
                 }
 
                 const string strNS4 = "http://www.portalfiscal.inf.br/nfe";
-                Node = ert(xmlDoc, xmlElement, "NFe", strNS4, "./NFe:cStat");
+                Node = SelecionarNo(xmlDoc, xmlElement, "NFe", strNS4, "./NFe:cStat");
                 if (Node != null && !string.IsNullOrEmpty(Node.InnerText)) 	 
 	 
                 {
@@ -421,47 +421,47 @@ using System.Windows.Forms;
                 }
 
                 const string strNS5 = "http://www.portalfiscal.inf.br/nfe";
-                Node = ert(xmlDoc, xmlElement, "NFe", strNS5, "./NFe:xMotivo");
+                Node = SelecionarNo(xmlDoc, xmlElement, "NFe", strNS5, "./NFe:xMotivo");
                 if (Node != null && !string.IsNullOrEmpty(Node.InnerText)) 	 
 	 
                 {
-                	erd(Node.InnerText,pReg_nfe_ret->xMotivo,300);
+                	CopiarTexto(Node.InnerText,pReg_nfe_ret->xMotivo,300);
                 }
 
                 const string strNS6 = "http://www.portalfiscal.inf.br/nfe";
-                Node = ert(xmlDoc, xmlElement, "NFe", strNS6, "./NFe:cUF");
+                Node = SelecionarNo(xmlDoc, xmlElement, "NFe", strNS6, "./NFe:cUF");
                 if (Node != null && !string.IsNullOrEmpty(Node.InnerText)) 	 
 	 
                 {
-                	erd(Node.InnerText,pReg_nfe_ret->cUF,300);
+                	CopiarTexto(Node.InnerText,pReg_nfe_ret->cUF,300);
                 }
                 const string strNS7 = "http://www.portalfiscal.inf.br/nfe";
-                Node = ert(xmlDoc, xmlElement, "NFe", strNS7, "./NFe:dhRecbto");
+                Node = SelecionarNo(xmlDoc, xmlElement, "NFe", strNS7, "./NFe:dhRecbto");
                 if (Node != null && !string.IsNullOrEmpty(Node.InnerText)) 	 
 	 
                 {
-                	erd(Node.InnerText,pReg_nfe_ret->dhRecbto,300);
+                	CopiarTexto(Node.InnerText,pReg_nfe_ret->dhRecbto,300);
                 }
                 const string strNS8 = "http://www.portalfiscal.inf.br/nfe";
-                Node = ert(xmlDoc, xmlElement, "NFe", strNS8, "./NFe:tMed");
+                Node = SelecionarNo(xmlDoc, xmlElement, "NFe", strNS8, "./NFe:tMed");
                 if (Node != null && !string.IsNullOrEmpty(Node.InnerText)) 	 
 	 
                 {
                 	pReg_nfe_ret->tMed = System.Convert.ToInt32(Node.InnerText);
                 }
                 const string strNS9 = "http://www.portalfiscal.inf.br/nfe";
-                Node = ert(xmlDoc, xmlElement, "NFe", strNS9, "./NFe:dhRetorno");
+                Node = SelecionarNo(xmlDoc, xmlElement, "NFe", strNS9, "./NFe:dhRetorno");
                 if (Node != null && !string.IsNullOrEmpty(Node.InnerText)) 	 
 	 
                 {
-                	erd(Node.InnerText,pReg_nfe_ret->dhRetorno,300);
+                	CopiarTexto(Node.InnerText,pReg_nfe_ret->dhRetorno,300);
                 }
                 const string strNS10 = "http://www.portalfiscal.inf.br/nfe";
-                Node = ert(xmlDoc, xmlElement, "NFe", strNS10, "./NFe:xObs");
+                Node = SelecionarNo(xmlDoc, xmlElement, "NFe", strNS10, "./NFe:xObs");
                 if (Node != null && !string.IsNullOrEmpty(Node.InnerText)) 	 
 	 
                 {
-                	erd(Node.InnerText,pReg_nfe_ret->xObs,300);
+                	CopiarTexto(Node.InnerText,pReg_nfe_ret->xObs,300);
                 }
             }
 	 }

@@ -55,7 +55,7 @@ internal partial class Module1
 	/// the reply holds several. Any conversion failure jumps to the shared handler, and the fields
 	/// after it stay as they were.
 	/// </summary>
-	internal unsafe static void dtv(CConexaoWebServiceNFeBase* c, System.Xml.XmlDocument xmlDoc, System.Xml.XmlElement xmlElement, tagREG_NFERECEPCAOLOTE_RET_NFSNFEPS* pReg_nfe_ret)
+	internal unsafe static void LerRetConsReciNFe(CConexaoWebServiceNFeBase* c, System.Xml.XmlDocument xmlDoc, System.Xml.XmlElement xmlElement, tagREG_NFERECEPCAOLOTE_RET_NFSNFEPS* pReg_nfe_ret)
 	{
 		try
 		{
@@ -72,115 +72,115 @@ internal partial class Module1
 				// they read.
 				if (cnfe_TipoXML.m_Versao.StartsWith("3."))
 				{
-					xmlNode = Module1.ert(xmlDoc, xmlElement, "NFe", nfeNamespace, "/descendant::NFe:retConsReciNFe/@versao");
+					xmlNode = Module1.SelecionarNo(xmlDoc, xmlElement, "NFe", nfeNamespace, "/descendant::NFe:retConsReciNFe/@versao");
 					if (xmlNode != null)
 					{
 						*(ushort*)(pReg + RetConsReciVersaoOffset) = System.Convert.ToUInt16(xmlNode.InnerText.Replace(".", ""));
 					}
 
-					xmlNode = Module1.ert(xmlDoc, xmlElement, "NFe", nfeNamespace, "/descendant::NFe:retConsReciNFe/NFe:tpAmb");
+					xmlNode = Module1.SelecionarNo(xmlDoc, xmlElement, "NFe", nfeNamespace, "/descendant::NFe:retConsReciNFe/NFe:tpAmb");
 					if (xmlNode != null)
 					{
 						*(sbyte*)(pReg + RetConsReciTpAmbOffset) = (sbyte)System.Convert.ToInt32(xmlNode.InnerText);
 					}
 
-					xmlNode = Module1.ert(xmlDoc, xmlElement, "NFe", nfeNamespace, "/descendant::NFe:retConsReciNFe/NFe:verAplic");
+					xmlNode = Module1.SelecionarNo(xmlDoc, xmlElement, "NFe", nfeNamespace, "/descendant::NFe:retConsReciNFe/NFe:verAplic");
 					if (xmlNode != null)
 					{
 						// Text is copied into a 300-unit buffer at the offset. The fields here are
 						// spaced 300 bytes apart, so that size is what keeps each field from
 						// running into the next.
-						Module1.erd(xmlNode.InnerText, (sbyte*)(pReg + RetConsReciVerAplicOffset), 300u);
+						Module1.CopiarTexto(xmlNode.InnerText, (sbyte*)(pReg + RetConsReciVerAplicOffset), 300u);
 					}
 					
-					xmlNode = Module1.ert(xmlDoc, xmlElement, "NFe", nfeNamespace, "/descendant::NFe:retConsReciNFe/NFe:nRec");
+					xmlNode = Module1.SelecionarNo(xmlDoc, xmlElement, "NFe", nfeNamespace, "/descendant::NFe:retConsReciNFe/NFe:nRec");
 					if (xmlNode != null)
 					{
-						Module1.erd(xmlNode.InnerText, (sbyte*)(pReg + RetConsReciNRecOffset), 300u);
+						Module1.CopiarTexto(xmlNode.InnerText, (sbyte*)(pReg + RetConsReciNRecOffset), 300u);
 					}
 					
-					xmlNode = Module1.ert(xmlDoc, xmlElement, "NFe", nfeNamespace, "/descendant::NFe:retConsReciNFe/NFe:cStat");
+					xmlNode = Module1.SelecionarNo(xmlDoc, xmlElement, "NFe", nfeNamespace, "/descendant::NFe:retConsReciNFe/NFe:cStat");
 					if (xmlNode != null)
 					{
 						*(int*)(pReg + RetConsReciCStatOffset) = System.Convert.ToInt32(xmlNode.InnerText);
 					}
 					
-					xmlNode = Module1.ert(xmlDoc, xmlElement, "NFe", nfeNamespace, "/descendant::NFe:retConsReciNFe/NFe:xMotivo");
+					xmlNode = Module1.SelecionarNo(xmlDoc, xmlElement, "NFe", nfeNamespace, "/descendant::NFe:retConsReciNFe/NFe:xMotivo");
 					if (xmlNode != null)
 					{
-						Module1.erd(xmlNode.InnerText, (sbyte*)(pReg + RetConsReciXMotivoOffset), 300u);
+						Module1.CopiarTexto(xmlNode.InnerText, (sbyte*)(pReg + RetConsReciXMotivoOffset), 300u);
 					}
 					
-					xmlNode = Module1.ert(xmlDoc, xmlElement, "NFe", nfeNamespace, "/descendant::NFe:retConsReciNFe/NFe:cUF");
+					xmlNode = Module1.SelecionarNo(xmlDoc, xmlElement, "NFe", nfeNamespace, "/descendant::NFe:retConsReciNFe/NFe:cUF");
 					if (xmlNode != null)
 					{
-						Module1.erd(xmlNode.InnerText, (sbyte*)(pReg + RetConsReciCUFOffset), 300u);
+						Module1.CopiarTexto(xmlNode.InnerText, (sbyte*)(pReg + RetConsReciCUFOffset), 300u);
 					}
 					
-					xmlNode = Module1.ert(xmlDoc, xmlElement, "NFe", nfeNamespace, "/descendant::NFe:retConsReciNFe/NFe:cMsg");
+					xmlNode = Module1.SelecionarNo(xmlDoc, xmlElement, "NFe", nfeNamespace, "/descendant::NFe:retConsReciNFe/NFe:cMsg");
 					if (xmlNode != null)
 					{
-						Module1.erd(xmlNode.InnerText, (sbyte*)(pReg + RetConsReciCMsgOffset), 300u);
+						Module1.CopiarTexto(xmlNode.InnerText, (sbyte*)(pReg + RetConsReciCMsgOffset), 300u);
 					}
 
-					xmlNode = Module1.ert(xmlDoc, xmlElement, "NFe", nfeNamespace, "/descendant::NFe:retConsReciNFe/NFe:xMsg");
+					xmlNode = Module1.SelecionarNo(xmlDoc, xmlElement, "NFe", nfeNamespace, "/descendant::NFe:retConsReciNFe/NFe:xMsg");
 					if (xmlNode != null)
 					{
-						Module1.erd(xmlNode.InnerText, (sbyte*)(pReg + RetConsReciXMsgOffset), 300u);
+						Module1.CopiarTexto(xmlNode.InnerText, (sbyte*)(pReg + RetConsReciXMsgOffset), 300u);
 					}
 
 					// This writes the same field as the root version above. Because it comes
 					// later, the record ends up holding the version of the first protNFe whenever
 					// that attribute exists.
-					xmlNode = Module1.ert(xmlDoc, xmlElement, "NFe", nfeNamespace, "/descendant::NFe:retConsReciNFe/NFe:protNFe[1]/@versao");
+					xmlNode = Module1.SelecionarNo(xmlDoc, xmlElement, "NFe", nfeNamespace, "/descendant::NFe:retConsReciNFe/NFe:protNFe[1]/@versao");
 					if (xmlNode != null)
 					{
 						*(ushort*)(pReg + RetConsReciVersaoOffset) = System.Convert.ToUInt16(xmlNode.InnerText.Replace(".", ""));
 					}
 
-					xmlNode = Module1.ert(xmlDoc, xmlElement, "NFe", nfeNamespace, "/descendant::NFe:retConsReciNFe/NFe:protNFe[1]/NFe:infProt/@Id");
+					xmlNode = Module1.SelecionarNo(xmlDoc, xmlElement, "NFe", nfeNamespace, "/descendant::NFe:retConsReciNFe/NFe:protNFe[1]/NFe:infProt/@Id");
 					if (xmlNode != null)
 					{
-						Module1.erd(xmlNode.InnerText, (sbyte*)(pReg + RetConsReciProtIdOffset), 300u);
+						Module1.CopiarTexto(xmlNode.InnerText, (sbyte*)(pReg + RetConsReciProtIdOffset), 300u);
 					}
 
-					xmlNode = Module1.ert(xmlDoc, xmlElement, "NFe", nfeNamespace, "/descendant::NFe:retConsReciNFe/NFe:protNFe[1]/NFe:infProt/NFe:tpAmb");
+					xmlNode = Module1.SelecionarNo(xmlDoc, xmlElement, "NFe", nfeNamespace, "/descendant::NFe:retConsReciNFe/NFe:protNFe[1]/NFe:infProt/NFe:tpAmb");
 					if (xmlNode != null)
 					{
 						*(sbyte*)(pReg + RetConsReciProtTpAmbOffset) = (sbyte)System.Convert.ToInt32(xmlNode.InnerText);
 					}
 					
-					xmlNode = Module1.ert(xmlDoc, xmlElement, "NFe", nfeNamespace, "/descendant::NFe:retConsReciNFe/NFe:protNFe[1]/NFe:infProt/NFe:verAplic");
+					xmlNode = Module1.SelecionarNo(xmlDoc, xmlElement, "NFe", nfeNamespace, "/descendant::NFe:retConsReciNFe/NFe:protNFe[1]/NFe:infProt/NFe:verAplic");
 					if (xmlNode != null)
 					{
-						Module1.erd(xmlNode.InnerText, (sbyte*)(pReg + RetConsReciProtVerAplicOffset), 300u);
+						Module1.CopiarTexto(xmlNode.InnerText, (sbyte*)(pReg + RetConsReciProtVerAplicOffset), 300u);
 					}
 					
-					xmlNode = Module1.ert(xmlDoc, xmlElement, "NFe", nfeNamespace, "/descendant::NFe:retConsReciNFe/NFe:protNFe[1]/NFe:infProt/NFe:chNFe");
+					xmlNode = Module1.SelecionarNo(xmlDoc, xmlElement, "NFe", nfeNamespace, "/descendant::NFe:retConsReciNFe/NFe:protNFe[1]/NFe:infProt/NFe:chNFe");
 					if (xmlNode != null)
 					{
-						Module1.erd(xmlNode.InnerText, (sbyte*)(pReg + RetConsReciProtChNFeOffset), 300u);
+						Module1.CopiarTexto(xmlNode.InnerText, (sbyte*)(pReg + RetConsReciProtChNFeOffset), 300u);
 					}
 
-					xmlNode = Module1.ert(xmlDoc, xmlElement, "NFe", nfeNamespace, "/descendant::NFe:retConsReciNFe/NFe:protNFe[1]/NFe:infProt/NFe:dhRecbto");
+					xmlNode = Module1.SelecionarNo(xmlDoc, xmlElement, "NFe", nfeNamespace, "/descendant::NFe:retConsReciNFe/NFe:protNFe[1]/NFe:infProt/NFe:dhRecbto");
 					if (xmlNode != null)
 					{
-						Module1.erd(xmlNode.InnerText, (sbyte*)(pReg + RetConsReciProtDhRecbtoOffset), 300u);
+						Module1.CopiarTexto(xmlNode.InnerText, (sbyte*)(pReg + RetConsReciProtDhRecbtoOffset), 300u);
 					}
 
-					xmlNode = Module1.ert(xmlDoc, xmlElement, "NFe", nfeNamespace, "/descendant::NFe:retConsReciNFe/NFe:protNFe[1]/NFe:infProt/NFe:nProt");
+					xmlNode = Module1.SelecionarNo(xmlDoc, xmlElement, "NFe", nfeNamespace, "/descendant::NFe:retConsReciNFe/NFe:protNFe[1]/NFe:infProt/NFe:nProt");
 					if (xmlNode != null)
 					{
 						*(long*)(pReg + RetConsReciProtNProtOffset) = (long)System.Convert.ToUInt64(xmlNode.InnerText);
 					}
 					
-					xmlNode = Module1.ert(xmlDoc, xmlElement, "NFe", nfeNamespace, "/descendant::NFe:retConsReciNFe/NFe:protNFe[1]/NFe:infProt/NFe:digVal");
+					xmlNode = Module1.SelecionarNo(xmlDoc, xmlElement, "NFe", nfeNamespace, "/descendant::NFe:retConsReciNFe/NFe:protNFe[1]/NFe:infProt/NFe:digVal");
 					if (xmlNode != null)
 					{
-						Module1.erd(xmlNode.InnerText, (sbyte*)(pReg + RetConsReciProtDigValOffset), 300u);
+						Module1.CopiarTexto(xmlNode.InnerText, (sbyte*)(pReg + RetConsReciProtDigValOffset), 300u);
 					}
 
-					xmlNode = Module1.ert(xmlDoc, xmlElement, "NFe", nfeNamespace, "/descendant::NFe:retConsReciNFe/NFe:protNFe[1]/NFe:infProt/NFe:cStat");
+					xmlNode = Module1.SelecionarNo(xmlDoc, xmlElement, "NFe", nfeNamespace, "/descendant::NFe:retConsReciNFe/NFe:protNFe[1]/NFe:infProt/NFe:cStat");
 					// The protocol status goes to its own slot at 3336, apart from the batch
 					// status at 3332, so the caller can see both.
 					if (xmlNode != null)
@@ -188,225 +188,225 @@ internal partial class Module1
 						*(int*)(pReg + RetConsReciProtCStatOffset) = System.Convert.ToInt32(xmlNode.InnerText);
 					}
 					
-					xmlNode = Module1.ert(xmlDoc, xmlElement, "NFe", nfeNamespace, "/descendant::NFe:retConsReciNFe/NFe:protNFe[1]/NFe:infProt/NFe:xMotivo");
+					xmlNode = Module1.SelecionarNo(xmlDoc, xmlElement, "NFe", nfeNamespace, "/descendant::NFe:retConsReciNFe/NFe:protNFe[1]/NFe:infProt/NFe:xMotivo");
 					if (xmlNode != null)
 					{
-						Module1.erd(xmlNode.InnerText, (sbyte*)(pReg + RetConsReciProtXMotivoOffset), 300u);
+						Module1.CopiarTexto(xmlNode.InnerText, (sbyte*)(pReg + RetConsReciProtXMotivoOffset), 300u);
 					}
 				}
 				else if (cnfe_TipoXML.m_Versao.StartsWith("2."))
 				{
-					xmlNode = Module1.ert(xmlDoc, xmlElement, "NFe", nfeNamespace, "/descendant::NFe:retConsReciNFe/@versao");
+					xmlNode = Module1.SelecionarNo(xmlDoc, xmlElement, "NFe", nfeNamespace, "/descendant::NFe:retConsReciNFe/@versao");
 					if (xmlNode != null)
 					{
 						*(ushort*)(pReg + RetConsReciVersaoOffset) = System.Convert.ToUInt16(xmlNode.InnerText.Replace(".", ""));
 					}
 
-					xmlNode = Module1.ert(xmlDoc, xmlElement, "NFe", nfeNamespace, "/descendant::NFe:retConsReciNFe/NFe:tpAmb");
+					xmlNode = Module1.SelecionarNo(xmlDoc, xmlElement, "NFe", nfeNamespace, "/descendant::NFe:retConsReciNFe/NFe:tpAmb");
 					if (xmlNode != null)
 					{
 						*(sbyte*)(pReg + RetConsReciTpAmbOffset) = (sbyte)System.Convert.ToInt32(xmlNode.InnerText);
 					}
-					xmlNode = Module1.ert(xmlDoc, xmlElement, "NFe", nfeNamespace, "/descendant::NFe:retConsReciNFe/NFe:verAplic");
+					xmlNode = Module1.SelecionarNo(xmlDoc, xmlElement, "NFe", nfeNamespace, "/descendant::NFe:retConsReciNFe/NFe:verAplic");
 					if (xmlNode != null)
 					{
-						Module1.erd(xmlNode.InnerText, (sbyte*)(pReg + RetConsReciVerAplicOffset), 300u);
+						Module1.CopiarTexto(xmlNode.InnerText, (sbyte*)(pReg + RetConsReciVerAplicOffset), 300u);
 					}
-					xmlNode = Module1.ert(xmlDoc, xmlElement, "NFe", nfeNamespace, "/descendant::NFe:retConsReciNFe/NFe:nRec");
+					xmlNode = Module1.SelecionarNo(xmlDoc, xmlElement, "NFe", nfeNamespace, "/descendant::NFe:retConsReciNFe/NFe:nRec");
 					if (xmlNode != null)
 					{
-						Module1.erd(xmlNode.InnerText, (sbyte*)(pReg + RetConsReciNRecOffset), 300u);
+						Module1.CopiarTexto(xmlNode.InnerText, (sbyte*)(pReg + RetConsReciNRecOffset), 300u);
 					}
-					xmlNode = Module1.ert(xmlDoc, xmlElement, "NFe", nfeNamespace, "/descendant::NFe:retConsReciNFe/NFe:cStat");
+					xmlNode = Module1.SelecionarNo(xmlDoc, xmlElement, "NFe", nfeNamespace, "/descendant::NFe:retConsReciNFe/NFe:cStat");
 					if (xmlNode != null)
 					{
 						*(int*)(pReg + RetConsReciCStatOffset) = System.Convert.ToInt32(xmlNode.InnerText);
 					}
-					xmlNode = Module1.ert(xmlDoc, xmlElement, "NFe", nfeNamespace, "/descendant::NFe:retConsReciNFe/NFe:xMotivo");
+					xmlNode = Module1.SelecionarNo(xmlDoc, xmlElement, "NFe", nfeNamespace, "/descendant::NFe:retConsReciNFe/NFe:xMotivo");
 					if (xmlNode != null)
 					{
-						Module1.erd(xmlNode.InnerText, (sbyte*)(pReg + RetConsReciXMotivoOffset), 300u);
+						Module1.CopiarTexto(xmlNode.InnerText, (sbyte*)(pReg + RetConsReciXMotivoOffset), 300u);
 					}
 
-					xmlNode = Module1.ert(xmlDoc, xmlElement, "NFe", nfeNamespace, "/descendant::NFe:retConsReciNFe/NFe:cUF");
+					xmlNode = Module1.SelecionarNo(xmlDoc, xmlElement, "NFe", nfeNamespace, "/descendant::NFe:retConsReciNFe/NFe:cUF");
 					if (xmlNode != null)
 					{
-						Module1.erd(xmlNode.InnerText, (sbyte*)(pReg + RetConsReciCUFOffset), 300u);
+						Module1.CopiarTexto(xmlNode.InnerText, (sbyte*)(pReg + RetConsReciCUFOffset), 300u);
 					}
 
-					xmlNode = Module1.ert(xmlDoc, xmlElement, "NFe", nfeNamespace, "/descendant::NFe:retConsReciNFe/NFe:cMsg");
+					xmlNode = Module1.SelecionarNo(xmlDoc, xmlElement, "NFe", nfeNamespace, "/descendant::NFe:retConsReciNFe/NFe:cMsg");
 					if (xmlNode != null)
 					{
-						Module1.erd(xmlNode.InnerText, (sbyte*)(pReg + RetConsReciCMsgOffset), 300u);
+						Module1.CopiarTexto(xmlNode.InnerText, (sbyte*)(pReg + RetConsReciCMsgOffset), 300u);
 					}
 
-					xmlNode = Module1.ert(xmlDoc, xmlElement, "NFe", nfeNamespace, "/descendant::NFe:retConsReciNFe/NFe:xMsg");
+					xmlNode = Module1.SelecionarNo(xmlDoc, xmlElement, "NFe", nfeNamespace, "/descendant::NFe:retConsReciNFe/NFe:xMsg");
 					if (xmlNode != null)
 					{
-						Module1.erd(xmlNode.InnerText, (sbyte*)(pReg + RetConsReciXMsgOffset), 300u);
+						Module1.CopiarTexto(xmlNode.InnerText, (sbyte*)(pReg + RetConsReciXMsgOffset), 300u);
 					}
 
-					xmlNode = Module1.ert(xmlDoc, xmlElement, "NFe", nfeNamespace, "/descendant::NFe:retConsReciNFe/NFe:protNFe[1]/@versao");
+					xmlNode = Module1.SelecionarNo(xmlDoc, xmlElement, "NFe", nfeNamespace, "/descendant::NFe:retConsReciNFe/NFe:protNFe[1]/@versao");
 					if (xmlNode != null)
 					{
 						*(ushort*)(pReg + RetConsReciVersaoOffset) = System.Convert.ToUInt16(xmlNode.InnerText.Replace(".", ""));
 					}
 
-					xmlNode = Module1.ert(xmlDoc, xmlElement, "NFe", nfeNamespace, "/descendant::NFe:retConsReciNFe/NFe:protNFe[1]/NFe:infProt/@Id");
+					xmlNode = Module1.SelecionarNo(xmlDoc, xmlElement, "NFe", nfeNamespace, "/descendant::NFe:retConsReciNFe/NFe:protNFe[1]/NFe:infProt/@Id");
 					if (xmlNode != null)
 					{
-						Module1.erd(xmlNode.InnerText, (sbyte*)(pReg + RetConsReciProtIdOffset), 300u);
+						Module1.CopiarTexto(xmlNode.InnerText, (sbyte*)(pReg + RetConsReciProtIdOffset), 300u);
 					}
 
-					xmlNode = Module1.ert(xmlDoc, xmlElement, "NFe", nfeNamespace, "/descendant::NFe:retConsReciNFe/NFe:protNFe[1]/NFe:infProt/NFe:tpAmb");
+					xmlNode = Module1.SelecionarNo(xmlDoc, xmlElement, "NFe", nfeNamespace, "/descendant::NFe:retConsReciNFe/NFe:protNFe[1]/NFe:infProt/NFe:tpAmb");
 					if (xmlNode != null)
 					{
 						*(sbyte*)(pReg + RetConsReciProtTpAmbOffset) = (sbyte)System.Convert.ToInt32(xmlNode.InnerText);
 					}
 
-					xmlNode = Module1.ert(xmlDoc, xmlElement, "NFe", nfeNamespace, "/descendant::NFe:retConsReciNFe/NFe:protNFe[1]/NFe:infProt/NFe:verAplic");
+					xmlNode = Module1.SelecionarNo(xmlDoc, xmlElement, "NFe", nfeNamespace, "/descendant::NFe:retConsReciNFe/NFe:protNFe[1]/NFe:infProt/NFe:verAplic");
 					if (xmlNode != null)
 					{
-						Module1.erd(xmlNode.InnerText, (sbyte*)(pReg + RetConsReciProtVerAplicOffset), 300u);
+						Module1.CopiarTexto(xmlNode.InnerText, (sbyte*)(pReg + RetConsReciProtVerAplicOffset), 300u);
 					}
 
-					xmlNode = Module1.ert(xmlDoc, xmlElement, "NFe", nfeNamespace, "/descendant::NFe:retConsReciNFe/NFe:protNFe[1]/NFe:infProt/NFe:chNFe");
+					xmlNode = Module1.SelecionarNo(xmlDoc, xmlElement, "NFe", nfeNamespace, "/descendant::NFe:retConsReciNFe/NFe:protNFe[1]/NFe:infProt/NFe:chNFe");
 					if (xmlNode != null)
 					{
-						Module1.erd(xmlNode.InnerText, (sbyte*)(pReg + RetConsReciProtChNFeOffset), 300u);
+						Module1.CopiarTexto(xmlNode.InnerText, (sbyte*)(pReg + RetConsReciProtChNFeOffset), 300u);
 					}
 
-					xmlNode = Module1.ert(xmlDoc, xmlElement, "NFe", nfeNamespace, "/descendant::NFe:retConsReciNFe/NFe:protNFe[1]/NFe:infProt/NFe:dhRecbto");
+					xmlNode = Module1.SelecionarNo(xmlDoc, xmlElement, "NFe", nfeNamespace, "/descendant::NFe:retConsReciNFe/NFe:protNFe[1]/NFe:infProt/NFe:dhRecbto");
 					if (xmlNode != null)
 					{
-						Module1.erd(xmlNode.InnerText, (sbyte*)(pReg + RetConsReciProtDhRecbtoOffset), 300u);
+						Module1.CopiarTexto(xmlNode.InnerText, (sbyte*)(pReg + RetConsReciProtDhRecbtoOffset), 300u);
 					}
 
-					xmlNode = Module1.ert(xmlDoc, xmlElement, "NFe", nfeNamespace, "/descendant::NFe:retConsReciNFe/NFe:protNFe[1]/NFe:infProt/NFe:nProt");
+					xmlNode = Module1.SelecionarNo(xmlDoc, xmlElement, "NFe", nfeNamespace, "/descendant::NFe:retConsReciNFe/NFe:protNFe[1]/NFe:infProt/NFe:nProt");
 					if (xmlNode != null)
 					{
 						*(long*)(pReg + RetConsReciProtNProtOffset) = (long)System.Convert.ToUInt64(xmlNode.InnerText);
 					}
 
-					xmlNode = Module1.ert(xmlDoc, xmlElement, "NFe", nfeNamespace, "/descendant::NFe:retConsReciNFe/NFe:protNFe[1]/NFe:infProt/NFe:digVal");
+					xmlNode = Module1.SelecionarNo(xmlDoc, xmlElement, "NFe", nfeNamespace, "/descendant::NFe:retConsReciNFe/NFe:protNFe[1]/NFe:infProt/NFe:digVal");
 					if (xmlNode != null)
 					{
-						Module1.erd(xmlNode.InnerText, (sbyte*)(pReg + RetConsReciProtDigValOffset), 300u);
+						Module1.CopiarTexto(xmlNode.InnerText, (sbyte*)(pReg + RetConsReciProtDigValOffset), 300u);
 					}
 
-					xmlNode = Module1.ert(xmlDoc, xmlElement, "NFe", nfeNamespace, "/descendant::NFe:retConsReciNFe/NFe:protNFe[1]/NFe:infProt/NFe:cStat");
+					xmlNode = Module1.SelecionarNo(xmlDoc, xmlElement, "NFe", nfeNamespace, "/descendant::NFe:retConsReciNFe/NFe:protNFe[1]/NFe:infProt/NFe:cStat");
 					if (xmlNode != null)
 					{
 						*(int*)(pReg + RetConsReciProtCStatOffset) = System.Convert.ToInt32(xmlNode.InnerText);
 					}
 
-					xmlNode = Module1.ert(xmlDoc, xmlElement, "NFe", nfeNamespace, "/descendant::NFe:retConsReciNFe/NFe:protNFe[1]/NFe:infProt/NFe:xMotivo");
+					xmlNode = Module1.SelecionarNo(xmlDoc, xmlElement, "NFe", nfeNamespace, "/descendant::NFe:retConsReciNFe/NFe:protNFe[1]/NFe:infProt/NFe:xMotivo");
 					if (xmlNode != null)
 					{
-						Module1.erd(xmlNode.InnerText, (sbyte*)(pReg + RetConsReciProtXMotivoOffset), 300u);
+						Module1.CopiarTexto(xmlNode.InnerText, (sbyte*)(pReg + RetConsReciProtXMotivoOffset), 300u);
 					}
 				}
 				else
 				{
-					xmlNode = Module1.ert(xmlDoc, xmlElement, "NFe", nfeNamespace, "/descendant::NFe:retConsReciNFe/@versao");
+					xmlNode = Module1.SelecionarNo(xmlDoc, xmlElement, "NFe", nfeNamespace, "/descendant::NFe:retConsReciNFe/@versao");
 					if (xmlNode != null)
 					{
 						*(ushort*)(pReg + RetConsReciVersaoOffset) = System.Convert.ToUInt16(xmlNode.InnerText.Replace(".", ""));
 					}
 
-					xmlNode = Module1.ert(xmlDoc, xmlElement, "NFe", nfeNamespace, "/descendant::NFe:retConsReciNFe/NFe:tpAmb");
+					xmlNode = Module1.SelecionarNo(xmlDoc, xmlElement, "NFe", nfeNamespace, "/descendant::NFe:retConsReciNFe/NFe:tpAmb");
 					if (xmlNode != null)
 					{
 						*(sbyte*)(pReg + RetConsReciTpAmbOffset) = (sbyte)System.Convert.ToInt32(xmlNode.InnerText);
 					}
 					
-					xmlNode = Module1.ert(xmlDoc, xmlElement, "NFe", nfeNamespace, "/descendant::NFe:retConsReciNFe/NFe:verAplic");
+					xmlNode = Module1.SelecionarNo(xmlDoc, xmlElement, "NFe", nfeNamespace, "/descendant::NFe:retConsReciNFe/NFe:verAplic");
 					if (xmlNode != null)
 					{
-						Module1.erd(xmlNode.InnerText, (sbyte*)(pReg + RetConsReciVerAplicOffset), 300u);
+						Module1.CopiarTexto(xmlNode.InnerText, (sbyte*)(pReg + RetConsReciVerAplicOffset), 300u);
 					}
 					
-					xmlNode = Module1.ert(xmlDoc, xmlElement, "NFe", nfeNamespace, "/descendant::NFe:retConsReciNFe/NFe:nRec");
+					xmlNode = Module1.SelecionarNo(xmlDoc, xmlElement, "NFe", nfeNamespace, "/descendant::NFe:retConsReciNFe/NFe:nRec");
 					if (xmlNode != null)
 					{
-						Module1.erd(xmlNode.InnerText, (sbyte*)(pReg + RetConsReciNRecOffset), 300u);
+						Module1.CopiarTexto(xmlNode.InnerText, (sbyte*)(pReg + RetConsReciNRecOffset), 300u);
 					}
-					xmlNode = Module1.ert(xmlDoc, xmlElement, "NFe", nfeNamespace, "/descendant::NFe:retConsReciNFe/NFe:cStat");
+					xmlNode = Module1.SelecionarNo(xmlDoc, xmlElement, "NFe", nfeNamespace, "/descendant::NFe:retConsReciNFe/NFe:cStat");
 					if (xmlNode != null)
 					{
 						*(int*)(pReg + RetConsReciCStatOffset) = System.Convert.ToInt32(xmlNode.InnerText);
 					}
 					
-					xmlNode = Module1.ert(xmlDoc, xmlElement, "NFe", nfeNamespace, "/descendant::NFe:retConsReciNFe/NFe:xMotivo");
+					xmlNode = Module1.SelecionarNo(xmlDoc, xmlElement, "NFe", nfeNamespace, "/descendant::NFe:retConsReciNFe/NFe:xMotivo");
 					if (xmlNode != null)
 					{
-						Module1.erd(xmlNode.InnerText, (sbyte*)(pReg + RetConsReciXMotivoOffset), 300u);
+						Module1.CopiarTexto(xmlNode.InnerText, (sbyte*)(pReg + RetConsReciXMotivoOffset), 300u);
 					}
 
-					xmlNode = Module1.ert(xmlDoc, xmlElement, "NFe", nfeNamespace, "/descendant::NFe:retConsReciNFe/NFe:cUF");
+					xmlNode = Module1.SelecionarNo(xmlDoc, xmlElement, "NFe", nfeNamespace, "/descendant::NFe:retConsReciNFe/NFe:cUF");
 					if (xmlNode != null)
 					{
-						Module1.erd(xmlNode.InnerText, (sbyte*)(pReg + RetConsReciCUFOffset), 300u);
+						Module1.CopiarTexto(xmlNode.InnerText, (sbyte*)(pReg + RetConsReciCUFOffset), 300u);
 					}
 
-					xmlNode = Module1.ert(xmlDoc, xmlElement, "NFe", nfeNamespace, "/descendant::NFe:retConsReciNFe/NFe:protNFe[1]/@versao");
+					xmlNode = Module1.SelecionarNo(xmlDoc, xmlElement, "NFe", nfeNamespace, "/descendant::NFe:retConsReciNFe/NFe:protNFe[1]/@versao");
 					if (xmlNode != null)
 					{
 						*(ushort*)(pReg + RetConsReciVersaoOffset) = System.Convert.ToUInt16(xmlNode.InnerText.Replace(".", ""));
 					}
 
-					xmlNode = Module1.ert(xmlDoc, xmlElement, "NFe", nfeNamespace, "/descendant::NFe:retConsReciNFe/NFe:protNFe[1]/NFe:infProt/@Id");
+					xmlNode = Module1.SelecionarNo(xmlDoc, xmlElement, "NFe", nfeNamespace, "/descendant::NFe:retConsReciNFe/NFe:protNFe[1]/NFe:infProt/@Id");
 					if (xmlNode != null)
 					{
-						Module1.erd(xmlNode.InnerText, (sbyte*)(pReg + RetConsReciProtIdOffset), 300u);
+						Module1.CopiarTexto(xmlNode.InnerText, (sbyte*)(pReg + RetConsReciProtIdOffset), 300u);
 					}
 					
-					xmlNode = Module1.ert(xmlDoc, xmlElement, "NFe", nfeNamespace, "/descendant::NFe:retConsReciNFe/NFe:protNFe[1]/NFe:infProt/NFe:tpAmb");
+					xmlNode = Module1.SelecionarNo(xmlDoc, xmlElement, "NFe", nfeNamespace, "/descendant::NFe:retConsReciNFe/NFe:protNFe[1]/NFe:infProt/NFe:tpAmb");
 					if (xmlNode != null)
 					{
 						*(sbyte*)(pReg + RetConsReciProtTpAmbOffset) = (sbyte)System.Convert.ToInt32(xmlNode.InnerText);
 					}
 					
-					xmlNode = Module1.ert(xmlDoc, xmlElement, "NFe", nfeNamespace, "/descendant::NFe:retConsReciNFe/NFe:protNFe[1]/NFe:infProt/NFe:verAplic");
+					xmlNode = Module1.SelecionarNo(xmlDoc, xmlElement, "NFe", nfeNamespace, "/descendant::NFe:retConsReciNFe/NFe:protNFe[1]/NFe:infProt/NFe:verAplic");
 					if (xmlNode != null)
 					{
-						Module1.erd(xmlNode.InnerText, (sbyte*)(pReg + RetConsReciProtVerAplicOffset), 300u);
+						Module1.CopiarTexto(xmlNode.InnerText, (sbyte*)(pReg + RetConsReciProtVerAplicOffset), 300u);
 					}
 					
-					xmlNode = Module1.ert(xmlDoc, xmlElement, "NFe", nfeNamespace, "/descendant::NFe:retConsReciNFe/NFe:protNFe[1]/NFe:infProt/NFe:chNFe");
+					xmlNode = Module1.SelecionarNo(xmlDoc, xmlElement, "NFe", nfeNamespace, "/descendant::NFe:retConsReciNFe/NFe:protNFe[1]/NFe:infProt/NFe:chNFe");
 					if (xmlNode != null)
 					{
-						Module1.erd(xmlNode.InnerText, (sbyte*)(pReg + RetConsReciProtChNFeOffset), 300u);
+						Module1.CopiarTexto(xmlNode.InnerText, (sbyte*)(pReg + RetConsReciProtChNFeOffset), 300u);
 					}
 
-					xmlNode = Module1.ert(xmlDoc, xmlElement, "NFe", nfeNamespace, "/descendant::NFe:retConsReciNFe/NFe:protNFe[1]/NFe:infProt/NFe:dhRecbto");
+					xmlNode = Module1.SelecionarNo(xmlDoc, xmlElement, "NFe", nfeNamespace, "/descendant::NFe:retConsReciNFe/NFe:protNFe[1]/NFe:infProt/NFe:dhRecbto");
 					if (xmlNode != null)
 					{
-						Module1.erd(xmlNode.InnerText, (sbyte*)(pReg + RetConsReciProtDhRecbtoOffset), 300u);
+						Module1.CopiarTexto(xmlNode.InnerText, (sbyte*)(pReg + RetConsReciProtDhRecbtoOffset), 300u);
 					}
 
-					xmlNode = Module1.ert(xmlDoc, xmlElement, "NFe", nfeNamespace, "/descendant::NFe:retConsReciNFe/NFe:protNFe[1]/NFe:infProt/NFe:nProt");
+					xmlNode = Module1.SelecionarNo(xmlDoc, xmlElement, "NFe", nfeNamespace, "/descendant::NFe:retConsReciNFe/NFe:protNFe[1]/NFe:infProt/NFe:nProt");
 					if (xmlNode != null)
 					{
 						*(long*)(pReg + RetConsReciProtNProtOffset) = (long)System.Convert.ToUInt64(xmlNode.InnerText);
 					}
 					
-					xmlNode = Module1.ert(xmlDoc, xmlElement, "NFe", nfeNamespace, "/descendant::NFe:retConsReciNFe/NFe:protNFe[1]/NFe:infProt/NFe:digVal");
+					xmlNode = Module1.SelecionarNo(xmlDoc, xmlElement, "NFe", nfeNamespace, "/descendant::NFe:retConsReciNFe/NFe:protNFe[1]/NFe:infProt/NFe:digVal");
 					if (xmlNode != null)
 					{
-						Module1.erd(xmlNode.InnerText, (sbyte*)(pReg + RetConsReciProtDigValOffset), 300u);
+						Module1.CopiarTexto(xmlNode.InnerText, (sbyte*)(pReg + RetConsReciProtDigValOffset), 300u);
 					}
 					
-					xmlNode = Module1.ert(xmlDoc, xmlElement, "NFe", nfeNamespace, "/descendant::NFe:retConsReciNFe/NFe:protNFe[1]/NFe:infProt/NFe:cStat");
+					xmlNode = Module1.SelecionarNo(xmlDoc, xmlElement, "NFe", nfeNamespace, "/descendant::NFe:retConsReciNFe/NFe:protNFe[1]/NFe:infProt/NFe:cStat");
 					if (xmlNode != null)
 					{
 						*(int*)(pReg + RetConsReciProtCStatOffset) = System.Convert.ToInt32(xmlNode.InnerText);
 					}
 					
-					xmlNode = Module1.ert(xmlDoc, xmlElement, "NFe", nfeNamespace, "/descendant::NFe:retConsReciNFe/NFe:protNFe[1]/NFe:infProt/NFe:xMotivo");
+					xmlNode = Module1.SelecionarNo(xmlDoc, xmlElement, "NFe", nfeNamespace, "/descendant::NFe:retConsReciNFe/NFe:protNFe[1]/NFe:infProt/NFe:xMotivo");
 					if (xmlNode != null)
 					{
-						Module1.erd(xmlNode.InnerText, (sbyte*)(pReg + RetConsReciProtXMotivoOffset), 300u);
+						Module1.CopiarTexto(xmlNode.InnerText, (sbyte*)(pReg + RetConsReciProtXMotivoOffset), 300u);
 					}
 				}
 			}
@@ -430,7 +430,7 @@ internal partial class Module1
 	/// Absent nodes leave their fields untouched. The first conversion error stops parsing and goes
 	/// to the shared handler.
 	/// </summary>
-	internal unsafe static void dtw(CConexaoWebServiceNFeBase* c, System.Xml.XmlDocument xmlDoc, System.Xml.XmlElement xmlElement, tagREG_NFECANCELAMENTO_RET_NFSNFEPS* pReg_nfe_ret)
+	internal unsafe static void LerRetCancNFe(CConexaoWebServiceNFeBase* c, System.Xml.XmlDocument xmlDoc, System.Xml.XmlElement xmlElement, tagREG_NFECANCELAMENTO_RET_NFSNFEPS* pReg_nfe_ret)
 	{
 		try
 		{
@@ -443,61 +443,61 @@ internal partial class Module1
 				// Versions 2.x and every other version read the same paths into the same offsets.
 				if (cnfe_TipoXML.m_Versao.StartsWith("2."))
 				{
-					xmlNode = Module1.ert(xmlDoc, xmlElement, "NFe", nfeNamespace, "/descendant::NFe:retCancNFe/@versao");
+					xmlNode = Module1.SelecionarNo(xmlDoc, xmlElement, "NFe", nfeNamespace, "/descendant::NFe:retCancNFe/@versao");
 					if (xmlNode != null)
 					{
 						*(ushort*)(pReg + RetCancVersaoOffset) = System.Convert.ToUInt16(xmlNode.InnerText.Replace(".", ""));
 					}
 
-					xmlNode = Module1.ert(xmlDoc, xmlElement, "NFe", nfeNamespace, "/descendant::NFe:retCancNFe/NFe:infCanc/@Id");
+					xmlNode = Module1.SelecionarNo(xmlDoc, xmlElement, "NFe", nfeNamespace, "/descendant::NFe:retCancNFe/NFe:infCanc/@Id");
 					if (xmlNode != null)
 					{
-						Module1.erd(xmlNode.InnerText, (sbyte*)(pReg + RetCancIdOffset), 300u);
+						Module1.CopiarTexto(xmlNode.InnerText, (sbyte*)(pReg + RetCancIdOffset), 300u);
 					}
 
-					xmlNode = Module1.ert(xmlDoc, xmlElement, "NFe", nfeNamespace, "/descendant::NFe:retCancNFe/NFe:infCanc/NFe:tpAmb");
+					xmlNode = Module1.SelecionarNo(xmlDoc, xmlElement, "NFe", nfeNamespace, "/descendant::NFe:retCancNFe/NFe:infCanc/NFe:tpAmb");
 					if (xmlNode != null)
 					{
 						*(sbyte*)(pReg + RetCancTpAmbOffset) = (sbyte)System.Convert.ToInt32(xmlNode.InnerText);
 					}
 					
-					xmlNode = Module1.ert(xmlDoc, xmlElement, "NFe", nfeNamespace, "/descendant::NFe:retCancNFe/NFe:infCanc/NFe:verAplic");
+					xmlNode = Module1.SelecionarNo(xmlDoc, xmlElement, "NFe", nfeNamespace, "/descendant::NFe:retCancNFe/NFe:infCanc/NFe:verAplic");
 					if (xmlNode != null)
 					{
-						Module1.erd(xmlNode.InnerText, (sbyte*)(pReg + RetCancVerAplicOffset), 300u);
+						Module1.CopiarTexto(xmlNode.InnerText, (sbyte*)(pReg + RetCancVerAplicOffset), 300u);
 					}
 					
-					xmlNode = Module1.ert(xmlDoc, xmlElement, "NFe", nfeNamespace, "/descendant::NFe:retCancNFe/NFe:infCanc/NFe:cStat");
+					xmlNode = Module1.SelecionarNo(xmlDoc, xmlElement, "NFe", nfeNamespace, "/descendant::NFe:retCancNFe/NFe:infCanc/NFe:cStat");
 					if (xmlNode != null)
 					{
 						*(int*)(pReg + RetCancCStatOffset) = System.Convert.ToInt32(xmlNode.InnerText);
 					}
 					
-					xmlNode = Module1.ert(xmlDoc, xmlElement, "NFe", nfeNamespace, "/descendant::NFe:retCancNFe/NFe:infCanc/NFe:xMotivo");
+					xmlNode = Module1.SelecionarNo(xmlDoc, xmlElement, "NFe", nfeNamespace, "/descendant::NFe:retCancNFe/NFe:infCanc/NFe:xMotivo");
 					if (xmlNode != null)
 					{
-						Module1.erd(xmlNode.InnerText, (sbyte*)(pReg + RetCancXMotivoOffset), 300u);
+						Module1.CopiarTexto(xmlNode.InnerText, (sbyte*)(pReg + RetCancXMotivoOffset), 300u);
 					}
 
-					xmlNode = Module1.ert(xmlDoc, xmlElement, "NFe", nfeNamespace, "/descendant::NFe:retCancNFe/NFe:infCanc/NFe:cUF");
+					xmlNode = Module1.SelecionarNo(xmlDoc, xmlElement, "NFe", nfeNamespace, "/descendant::NFe:retCancNFe/NFe:infCanc/NFe:cUF");
 					if (xmlNode != null)
 					{
-						Module1.erd(xmlNode.InnerText, (sbyte*)(pReg + RetCancCUFOffset), 300u);
+						Module1.CopiarTexto(xmlNode.InnerText, (sbyte*)(pReg + RetCancCUFOffset), 300u);
 					}
 					
-					xmlNode = Module1.ert(xmlDoc, xmlElement, "NFe", nfeNamespace, "/descendant::NFe:retCancNFe/NFe:infCanc/NFe:chNFe");
+					xmlNode = Module1.SelecionarNo(xmlDoc, xmlElement, "NFe", nfeNamespace, "/descendant::NFe:retCancNFe/NFe:infCanc/NFe:chNFe");
 					if (xmlNode != null)
 					{
-						Module1.erd(xmlNode.InnerText, (sbyte*)(pReg + RetCancChNFeOffset), 300u);
+						Module1.CopiarTexto(xmlNode.InnerText, (sbyte*)(pReg + RetCancChNFeOffset), 300u);
 					}
 
-					xmlNode = Module1.ert(xmlDoc, xmlElement, "NFe", nfeNamespace, "/descendant::NFe:retCancNFe/NFe:infCanc/NFe:dhRecbto");
+					xmlNode = Module1.SelecionarNo(xmlDoc, xmlElement, "NFe", nfeNamespace, "/descendant::NFe:retCancNFe/NFe:infCanc/NFe:dhRecbto");
 					if (xmlNode != null)
 					{
-						Module1.erd(xmlNode.InnerText, (sbyte*)(pReg + RetCancDhRecbtoOffset), 300u);
+						Module1.CopiarTexto(xmlNode.InnerText, (sbyte*)(pReg + RetCancDhRecbtoOffset), 300u);
 					}
 					
-					xmlNode = Module1.ert(xmlDoc, xmlElement, "NFe", nfeNamespace, "/descendant::NFe:retCancNFe/NFe:infCanc/NFe:nProt");
+					xmlNode = Module1.SelecionarNo(xmlDoc, xmlElement, "NFe", nfeNamespace, "/descendant::NFe:retCancNFe/NFe:infCanc/NFe:nProt");
 					if (xmlNode != null)
 					{
 						*(long*)(pReg + RetCancNProtOffset) = (long)System.Convert.ToUInt64(xmlNode.InnerText);
@@ -506,61 +506,61 @@ internal partial class Module1
 				}
 				else
 				{
-					xmlNode = Module1.ert(xmlDoc, xmlElement, "NFe", nfeNamespace, "/descendant::NFe:retCancNFe/@versao");
+					xmlNode = Module1.SelecionarNo(xmlDoc, xmlElement, "NFe", nfeNamespace, "/descendant::NFe:retCancNFe/@versao");
 					if (xmlNode != null)
 					{
 						*(ushort*)(pReg + RetCancVersaoOffset) = System.Convert.ToUInt16(xmlNode.InnerText.Replace(".", ""));
 					}
 
-					xmlNode = Module1.ert(xmlDoc, xmlElement, "NFe", nfeNamespace, "/descendant::NFe:retCancNFe/NFe:infCanc/@Id");
+					xmlNode = Module1.SelecionarNo(xmlDoc, xmlElement, "NFe", nfeNamespace, "/descendant::NFe:retCancNFe/NFe:infCanc/@Id");
 					if (xmlNode != null)
 					{
-						Module1.erd(xmlNode.InnerText, (sbyte*)(pReg + RetCancIdOffset), 300u);
+						Module1.CopiarTexto(xmlNode.InnerText, (sbyte*)(pReg + RetCancIdOffset), 300u);
 					}
 					
-					xmlNode = Module1.ert(xmlDoc, xmlElement, "NFe", nfeNamespace, "/descendant::NFe:retCancNFe/NFe:infCanc/NFe:tpAmb");
+					xmlNode = Module1.SelecionarNo(xmlDoc, xmlElement, "NFe", nfeNamespace, "/descendant::NFe:retCancNFe/NFe:infCanc/NFe:tpAmb");
 					if (xmlNode != null)
 					{
 						*(sbyte*)(pReg + RetCancTpAmbOffset) = (sbyte)System.Convert.ToInt32(xmlNode.InnerText);
 					}
 					
-					xmlNode = Module1.ert(xmlDoc, xmlElement, "NFe", nfeNamespace, "/descendant::NFe:retCancNFe/NFe:infCanc/NFe:verAplic");
+					xmlNode = Module1.SelecionarNo(xmlDoc, xmlElement, "NFe", nfeNamespace, "/descendant::NFe:retCancNFe/NFe:infCanc/NFe:verAplic");
 					if (xmlNode != null)
 					{
-						Module1.erd(xmlNode.InnerText, (sbyte*)(pReg + RetCancVerAplicOffset), 300u);
+						Module1.CopiarTexto(xmlNode.InnerText, (sbyte*)(pReg + RetCancVerAplicOffset), 300u);
 					}
 					
-					xmlNode = Module1.ert(xmlDoc, xmlElement, "NFe", nfeNamespace, "/descendant::NFe:retCancNFe/NFe:infCanc/NFe:cStat");
+					xmlNode = Module1.SelecionarNo(xmlDoc, xmlElement, "NFe", nfeNamespace, "/descendant::NFe:retCancNFe/NFe:infCanc/NFe:cStat");
 					if (xmlNode != null)
 					{
 						*(int*)(pReg + RetCancCStatOffset) = System.Convert.ToInt32(xmlNode.InnerText);
 					}
 					
-					xmlNode = Module1.ert(xmlDoc, xmlElement, "NFe", nfeNamespace, "/descendant::NFe:retCancNFe/NFe:infCanc/NFe:xMotivo");
+					xmlNode = Module1.SelecionarNo(xmlDoc, xmlElement, "NFe", nfeNamespace, "/descendant::NFe:retCancNFe/NFe:infCanc/NFe:xMotivo");
 					if (xmlNode != null)
 					{
-						Module1.erd(xmlNode.InnerText, (sbyte*)(pReg + RetCancXMotivoOffset), 300u);
+						Module1.CopiarTexto(xmlNode.InnerText, (sbyte*)(pReg + RetCancXMotivoOffset), 300u);
 					}
 
-					xmlNode = Module1.ert(xmlDoc, xmlElement, "NFe", nfeNamespace, "/descendant::NFe:retCancNFe/NFe:infCanc/NFe:cUF");
+					xmlNode = Module1.SelecionarNo(xmlDoc, xmlElement, "NFe", nfeNamespace, "/descendant::NFe:retCancNFe/NFe:infCanc/NFe:cUF");
 					if (xmlNode != null)
 					{
-						Module1.erd(xmlNode.InnerText, (sbyte*)(pReg + RetCancCUFOffset), 300u);
+						Module1.CopiarTexto(xmlNode.InnerText, (sbyte*)(pReg + RetCancCUFOffset), 300u);
 					}
 
-					xmlNode = Module1.ert(xmlDoc, xmlElement, "NFe", nfeNamespace, "/descendant::NFe:retCancNFe/NFe:infCanc/NFe:chNFe");
+					xmlNode = Module1.SelecionarNo(xmlDoc, xmlElement, "NFe", nfeNamespace, "/descendant::NFe:retCancNFe/NFe:infCanc/NFe:chNFe");
 					if (xmlNode != null)
 					{
-						Module1.erd(xmlNode.InnerText, (sbyte*)(pReg + RetCancChNFeOffset), 300u);
+						Module1.CopiarTexto(xmlNode.InnerText, (sbyte*)(pReg + RetCancChNFeOffset), 300u);
 					}
 
-					xmlNode = Module1.ert(xmlDoc, xmlElement, "NFe", nfeNamespace, "/descendant::NFe:retCancNFe/NFe:infCanc/NFe:dhRecbto");
+					xmlNode = Module1.SelecionarNo(xmlDoc, xmlElement, "NFe", nfeNamespace, "/descendant::NFe:retCancNFe/NFe:infCanc/NFe:dhRecbto");
 					if (xmlNode != null)
 					{
-						Module1.erd(xmlNode.InnerText, (sbyte*)(pReg + RetCancDhRecbtoOffset), 300u);
+						Module1.CopiarTexto(xmlNode.InnerText, (sbyte*)(pReg + RetCancDhRecbtoOffset), 300u);
 					}
 
-					xmlNode = Module1.ert(xmlDoc, xmlElement, "NFe", nfeNamespace, "/descendant::NFe:retCancNFe/NFe:infCanc/NFe:nProt");
+					xmlNode = Module1.SelecionarNo(xmlDoc, xmlElement, "NFe", nfeNamespace, "/descendant::NFe:retCancNFe/NFe:infCanc/NFe:nProt");
 					if (xmlNode != null)
 					{
 						*(long*)(pReg + RetCancNProtOffset) = (long)System.Convert.ToUInt64(xmlNode.InnerText);

@@ -14,7 +14,7 @@ internal unsafe partial class Module1
     /// including one from a number conversion, is caught and recorded in the record instead of
     /// reaching the caller.
     /// </summary>
-    internal static unsafe void dtx(CConexaoWebServiceNFeBase* c, System.Xml.XmlDocument xmlDoc, System.Xml.XmlElement xmlElement, tagREG_NFEINUTILIZACAO_RET_NFSNFEPS* pReg_nfe_ret)
+    internal static unsafe void LerRetInutNFe(CConexaoWebServiceNFeBase* c, System.Xml.XmlDocument xmlDoc, System.Xml.XmlElement xmlElement, tagREG_NFEINUTILIZACAO_RET_NFSNFEPS* pReg_nfe_ret)
     {
         try
         {
@@ -29,7 +29,7 @@ internal unsafe partial class Module1
                 // same fields.
                 if (tipoXML.m_Versao.StartsWith("2."))
                 {
-                    node = ert(xmlDoc, xmlElement, "NFe", "http://www.portalfiscal.inf.br/nfe", "/descendant::NFe:retInutNFe/@versao");
+                    node = SelecionarNo(xmlDoc, xmlElement, "NFe", "http://www.portalfiscal.inf.br/nfe", "/descendant::NFe:retInutNFe/@versao");
 
                     if (node != null)
                     {
@@ -39,16 +39,16 @@ internal unsafe partial class Module1
                         pReg_nfe_ret->vs_versao_layout = Convert.ToUInt16(node.InnerText.Replace(".", ""));
                     }
 
-                    node = ert(xmlDoc, xmlElement, "NFe", "http://www.portalfiscal.inf.br/nfe", "/descendant::NFe:retInutNFe/NFe:infInut/@Id");
+                    node = SelecionarNo(xmlDoc, xmlElement, "NFe", "http://www.portalfiscal.inf.br/nfe", "/descendant::NFe:retInutNFe/NFe:infInut/@Id");
 
                     if (node != null)
                     {
                         // Text fields are passed with a limit of 300, the same limit used for
                         // every text field in this file.
-                        erd(node.InnerText, pReg_nfe_ret->msg_detEvento, 300);
+                        CopiarTexto(node.InnerText, pReg_nfe_ret->msg_detEvento, 300);
                     }
 
-                    node = ert(xmlDoc, xmlElement, "NFe", "http://www.portalfiscal.inf.br/nfe", "/descendant::NFe:retInutNFe/NFe:infInut/NFe:tpAmb");
+                    node = SelecionarNo(xmlDoc, xmlElement, "NFe", "http://www.portalfiscal.inf.br/nfe", "/descendant::NFe:retInutNFe/NFe:infInut/NFe:tpAmb");
 
                     if (node != null)
                     {
@@ -57,84 +57,84 @@ internal unsafe partial class Module1
                         pReg_nfe_ret->em_tpAmbiente = (sbyte)Convert.ToInt32(node.InnerText);
                     }
 
-                    node = ert(xmlDoc, xmlElement, "NFe", "http://www.portalfiscal.inf.br/nfe", "/descendant::NFe:retInutNFe/NFe:infInut/NFe:verAplic");
+                    node = SelecionarNo(xmlDoc, xmlElement, "NFe", "http://www.portalfiscal.inf.br/nfe", "/descendant::NFe:retInutNFe/NFe:infInut/NFe:verAplic");
 
                     if (node != null)
                     {
-                        erd(node.InnerText, pReg_nfe_ret->st_versaoAplicativo, 300);
+                        CopiarTexto(node.InnerText, pReg_nfe_ret->st_versaoAplicativo, 300);
                     }
 
-                    node = ert(xmlDoc, xmlElement, "NFe", "http://www.portalfiscal.inf.br/nfe", "/descendant::NFe:retInutNFe/NFe:infInut/NFe:cStat");
+                    node = SelecionarNo(xmlDoc, xmlElement, "NFe", "http://www.portalfiscal.inf.br/nfe", "/descendant::NFe:retInutNFe/NFe:infInut/NFe:cStat");
 
                     if (node != null)
                     {
                         pReg_nfe_ret->ul_codigoReposta = Convert.ToInt32(node.InnerText);
                     }
 
-                    node = ert(xmlDoc, xmlElement, "NFe", "http://www.portalfiscal.inf.br/nfe", "/descendant::NFe:retInutNFe/NFe:infInut/NFe:xMotivo");
+                    node = SelecionarNo(xmlDoc, xmlElement, "NFe", "http://www.portalfiscal.inf.br/nfe", "/descendant::NFe:retInutNFe/NFe:infInut/NFe:xMotivo");
 
                     if (node != null)
                     {
-                        erd(node.InnerText, pReg_nfe_ret->msg_mensagemResposta, 300);
+                        CopiarTexto(node.InnerText, pReg_nfe_ret->msg_mensagemResposta, 300);
                     }
 
-                    node = ert(xmlDoc, xmlElement, "NFe", "http://www.portalfiscal.inf.br/nfe", "/descendant::NFe:retInutNFe/NFe:infInut/NFe:cUF");
+                    node = SelecionarNo(xmlDoc, xmlElement, "NFe", "http://www.portalfiscal.inf.br/nfe", "/descendant::NFe:retInutNFe/NFe:infInut/NFe:cUF");
 
                     if (node != null)
                     {
-                        erd(node.InnerText, pReg_nfe_ret->msg_codigoUF, 300);
+                        CopiarTexto(node.InnerText, pReg_nfe_ret->msg_codigoUF, 300);
                     }
 
-                    node = ert(xmlDoc, xmlElement, "NFe", "http://www.portalfiscal.inf.br/nfe", "/descendant::NFe:retInutNFe/NFe:infInut/NFe:ano");
+                    node = SelecionarNo(xmlDoc, xmlElement, "NFe", "http://www.portalfiscal.inf.br/nfe", "/descendant::NFe:retInutNFe/NFe:infInut/NFe:ano");
 
                     if (node != null)
                     {
-                        erd(node.InnerText, pReg_nfe_ret->msg_AnoInutilizacao, 300);
+                        CopiarTexto(node.InnerText, pReg_nfe_ret->msg_AnoInutilizacao, 300);
                     }
 
-                    node = ert(xmlDoc, xmlElement, "NFe", "http://www.portalfiscal.inf.br/nfe", "/descendant::NFe:retInutNFe/NFe:infInut/NFe:CNPJ");
+                    node = SelecionarNo(xmlDoc, xmlElement, "NFe", "http://www.portalfiscal.inf.br/nfe", "/descendant::NFe:retInutNFe/NFe:infInut/NFe:CNPJ");
 
                     if (node != null)
                     {
-                        erd(node.InnerText, pReg_nfe_ret->msg_cnpjDestinatario, 300);
+                        CopiarTexto(node.InnerText, pReg_nfe_ret->msg_cnpjDestinatario, 300);
                     }
 
-                    node = ert(xmlDoc, xmlElement, "NFe", "http://www.portalfiscal.inf.br/nfe", "/descendant::NFe:retInutNFe/NFe:infInut/NFe:mod");
+                    node = SelecionarNo(xmlDoc, xmlElement, "NFe", "http://www.portalfiscal.inf.br/nfe", "/descendant::NFe:retInutNFe/NFe:infInut/NFe:mod");
 
                     if (node != null)
                     {
-                        erd(node.InnerText, pReg_nfe_ret->msg_modelo, 300);
+                        CopiarTexto(node.InnerText, pReg_nfe_ret->msg_modelo, 300);
                     }
 
-                    node = ert(xmlDoc, xmlElement, "NFe", "http://www.portalfiscal.inf.br/nfe", "/descendant::NFe:retInutNFe/NFe:infInut/NFe:serie");
+                    node = SelecionarNo(xmlDoc, xmlElement, "NFe", "http://www.portalfiscal.inf.br/nfe", "/descendant::NFe:retInutNFe/NFe:infInut/NFe:serie");
 
                     if (node != null)
                     {
-                        erd(node.InnerText, pReg_nfe_ret->msg_serieNFe, 300);
+                        CopiarTexto(node.InnerText, pReg_nfe_ret->msg_serieNFe, 300);
                     }
 
-                    node = ert(xmlDoc, xmlElement, "NFe", "http://www.portalfiscal.inf.br/nfe", "/descendant::NFe:retInutNFe/NFe:infInut/NFe:nNFIni");
+                    node = SelecionarNo(xmlDoc, xmlElement, "NFe", "http://www.portalfiscal.inf.br/nfe", "/descendant::NFe:retInutNFe/NFe:infInut/NFe:nNFIni");
 
                     if (node != null)
                     {
-                        erd(node.InnerText, pReg_nfe_ret->msg_numeroNFIni, 300);
+                        CopiarTexto(node.InnerText, pReg_nfe_ret->msg_numeroNFIni, 300);
                     }
 
-                    node = ert(xmlDoc, xmlElement, "NFe", "http://www.portalfiscal.inf.br/nfe", "/descendant::NFe:retInutNFe/NFe:infInut/NFe:nNFFin");
+                    node = SelecionarNo(xmlDoc, xmlElement, "NFe", "http://www.portalfiscal.inf.br/nfe", "/descendant::NFe:retInutNFe/NFe:infInut/NFe:nNFFin");
 
                     if (node != null)
                     {
-                        erd(node.InnerText, pReg_nfe_ret->msg_numeroNFFin, 300);
+                        CopiarTexto(node.InnerText, pReg_nfe_ret->msg_numeroNFFin, 300);
                     }
 
-                    node = ert(xmlDoc, xmlElement, "NFe", "http://www.portalfiscal.inf.br/nfe", "/descendant::NFe:retInutNFe/NFe:infInut/NFe:dhRecbto");
+                    node = SelecionarNo(xmlDoc, xmlElement, "NFe", "http://www.portalfiscal.inf.br/nfe", "/descendant::NFe:retInutNFe/NFe:infInut/NFe:dhRecbto");
 
                     if (node != null)
                     {
-                        erd(node.InnerText, pReg_nfe_ret->dt_respostaData, 300);
+                        CopiarTexto(node.InnerText, pReg_nfe_ret->dt_respostaData, 300);
                     }
 
-                    node = ert(xmlDoc, xmlElement, "NFe", "http://www.portalfiscal.inf.br/nfe", "/descendant::NFe:retInutNFe/NFe:infInut/NFe:nProt");
+                    node = SelecionarNo(xmlDoc, xmlElement, "NFe", "http://www.portalfiscal.inf.br/nfe", "/descendant::NFe:retInutNFe/NFe:infInut/NFe:nProt");
 
                     if (node != null)
                     {
@@ -145,105 +145,105 @@ internal unsafe partial class Module1
                 }
                 else
                 {
-                    node = ert(xmlDoc, xmlElement, "NFe", "http://www.portalfiscal.inf.br/nfe", "/descendant::NFe:retInutNFe/@versao");
+                    node = SelecionarNo(xmlDoc, xmlElement, "NFe", "http://www.portalfiscal.inf.br/nfe", "/descendant::NFe:retInutNFe/@versao");
 
                     if (node != null)
                     {
                         pReg_nfe_ret->vs_versao_layout = Convert.ToUInt16(node.InnerText.Replace(".", ""));
                     }
 
-                    node = ert(xmlDoc, xmlElement, "NFe", "http://www.portalfiscal.inf.br/nfe", "/descendant::NFe:retInutNFe/NFe:infInut/@Id");
+                    node = SelecionarNo(xmlDoc, xmlElement, "NFe", "http://www.portalfiscal.inf.br/nfe", "/descendant::NFe:retInutNFe/NFe:infInut/@Id");
 
                     if (node != null)
                     {
-                        erd(node.InnerText, pReg_nfe_ret->msg_detEvento, 300);
+                        CopiarTexto(node.InnerText, pReg_nfe_ret->msg_detEvento, 300);
                     }
 
-                    node = ert(xmlDoc, xmlElement, "NFe", "http://www.portalfiscal.inf.br/nfe", "/descendant::NFe:retInutNFe/NFe:infInut/NFe:tpAmb");
+                    node = SelecionarNo(xmlDoc, xmlElement, "NFe", "http://www.portalfiscal.inf.br/nfe", "/descendant::NFe:retInutNFe/NFe:infInut/NFe:tpAmb");
 
                     if (node != null)
                     {
                         pReg_nfe_ret->em_tpAmbiente = (sbyte)Convert.ToInt32(node.InnerText);
                     }
 
-                    node = ert(xmlDoc, xmlElement, "NFe", "http://www.portalfiscal.inf.br/nfe", "/descendant::NFe:retInutNFe/NFe:infInut/NFe:verAplic");
+                    node = SelecionarNo(xmlDoc, xmlElement, "NFe", "http://www.portalfiscal.inf.br/nfe", "/descendant::NFe:retInutNFe/NFe:infInut/NFe:verAplic");
 
                     if (node != null)
                     {
-                        erd(node.InnerText, pReg_nfe_ret->st_versaoAplicativo, 300);
+                        CopiarTexto(node.InnerText, pReg_nfe_ret->st_versaoAplicativo, 300);
                     }
 
-                    node = ert(xmlDoc, xmlElement, "NFe", "http://www.portalfiscal.inf.br/nfe", "/descendant::NFe:retInutNFe/NFe:infInut/NFe:cStat");
+                    node = SelecionarNo(xmlDoc, xmlElement, "NFe", "http://www.portalfiscal.inf.br/nfe", "/descendant::NFe:retInutNFe/NFe:infInut/NFe:cStat");
 
                     if (node != null)
                     {
                         pReg_nfe_ret->ul_codigoReposta = Convert.ToInt32(node.InnerText);
                     }
 
-                    node = ert(xmlDoc, xmlElement, "NFe", "http://www.portalfiscal.inf.br/nfe", "/descendant::NFe:retInutNFe/NFe:infInut/NFe:xMotivo");
+                    node = SelecionarNo(xmlDoc, xmlElement, "NFe", "http://www.portalfiscal.inf.br/nfe", "/descendant::NFe:retInutNFe/NFe:infInut/NFe:xMotivo");
 
                     if (node != null)
                     {
-                        erd(node.InnerText, pReg_nfe_ret->msg_mensagemResposta, 300);
+                        CopiarTexto(node.InnerText, pReg_nfe_ret->msg_mensagemResposta, 300);
                     }
 
-                    node = ert(xmlDoc, xmlElement, "NFe", "http://www.portalfiscal.inf.br/nfe", "/descendant::NFe:retInutNFe/NFe:infInut/NFe:cUF");
+                    node = SelecionarNo(xmlDoc, xmlElement, "NFe", "http://www.portalfiscal.inf.br/nfe", "/descendant::NFe:retInutNFe/NFe:infInut/NFe:cUF");
 
                     if (node != null)
                     {
-                        erd(node.InnerText, pReg_nfe_ret->msg_codigoUF, 300);
+                        CopiarTexto(node.InnerText, pReg_nfe_ret->msg_codigoUF, 300);
                     }
 
-                    node = ert(xmlDoc, xmlElement, "NFe", "http://www.portalfiscal.inf.br/nfe", "/descendant::NFe:retInutNFe/NFe:infInut/NFe:ano");
+                    node = SelecionarNo(xmlDoc, xmlElement, "NFe", "http://www.portalfiscal.inf.br/nfe", "/descendant::NFe:retInutNFe/NFe:infInut/NFe:ano");
 
                     if (node != null)
                     {
-                        erd(node.InnerText, pReg_nfe_ret->msg_AnoInutilizacao, 300);
+                        CopiarTexto(node.InnerText, pReg_nfe_ret->msg_AnoInutilizacao, 300);
                     }
 
-                    node = ert(xmlDoc, xmlElement, "NFe", "http://www.portalfiscal.inf.br/nfe", "/descendant::NFe:retInutNFe/NFe:infInut/NFe:CNPJ");
+                    node = SelecionarNo(xmlDoc, xmlElement, "NFe", "http://www.portalfiscal.inf.br/nfe", "/descendant::NFe:retInutNFe/NFe:infInut/NFe:CNPJ");
 
                     if (node != null)
                     {
-                        erd(node.InnerText, pReg_nfe_ret->msg_cnpjDestinatario, 300);
+                        CopiarTexto(node.InnerText, pReg_nfe_ret->msg_cnpjDestinatario, 300);
                     }
 
-                    node = ert(xmlDoc, xmlElement, "NFe", "http://www.portalfiscal.inf.br/nfe", "/descendant::NFe:retInutNFe/NFe:infInut/NFe:mod");
+                    node = SelecionarNo(xmlDoc, xmlElement, "NFe", "http://www.portalfiscal.inf.br/nfe", "/descendant::NFe:retInutNFe/NFe:infInut/NFe:mod");
 
                     if (node != null)
                     {
-                        erd(node.InnerText, pReg_nfe_ret->msg_modelo, 300);
+                        CopiarTexto(node.InnerText, pReg_nfe_ret->msg_modelo, 300);
                     }
 
-                    node = ert(xmlDoc, xmlElement, "NFe", "http://www.portalfiscal.inf.br/nfe", "/descendant::NFe:retInutNFe/NFe:infInut/NFe:serie");
+                    node = SelecionarNo(xmlDoc, xmlElement, "NFe", "http://www.portalfiscal.inf.br/nfe", "/descendant::NFe:retInutNFe/NFe:infInut/NFe:serie");
 
                     if (node != null)
                     {
-                        erd(node.InnerText, pReg_nfe_ret->msg_serieNFe, 300);
+                        CopiarTexto(node.InnerText, pReg_nfe_ret->msg_serieNFe, 300);
                     }
 
-                    node = ert(xmlDoc, xmlElement, "NFe", "http://www.portalfiscal.inf.br/nfe", "/descendant::NFe:retInutNFe/NFe:infInut/NFe:nNFIni");
+                    node = SelecionarNo(xmlDoc, xmlElement, "NFe", "http://www.portalfiscal.inf.br/nfe", "/descendant::NFe:retInutNFe/NFe:infInut/NFe:nNFIni");
 
                     if (node != null)
                     {
-                        erd(node.InnerText, pReg_nfe_ret->msg_numeroNFIni, 300);
+                        CopiarTexto(node.InnerText, pReg_nfe_ret->msg_numeroNFIni, 300);
                     }
 
-                    node = ert(xmlDoc, xmlElement, "NFe", "http://www.portalfiscal.inf.br/nfe", "/descendant::NFe:retInutNFe/NFe:infInut/NFe:nNFFin");
+                    node = SelecionarNo(xmlDoc, xmlElement, "NFe", "http://www.portalfiscal.inf.br/nfe", "/descendant::NFe:retInutNFe/NFe:infInut/NFe:nNFFin");
 
                     if (node != null)
                     {
-                        erd(node.InnerText, pReg_nfe_ret->msg_numeroNFFin, 300);
+                        CopiarTexto(node.InnerText, pReg_nfe_ret->msg_numeroNFFin, 300);
                     }
 
-                    node = ert(xmlDoc, xmlElement, "NFe", "http://www.portalfiscal.inf.br/nfe", "/descendant::NFe:retInutNFe/NFe:infInut/NFe:dhRecbto");
+                    node = SelecionarNo(xmlDoc, xmlElement, "NFe", "http://www.portalfiscal.inf.br/nfe", "/descendant::NFe:retInutNFe/NFe:infInut/NFe:dhRecbto");
 
                     if (node != null)
                     {
-                        erd(node.InnerText, pReg_nfe_ret->dt_respostaData, 300);
+                        CopiarTexto(node.InnerText, pReg_nfe_ret->dt_respostaData, 300);
                     }
 
-                    node = ert(xmlDoc, xmlElement, "NFe", "http://www.portalfiscal.inf.br/nfe", "/descendant::NFe:retInutNFe/NFe:infInut/NFe:nProt");
+                    node = SelecionarNo(xmlDoc, xmlElement, "NFe", "http://www.portalfiscal.inf.br/nfe", "/descendant::NFe:retInutNFe/NFe:infInut/NFe:nProt");
 
                     if (node != null)
                     {
@@ -269,7 +269,7 @@ internal unsafe partial class Module1
     /// Copies a contingency registration reply into its record. The rules match the voiding reader:
     /// missing nodes leave fields unchanged, and every failure is caught and recorded.
     /// </summary>
-    internal static unsafe void dty(CConexaoWebServiceNFeBase* c, System.Xml.XmlDocument xmlDoc, System.Xml.XmlElement xmlElement, tagREG_NFEDPEC_RECEPCAO_RET_NFSNFEPS* pReg_DPEC_ret)
+    internal static unsafe void LerRetDPEC(CConexaoWebServiceNFeBase* c, System.Xml.XmlDocument xmlDoc, System.Xml.XmlElement xmlElement, tagREG_NFEDPEC_RECEPCAO_RET_NFSNFEPS* pReg_DPEC_ret)
     {
         try
         {
@@ -278,49 +278,49 @@ internal unsafe partial class Module1
 
             if (tipoXML != null && tipoXML.m_iTipo != Evento.EventoNFe.TpSchema.schNone)
             {
-                node = ert(xmlDoc, xmlElement, "NFe", "http://www.portalfiscal.inf.br/nfe", "/descendant::NFe:retDPEC/@versao");
+                node = SelecionarNo(xmlDoc, xmlElement, "NFe", "http://www.portalfiscal.inf.br/nfe", "/descendant::NFe:retDPEC/@versao");
 
                 if (node != null)
                 {
                     pReg_DPEC_ret->vs_versao_layout = Convert.ToUInt16(node.InnerText.Replace(".", ""));
                 }
-                node = ert(xmlDoc, xmlElement, "NFe", "http://www.portalfiscal.inf.br/nfe", "/descendant::NFe:retDPEC/NFe:infDPECReg/@Id");
+                node = SelecionarNo(xmlDoc, xmlElement, "NFe", "http://www.portalfiscal.inf.br/nfe", "/descendant::NFe:retDPEC/NFe:infDPECReg/@Id");
 
                 if (node != null)
                 {
-                    erd(node.InnerText, pReg_DPEC_ret->msg_detEvento, 300);
+                    CopiarTexto(node.InnerText, pReg_DPEC_ret->msg_detEvento, 300);
                 }
-                node = ert(xmlDoc, xmlElement, "NFe", "http://www.portalfiscal.inf.br/nfe", "/descendant::NFe:retDPEC/NFe:infDPECReg/NFe:tpAmb");
+                node = SelecionarNo(xmlDoc, xmlElement, "NFe", "http://www.portalfiscal.inf.br/nfe", "/descendant::NFe:retDPEC/NFe:infDPECReg/NFe:tpAmb");
 
                 if (node != null)
                 {
                     pReg_DPEC_ret->em_tpAmbiente = (sbyte)Convert.ToInt32(node.InnerText);
                 }
-                node = ert(xmlDoc, xmlElement, "NFe", "http://www.portalfiscal.inf.br/nfe", "/descendant::NFe:retDPEC/NFe:infDPECReg/NFe:verAplic");
+                node = SelecionarNo(xmlDoc, xmlElement, "NFe", "http://www.portalfiscal.inf.br/nfe", "/descendant::NFe:retDPEC/NFe:infDPECReg/NFe:verAplic");
 
                 if (node != null)
                 {
-                    erd(node.InnerText, pReg_DPEC_ret->st_versaoAplicativo, 300);
+                    CopiarTexto(node.InnerText, pReg_DPEC_ret->st_versaoAplicativo, 300);
                 }
-                node = ert(xmlDoc, xmlElement, "NFe", "http://www.portalfiscal.inf.br/nfe", "/descendant::NFe:retDPEC/NFe:infDPECReg/NFe:cStat");
+                node = SelecionarNo(xmlDoc, xmlElement, "NFe", "http://www.portalfiscal.inf.br/nfe", "/descendant::NFe:retDPEC/NFe:infDPECReg/NFe:cStat");
 
                 if (node != null)
                 {
                     pReg_DPEC_ret->ul_codigoReposta = Convert.ToInt32(node.InnerText);
                 }
-                node = ert(xmlDoc, xmlElement, "NFe", "http://www.portalfiscal.inf.br/nfe", "/descendant::NFe:retDPEC/NFe:infDPECReg/NFe:xMotivo");
+                node = SelecionarNo(xmlDoc, xmlElement, "NFe", "http://www.portalfiscal.inf.br/nfe", "/descendant::NFe:retDPEC/NFe:infDPECReg/NFe:xMotivo");
 
                 if (node != null)
                 {
-                    erd(node.InnerText, pReg_DPEC_ret->msg_mensagemResposta, 300);
+                    CopiarTexto(node.InnerText, pReg_DPEC_ret->msg_mensagemResposta, 300);
                 }
-                node = ert(xmlDoc, xmlElement, "NFe", "http://www.portalfiscal.inf.br/nfe", "/descendant::NFe:retDPEC/NFe:infDPECReg/NFe:dhRegDPEC");
+                node = SelecionarNo(xmlDoc, xmlElement, "NFe", "http://www.portalfiscal.inf.br/nfe", "/descendant::NFe:retDPEC/NFe:infDPECReg/NFe:dhRegDPEC");
 
                 if (node != null)
                 {
-                    erd(node.InnerText, pReg_DPEC_ret->dt_respostaData, 300);
+                    CopiarTexto(node.InnerText, pReg_DPEC_ret->dt_respostaData, 300);
                 }
-                node = ert(xmlDoc, xmlElement, "NFe", "http://www.portalfiscal.inf.br/nfe", "/descendant::NFe:retDPEC/NFe:infDPECReg/NFe:nRegDPEC");
+                node = SelecionarNo(xmlDoc, xmlElement, "NFe", "http://www.portalfiscal.inf.br/nfe", "/descendant::NFe:retDPEC/NFe:infDPECReg/NFe:nRegDPEC");
 
                 if (node != null)
                 {
@@ -328,11 +328,11 @@ internal unsafe partial class Module1
                     // field.
                     pReg_DPEC_ret->ll_numeroRecibo = (long)Convert.ToUInt64(node.InnerText);
                 }
-                node = ert(xmlDoc, xmlElement, "NFe", "http://www.portalfiscal.inf.br/nfe", "/descendant::NFe:retDPEC/NFe:infDPECReg/NFe:chNFe");
+                node = SelecionarNo(xmlDoc, xmlElement, "NFe", "http://www.portalfiscal.inf.br/nfe", "/descendant::NFe:retDPEC/NFe:infDPECReg/NFe:chNFe");
 
                 if (node != null)
                 {
-                    erd(node.InnerText, pReg_DPEC_ret->msg_chaveNFe, 300);
+                    CopiarTexto(node.InnerText, pReg_DPEC_ret->msg_chaveNFe, 300);
                 }
             }
             else
@@ -349,7 +349,7 @@ internal unsafe partial class Module1
     /// Copies a transport-document service status reply. Only versions starting with "1." or "2."
     /// are read. Any other known version leaves the record untouched and records no error.
     /// </summary>
-    internal static unsafe void dub(CConexaoWebServiceNFeBase* c, System.Xml.XmlDocument xmlDoc, System.Xml.XmlElement xmlElement, tagREG_CTESTATUSSERVICOCT_RET_NFSNFEPS* pReg_cte_ret)
+    internal static unsafe void LerRetConsStatServCTe(CConexaoWebServiceNFeBase* c, System.Xml.XmlDocument xmlDoc, System.Xml.XmlElement xmlElement, tagREG_CTESTATUSSERVICOCT_RET_NFSNFEPS* pReg_cte_ret)
     {
         try
         {
@@ -360,7 +360,7 @@ internal unsafe partial class Module1
             {
                 if (tipoXML.m_Versao.StartsWith("1.") || tipoXML.m_Versao.StartsWith("2."))
                 {
-                    node = ert(xmlDoc, xmlElement, "CTe", "http://www.portalfiscal.inf.br/cte", "/descendant::CTe:retConsStatServCte/@versao");
+                    node = SelecionarNo(xmlDoc, xmlElement, "CTe", "http://www.portalfiscal.inf.br/cte", "/descendant::CTe:retConsStatServCte/@versao");
 
                     // Empty text is skipped as well as a missing node, because converting an empty
                     // string would throw a format exception.
@@ -369,48 +369,48 @@ internal unsafe partial class Module1
                         pReg_cte_ret->vs_versao = Convert.ToUInt16(node.InnerText.Replace(".", ""));
                     }
 
-                    node = ert(xmlDoc, xmlElement, "CTe", "http://www.portalfiscal.inf.br/cte", "/descendant::CTe:retConsStatServCte/CTe:tpAmb");
+                    node = SelecionarNo(xmlDoc, xmlElement, "CTe", "http://www.portalfiscal.inf.br/cte", "/descendant::CTe:retConsStatServCte/CTe:tpAmb");
 
                     if (node != null && !string.IsNullOrEmpty(node.InnerText))
                     {
                         pReg_cte_ret->em_tpAmbiente = (sbyte)Convert.ToInt32(node.InnerText);
                     }
-                    node = ert(xmlDoc, xmlElement, "CTe", "http://www.portalfiscal.inf.br/cte", "/descendant::CTe:retConsStatServCte/CTe:verAplic");
+                    node = SelecionarNo(xmlDoc, xmlElement, "CTe", "http://www.portalfiscal.inf.br/cte", "/descendant::CTe:retConsStatServCte/CTe:verAplic");
 
                     if (node != null && !string.IsNullOrEmpty(node.InnerText))
                     {
-                        erd(node.InnerText, pReg_cte_ret->st_versaoAplicativo, 300);
+                        CopiarTexto(node.InnerText, pReg_cte_ret->st_versaoAplicativo, 300);
                     }
 
-                    node = ert(xmlDoc, xmlElement, "CTe", "http://www.portalfiscal.inf.br/cte", "/descendant::CTe:retConsStatServCte/CTe:cStat");
+                    node = SelecionarNo(xmlDoc, xmlElement, "CTe", "http://www.portalfiscal.inf.br/cte", "/descendant::CTe:retConsStatServCte/CTe:cStat");
 
                     if (node != null && !string.IsNullOrEmpty(node.InnerText))
                     {
                         pReg_cte_ret->ul_codigoReposta = Convert.ToInt32(node.InnerText);
                     }
 
-                    node = ert(xmlDoc, xmlElement, "CTe", "http://www.portalfiscal.inf.br/cte", "/descendant::CTe:retConsStatServCte/CTe:xMotivo");
+                    node = SelecionarNo(xmlDoc, xmlElement, "CTe", "http://www.portalfiscal.inf.br/cte", "/descendant::CTe:retConsStatServCte/CTe:xMotivo");
 
                     if (node != null && !string.IsNullOrEmpty(node.InnerText))
                     {
-                        erd(node.InnerText, pReg_cte_ret->msg_mensagemResposta, 300);
+                        CopiarTexto(node.InnerText, pReg_cte_ret->msg_mensagemResposta, 300);
                     }
 
-                    node = ert(xmlDoc, xmlElement, "CTe", "http://www.portalfiscal.inf.br/cte", "/descendant::CTe:retConsStatServCte/CTe:cUF");
+                    node = SelecionarNo(xmlDoc, xmlElement, "CTe", "http://www.portalfiscal.inf.br/cte", "/descendant::CTe:retConsStatServCte/CTe:cUF");
 
                     if (node != null && !string.IsNullOrEmpty(node.InnerText))
                     {
-                        erd(node.InnerText, pReg_cte_ret->msg_codigoUF, 300);
+                        CopiarTexto(node.InnerText, pReg_cte_ret->msg_codigoUF, 300);
                     }
 
-                    node = ert(xmlDoc, xmlElement, "CTe", "http://www.portalfiscal.inf.br/cte", "/descendant::CTe:retConsStatServCte/CTe:dhRecbto");
+                    node = SelecionarNo(xmlDoc, xmlElement, "CTe", "http://www.portalfiscal.inf.br/cte", "/descendant::CTe:retConsStatServCte/CTe:dhRecbto");
 
                     if (node != null && !string.IsNullOrEmpty(node.InnerText))
                     {
-                        erd(node.InnerText, pReg_cte_ret->dt_respostaData, 300);
+                        CopiarTexto(node.InnerText, pReg_cte_ret->dt_respostaData, 300);
                     }
 
-                    node = ert(xmlDoc, xmlElement, "CTe", "http://www.portalfiscal.inf.br/cte", "/descendant::CTe:retConsStatServCte/CTe:tMed");
+                    node = SelecionarNo(xmlDoc, xmlElement, "CTe", "http://www.portalfiscal.inf.br/cte", "/descendant::CTe:retConsStatServCte/CTe:tMed");
 
                     if (node != null && !string.IsNullOrEmpty(node.InnerText))
                     {
@@ -419,18 +419,18 @@ internal unsafe partial class Module1
                         pReg_cte_ret->ul_tempoMedio = Convert.ToInt32(node.InnerText);
                     }
 
-                    node = ert(xmlDoc, xmlElement, "CTe", "http://www.portalfiscal.inf.br/cte", "/descendant::CTe:retConsStatServCte/CTe:dhRetorno");
+                    node = SelecionarNo(xmlDoc, xmlElement, "CTe", "http://www.portalfiscal.inf.br/cte", "/descendant::CTe:retConsStatServCte/CTe:dhRetorno");
 
                     if (node != null && !string.IsNullOrEmpty(node.InnerText))
                     {
-                        erd(node.InnerText, pReg_cte_ret->dt_dataRetorno, 300);
+                        CopiarTexto(node.InnerText, pReg_cte_ret->dt_dataRetorno, 300);
                     }
 
-                    node = ert(xmlDoc, xmlElement, "CTe", "http://www.portalfiscal.inf.br/cte", "/descendant::CTe:retConsStatServCte/CTe:xObs");
+                    node = SelecionarNo(xmlDoc, xmlElement, "CTe", "http://www.portalfiscal.inf.br/cte", "/descendant::CTe:retConsStatServCte/CTe:xObs");
 
                     if (node != null && !string.IsNullOrEmpty(node.InnerText))
                     {
-                        erd(node.InnerText, pReg_cte_ret->msg_observacao, 300);
+                        CopiarTexto(node.InnerText, pReg_cte_ret->msg_observacao, 300);
                     }
                 }
             }
@@ -449,36 +449,36 @@ internal unsafe partial class Module1
     /// must pass the retEventoCTe element itself. There is no try block here, so conversion
     /// failures reach the caller.
     /// </summary>
-    internal static unsafe void dud(CConexaoWebServiceNFeBase* c, System.Xml.XmlDocument xmlDoc, System.Xml.XmlElement xmlElement, tagREG_EVENTOCT_RETEVENTO_NFSNFEPS* pRegretEvento)
+    internal static unsafe void LerRetEventoCTe(CConexaoWebServiceNFeBase* c, System.Xml.XmlDocument xmlDoc, System.Xml.XmlElement xmlElement, tagREG_EVENTOCT_RETEVENTO_NFSNFEPS* pRegretEvento)
     {
         System.Xml.XmlNode node;
 
-        node = ert(xmlDoc, xmlElement, "CTe", "http://www.portalfiscal.inf.br/cte", "./@versao");
+        node = SelecionarNo(xmlDoc, xmlElement, "CTe", "http://www.portalfiscal.inf.br/cte", "./@versao");
 
         if (node != null && !string.IsNullOrEmpty(node.InnerText))
         {
             pRegretEvento->vs_versao = Convert.ToUInt16(node.InnerText.Replace(".", ""));
         }
-        node = ert(xmlDoc, xmlElement, "CTe", "http://www.portalfiscal.inf.br/cte", "./CTe:infEvento/@Id");
+        node = SelecionarNo(xmlDoc, xmlElement, "CTe", "http://www.portalfiscal.inf.br/cte", "./CTe:infEvento/@Id");
 
         if (node != null && !string.IsNullOrEmpty(node.InnerText))
         {
             // The address of the first element of the fixed buffer is passed as the destination.
-            erd(node.InnerText, &pRegretEvento->msg_detEvento[0], 300);
+            CopiarTexto(node.InnerText, &pRegretEvento->msg_detEvento[0], 300);
         }
-        node = ert(xmlDoc, xmlElement, "CTe", "http://www.portalfiscal.inf.br/cte", "./CTe:infEvento/CTe:tpAmb");
+        node = SelecionarNo(xmlDoc, xmlElement, "CTe", "http://www.portalfiscal.inf.br/cte", "./CTe:infEvento/CTe:tpAmb");
 
         if (node != null && !string.IsNullOrEmpty(node.InnerText))
         {
             pRegretEvento->em_tpAmbiente = (sbyte)Convert.ToInt32(node.InnerText);
         }
-        node = ert(xmlDoc, xmlElement, "CTe", "http://www.portalfiscal.inf.br/cte", "./CTe:infEvento/CTe:verAplic");
+        node = SelecionarNo(xmlDoc, xmlElement, "CTe", "http://www.portalfiscal.inf.br/cte", "./CTe:infEvento/CTe:verAplic");
 
         if (node != null && !string.IsNullOrEmpty(node.InnerText))
         {
-            erd(node.InnerText, &pRegretEvento->em_verAplic[0], 300);
+            CopiarTexto(node.InnerText, &pRegretEvento->em_verAplic[0], 300);
         }
-        node = ert(xmlDoc, xmlElement, "CTe", "http://www.portalfiscal.inf.br/cte", "./CTe:infEvento/CTe:cOrgao");
+        node = SelecionarNo(xmlDoc, xmlElement, "CTe", "http://www.portalfiscal.inf.br/cte", "./CTe:infEvento/CTe:cOrgao");
 
         if (node != null && !string.IsNullOrEmpty(node.InnerText))
         {
@@ -486,32 +486,32 @@ internal unsafe partial class Module1
             // signed short.
             pRegretEvento->em_cOrgao = (short)Convert.ToUInt16(node.InnerText);
         }
-        node = ert(xmlDoc, xmlElement, "CTe", "http://www.portalfiscal.inf.br/cte", "./CTe:infEvento/CTe:cStat");
+        node = SelecionarNo(xmlDoc, xmlElement, "CTe", "http://www.portalfiscal.inf.br/cte", "./CTe:infEvento/CTe:cStat");
 
         if (node != null && !string.IsNullOrEmpty(node.InnerText))
         {
             // Parsed as unsigned 32-bit before being stored in the signed field.
             pRegretEvento->ul_cStat = (int)Convert.ToUInt32(node.InnerText);
         }
-        node = ert(xmlDoc, xmlElement, "CTe", "http://www.portalfiscal.inf.br/cte", "./CTe:infEvento/CTe:xMotivo");
+        node = SelecionarNo(xmlDoc, xmlElement, "CTe", "http://www.portalfiscal.inf.br/cte", "./CTe:infEvento/CTe:xMotivo");
 
         if (node != null && !string.IsNullOrEmpty(node.InnerText))
         {
-            erd(node.InnerText, &pRegretEvento->em_MotivocStat[0], 300);
+            CopiarTexto(node.InnerText, &pRegretEvento->em_MotivocStat[0], 300);
         }
-        node = ert(xmlDoc, xmlElement, "CTe", "http://www.portalfiscal.inf.br/cte", "./CTe:infEvento/CTe:chCTe");
+        node = SelecionarNo(xmlDoc, xmlElement, "CTe", "http://www.portalfiscal.inf.br/cte", "./CTe:infEvento/CTe:chCTe");
 
         if (node != null && !string.IsNullOrEmpty(node.InnerText))
         {
-            erd(node.InnerText, &pRegretEvento->em_ChaveCTe[0], 300);
+            CopiarTexto(node.InnerText, &pRegretEvento->em_ChaveCTe[0], 300);
         }
-        node = ert(xmlDoc, xmlElement, "CTe", "http://www.portalfiscal.inf.br/cte", "./CTe:infEvento/CTe:tpEvento");
+        node = SelecionarNo(xmlDoc, xmlElement, "CTe", "http://www.portalfiscal.inf.br/cte", "./CTe:infEvento/CTe:tpEvento");
 
         if (node != null && !string.IsNullOrEmpty(node.InnerText))
         {
             pRegretEvento->ul_tpEvento = (int)Convert.ToUInt32(node.InnerText);
         }
-        node = ert(xmlDoc, xmlElement, "CTe", "http://www.portalfiscal.inf.br/cte", "./CTe:infEvento/CTe:nSeqEvento");
+        node = SelecionarNo(xmlDoc, xmlElement, "CTe", "http://www.portalfiscal.inf.br/cte", "./CTe:infEvento/CTe:nSeqEvento");
 
         if (node != null && !string.IsNullOrEmpty(node.InnerText))
         {
@@ -519,13 +519,13 @@ internal unsafe partial class Module1
             // method catches it.
             pRegretEvento->em_nSeqEvento = Convert.ToByte(node.InnerText);
         }
-        node = ert(xmlDoc, xmlElement, "CTe", "http://www.portalfiscal.inf.br/cte", "./CTe:infEvento/CTe:dhRegEvento");
+        node = SelecionarNo(xmlDoc, xmlElement, "CTe", "http://www.portalfiscal.inf.br/cte", "./CTe:infEvento/CTe:dhRegEvento");
 
         if (node != null && !string.IsNullOrEmpty(node.InnerText))
         {
-            erd(node.InnerText, &pRegretEvento->dt_dataRegistroEvento[0], 300);
+            CopiarTexto(node.InnerText, &pRegretEvento->dt_dataRegistroEvento[0], 300);
         }
-        node = ert(xmlDoc, xmlElement, "CTe", "http://www.portalfiscal.inf.br/cte", "./CTe:infEvento/CTe:nProt");
+        node = SelecionarNo(xmlDoc, xmlElement, "CTe", "http://www.portalfiscal.inf.br/cte", "./CTe:infEvento/CTe:nProt");
 
         if (node != null && !string.IsNullOrEmpty(node.InnerText))
         {
@@ -538,34 +538,34 @@ internal unsafe partial class Module1
     /// child of the element passed in. Unlike the readers with a try block, this one lets both the
     /// unknown-schema exception and conversion errors propagate.
     /// </summary>
-    internal static unsafe void due(CConexaoWebServiceNFeBase* c, System.Xml.XmlDocument xmlDoc, System.Xml.XmlElement xmlElement, tagREG_EVENTOCT_PROCEVENTOCTE_NFSNFEPS* pRegprocEventoCTe)
+    internal static unsafe void LerProcEventoCTe(CConexaoWebServiceNFeBase* c, System.Xml.XmlDocument xmlDoc, System.Xml.XmlElement xmlElement, tagREG_EVENTOCT_PROCEVENTOCTE_NFSNFEPS* pRegprocEventoCTe)
     {
         System.Xml.XmlNode node;
         CNFE_TipoXML tipoXML = Get_TipoXML(*c, xmlElement);
 
         if (tipoXML != null && tipoXML.m_iTipo != Evento.EventoNFe.TpSchema.schNone)
         {
-            node = ert(xmlDoc, xmlElement, "CTe", "http://www.portalfiscal.inf.br/cte", "./@versao");
+            node = SelecionarNo(xmlDoc, xmlElement, "CTe", "http://www.portalfiscal.inf.br/cte", "./@versao");
 
             if (node != null && !string.IsNullOrEmpty(node.InnerText))
             {
                 pRegprocEventoCTe->vs_versao = Convert.ToUInt16(node.InnerText.Replace(".", ""));
             }
-            node = ert(xmlDoc, xmlElement, "CTe", "http://www.portalfiscal.inf.br/cte", "./CTe:eventoCTe");
+            node = SelecionarNo(xmlDoc, xmlElement, "CTe", "http://www.portalfiscal.inf.br/cte", "./CTe:eventoCTe");
 
             if (node != null)
             {
                 // The path selects an element, so the cast holds. The event part is filled before
                 // the return part.
-                duc(c, xmlDoc, (System.Xml.XmlElement)node, &pRegprocEventoCTe->eventoCTe);
+                LerEventoCTe(c, xmlDoc, (System.Xml.XmlElement)node, &pRegprocEventoCTe->eventoCTe);
             }
-            node = ert(xmlDoc, xmlElement, "CTe", "http://www.portalfiscal.inf.br/cte", "./CTe:retEventoCTe");
+            node = SelecionarNo(xmlDoc, xmlElement, "CTe", "http://www.portalfiscal.inf.br/cte", "./CTe:retEventoCTe");
 
             if (node != null)
             {
-                // This passes the child element, which is the form the relative paths in dud
+                // This passes the child element, which is the form the relative paths in LerRetEventoCTe
                 // require.
-                dud(c, xmlDoc, (System.Xml.XmlElement)node, &pRegprocEventoCTe->rregretEvento);
+                LerRetEventoCTe(c, xmlDoc, (System.Xml.XmlElement)node, &pRegprocEventoCTe->rregretEvento);
             }
         }
         else
@@ -577,7 +577,7 @@ internal unsafe partial class Module1
     /// Copies the header of a document distribution reply. Only versions starting with "1." are
     /// read. Any other known version leaves the record unchanged with no error recorded.
     /// </summary>
-    internal static unsafe void duj(CConexaoWebServiceNFeBase* c, System.Xml.XmlDocument xmlDoc, System.Xml.XmlElement xmlElement, tagREG_NFEDISTDFEINTERESSE_RET_NFSNFEPS* pRegretDistribuicao)
+    internal static unsafe void LerRetDistDFeInt(CConexaoWebServiceNFeBase* c, System.Xml.XmlDocument xmlDoc, System.Xml.XmlElement xmlElement, tagREG_NFEDISTDFEINTERESSE_RET_NFSNFEPS* pRegretDistribuicao)
     {
         try
         {
@@ -588,7 +588,7 @@ internal unsafe partial class Module1
             {
                 if (tipoXML.m_Versao.StartsWith("1."))
                 {
-                    node = ert(xmlDoc, xmlElement, "NFe", "http://www.portalfiscal.inf.br/nfe", "/NFe:retDistDFeInt/@versao");
+                    node = SelecionarNo(xmlDoc, xmlElement, "NFe", "http://www.portalfiscal.inf.br/nfe", "/NFe:retDistDFeInt/@versao");
 
                     // The absolute path only matches when retDistDFeInt is the document root.
                     if (node != null && !string.IsNullOrEmpty(node.InnerText))
@@ -596,31 +596,31 @@ internal unsafe partial class Module1
                         pRegretDistribuicao->vs_versao = Convert.ToUInt16(node.InnerText.Replace(".", ""));
                     }
 
-                    node = ert(xmlDoc, xmlElement, "NFe", "http://www.portalfiscal.inf.br/nfe", "/NFe:retDistDFeInt/NFe:tpAmb");
+                    node = SelecionarNo(xmlDoc, xmlElement, "NFe", "http://www.portalfiscal.inf.br/nfe", "/NFe:retDistDFeInt/NFe:tpAmb");
 
                     if (node != null && !string.IsNullOrEmpty(node.InnerText))
                     {
                         pRegretDistribuicao->em_tpAmbiente = (sbyte)Convert.ToInt32(node.InnerText);
                     }
-                    node = ert(xmlDoc, xmlElement, "NFe", "http://www.portalfiscal.inf.br/nfe", "/NFe:retDistDFeInt/NFe:verAplic");
+                    node = SelecionarNo(xmlDoc, xmlElement, "NFe", "http://www.portalfiscal.inf.br/nfe", "/NFe:retDistDFeInt/NFe:verAplic");
 
                     if (node != null && !string.IsNullOrEmpty(node.InnerText))
                     {
-                        erd(node.InnerText, pRegretDistribuicao->st_versaoAplicativo, 300);
+                        CopiarTexto(node.InnerText, pRegretDistribuicao->st_versaoAplicativo, 300);
                     }
 
-                    node = ert(xmlDoc, xmlElement, "NFe", "http://www.portalfiscal.inf.br/nfe", "/NFe:retDistDFeInt/NFe:cStat");
+                    node = SelecionarNo(xmlDoc, xmlElement, "NFe", "http://www.portalfiscal.inf.br/nfe", "/NFe:retDistDFeInt/NFe:cStat");
 
                     if (node != null && !string.IsNullOrEmpty(node.InnerText))
                     {
                         pRegretDistribuicao->ul_codigoReposta = Convert.ToInt32(node.InnerText);
                     }
 
-                    node = ert(xmlDoc, xmlElement, "NFe", "http://www.portalfiscal.inf.br/nfe", "/NFe:retDistDFeInt/NFe:xMotivo");
+                    node = SelecionarNo(xmlDoc, xmlElement, "NFe", "http://www.portalfiscal.inf.br/nfe", "/NFe:retDistDFeInt/NFe:xMotivo");
 
                     if (node != null && !string.IsNullOrEmpty(node.InnerText))
                     {
-                        erd(node.InnerText, pRegretDistribuicao->msg_mensagemResposta, 300);
+                        CopiarTexto(node.InnerText, pRegretDistribuicao->msg_mensagemResposta, 300);
                     }
                 }
             }
@@ -640,7 +640,7 @@ internal unsafe partial class Module1
     /// invalid-argument exception, so a null is never returned to a caller that gets control back
     /// normally.
     /// </summary>
-    internal static unsafe ATL.u* dul(dx* c, int nIndex)
+    internal static unsafe ATL.CString* ObterElemento(CArrayCString* c, int nIndex)
     {
         if (nIndex >= 0 && nIndex < c->pArray)
         {
@@ -649,11 +649,11 @@ internal unsafe partial class Module1
         AfxThrowInvalidArgException();
         return null;
     }
-    internal static unsafe int dun(dy* c)
+    internal static unsafe int ObterTamanho(CArrayMestreWebService* c)
     {
         return (*c).pArray;
     }
-    internal static unsafe tagREG_MESTRE_WEBSERVICE_NFSNFEPS* duq(dy* c, int nIndex)
+    internal static unsafe tagREG_MESTRE_WEBSERVICE_NFSNFEPS* ObterElemento(CArrayMestreWebService* c, int nIndex)
     {
         if (nIndex >= 0 && nIndex < c->pArray)
         {
@@ -666,32 +666,32 @@ internal unsafe partial class Module1
     /// Serializes the array with an MFC archive. The count is written or read first, then the
     /// elements. Load and store must keep this same order or the stream will not line up.
     /// </summary>
-    internal static unsafe void dus(dy* c, CArchive* e)
+    internal static unsafe void Serializar(CArrayMestreWebService* c, CArchive* e)
     {
         // Bit 1 of the archive mode is the load flag. When it is clear, the archive is storing and
         // the current count is written.
         if ((e->m_nMode & 1) == 0)
         {
-            ewk(e, (uint)(*c).pArray);
+            EscreverContagem(e, (uint)(*c).pArray);
         }
         else
         {
             // When loading, the stored count is read and applied before the elements are read, so
             // the data pointer and count already match the incoming size.
-            duo(c, (int)ewj(e), -1);
+            DefinirTamanho(c, (int)LerContagem(e), -1);
         }
         // This runs in both modes over the count now in effect. On load, that is the count just
         // read.
-        dxx(e, c->pData, c->pArray);
+        SerializarElementos(e, c->pData, c->pArray);
     }
     /// <summary>
-    /// Returns the element count. duv returns the same value.
+    /// Returns the element count. ObterQuantidade returns the same value.
     /// </summary>
-    internal static unsafe int duu(dz* c)
+    internal static unsafe int ObterTamanho(CArrayMestreWebService2* c)
     {
         return (*c).pArray;
     }
-    internal static unsafe int duv(dz* c)
+    internal static unsafe int ObterQuantidade(CArrayMestreWebService2* c)
     {
         return (*c).pArray;
     }
@@ -699,14 +699,14 @@ internal unsafe partial class Module1
     /// Returns the raw data pointer with no bounds check. Callers must keep indexes below the
     /// count.
     /// </summary>
-    internal static unsafe tagREG_MESTRE_WEBSERVICE_NFSNFEPS* duw(dz* c)
+    internal static unsafe tagREG_MESTRE_WEBSERVICE_NFSNFEPS* ObterDados(CArrayMestreWebService2* c)
     {
         return (*c).pData;
     }
     /// <summary>
-    /// Checks bounds the same way as duq, accepting only 0 to count minus 1 and throwing otherwise.
+    /// Checks bounds the same way as ObterElemento, accepting only 0 to count minus 1 and throwing otherwise.
     /// </summary>
-    internal static unsafe tagREG_MESTRE_WEBSERVICE_NFSNFEPS* duy(dz* c, int nIndex)
+    internal static unsafe tagREG_MESTRE_WEBSERVICE_NFSNFEPS* ObterElemento(CArrayMestreWebService2* c, int nIndex)
     {
         if (nIndex >= 0 && nIndex < c->pArray)
         {

@@ -34,7 +34,7 @@ internal partial class Module1
                 docErros.AppendChild(docErros.CreateXmlDeclaration("1.0", "UTF-8", ""));
                 docErros.CreateElement("ConsultarLoteRpsResposta");
                 XmlElement elemListaMensagens = docErros.CreateElement("ListaMensagemRetorno");
-                XmlNode nodeResposta = dbw((CConexaoNFSeBase*) c, "ConsultarLoteRpsResposta", document, 0, "", true);
+                XmlNode nodeResposta = ObterElementoObrigatorio((CConexaoNFSeBase*) c, "ConsultarLoteRpsResposta", document, 0, "", true);
                 // Each source message gets its own MensagemRetorno element in the list.
                 foreach (XmlNode nodeMensagem in nodeResposta.ChildNodes)
                 {
@@ -51,7 +51,7 @@ internal partial class Module1
             // Type 2 success replies fall through and return the original text unchanged.
             if (iEnum == 1)
             {
-                XmlNode nodeInfNfse = dbx((CConexaoNFSeBase*) c, "InfNfse", document, 0, "");
+                XmlNode nodeInfNfse = ObterElemento((CConexaoNFSeBase*) c, "InfNfse", document, 0, "");
                 if (nodeInfNfse != null)
                 {
                     foreach (XmlNode nodeCampo in nodeInfNfse.ChildNodes)
@@ -78,14 +78,14 @@ internal partial class Module1
                 XmlDocument docCancelamento = new XmlDocument();
                 docCancelamento.AppendChild(docCancelamento.CreateXmlDeclaration("1.0", "UTF-8", ""));
                 XmlElement elemCancelarNfseResposta = docCancelamento.CreateElement("CancelarNfseResposta");
-                // The reply must hold DataHora and CancelarNfseResposta. The result of dbw is
+                // The reply must hold DataHora and CancelarNfseResposta. The result of ObterElementoObrigatorio is
                 // dereferenced with no null check.
-                XmlNode nodeDataHora = dbw((CConexaoNFSeBase*) c, "DataHora", docResposta, 0, "", true);
+                XmlNode nodeDataHora = ObterElementoObrigatorio((CConexaoNFSeBase*) c, "DataHora", docResposta, 0, "", true);
                 XmlElement elemDataHora = docCancelamento.CreateElement("DataHora");
                 elemDataHora.AppendChild(docCancelamento.CreateTextNode(nodeDataHora.InnerText));
                 elemCancelarNfseResposta.AppendChild(elemDataHora);
                 XmlElement elemListaMensagens = docCancelamento.CreateElement("ListaMensagemRetorno");
-                XmlNode nodeCancelarNfseResposta = dbw((CConexaoNFSeBase*) c, "CancelarNfseResposta", docResposta, 0, "", true);
+                XmlNode nodeCancelarNfseResposta = ObterElementoObrigatorio((CConexaoNFSeBase*) c, "CancelarNfseResposta", docResposta, 0, "", true);
                 // As with the query failure, each MensagemRetorno gets its own element.
                 foreach (XmlNode nodeMensagem in nodeCancelarNfseResposta.ChildNodes)
                 {
@@ -115,19 +115,19 @@ internal partial class Module1
 
     internal static unsafe int ValidarLote(CConexaoNFSe* c, XmlDocument docLote)
     {
-        return chd(c, docLote, docLote.DocumentElement);
+        return ValidarLote(c, docLote, docLote.DocumentElement);
     }
 
     internal static unsafe int ValidarRetorno(CConexaoNFSe* c, XmlDocument docLote)
     {
-        return che(c, docLote, docLote.DocumentElement);
+        return ValidarRetorno(c, docLote, docLote.DocumentElement);
     }
 
     internal static unsafe X509Certificate2 ObterCertificado(CConexaoNFSe* c)
     {
         // The certificate store and its selector are read from fixed byte offsets in the native
         // connection object (9520 and 9516). These offsets must match that object's layout.
-        return edu((CNFECertificados*) (((byte*) c) + 9520), *((ushort*) (((byte*) c) + 9516)), 0);
+        return ObterCertificado((CNFECertificados*) (((byte*) c) + 9520), *((ushort*) (((byte*) c) + 9516)), 0);
     }
 
     /// <summary>
@@ -145,7 +145,7 @@ internal partial class Module1
         doc.SelectSingleNode("//GravouStatusFT").InnerText = Convert.ToString(*((ushort*) RegControle));
         doc.SelectSingleNode("//GravouProtocolo").InnerText = (*(((byte*) RegControle) + 9) != 0) ? "Sim" : "";
         doc.SelectSingleNode("//TentouEnviarEmail").InnerText = (*(((byte*) RegControle) + 10) != 0) ? "Sim" : "";
-        err(doc, sArquivo);
+        GravarXml(doc, sArquivo);
         return 0;
     }
 
@@ -165,7 +165,7 @@ internal partial class Module1
         {
             throw new CNFSAUTOException(string.Format("Falha ao carregar o arquivo Xml.\n{0}", exception.Message), -2147216614);
         }
-        XmlNode node = erp("Extensions", "Field", "Id", attributeName, doc);
+        XmlNode node = ObterElementoPorAtributo("Extensions", "Field", "Id", attributeName, doc);
         if (node != null)
         {
             return node.InnerText;
@@ -175,7 +175,7 @@ internal partial class Module1
 
     internal static string ObterCampoExtensao(XmlDocument xmlDoc, string attributeName)
     {
-        XmlNode node = erp("Extensions", "Field", "Id", attributeName, xmlDoc);
+        XmlNode node = ObterElementoPorAtributo("Extensions", "Field", "Id", attributeName, xmlDoc);
         if (node != null)
         {
             return node.InnerText;
@@ -251,7 +251,7 @@ internal partial class Module1
         writer.Close();
         XmlDocument docControle = new XmlDocument();
         docControle.Load(sControlPathAndFileName);
-        XmlNode nodeListaRps = dbx((CConexaoNFSeBase*) c, "ListaRps", docControle, 0, "");
+        XmlNode nodeListaRps = ObterElemento((CConexaoNFSeBase*) c, "ListaRps", docControle, 0, "");
         if (nodeListaRps != null)
         {
             nodeListaRps.AppendChild(docControle.ImportNode(docRps.DocumentElement, true));
@@ -296,7 +296,7 @@ internal partial class Module1
         XmlElement newChild = docLote.CreateElement("ErroEnvioLote");
         foreach (XmlNode node in nodeAux.ChildNodes)
         {
-            newChild.AppendChild(erq(node, docLote));
+            newChild.AppendChild(CopiarElemento(node, docLote));
         }
         elemListaErros.AppendChild(newChild);
         return true;
@@ -429,7 +429,7 @@ internal partial class Module1
         writer.Close();
         XmlDocument docControle = new XmlDocument();
         docControle.Load(sControlPathAndFileName);
-        XmlNode nodeListaRps = ero("ListaRps", docControle, 0, string.Empty);
+        XmlNode nodeListaRps = ObterElemento("ListaRps", docControle, 0, string.Empty);
         if (nodeListaRps != null)
         {
             nodeListaRps.AppendChild(docControle.ImportNode(docRps.DocumentElement, true));
@@ -447,9 +447,9 @@ internal partial class Module1
     /// </summary>
     internal static unsafe int ProcessarArquivoControle(CConexaoAbrasf200* c, string sArquivo)
     {
-        // When the flag at offset 32 is non-zero and ern() is true, the call skips all processing.
+        // When the flag at offset 32 is non-zero and AguardandoIntervalo() is true, the call skips all processing.
         // This exit comes before the try, so nothing is saved.
-        if ((*((int*) (((byte*) c) + 32)) != 0) && ern())
+        if ((*((int*) (((byte*) c) + 32)) != 0) && AguardandoIntervalo())
         {
             return 1;
         }
@@ -459,10 +459,10 @@ internal partial class Module1
         {
             File.Open(sArquivo, FileMode.Open).Close();
             doc.Load(sArquivo);
-            XmlNode nodeLoteInfo = dbw((CConexaoNFSeBase*) c, doc.DocumentElement);
-            // A non-zero result from chd stops processing with 1. This happens before the root
+            XmlNode nodeLoteInfo = ObterElementoObrigatorio((CConexaoNFSeBase*) c, doc.DocumentElement);
+            // A non-zero result from ValidarLote stops processing with 1. This happens before the root
             // name check.
-            if (chd((CConexaoNFSe*) c, doc, nodeLoteInfo) != 0)
+            if (ValidarLote((CConexaoNFSe*) c, doc, nodeLoteInfo) != 0)
             {
                 return 1;
             }
@@ -470,7 +470,7 @@ internal partial class Module1
             {
                 throw new CNFSAUTOException("Elemento raiz do arquivo de controle informado está incorreto", -2147467259);
             }
-            XmlNode nodeConseguiuEnviarLote = ero("ConseguiuEnviarLote", doc, 0, string.Empty);
+            XmlNode nodeConseguiuEnviarLote = ObterElemento("ConseguiuEnviarLote", doc, 0, string.Empty);
             // A missing ConseguiuEnviarLote tag is added empty and saved. The next call will then
             // try the send.
             if (nodeConseguiuEnviarLote == null)
@@ -480,12 +480,12 @@ internal partial class Module1
             }
             if (nodeConseguiuEnviarLote.InnerText != "1")
             {
-                return cjl(c, sArquivo, doc);
+                return ProcessarEnvioLote(c, sArquivo, doc);
             }
             // Batches with recorded send errors are not queried and finish with 0.
-            if (ero("ListaErrosEnvioLote", doc, 0, string.Empty) == null)
+            if (ObterElemento("ListaErrosEnvioLote", doc, 0, string.Empty) == null)
             {
-                XmlNode nodeConseguiuConsultarNFSe = ero("ConseguiuConsultarNFSe", doc, 0, string.Empty);
+                XmlNode nodeConseguiuConsultarNFSe = ObterElemento("ConseguiuConsultarNFSe", doc, 0, string.Empty);
                 if (nodeConseguiuConsultarNFSe == null)
                 {
                     nodeLoteInfo.AppendChild(doc.CreateElement("ConseguiuConsultarNFSe"));
@@ -493,7 +493,7 @@ internal partial class Module1
                 }
                 if (nodeConseguiuConsultarNFSe.InnerText != "1")
                 {
-                    return cjm(c, doc);
+                    return ProcessarConsultaLote(c, doc);
                 }
             }
             return 0;
@@ -502,7 +502,7 @@ internal partial class Module1
         {
             if (File.Exists(sFileName))
             {
-                err(doc, sFileName);
+                GravarXml(doc, sFileName);
             }
         }
     }
@@ -671,10 +671,10 @@ internal partial class Module1
     /// </summary>
     internal static unsafe string MontarUrlNFSe(CConexaoBlumenau* c, XmlDocument docXML)
     {
-        string sInscricaoPrestador = dbw((CConexaoNFSeBase*) c, "InscricaoPrestador", docXML, 0, "ChaveNFe", true).InnerText;
+        string sInscricaoPrestador = ObterElementoObrigatorio((CConexaoNFSeBase*) c, "InscricaoPrestador", docXML, 0, "ChaveNFe", true).InnerText;
         return string.Format("http://nfse.blumenau.sc.gov.br/bl0101/nfe.aspx?ccm={0}&nf={1}&cod={2}", sInscricaoPrestador, 
-            dbw((CConexaoNFSeBase*) c, "NumeroNFe", docXML, 0, "ChaveNFe", true).InnerText, 
-            dbw((CConexaoNFSeBase*) c, "CodigoVerificacao", docXML, 0, "ChaveNFe", true).InnerText.Replace("-", ""));
+            ObterElementoObrigatorio((CConexaoNFSeBase*) c, "NumeroNFe", docXML, 0, "ChaveNFe", true).InnerText, 
+            ObterElementoObrigatorio((CConexaoNFSeBase*) c, "CodigoVerificacao", docXML, 0, "ChaveNFe", true).InnerText.Replace("-", ""));
     }
 
     internal static unsafe string ObterCaminhoIdentificacaoRps(CConexaoBrodowski* c)
@@ -768,7 +768,7 @@ internal partial class Module1
     {
         string xmlStringResposta = sXmlConsultaSituacao.Replace("ConsultarLoteRpsEnvio", "ConsultarSituacaoLoteRpsEnvio");
         sXmlConsultaSituacao = xmlStringResposta;
-        xmlStringResposta = dbr((CConexaoNFSeBase*) c, xmlStringResposta);
+        xmlStringResposta = ConsultarSituacaoLote((CConexaoNFSeBase*) c, xmlStringResposta);
         if (xmlStringResposta.Contains("<Situacao>4</Situacao>"))
         {
             return false;
@@ -864,7 +864,7 @@ internal partial class Module1
     {
         string xmlStringResposta = sXmlConsultaSituacao.Replace("ConsultarLoteRpsEnvio", "ConsultarSituacaoLoteRpsEnvio");
         sXmlConsultaSituacao = xmlStringResposta;
-        xmlStringResposta = dbr((CConexaoNFSeBase*) c, xmlStringResposta);
+        xmlStringResposta = ConsultarSituacaoLote((CConexaoNFSeBase*) c, xmlStringResposta);
         if (xmlStringResposta.Contains("<Situacao>4</Situacao>"))
         {
             return false;

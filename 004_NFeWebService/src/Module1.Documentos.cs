@@ -26,6 +26,6 @@ internal unsafe partial class Module1
         CNFE_TipoXML tipo = Get_TipoXML(*c, xmlDoc.DocumentElement);
         if (string.IsNullOrEmpty(tipo.m_TagParaAssinar))
             throw new Exception("não foi possível identificar o Schema e a versão");
-        dto(c, xmlDoc, xmlDoc.DocumentElement, tipo.m_TagParaAssinar, tipo.m_Namespace, certificado);
+        AssinarElemento(c, xmlDoc, xmlDoc.DocumentElement, tipo.m_TagParaAssinar, tipo.m_Namespace, certificado);
     }
 }

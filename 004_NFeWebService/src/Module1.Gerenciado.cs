@@ -66,7 +66,7 @@ internal unsafe partial class Module1
 		throw new PlatformNotSupportedException("Ponteiro de 32 bits");
 	}
 
-	internal static void ewe(uint p)
+	internal static void LiberarMemoria(uint p)
 	{
 		throw new PlatformNotSupportedException("Ponteiro de 32 bits");
 	}
@@ -81,7 +81,7 @@ internal unsafe partial class Module1
 		return (char*)Marshal.StringToBSTR(nLen < 0 ? new string(lp) : new string(lp, 0, nLen));
 	}
 
-	internal static void chv(int hr)
+	internal static void LancarExcecaoHResult(int hr)
 	{
 		Marshal.ThrowExceptionForHR(hr);
 	}
@@ -132,17 +132,17 @@ internal unsafe partial class Module1
 	internal static void TrataExcecaoBasica2(Exception ex, CConexaoWebServiceNFeBase* c, tagREG_BASE_RET_NFSNFEPS* pRegRetorno)
 	{
 		(*pRegRetorno).iCodigo = ex.HResult;
-		erd(ex.Message, (*pRegRetorno).sMensagem, 300u);
+		CopiarTexto(ex.Message, (*pRegRetorno).sMensagem, 300u);
 	}
 
 	/// <summary>What goes before the envEvento element of an event request: the XML declaration.</summary>
-	internal static string dpd(CConexaoWebServiceNFeBase* c)
+	internal static string ObterDeclaracaoXml(CConexaoWebServiceNFeBase* c)
 	{
 		return "<?xml version='1.0' encoding='UTF-8'?>";
 	}
 
 	/// <summary>Escapes free text for an XML element: quotes when bAspas, the markup characters when bMarcacao.</summary>
-	internal static string duk(string sTexto, bool bAspas, bool bMarcacao)
+	internal static string EscaparTextoXml(string sTexto, bool bAspas, bool bMarcacao)
 	{
 		if (sTexto == null) return null;
 		if (bMarcacao) sTexto = sTexto.Replace("&", "&amp;").Replace("<", "&lt;").Replace(">", "&gt;");
@@ -152,51 +152,51 @@ internal unsafe partial class Module1
 
 	private static string dtqTexto(XmlDocument xmlDoc, XmlElement xmlElement, string sPrefixo, string sNamespace, string sCaminho)
 	{
-		XmlNode node = ert(xmlDoc, xmlElement, sPrefixo, sNamespace, sCaminho);
+		XmlNode node = SelecionarNo(xmlDoc, xmlElement, sPrefixo, sNamespace, sCaminho);
 		return (node != null && !string.IsNullOrEmpty(node.InnerText)) ? node.InnerText : null;
 	}
 
-	/// <summary>Copies an NF-e event's infEvento into its record, like dtp does for retEvento.</summary>
-	internal static void dtq(CConexaoWebServiceNFeBase* c, XmlDocument xmlDoc, XmlElement xmlElement, tagREG_EVENTONF_INFEVENTO_NFSNFEPS* pRegEvento)
+	/// <summary>Copies an NF-e event's infEvento into its record, like LerRetEventoNFe does for retEvento.</summary>
+	internal static void LerEventoNFe(CConexaoWebServiceNFeBase* c, XmlDocument xmlDoc, XmlElement xmlElement, tagREG_EVENTONF_INFEVENTO_NFSNFEPS* pRegEvento)
 	{
 		const string ns = "http://www.portalfiscal.inf.br/nfe";
 		string s;
 		if ((s = dtqTexto(xmlDoc, xmlElement, "NFe", ns, "./@versao")) != null) pRegEvento->versao = Convert.ToUInt16(s.Replace(".", ""));
-		if ((s = dtqTexto(xmlDoc, xmlElement, "NFe", ns, "./NFe:infEvento/@Id")) != null) erd(s, pRegEvento->Id, 300);
+		if ((s = dtqTexto(xmlDoc, xmlElement, "NFe", ns, "./NFe:infEvento/@Id")) != null) CopiarTexto(s, pRegEvento->Id, 300);
 		if ((s = dtqTexto(xmlDoc, xmlElement, "NFe", ns, "./NFe:infEvento/NFe:cOrgao")) != null) pRegEvento->cOrgao = Convert.ToInt16(s);
 		if ((s = dtqTexto(xmlDoc, xmlElement, "NFe", ns, "./NFe:infEvento/NFe:tpAmb")) != null) pRegEvento->tpAmb = Convert.ToSByte(s);
-		if ((s = dtqTexto(xmlDoc, xmlElement, "NFe", ns, "./NFe:infEvento/NFe:CNPJ")) != null) erd(s, pRegEvento->CNPJ, 300);
-		if ((s = dtqTexto(xmlDoc, xmlElement, "NFe", ns, "./NFe:infEvento/NFe:CPF")) != null) erd(s, pRegEvento->CPF, 300);
-		if ((s = dtqTexto(xmlDoc, xmlElement, "NFe", ns, "./NFe:infEvento/NFe:chNFe")) != null) erd(s, pRegEvento->chNFe, 300);
-		if ((s = dtqTexto(xmlDoc, xmlElement, "NFe", ns, "./NFe:infEvento/NFe:dhEvento")) != null) erd(s, pRegEvento->dhEvento, 300);
+		if ((s = dtqTexto(xmlDoc, xmlElement, "NFe", ns, "./NFe:infEvento/NFe:CNPJ")) != null) CopiarTexto(s, pRegEvento->CNPJ, 300);
+		if ((s = dtqTexto(xmlDoc, xmlElement, "NFe", ns, "./NFe:infEvento/NFe:CPF")) != null) CopiarTexto(s, pRegEvento->CPF, 300);
+		if ((s = dtqTexto(xmlDoc, xmlElement, "NFe", ns, "./NFe:infEvento/NFe:chNFe")) != null) CopiarTexto(s, pRegEvento->chNFe, 300);
+		if ((s = dtqTexto(xmlDoc, xmlElement, "NFe", ns, "./NFe:infEvento/NFe:dhEvento")) != null) CopiarTexto(s, pRegEvento->dhEvento, 300);
 		if ((s = dtqTexto(xmlDoc, xmlElement, "NFe", ns, "./NFe:infEvento/NFe:tpEvento")) != null) pRegEvento->tpEvento = Convert.ToInt32(s);
 		if ((s = dtqTexto(xmlDoc, xmlElement, "NFe", ns, "./NFe:infEvento/NFe:nSeqEvento")) != null) pRegEvento->nSeqEvento = Convert.ToByte(s);
-		if ((s = dtqTexto(xmlDoc, xmlElement, "NFe", ns, "./NFe:infEvento/NFe:verEvento")) != null) erd(s, pRegEvento->verEvento, 300);
-		if ((s = dtqTexto(xmlDoc, xmlElement, "NFe", ns, "./NFe:infEvento/NFe:detEvento/NFe:descEvento")) != null) erd(s, pRegEvento->descEvento, 300);
-		if ((s = dtqTexto(xmlDoc, xmlElement, "NFe", ns, "./NFe:infEvento/NFe:detEvento/NFe:xCorrecao")) != null) erd(s, pRegEvento->xCorrecao, 1001);
-		if ((s = dtqTexto(xmlDoc, xmlElement, "NFe", ns, "./NFe:infEvento/NFe:detEvento/NFe:xCondUso")) != null) erd(s, pRegEvento->xCondUso, 300);
-		if ((s = dtqTexto(xmlDoc, xmlElement, "NFe", ns, "./NFe:infEvento/NFe:detEvento/NFe:nProt")) != null) erd(s, pRegEvento->nProt, 300);
-		if ((s = dtqTexto(xmlDoc, xmlElement, "NFe", ns, "./NFe:infEvento/NFe:detEvento/NFe:xJust")) != null) erd(s, pRegEvento->xJust, 300);
+		if ((s = dtqTexto(xmlDoc, xmlElement, "NFe", ns, "./NFe:infEvento/NFe:verEvento")) != null) CopiarTexto(s, pRegEvento->verEvento, 300);
+		if ((s = dtqTexto(xmlDoc, xmlElement, "NFe", ns, "./NFe:infEvento/NFe:detEvento/NFe:descEvento")) != null) CopiarTexto(s, pRegEvento->descEvento, 300);
+		if ((s = dtqTexto(xmlDoc, xmlElement, "NFe", ns, "./NFe:infEvento/NFe:detEvento/NFe:xCorrecao")) != null) CopiarTexto(s, pRegEvento->xCorrecao, 1001);
+		if ((s = dtqTexto(xmlDoc, xmlElement, "NFe", ns, "./NFe:infEvento/NFe:detEvento/NFe:xCondUso")) != null) CopiarTexto(s, pRegEvento->xCondUso, 300);
+		if ((s = dtqTexto(xmlDoc, xmlElement, "NFe", ns, "./NFe:infEvento/NFe:detEvento/NFe:nProt")) != null) CopiarTexto(s, pRegEvento->nProt, 300);
+		if ((s = dtqTexto(xmlDoc, xmlElement, "NFe", ns, "./NFe:infEvento/NFe:detEvento/NFe:xJust")) != null) CopiarTexto(s, pRegEvento->xJust, 300);
 	}
 
-	/// <summary>Copies a CT-e event's infEvento into its record, like dud does for retEventoCTe.</summary>
-	internal static void duc(CConexaoWebServiceNFeBase* c, XmlDocument xmlDoc, XmlElement xmlElement, tagREG_EVENTOCT_INFEVENTO_NFSNFEPS* pRegEvento)
+	/// <summary>Copies a CT-e event's infEvento into its record, like LerRetEventoCTe does for retEventoCTe.</summary>
+	internal static void LerEventoCTe(CConexaoWebServiceNFeBase* c, XmlDocument xmlDoc, XmlElement xmlElement, tagREG_EVENTOCT_INFEVENTO_NFSNFEPS* pRegEvento)
 	{
 		const string ns = "http://www.portalfiscal.inf.br/cte";
 		string s;
 		if ((s = dtqTexto(xmlDoc, xmlElement, "CTe", ns, "./@versao")) != null) pRegEvento->vs_versao = Convert.ToUInt16(s.Replace(".", ""));
-		if ((s = dtqTexto(xmlDoc, xmlElement, "CTe", ns, "./CTe:infEvento/@Id")) != null) erd(s, pRegEvento->msg_Id, 300);
+		if ((s = dtqTexto(xmlDoc, xmlElement, "CTe", ns, "./CTe:infEvento/@Id")) != null) CopiarTexto(s, pRegEvento->msg_Id, 300);
 		if ((s = dtqTexto(xmlDoc, xmlElement, "CTe", ns, "./CTe:infEvento/CTe:cOrgao")) != null) pRegEvento->em_cOrgao = Convert.ToInt16(s);
 		if ((s = dtqTexto(xmlDoc, xmlElement, "CTe", ns, "./CTe:infEvento/CTe:tpAmb")) != null) pRegEvento->em_tpAmbiente = Convert.ToSByte(s);
-		if ((s = dtqTexto(xmlDoc, xmlElement, "CTe", ns, "./CTe:infEvento/CTe:CNPJ")) != null) erd(s, pRegEvento->msg_CNPJ, 300);
-		if ((s = dtqTexto(xmlDoc, xmlElement, "CTe", ns, "./CTe:infEvento/CTe:chCTe")) != null) erd(s, pRegEvento->msg_chCTe, 300);
-		if ((s = dtqTexto(xmlDoc, xmlElement, "CTe", ns, "./CTe:infEvento/CTe:dhEvento")) != null) erd(s, pRegEvento->msg_dhEvento, 300);
+		if ((s = dtqTexto(xmlDoc, xmlElement, "CTe", ns, "./CTe:infEvento/CTe:CNPJ")) != null) CopiarTexto(s, pRegEvento->msg_CNPJ, 300);
+		if ((s = dtqTexto(xmlDoc, xmlElement, "CTe", ns, "./CTe:infEvento/CTe:chCTe")) != null) CopiarTexto(s, pRegEvento->msg_chCTe, 300);
+		if ((s = dtqTexto(xmlDoc, xmlElement, "CTe", ns, "./CTe:infEvento/CTe:dhEvento")) != null) CopiarTexto(s, pRegEvento->msg_dhEvento, 300);
 		if ((s = dtqTexto(xmlDoc, xmlElement, "CTe", ns, "./CTe:infEvento/CTe:tpEvento")) != null) pRegEvento->ul_tpEvento = Convert.ToInt32(s);
 		if ((s = dtqTexto(xmlDoc, xmlElement, "CTe", ns, "./CTe:infEvento/CTe:nSeqEvento")) != null) pRegEvento->em_nSeqEvento = Convert.ToByte(s);
-		if ((s = dtqTexto(xmlDoc, xmlElement, "CTe", ns, "./CTe:infEvento/CTe:detEvento//CTe:descEvento")) != null) erd(s, pRegEvento->msg_descEvento, 300);
-		if ((s = dtqTexto(xmlDoc, xmlElement, "CTe", ns, "./CTe:infEvento/CTe:detEvento//CTe:nProt")) != null) erd(s, pRegEvento->msg_nProt, 300);
-		if ((s = dtqTexto(xmlDoc, xmlElement, "CTe", ns, "./CTe:infEvento/CTe:detEvento//CTe:xJust")) != null) erd(s, pRegEvento->msg_xJust, 300);
-		if ((s = dtqTexto(xmlDoc, xmlElement, "CTe", ns, "./CTe:infEvento/CTe:detEvento//CTe:xCondUso")) != null) erd(s, pRegEvento->msg_xCondUso, 300);
+		if ((s = dtqTexto(xmlDoc, xmlElement, "CTe", ns, "./CTe:infEvento/CTe:detEvento//CTe:descEvento")) != null) CopiarTexto(s, pRegEvento->msg_descEvento, 300);
+		if ((s = dtqTexto(xmlDoc, xmlElement, "CTe", ns, "./CTe:infEvento/CTe:detEvento//CTe:nProt")) != null) CopiarTexto(s, pRegEvento->msg_nProt, 300);
+		if ((s = dtqTexto(xmlDoc, xmlElement, "CTe", ns, "./CTe:infEvento/CTe:detEvento//CTe:xJust")) != null) CopiarTexto(s, pRegEvento->msg_xJust, 300);
+		if ((s = dtqTexto(xmlDoc, xmlElement, "CTe", ns, "./CTe:infEvento/CTe:detEvento//CTe:xCondUso")) != null) CopiarTexto(s, pRegEvento->msg_xCondUso, 300);
 	}
 
 	/// <summary>The bytes of the connection's certificate (its PFX file); the password is sServicoSEFAZ.</summary>
@@ -206,7 +206,7 @@ internal unsafe partial class Module1
 	}
 
 	/// <summary>A print-rule condition holds when it lists no value or one of its values is in the invoice.</summary>
-	internal static int eii(CNFeWKBase* self, XmlNodeList condicoes, XmlNodeList valores)
+	internal static int VerificarCondicao(CNFeWKBase* self, XmlNodeList condicoes, XmlNodeList valores)
 	{
 		if (condicoes.Count == 0) return 1;
 		foreach (XmlNode condicao in condicoes)
@@ -216,7 +216,7 @@ internal unsafe partial class Module1
 	}
 
 	/// <summary>Text made safe to show inside an HTML message.</summary>
-	internal static string eih(CNFeWKBase* self, string sTexto, bool bQuebrasDeLinha, bool bEspacos)
+	internal static string EscaparTextoHtml(CNFeWKBase* self, string sTexto, bool bQuebrasDeLinha, bool bEspacos)
 	{
 		string s = System.Net.WebUtility.HtmlEncode(sTexto);
 		if (bEspacos) s = s.Replace(" ", "&nbsp;");
@@ -225,7 +225,7 @@ internal unsafe partial class Module1
 	}
 
 	// Certificate choice: not reached by any job here.
-	internal static X509Certificate2 edu(CNFECertificados* c, ushort iCertificado, int iOpcao) { throw new NotImplementedException("edu"); }
+	internal static X509Certificate2 ObterCertificado(CNFECertificados* c, ushort iCertificado, int iOpcao) { throw new NotImplementedException("edu"); }
 }
 
 internal static class CArchiveException

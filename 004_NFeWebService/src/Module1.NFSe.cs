@@ -4,25 +4,25 @@ using System.Xml;
 
 /// <summary>
 /// Module1 members of the NFS-e connections that the code calls and that are not in the repository:
-/// the dispatch to the city's service (dbm, dbn, dbr), the batch checks (chd, che) and the message
-/// builders and steps of Caxias (ccf, cce), ABRASF (cjl, cjm), IPM (cyb, cxv) and São Paulo (dha).
+/// the dispatch to the city's service (EnviarLote, ConsultarLote, ConsultarSituacaoLote), the batch checks (ValidarLote, ValidarRetorno) and the message
+/// builders and steps of Caxias (MontarMensagemEnvioLote, MontarMensagemConsultaLote), ABRASF (ProcessarEnvioLote, ProcessarConsultaLote), IPM (MontarMensagemEnvioLote, ConfigurarRequisicao) and São Paulo (MontarMensagemConsultaNFSePorRps).
 /// </summary>
 internal unsafe partial class Module1
 {
 	/// <summary>Sends an RPS batch through the connection's city service.</summary>
-	internal static string dbm(CConexaoNFSeBase* c, string sMensagem)
+	internal static string EnviarLote(CConexaoNFSeBase* c, string sMensagem)
 	{
 		return ServicoNFSe.Chamada(c, ServicoNFSe.EnviarLote, sMensagem);
 	}
 
 	/// <summary>Queries a batch through the connection's city service.</summary>
-	internal static string dbn(CConexaoNFSeBase* c, string sMensagem)
+	internal static string ConsultarLote(CConexaoNFSeBase* c, string sMensagem)
 	{
 		return ServicoNFSe.Chamada(c, ServicoNFSe.ConsultarLote, sMensagem);
 	}
 
 	/// <summary>Queries a batch's situation through the connection's city service.</summary>
-	internal static string dbr(CConexaoNFSeBase* c, string sMensagem)
+	internal static string ConsultarSituacaoLote(CConexaoNFSeBase* c, string sMensagem)
 	{
 		return ServicoNFSe.Chamada(c, ServicoNFSe.ConsultarSituacaoLote, sMensagem);
 	}
@@ -31,31 +31,31 @@ internal unsafe partial class Module1
 	/// Checks a batch's control document before a step: non-zero stops the step. The cities' schemas are
 	/// not in the repository, so a control document that was read is taken as valid.
 	/// </summary>
-	internal static int chd(CConexaoNFSe* c, XmlDocument docLote, XmlNode noRaiz)
+	internal static int ValidarLote(CConexaoNFSe* c, XmlDocument docLote, XmlNode noRaiz)
 	{
 		ServicoNFSe.De(c);
 		return 0;
 	}
 
 	/// <summary>What an empty or unreadable query reply means: non-zero, the batch is queried again on the next pass.</summary>
-	internal static int che(CConexaoNFSe* c, XmlDocument docLote, XmlNode noRaiz)
+	internal static int ValidarRetorno(CConexaoNFSe* c, XmlDocument docLote, XmlNode noRaiz)
 	{
 		return 1;
 	}
 
 	/// <summary>Caxias do Sul's batch message: the RPS document kept in the control file, without its Extensions.</summary>
-	internal static string ccf(CConexaoCaxiasBase* c, string sArquivoControle, string sCNPJ)
+	internal static string MontarMensagemEnvioLote(CConexaoCaxiasBase* c, string sArquivoControle, string sCNPJ)
 	{
 		XmlDocument docControle = new XmlDocument();
 		docControle.Load(sArquivoControle);
-		XmlNode rps = dbw((CConexaoNFSeBase*)c, "Rps", docControle, 0, "Lote", true).FirstChild;
-		return PassosNFSe.SemExtensoes(dbw((CConexaoNFSeBase*)c, rps));
+		XmlNode rps = ObterElementoObrigatorio((CConexaoNFSeBase*)c, "Rps", docControle, 0, "Lote", true).FirstChild;
+		return PassosNFSe.SemExtensoes(ObterElementoObrigatorio((CConexaoNFSeBase*)c, rps));
 	}
 
 	/// <summary>Caxias do Sul's batch query: the batch number and the provider's CNPJ.</summary>
-	internal static string cce(CConexaoCaxiasBase* c, string sLote, string sCNPJ)
+	internal static string MontarMensagemConsultaLote(CConexaoCaxiasBase* c, string sLote, string sCNPJ)
 	{
-		string ns = cbm((CConexaoCaxias*)c);
+		string ns = ObterNamespace((CConexaoCaxias*)c);
 		return "<pedidoStatusLote xmlns=\"" + ns + "\"><CNPJ>" + sCNPJ + "</CNPJ><cLote>" + sLote + "</cLote></pedidoStatusLote>";
 	}
 
@@ -64,31 +64,31 @@ internal unsafe partial class Module1
 	/// NumeroLote, DataRecebimento and Protocolo under Lote, one with messages fills ListaErrosEnvioLote.
 	/// The send flag is set as soon as a reply arrives, so a rejected batch is not sent again.
 	/// </summary>
-	internal static int cjl(CConexaoAbrasf200* c, string sArquivo, XmlDocument doc)
+	internal static int ProcessarEnvioLote(CConexaoAbrasf200* c, string sArquivo, XmlDocument doc)
 	{
-		XmlNode rps = dbw((CConexaoNFSeBase*)c, "ListaRps", doc, 0, "Lote", true).FirstChild;
-		string resposta = ServicoNFSe.Tratar(c, ServicoNFSe.EnviarLote, dbm((CConexaoNFSeBase*)c, PassosNFSe.MensagemEnvioLote((CConexaoNFSeBase*)c, dbw((CConexaoNFSeBase*)c, rps))));
+		XmlNode rps = ObterElementoObrigatorio((CConexaoNFSeBase*)c, "ListaRps", doc, 0, "Lote", true).FirstChild;
+		string resposta = ServicoNFSe.Tratar(c, ServicoNFSe.EnviarLote, EnviarLote((CConexaoNFSeBase*)c, PassosNFSe.MensagemEnvioLote((CConexaoNFSeBase*)c, ObterElementoObrigatorio((CConexaoNFSeBase*)c, rps))));
 		if (string.IsNullOrEmpty(resposta))
 		{
 			throw new CNFSAUTOException("O Web Service não retornou uma resposta plausível.", -2147467259);
 		}
-		dbw((CConexaoNFSeBase*)c, "ConseguiuEnviarLote", doc, 0, "", true).InnerText = "1";
+		ObterElementoObrigatorio((CConexaoNFSeBase*)c, "ConseguiuEnviarLote", doc, 0, "", true).InnerText = "1";
 		XmlDocument docResposta = new XmlDocument { XmlResolver = null };
 		docResposta.LoadXml(resposta);
-		XmlNode lote = dbw((CConexaoNFSeBase*)c, "Lote", doc, 0, "", true);
-		XmlNode protocolo = dbx((CConexaoNFSeBase*)c, "Protocolo", docResposta, 0, "");
+		XmlNode lote = ObterElementoObrigatorio((CConexaoNFSeBase*)c, "Lote", doc, 0, "", true);
+		XmlNode protocolo = ObterElemento((CConexaoNFSeBase*)c, "Protocolo", docResposta, 0, "");
 		if (protocolo != null)
 		{
 			foreach (string tag in new[] { "NumeroLote", "DataRecebimento", "Protocolo" })
 			{
-				XmlNode node = dbx((CConexaoNFSeBase*)c, tag, docResposta, 0, "");
-				if (node != null) lote.AppendChild(erq(node, doc));
+				XmlNode node = ObterElemento((CConexaoNFSeBase*)c, tag, docResposta, 0, "");
+				if (node != null) lote.AppendChild(CopiarElemento(node, doc));
 			}
-			dbw((CConexaoNFSeBase*)c, "ConseguiuConsultarNFSe", doc, 0, "", true).InnerText = "";
+			ObterElementoObrigatorio((CConexaoNFSeBase*)c, "ConseguiuConsultarNFSe", doc, 0, "", true).InnerText = "";
 			return 0;
 		}
 		XmlElement listaErros = doc.CreateElement("ListaErrosEnvioLote");
-		AdicionarErrosEnvioLote((CConexaoAbrasf*)c, listaErros, dbx((CConexaoNFSeBase*)c, "ListaMensagemRetorno", docResposta, 0, "") ?? docResposta.DocumentElement, doc);
+		AdicionarErrosEnvioLote((CConexaoAbrasf*)c, listaErros, ObterElemento((CConexaoNFSeBase*)c, "ListaMensagemRetorno", docResposta, 0, "") ?? docResposta.DocumentElement, doc);
 		lote.AppendChild(listaErros);
 		return 0;
 	}
@@ -98,25 +98,25 @@ internal unsafe partial class Module1
 	/// ListaNfse goes under Lote and ends the batch; a "batch not processed yet" code waits for the next
 	/// pass (1); other messages fill ListaErrosConsultaLote and end the batch.
 	/// </summary>
-	internal static int cjm(CConexaoAbrasf200* c, XmlDocument doc)
+	internal static int ProcessarConsultaLote(CConexaoAbrasf200* c, XmlDocument doc)
 	{
 		string mensagem = PassosNFSe.MensagemConsultaLote((CConexaoNFSeBase*)c, doc, "ConsultarLoteRpsEnvio");
 		ServicoNFSe servico = ServicoNFSe.De(c);
 		string resposta = mensagem;
 		if (servico.ConsultarSituacao == null || !servico.ConsultarSituacao(ref resposta))
 		{
-			resposta = dbn((CConexaoNFSeBase*)c, mensagem);
+			resposta = ConsultarLote((CConexaoNFSeBase*)c, mensagem);
 		}
 		resposta = ServicoNFSe.Tratar(c, ServicoNFSe.ConsultarLote, resposta);
-		XmlNode consultou = dbw((CConexaoNFSeBase*)c, "ConseguiuConsultarNFSe", doc, 0, "", true);
+		XmlNode consultou = ObterElementoObrigatorio((CConexaoNFSeBase*)c, "ConseguiuConsultarNFSe", doc, 0, "", true);
 		XmlDocument docResposta = new XmlDocument { XmlResolver = null };
 		if (!string.IsNullOrEmpty(resposta))
 		{
 			docResposta.LoadXml(resposta);
 		}
-		XmlNode lote = dbw((CConexaoNFSeBase*)c, "Lote", doc, 0, "", true);
-		XmlNode listaNfse = docResposta.DocumentElement == null ? null : dbx((CConexaoNFSeBase*)c, "ListaNfse", docResposta, 0, "");
-		XmlNode mensagens = docResposta.DocumentElement == null ? null : dbx((CConexaoNFSeBase*)c, "ListaMensagemRetorno", docResposta, 0, "");
+		XmlNode lote = ObterElementoObrigatorio((CConexaoNFSeBase*)c, "Lote", doc, 0, "", true);
+		XmlNode listaNfse = docResposta.DocumentElement == null ? null : ObterElemento((CConexaoNFSeBase*)c, "ListaNfse", docResposta, 0, "");
+		XmlNode mensagens = docResposta.DocumentElement == null ? null : ObterElemento((CConexaoNFSeBase*)c, "ListaMensagemRetorno", docResposta, 0, "");
 		if (listaNfse != null)
 		{
 			lote.AppendChild(doc.ImportNode(listaNfse, true));
@@ -125,7 +125,7 @@ internal unsafe partial class Module1
 		}
 		if (mensagens != null)
 		{
-			XmlNode codigo = dbx((CConexaoNFSeBase*)c, "Codigo", docResposta, 0, "");
+			XmlNode codigo = ObterElemento((CConexaoNFSeBase*)c, "Codigo", docResposta, 0, "");
 			if (codigo != null && ErroLoteNaoProcessado((CConexaoAbrasf*)c, codigo.InnerText) != 0)
 			{
 				return 1;
@@ -144,18 +144,18 @@ internal unsafe partial class Module1
 	}
 
 	/// <summary>IPM's message: the nfse document kept in the control file, without its Extensions.</summary>
-	internal static string cyb(CConexaoIPMBase* c, string sArquivo)
+	internal static string MontarMensagemEnvioLote(CConexaoIPMBase* c, string sArquivo)
 	{
 		XmlDocument docControle = new XmlDocument { XmlResolver = null };
 		docControle.Load(sArquivo);
-		XmlNode nfse = dbw((CConexaoNFSeBase*)c, "nfse", docControle, 0, "LoteInfo", true);
+		XmlNode nfse = ObterElementoObrigatorio((CConexaoNFSeBase*)c, "nfse", docControle, 0, "LoteInfo", true);
 		return "<?xml version=\"1.0\" encoding=\"ISO-8859-1\"?>" + PassosNFSe.SemExtensoes(nfse);
 	}
 
 	/// <summary>IPM's request settings: timeout, proxy and credentials from the master record, the certificate.</summary>
-	internal static void cxv(CConexaoIPM* c, HttpWebRequest webRequest)
+	internal static void ConfigurarRequisicao(CConexaoIPM* c, HttpWebRequest webRequest)
 	{
-		tagREG_NFE_MESTRENFSE_NFSNFEPS* mestre = caf((CConexaoNFSeBase*)c);
+		tagREG_NFE_MESTRENFSE_NFSNFEPS* mestre = ObterRegistroMestreNFSe((CConexaoNFSeBase*)c);
 		if (mestre->NFSE_NFESE_TIMEOUT > 0)
 		{
 			webRequest.Timeout = mestre->NFSE_NFESE_TIMEOUT * 1000;
@@ -179,7 +179,7 @@ internal unsafe partial class Module1
 	}
 
 	/// <summary>São Paulo's query of an NFS-e by its RPS (PedidoConsultaNFe).</summary>
-	internal static string dha(CConexaoProdam* c, string sCNPJEmitente, string sInscricaoMunicipal, string sNumSerieRPS, string sNumRPS)
+	internal static string MontarMensagemConsultaNFSePorRps(CConexaoProdam* c, string sCNPJEmitente, string sInscricaoMunicipal, string sNumSerieRPS, string sNumRPS)
 	{
 		return "<PedidoConsultaNFe xmlns=\"http://www.prefeitura.sp.gov.br/nfe\"><Cabecalho xmlns=\"\" Versao=\"1\"><CPFCNPJRemetente><CNPJ>" + sCNPJEmitente
 			+ "</CNPJ></CPFCNPJRemetente></Cabecalho><Detalhe xmlns=\"\"><ChaveRPS><InscricaoPrestador>" + sInscricaoMunicipal + "</InscricaoPrestador><SerieRPS>"

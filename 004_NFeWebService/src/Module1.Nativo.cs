@@ -33,167 +33,167 @@ internal unsafe partial class Module1
 
 	[DllImport(NativoNFLNFe, EntryPoint = "cdb")]
 	[SuppressUnmanagedCodeSecurity]
-	internal static extern void cdb(bs* c, int nNewSize, int nGrowBy);
+	internal static extern void DefinirTamanho(CArrayNFSeRps* c, int nNewSize, int nGrowBy);
 
 	[DllImport(NativoNFLNFe, EntryPoint = "dcf")]
 	[SuppressUnmanagedCodeSecurity]
-	internal static extern void dcf(cy* c, int nNewSize, int nGrowBy);
+	internal static extern void DefinirTamanho(CArrayChar* c, int nNewSize, int nGrowBy);
 
 	[DllImport(NativoNFLNFe, EntryPoint = "duo")]
 	[SuppressUnmanagedCodeSecurity]
-	internal static extern void duo(dy* c, int nNewSize, int nGrowBy);
+	internal static extern void DefinirTamanho(CArrayMestreWebService* c, int nNewSize, int nGrowBy);
 
 	[DllImport(NativoNFLNFe, EntryPoint = "dvi")]
 	[SuppressUnmanagedCodeSecurity]
-	internal static extern void dvi(eb* c, int nNewSize, int nGrowBy);
+	internal static extern void DefinirTamanho(CArrayMestreWebService3* c, int nNewSize, int nGrowBy);
 
 	[DllImport(NativoNFLNFe, EntryPoint = "dvl")]
 	[SuppressUnmanagedCodeSecurity]
-	internal static extern void dvl(ec* c, int nNewSize, int nGrowBy);
+	internal static extern void DefinirTamanho(CArrayMestreWebServiceUF2* c, int nNewSize, int nGrowBy);
 
 	[DllImport(NativoNFLNFe, EntryPoint = "dvt")]
 	[SuppressUnmanagedCodeSecurity]
-	internal static extern void dvt(ee* c, int nNewSize, int nGrowBy);
+	internal static extern void DefinirTamanho(CArrayMestreWebServiceUF3* c, int nNewSize, int nGrowBy);
 
 	[DllImport(NativoNFLNFe, EntryPoint = "dxy")]
 	[SuppressUnmanagedCodeSecurity]
-	internal static extern void dxy(dz* c, int nNewSize, int nGrowBy);
+	internal static extern void DefinirTamanho(CArrayMestreWebService2* c, int nNewSize, int nGrowBy);
 
 	[DllImport(NativoNFLNFe, EntryPoint = "dxz")]
 	[SuppressUnmanagedCodeSecurity]
-	internal static extern void dxz(ea* c, int nNewSize, int nGrowBy);
+	internal static extern void DefinirTamanho(CArrayMestreWebServiceUF* c, int nNewSize, int nGrowBy);
 
 	[DllImport(NativoNFLNFe, EntryPoint = "dyb")]
 	[SuppressUnmanagedCodeSecurity]
-	internal static extern void dyb(ed* c, int nNewSize, int nGrowBy);
+	internal static extern void DefinirTamanho(CArrayByte* c, int nNewSize, int nGrowBy);
 
 	[DllImport(NativoNFLNFe, EntryPoint = "dyc")]
 	[SuppressUnmanagedCodeSecurity]
-	internal static extern void dyc(eg* c, int nNewSize, int nGrowBy);
+	internal static extern void DefinirTamanho(CArrayProtNFe* c, int nNewSize, int nGrowBy);
 
 	[DllImport(NativoNFLNFe, EntryPoint = "dye")]
 	[SuppressUnmanagedCodeSecurity]
-	internal static extern void dye(eh* c, int nNewSize, int nGrowBy);
+	internal static extern void DefinirTamanho(CArrayRetCancNFe* c, int nNewSize, int nGrowBy);
 
 	[DllImport(NativoNFLNFe, EntryPoint = "dyg")]
 	[SuppressUnmanagedCodeSecurity]
-	internal static extern void dyg(ej* c, int nNewSize, int nGrowBy);
+	internal static extern void DefinirTamanho(CArrayRetDPEC* c, int nNewSize, int nGrowBy);
 
 	[DllImport(NativoNFLNFe, EntryPoint = "dyj")]
 	[SuppressUnmanagedCodeSecurity]
-	internal static extern void dyj(ek* c, int nNewSize, int nGrowBy);
+	internal static extern void DefinirTamanho(CArrayInfCorrecaoCTe* c, int nNewSize, int nGrowBy);
 
 	[DllImport(NativoNFLNFe, EntryPoint = "dyl")]
 	[SuppressUnmanagedCodeSecurity]
-	internal static extern void dyl(el* c, int nNewSize, int nGrowBy);
+	internal static extern void DefinirTamanho(CArrayProtCTe* c, int nNewSize, int nGrowBy);
 
 	[DllImport(NativoNFLNFe, EntryPoint = "dyn")]
 	[SuppressUnmanagedCodeSecurity]
-	internal static extern void dyn(em* c, int nNewSize, int nGrowBy);
+	internal static extern void DefinirTamanho(CArrayRetCancCTe* c, int nNewSize, int nGrowBy);
 
 	[DllImport(NativoNFLNFe, EntryPoint = "dyp")]
 	[SuppressUnmanagedCodeSecurity]
-	internal static extern void dyp(en* c, int nNewSize, int nGrowBy);
+	internal static extern void DefinirTamanho(CArrayInfCad* c, int nNewSize, int nGrowBy);
 
 	[DllImport(NativoNFLNFe, EntryPoint = "dyx")]
 	[SuppressUnmanagedCodeSecurity]
-	internal static extern void dyx(dx* c, int nNewSize, int nGrowBy);
+	internal static extern void DefinirTamanho(CArrayCString* c, int nNewSize, int nGrowBy);
 
 	[DllImport(NativoNFLNFe, EntryPoint = "ebr")]
 	[SuppressUnmanagedCodeSecurity]
-	internal static extern void ebr(fx* c, int nNewSize, int nGrowBy);
+	internal static extern void DefinirTamanho(CArrayCampoItem* c, int nNewSize, int nGrowBy);
 
 	[DllImport(NativoNFLNFe, EntryPoint = "egh")]
 	[SuppressUnmanagedCodeSecurity]
-	internal static extern void egh(hf* c, int nNewSize, int nGrowBy);
+	internal static extern void DefinirTamanho(CArrayInt* c, int nNewSize, int nGrowBy);
 
 	[DllImport(NativoNFLNFe, EntryPoint = "ejj")]
 	[SuppressUnmanagedCodeSecurity]
-	internal static extern void ejj(hu* c, int nNewSize, int nGrowBy);
+	internal static extern void DefinirTamanho(CArrayDestinatarios* c, int nNewSize, int nGrowBy);
 
 	[DllImport(NativoNFLNFe, EntryPoint = "enz")]
 	[SuppressUnmanagedCodeSecurity]
-	internal static extern void enz(CDumbContainer3* c, int nNewSize, int nGrowBy);
+	internal static extern void DefinirTamanho(CDumbContainer3* c, int nNewSize, int nGrowBy);
 
 	[DllImport(NativoNFLNFe, EntryPoint = "eot")]
 	[SuppressUnmanagedCodeSecurity]
-	internal static extern void eot(CDumbContainer2* c, int nNewSize, int nGrowBy);
+	internal static extern void DefinirTamanho(CDumbContainer2* c, int nNewSize, int nGrowBy);
 
 	[DllImport(NativoNFLNFe, EntryPoint = "epa")]
 	[SuppressUnmanagedCodeSecurity]
-	internal static extern void epa(CDumbContainer5* c, int nNewSize, int nGrowBy);
+	internal static extern void DefinirTamanho(CDumbContainer5* c, int nNewSize, int nGrowBy);
 
 	[DllImport(NativoNFLNFe, EntryPoint = "dyh")]
 	[SuppressUnmanagedCodeSecurity]
-	internal static extern void dyh(ej* c, int nIndex, tagREG_NFEDPEC_RECEPCAO_RET_NFSNFEPS newElement);
+	internal static extern void DefinirElemento(CArrayRetDPEC* c, int nIndex, tagREG_NFEDPEC_RECEPCAO_RET_NFSNFEPS newElement);
 
 	[DllImport(NativoNFLNFe, EntryPoint = "dyq")]
 	[SuppressUnmanagedCodeSecurity]
-	internal static extern void dyq(en* c, int nIndex, tagREG_NFECONSULTACADASTRO_INFOCAD_NFSNFEPS newElement);
+	internal static extern void DefinirElemento(CArrayInfCad* c, int nIndex, tagREG_NFECONSULTACADASTRO_INFOCAD_NFSNFEPS newElement);
 
 	[DllImport(NativoNFLNFe, EntryPoint = "ewz")]
 	[SuppressUnmanagedCodeSecurity]
-	internal static extern sbyte* ewz(ATL.bm* c);
+	internal static extern sbyte* ObterTexto(ATL.CSimpleString* c);
 
 	[DllImport(NativoNFLNFe, EntryPoint = "ewy")]
 	[SuppressUnmanagedCodeSecurity]
-	internal static extern int ewy(ATL.bm* c);
+	internal static extern int ObterComprimento(ATL.CSimpleString* c);
 
 	[DllImport(NativoNFLNFe, EntryPoint = "exb")]
 	[SuppressUnmanagedCodeSecurity]
-	internal static extern int exb(ATL.bm* c, int iChar);
+	internal static extern int ObterCaractere(ATL.CSimpleString* c, int iChar);
 
 	[DllImport(NativoNFLNFe, EntryPoint = "exc")]
 	[SuppressUnmanagedCodeSecurity]
-	internal static extern bool exc(ATL.bm* c);
+	internal static extern bool EstaVazio(ATL.CSimpleString* c);
 
 	[DllImport(NativoNFLNFe, EntryPoint = "fkw")]
 	[SuppressUnmanagedCodeSecurity]
-	internal static extern void fkw(ATL.bm* c);
+	internal static extern void Esvaziar(ATL.CSimpleString* c);
 
 	[DllImport(NativoNFLNFe, EntryPoint = "ewg")]
 	[SuppressUnmanagedCodeSecurity]
-	internal static extern void ewg(ATL.u* c, ATL.u* strSrc);
+	internal static extern void Atribuir(ATL.CString* c, ATL.CString* strSrc);
 
 	[DllImport(NativoNFLNFe, EntryPoint = "ewg")]
 	[SuppressUnmanagedCodeSecurity]
-	internal static extern void ewg(ATL.u* c, sbyte* pszSrc);
+	internal static extern void Atribuir(ATL.CString* c, sbyte* pszSrc);
 
 	[DllImport(NativoNFLNFe, EntryPoint = "ewm")]
 	[SuppressUnmanagedCodeSecurity]
-	internal static extern void ewm(ATL.u* c);
+	internal static extern void DestruirCString(ATL.CString* c);
 
 	[DllImport(NativoNFLNFe, EntryPoint = "eyj")]
 	[SuppressUnmanagedCodeSecurity]
-	internal static extern int eyj(ATL.u* c, sbyte* psz);
+	internal static extern int Comparar(ATL.CString* c, sbyte* psz);
 
 	[DllImport(NativoNFLNFe, EntryPoint = "eyd")]
 	[SuppressUnmanagedCodeSecurity]
-	internal static extern void eyd(CArchive* ar, ATL.u* pElements, int nCount);
+	internal static extern void SerializarElementos(CArchive* ar, ATL.CString* pElements, int nCount);
 
 	[DllImport(NativoNFLNFe, EntryPoint = "ewe")]
 	[SuppressUnmanagedCodeSecurity]
-	internal static extern void ewe(void* p);
+	internal static extern void LiberarMemoria(void* p);
 
 	[DllImport(NativoNFLNFe, EntryPoint = "fgd")]
 	[SuppressUnmanagedCodeSecurity]
-	internal static extern void fgd(void* p);
+	internal static extern void LiberarCadeiaBlocos(void* p);
 
 	[DllImport(NativoNFLNFe, EntryPoint = "eca")]
 	[SuppressUnmanagedCodeSecurity]
-	internal static extern int eca(CGerenciadorConexoesNFSe* c);
+	internal static extern int InicializarConexoes(CGerenciadorConexoesNFSe* c);
 
 	[DllImport(NativoNFLNFe, EntryPoint = "ebz")]
 	[SuppressUnmanagedCodeSecurity]
-	internal static extern void ebz(CGerenciadorConexoesNFSe* c);
+	internal static extern void LiberarConexoes(CGerenciadorConexoesNFSe* c);
 
 	[DllImport(NativoNFLNFe, EntryPoint = "ecb")]
 	[SuppressUnmanagedCodeSecurity]
-	internal static extern CConexaoNFSe* ecb(CGerenciadorConexoesNFSe* c, CCodigoMunicipioIBGE.CodigoMunicipioIBGE key);
+	internal static extern CConexaoNFSe* ObterConexao(CGerenciadorConexoesNFSe* c, CCodigoMunicipioIBGE.CodigoMunicipioIBGE key);
 
 	[DllImport(NativoNFLNFe, EntryPoint = "edb")]
 	[SuppressUnmanagedCodeSecurity]
-	internal static extern CConexaoNFSe** edb(gc* c, CCodigoMunicipioIBGE.CodigoMunicipioIBGE key);
+	internal static extern CConexaoNFSe** ObterValor(CMapConexoesNFSe* c, CCodigoMunicipioIBGE.CodigoMunicipioIBGE key);
 
 	[DllImport(NativoNFLNFe, EntryPoint = "eea")]
 	[SuppressUnmanagedCodeSecurity]
@@ -205,59 +205,59 @@ internal unsafe partial class Module1
 
 	[DllImport(NativoNFLNFe, EntryPoint = "exe")]
 	[SuppressUnmanagedCodeSecurity]
-	internal static extern void exe(CWKInicializador* c, CWKInicializador* e);
+	internal static extern void Copiar(CWKInicializador* c, CWKInicializador* e);
 
 	[DllImport(NativoNFLNFe, EntryPoint = "fjf")]
 	[SuppressUnmanagedCodeSecurity]
-	internal static extern void fjf(CWKDmaUSHORT* c, ushort iDia, ushort iMes, ushort iAno);
+	internal static extern void DefinirData(CWKDmaUSHORT* c, ushort iDia, ushort iMes, ushort iAno);
 
 	[DllImport(NativoNFLNFe, EntryPoint = "fkg")]
 	[SuppressUnmanagedCodeSecurity]
-	internal static extern void fkg(CWinApp* c);
+	internal static extern void InicializarInstancia(CWinApp* c);
 
 	[DllImport(NativoNFLNFe, EntryPoint = "fkh")]
 	[SuppressUnmanagedCodeSecurity]
-	internal static extern void fkh(CWinApp* c);
+	internal static extern void DestruirCWinApp(CWinApp* c);
 
 	[DllImport(NativoNFLNFe, EntryPoint = "ezh")]
 	[SuppressUnmanagedCodeSecurity]
-	internal static extern int ezh(CWKDFCLay* c, ushort iCodigo);
+	internal static extern int ObterQuantidadeCampo(CWKDFCLay* c, ushort iCodigo);
 
 	[DllImport(NativoNFLNFe, EntryPoint = "ezg")]
 	[SuppressUnmanagedCodeSecurity]
-	internal static extern void ezg(CWKDFCLay* c, ushort iCodigo, sbyte* pPeloValor);
+	internal static extern void PreencherCampo(CWKDFCLay* c, ushort iCodigo, sbyte* pPeloValor);
 
 	[DllImport(NativoNFLNFe, EntryPoint = "fig")]
 	[SuppressUnmanagedCodeSecurity]
-	internal static extern int fig(CAutoRun* c);
+	internal static extern int Inicializar(CAutoRun* c);
 
 	[DllImport(NativoNFLNFe, EntryPoint = "fif")]
 	[SuppressUnmanagedCodeSecurity]
-	internal static extern int fif(CAutoRun* c);
+	internal static extern int Finalizar(CAutoRun* c);
 
 	[DllImport(NativoNFLNFe, EntryPoint = "fie")]
 	[SuppressUnmanagedCodeSecurity]
-	internal static extern int fie(CAutoRun* c, bool* bContinuarExecutando);
+	internal static extern int Executar(CAutoRun* c, bool* bContinuarExecutando);
 
 	[DllImport(NativoNFLNFe, EntryPoint = "ejv")]
 	[SuppressUnmanagedCodeSecurity]
-	internal static extern CDistribuicaoNFeServico* ejv(CDistribuicaoNFeServico* c);
+	internal static extern CDistribuicaoNFeServico* ConstruirCDistribuicaoNFeServico(CDistribuicaoNFeServico* c);
 
 	[DllImport(NativoNFLNFe, EntryPoint = "epy")]
 	[SuppressUnmanagedCodeSecurity]
-	internal static extern CImpressaoNFeServico* epy(CImpressaoNFeServico* c);
+	internal static extern CImpressaoNFeServico* ConstruirCImpressaoNFeServico(CImpressaoNFeServico* c);
 
 	[DllImport(NativoNFLNFe, EntryPoint = "ekr")]
 	[SuppressUnmanagedCodeSecurity]
-	internal static extern CEmissaoNFeServico* ekr(CEmissaoNFeServico* c);
+	internal static extern CEmissaoNFeServico* ConstruirCEmissaoNFeServico(CEmissaoNFeServico* c);
 
 	[DllImport(NativoNFLNFe, EntryPoint = "eez")]
 	[SuppressUnmanagedCodeSecurity]
-	internal static extern CWKPortalArmazenamento* eez(CWKPortalArmazenamento* c);
+	internal static extern CWKPortalArmazenamento* ConstruirCWKPortalArmazenamento(CWKPortalArmazenamento* c);
 
 	[DllImport(NativoNFLNFe, EntryPoint = "cwt")]
 	[SuppressUnmanagedCodeSecurity]
-	internal static extern CConexaoGNRE* cwt(CConexaoGNRE* c);
+	internal static extern CConexaoGNRE* ConstruirCConexaoGNRE(CConexaoGNRE* c);
 
 	[DllImport(NativoNFLNFe, EntryPoint = "new")]
 	[SuppressUnmanagedCodeSecurity]
@@ -293,15 +293,15 @@ internal unsafe partial class Module1
 
 	[DllImport(NativoNFLNFe, EntryPoint = "etf")]
 	[SuppressUnmanagedCodeSecurity]
-	internal static extern void etf();
+	internal static extern void DestruirObjetoGlobal();
 
 	[DllImport(NativoNFLNFe, EntryPoint = "eui")]
 	[SuppressUnmanagedCodeSecurity]
-	internal static extern bool eui();
+	internal static extern bool DefaultDomainHasPerProcess();
 
 	[DllImport(NativoNFLNFe, EntryPoint = "euj")]
 	[SuppressUnmanagedCodeSecurity]
-	internal static extern bool euj();
+	internal static extern bool DefaultDomainHasNative();
 
 	[DllImport(NativoNFLNFe, EntryPoint = "AfxThrowOleException")]
 	[SuppressUnmanagedCodeSecurity]
@@ -313,5 +313,5 @@ internal unsafe partial class Module1
 
 	[DllImport(NativoNFLNFe, EntryPoint = "eag")]
 	[SuppressUnmanagedCodeSecurity]
-	internal static extern void eag(CGeradorRelCCe* c, tagREG_GERADANFE_NFE_NFSNFEPS* pRegNFe, tagREG_EVENTONF_PROCEVENTONFE_NFSNFEPS* pRegEvento, sbyte* sLayout, sbyte* sImpressora, sbyte* sArquivo, int iTipoArquivo, int iCopias, int iBandeja, int iPreVisualizar);
+	internal static extern void GerarRelatorio(CGeradorRelCCe* c, tagREG_GERADANFE_NFE_NFSNFEPS* pRegNFe, tagREG_EVENTONF_PROCEVENTONFE_NFSNFEPS* pRegEvento, sbyte* sLayout, sbyte* sImpressora, sbyte* sArquivo, int iTipoArquivo, int iCopias, int iBandeja, int iPreVisualizar);
 }

@@ -85,7 +85,7 @@ var nodeEnviosSefaz = m_docWKRadarRVINFe
    .GetElementsByTagName("EnviosSefaz")
    .Item(0);
 
-var retEventosSelected = Module1.eru(
+var retEventosSelected = Module1.SelecionarNos(
    m_docWKRadarRVINFe,
    (System.Xml.XmlElement)nodeRetornosSefaz,
    "NFe",
@@ -95,7 +95,7 @@ var retEventosSelected = Module1.eru(
 // Fallback for when no direct event return exists: the event may only appear inside a status query
 // answer (retConsSitNFe/procEventoNFe).
 if (retEventosSelected.Count == 0) {
-   retEventosSelected = Module1.eru(
+   retEventosSelected = Module1.SelecionarNos(
       m_docWKRadarRVINFe,
       (System.Xml.XmlElement)nodeRetornosSefaz,
       "NFe",
@@ -103,7 +103,7 @@ if (retEventosSelected.Count == 0) {
       string.Format("./NFe:retConsSitNFe/NFe:procEventoNFe/NFe:retEvento[NFe:infEvento/NFe:tpEvento = {0}]", iTipoEvento));
 }
 
-var envEventosSelected = Module1.eru(
+var envEventosSelected = Module1.SelecionarNos(
    m_docWKRadarRVINFe,
    (System.Xml.XmlElement)nodeEnviosSefaz,
    "NFe",
@@ -113,7 +113,7 @@ var envEventosSelected = Module1.eru(
 // The fallback searches RetornosSefaz, not EnviosSefaz, because in a status query answer the sent
 // event is embedded in the returned procEventoNFe.
 if (envEventosSelected.Count == 0) {
-   envEventosSelected = Module1.eru(
+   envEventosSelected = Module1.SelecionarNos(
       m_docWKRadarRVINFe,
       (System.Xml.XmlElement)nodeRetornosSefaz,
       "NFe",
@@ -124,7 +124,7 @@ if (envEventosSelected.Count == 0) {
 var retEventoTmp = "";
 var maxNSeqEvento = 0;
 foreach (System.Xml.XmlNode retEventSelected in retEventosSelected) {            
-    var nodeGet = Module1.ert(
+    var nodeGet = Module1.SelecionarNo(
     m_docWKRadarRVINFe,
     (System.Xml.XmlElement)retEventSelected,
     "NFe",
@@ -145,7 +145,7 @@ foreach (System.Xml.XmlNode retEventSelected in retEventosSelected) {
 
 var envEventoTmp = "";
 foreach (System.Xml.XmlNode envEventSelected in envEventosSelected) {            
-    var nodeGet = Module1.ert(
+    var nodeGet = Module1.SelecionarNo(
     m_docWKRadarRVINFe,
     (System.Xml.XmlElement)envEventSelected,
     "NFe",
@@ -196,13 +196,13 @@ public System.Xml.XmlDocument Monta_procNFe() {
         if  (nodeProcessada is System.Xml.XmlNode) {
             // Pode ser retConsSitNFe ou retConsReciNFe ou retEnviNFe
             if  (string.Compare(nodeProcessada.Name,"retConsReciNFe") == 0) {
-                nodeTmp = Module1.ert(m_docWKRadarRVINFe, (System.Xml.XmlElement)nodeProcessada, "NFe",
+                nodeTmp = Module1.SelecionarNo(m_docWKRadarRVINFe, (System.Xml.XmlElement)nodeProcessada, "NFe",
                    Module1.NameSpaceNFe(), "./NFe:protNFe/NFe:infProt/NFe:cStat");
                 // cStat must be numeric, or Convert.ToInt32 throws FormatException; a missing
                 // cStat just skips this return.
                 if (nodeTmp != null && (NFFunctions.stbNFAutorizada_1(System.Convert.ToInt32(nodeTmp.InnerText)) ||
                                         NFFunctions.stbNFe_NFAutorizada_e_DenegadaOuUsoDenegado(System.Convert.ToInt32(nodeTmp.InnerText)))) {
-                    nodeTmp = Module1.ert(m_docWKRadarRVINFe, (System.Xml.XmlElement)nodeProcessada, "NFe",
+                    nodeTmp = Module1.SelecionarNo(m_docWKRadarRVINFe, (System.Xml.XmlElement)nodeProcessada, "NFe",
                         Module1.NameSpaceNFe(), "./NFe:protNFe");
                     if (nodeTmp != null) {
                         pstrProtNFe = nodeTmp.OuterXml;
@@ -213,13 +213,13 @@ public System.Xml.XmlDocument Monta_procNFe() {
             }
             else
             if  (string.Compare(nodeProcessada.Name, "retConsSitNFe") == 0) {
-                System.Xml.XmlNode nodeteste = Module1.ert(m_docWKRadarRVINFe, (System.Xml.XmlElement)nodeProcessada, "NFe",
+                System.Xml.XmlNode nodeteste = Module1.SelecionarNo(m_docWKRadarRVINFe, (System.Xml.XmlElement)nodeProcessada, "NFe",
                     Module1.NameSpaceNFe(), "./NFe:protNFe/NFe:infProt/NFe:cStat");
                 if (nodeteste != null) {
                     if  (NFFunctions.stbNFAutorizada_1(System.Convert.ToInt32(nodeteste.InnerText)) || 
                          NFFunctions.stbNFe_NFAutorizada_e_DenegadaOuUsoDenegado(System.Convert.ToInt32(nodeteste.InnerText))) {
 
-                        nodeTmp = Module1.ert(m_docWKRadarRVINFe, (System.Xml.XmlElement)nodeProcessada,
+                        nodeTmp = Module1.SelecionarNo(m_docWKRadarRVINFe, (System.Xml.XmlElement)nodeProcessada,
                        "NFe",
                        Module1.NameSpaceNFe(), "./NFe:protNFe[1]");
                         if (nodeTmp != null) {
@@ -232,12 +232,12 @@ public System.Xml.XmlDocument Monta_procNFe() {
             }
             else
             if  (string.Compare(nodeProcessada.Name, "retEnviNFe") == 0) {
-                System.Xml.XmlNode nodeTeste2 = Module1.ert(m_docWKRadarRVINFe,
+                System.Xml.XmlNode nodeTeste2 = Module1.SelecionarNo(m_docWKRadarRVINFe,
                     (System.Xml.XmlElement)nodeProcessada, "NFe", Module1.NameSpaceNFe(), "./NFe:protNFe/NFe:infProt/NFe:cStat");
                 if (nodeTeste2 !=null ) {
                     if (NFFunctions.stbNFAutorizada_1(System.Convert.ToInt32(nodeTeste2.InnerText)) ||
                      NFFunctions.stbNFe_NFAutorizada_e_DenegadaOuUsoDenegado(System.Convert.ToInt32(nodeTeste2.InnerText))) {
-                     nodeTmp = Module1.ert(m_docWKRadarRVINFe, 
+                     nodeTmp = Module1.SelecionarNo(m_docWKRadarRVINFe, 
                                 (System.Xml.XmlElement)nodeProcessada, "NFe", Module1.NameSpaceNFe(), "./NFe:protNFe[1]");
                      if (nodeTmp != null) {
                         pstrProtNFe = nodeTmp.OuterXml;
@@ -395,7 +395,7 @@ public System.Xml.XmlDocument Monta_retConsSitNFe(string sStat) {
  else {
      nodeRetorno = null;
  }
- foreach (System.Xml.XmlNode nodeProcessada in Module1.eru(m_docWKRadarRVINFe, (System.Xml.XmlElement)nodeRetorno, "NFe",
+ foreach (System.Xml.XmlNode nodeProcessada in Module1.SelecionarNos(m_docWKRadarRVINFe, (System.Xml.XmlElement)nodeRetorno, "NFe",
      Module1.NameSpaceNFe(), string.Format("./NFe:retConsSitNFe[NFe:cStat = {0}]", sStat))) {
      System.Xml.XmlNode retorno = nodeProcessada;
      string pstrRetNFe;

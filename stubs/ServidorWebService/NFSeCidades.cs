@@ -1,7 +1,7 @@
 // Stand-in server (stubs/): São Paulo's queries, by RPS (PedidoConsultaNFe) and by batch (PedidoConsultaLote),
 // answered with RetornoConsulta from the batches this server keeps; errors as São Paulo writes them, Erro under the root.
 // Ginfes: its replies carry the prefix ns3 on every element; São Paulo's, Erro and Alerta under the root.
-// Fisslex: its batch's situation as the text that Fisslex's cff reads.
+// Fisslex: its batch's situation as the text that Fisslex's ConsultarSituacaoLote reads.
 using System.Collections.Generic;
 using System.Linq;
 using System.Xml.Linq;
@@ -28,7 +28,7 @@ namespace ServidorWebService
         }
 
         /// <summary>
-        /// Fisslex: cff tells a processed batch by the text "&lt;Situacao &gt;4&lt;/Situacao&gt;" (or the plain element). The raw POST client hands
+        /// Fisslex: ConsultarSituacaoLote tells a processed batch by the text "&lt;Situacao &gt;4&lt;/Situacao&gt;" (or the plain element). The raw POST client hands
         /// on the body's first node written again (OuterXml), which drops that space from an element; the text of a
         /// CDATA section goes through as it is. So the reply goes as text, its Situacao in that spelling.
         /// </summary>

@@ -43,12 +43,12 @@ namespace NFeWebService.Tests
         public void AssinarETirarAAssinaturaDoTextoMantemOsAcentos()
         {
             string texto = File.ReadAllText(Dados.Arquivo("nfe.xml")).Replace("EMPRESA TESTE LTDA", "EMPRESA SÃO JOÃO LTDA");
-            string assinado = Module1.eto(texto, Certificado(), "infNFe", false);
+            string assinado = Module1.AssinarTag(texto, Certificado(), "infNFe", false);
             var doc = new XmlDocument { PreserveWhitespace = true };
             doc.LoadXml(assinado);
             Assert.Equal("EMPRESA SÃO JOÃO LTDA", doc.GetElementsByTagName("xNome")[0].InnerText);
             Assert.True(Confere(doc, Certificado()));
-            string semAssinatura = Module1.etp(assinado);
+            string semAssinatura = Module1.RemoverAssinaturas(assinado);
             Assert.Contains("<xNome>EMPRESA SÃO JOÃO LTDA</xNome>", semAssinatura);
             Assert.DoesNotContain("Signature", semAssinatura);
         }
@@ -59,11 +59,11 @@ namespace NFeWebService.Tests
             const string lote = "<enviNFe xmlns=\"http://www.portalfiscal.inf.br/nfe\"><NFe><infNFe Id=\"NFeA\"><x>1</x></infNFe></NFe><NFe><infNFe Id=\"NFeB\"><x>2</x></infNFe></NFe></enviNFe>";
             var doc = new XmlDocument();
             doc.LoadXml(lote);
-            Module1.dto(null, doc, (XmlElement)doc.DocumentElement.ChildNodes[1], "infNFe", "http://www.portalfiscal.inf.br/nfe", Certificado());
+            Module1.AssinarElemento(null, doc, (XmlElement)doc.DocumentElement.ChildNodes[1], "infNFe", "http://www.portalfiscal.inf.br/nfe", Certificado());
             Assert.Equal("#NFeB", ((XmlElement)doc.GetElementsByTagName("Reference", SignedXml.XmlDsigNamespaceUrl)[0]).GetAttribute("URI"));
             Assert.True(Confere(doc, Certificado()));
 
-            doc.LoadXml(Module1.eto(lote, Certificado(), "NFe", "infNFe", false));
+            doc.LoadXml(Module1.AssinarTag(lote, Certificado(), "NFe", "infNFe", false));
             XmlNodeList referencias = doc.GetElementsByTagName("Reference", SignedXml.XmlDsigNamespaceUrl);
             Assert.Equal(new[] { "#NFeA", "#NFeB" }, new[] { ((XmlElement)referencias[0]).GetAttribute("URI"), ((XmlElement)referencias[1]).GetAttribute("URI") });
         }

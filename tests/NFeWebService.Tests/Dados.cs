@@ -17,7 +17,7 @@ namespace NFeWebService.Tests
             Directory.CreateDirectory(Pasta);
             Conexao = (CConexaoWebServiceNFeBase*)Marshal.AllocHGlobal(sizeof(CConexaoWebServiceNFeBase));
             *Conexao = default(CConexaoWebServiceNFeBase);
-            Module1.erd(Path.Combine(Raiz, "004_NFeWebService", "Esquemas"), Conexao->m_szPathMsg, 300);
+            Module1.CopiarTexto(Path.Combine(Raiz, "004_NFeWebService", "Esquemas"), Conexao->m_szPathMsg, 300);
         }
 
         public static string Arquivo(string nome) => Path.Combine(Raiz, "004_NFeWebService", "exemplo", "dados", nome);

@@ -42,18 +42,18 @@ namespace NFeWebService.Tests
                     File.Copy(arquivo, P(Path.GetFileName(arquivo)));
                 foreach (string sub in new[] { "solicitacoes", "controle", "log", "nfe" })
                     Directory.CreateDirectory(P(sub));
-                Module1.erd(Dados.Pasta, Dados.Conexao->m_szPathTemp, 300);
-                Module1.erd(Dados.Certificado("cliente.pfx"), Dados.Conexao->m_szArquivoCertificado, 300);
+                Module1.CopiarTexto(Dados.Pasta, Dados.Conexao->m_szPathTemp, 300);
+                Module1.CopiarTexto(Dados.Certificado("cliente.pfx"), Dados.Conexao->m_szArquivoCertificado, 300);
                 byte* raiz = Novo(2700), dir = Novo(2700), mestre = Novo(3101);
                 Servico = Novo(sizeof(CEmissaoNFeServico));
-                Module1.erd(Dados.Pasta, (sbyte*)raiz, 300);
-                Module1.erd(P("nfe"), (sbyte*)(dir + 1200), 300);
-                Module1.erd("127.0.0.1", (sbyte*)(mestre + 1900), 300);
-                Module1.erd("nfe@localhost", (sbyte*)(mestre + 2800), 300);
+                Module1.CopiarTexto(Dados.Pasta, (sbyte*)raiz, 300);
+                Module1.CopiarTexto(P("nfe"), (sbyte*)(dir + 1200), 300);
+                Module1.CopiarTexto("127.0.0.1", (sbyte*)(mestre + 1900), 300);
+                Module1.CopiarTexto("nfe@localhost", (sbyte*)(mestre + 2800), 300);
                 var c = (CEmissaoNFeServico*)Servico;
-                Module1.erd(P("solicitacoes"), c->sPastaMonitorada, 300);
-                Module1.erd(P("controle"), c->sPastaControle, 300);
-                Module1.erd(P("log"), c->sPastaLog, 300);
+                Module1.CopiarTexto(P("solicitacoes"), c->sPastaMonitorada, 300);
+                Module1.CopiarTexto(P("controle"), c->sPastaControle, 300);
+                Module1.CopiarTexto(P("log"), c->sPastaLog, 300);
                 Monitor = new CMonitorNFe
                 {
                     m_pRegDiretoriosRaiz = (tagREG_RAIZ_DIRETORIOS_NFSNFEPS*)raiz, m_pRegDiretoriosNFe = (tagREG_NFE_DIRETORIOS_NFSNFEPS*)dir,
@@ -281,14 +281,14 @@ namespace NFeWebService.Tests
         {
             using (var b = new Base())
             {
-                Assert.Equal(0, Module1.ela(b.Emissao));
+                Assert.Equal(0, Module1.CriarEvento(b.Emissao));
                 bool bEvento = false;
                 b.Emissao->dwTickCount = Module1.GetTickCount();
-                Module1.elb(b.Emissao, &bEvento);
+                Module1.AguardarEvento(b.Emissao, &bEvento);
                 Assert.False(bEvento);
                 b.Solicitacao("RVINFe_000400.xml");
                 for (int i = 0; i < 20 && !bEvento; i++)
-                    Module1.elb(b.Emissao, &bEvento);
+                    Module1.AguardarEvento(b.Emissao, &bEvento);
                 Assert.True(bEvento);
             }
         }

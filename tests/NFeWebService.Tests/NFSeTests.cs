@@ -113,7 +113,7 @@ namespace NFeWebService.Tests
             m_Conexao = ServicoNFSe.Criar("fisslex", m_Servidor.Endereco + "nfse", m_Certificado);
             ServicoNFSe.De(m_Conexao).Chamar = (op, s) => "<ConsultarSituacaoLoteRpsResposta><Situacao>4</Situacao></ConsultarSituacaoLoteRpsResposta>";
             string consulta = "<ConsultarLoteRpsEnvio/>";
-            Assert.False(Module1.cff((CConexaoFisslex*)m_Conexao, ref consulta, ServicoNFSe.ConsultarSituacaoLote));
+            Assert.False(Module1.ConsultarSituacaoLote((CConexaoFisslex*)m_Conexao, ref consulta, ServicoNFSe.ConsultarSituacaoLote));
             Assert.Equal("<ConsultarSituacaoLoteRpsEnvio/>", consulta);
         }
 
@@ -247,10 +247,10 @@ namespace NFeWebService.Tests
         [Fact]
         public void FisslexExtraiARespostaERefazAListaDeMensagens()
         {
-            Assert.Equal("<EnviarLoteRpsResposta><Protocolo>7</Protocolo></EnviarLoteRpsResposta>", Module1.cfe(null, "<env><EnviarLoteRpsResposta><Protocolo>7</Protocolo></EnviarLoteRpsResposta></env>", 0));
-            string lista = Module1.cfh(null, "<ConsultarLoteRpsResposta xmlns=\"http://www.abrasf.org.br/ABRASF/arquivos/nfse.xsd\"><tcMensagemRetorno><Codigo>E4</Codigo></tcMensagemRetorno></ConsultarLoteRpsResposta>");
+            Assert.Equal("<EnviarLoteRpsResposta><Protocolo>7</Protocolo></EnviarLoteRpsResposta>", Module1.TratarRetornoPorOperacaoFisslex(null, "<env><EnviarLoteRpsResposta><Protocolo>7</Protocolo></EnviarLoteRpsResposta></env>", 0));
+            string lista = Module1.TratarRetornoConsultaLoteFisslex(null, "<ConsultarLoteRpsResposta xmlns=\"http://www.abrasf.org.br/ABRASF/arquivos/nfse.xsd\"><tcMensagemRetorno><Codigo>E4</Codigo></tcMensagemRetorno></ConsultarLoteRpsResposta>");
             Assert.EndsWith("<ListaMensagemRetorno><MensagemRetorno><Codigo>E4</Codigo></MensagemRetorno></ListaMensagemRetorno>", lista);
-            Assert.Equal("<a><b  /></a>", Module1.cfl(null, "<a><b xmlns=\"\" /></a>"));
+            Assert.Equal("<a><b  /></a>", Module1.TratarRetornoConsultaNFSePorRpsFisslex(null, "<a><b xmlns=\"\" /></a>"));
         }
 
         [Fact]
@@ -271,9 +271,9 @@ namespace NFeWebService.Tests
         [Fact]
         public void ISSNetTiraOPrefixoTcEDaAUrl()
         {
-            Assert.Equal("<a><b/></a>", Module1.dge(null, "<tc:a><tc:b/></tc:a>", 1));
-            Assert.Equal("<tc:a/>", Module1.dge(null, "<tc:a/>", 0));
-            Assert.Equal("http://u", Module1.dge(null, "<ConsultarUrlVisualizacaoNfseResposta><UrlVisualizacao>http://u</UrlVisualizacao></ConsultarUrlVisualizacaoNfseResposta>", 6));
+            Assert.Equal("<a><b/></a>", Module1.TratarRetornoPorOperacao(null, "<tc:a><tc:b/></tc:a>", 1));
+            Assert.Equal("<tc:a/>", Module1.TratarRetornoPorOperacao(null, "<tc:a/>", 0));
+            Assert.Equal("http://u", Module1.TratarRetornoPorOperacao(null, "<ConsultarUrlVisualizacaoNfseResposta><UrlVisualizacao>http://u</UrlVisualizacao></ConsultarUrlVisualizacaoNfseResposta>", 6));
         }
 
         // ---- the provider's tax ID in a message ----

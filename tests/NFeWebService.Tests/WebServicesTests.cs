@@ -35,9 +35,9 @@ namespace NFeWebService.Tests
                 RENLELIO.CVariaveisPublicasOriginais.MaxServicePointIdleTime = ServicePointManager.MaxServicePointIdleTime;
                 RENLELIO.CVariaveisPublicasOriginais.MaxServicePoints = ServicePointManager.MaxServicePoints;
                 RENLELIO.CVariaveisPublicasOriginais.DefaultWebProxy = WebRequest.DefaultWebProxy;
-                Module1.erd(Dados.Pasta, Dados.Conexao->m_szPathTemp, 300);
-                Module1.erd(Dados.Pasta, Dados.Conexao->m_szPathXML, 300);
-                Module1.erd(Dados.Certificado("cliente.pfx"), Dados.Conexao->m_szArquivoCertificado, 300);
+                Module1.CopiarTexto(Dados.Pasta, Dados.Conexao->m_szPathTemp, 300);
+                Module1.CopiarTexto(Dados.Pasta, Dados.Conexao->m_szPathXML, 300);
+                Module1.CopiarTexto(Dados.Certificado("cliente.pfx"), Dados.Conexao->m_szArquivoCertificado, 300);
                 Servidor = new ServidorWebService.Servidor(0, new X509Certificate2(Dados.Certificado("servidor.pfx"), "1234"), true, null);
                 if (bIniciar)
                     Servidor.Iniciar();
@@ -428,7 +428,7 @@ namespace NFeWebService.Tests
                 reci.LoadXml("<retConsReciNFe " + ns + " versao='3.10'><tpAmb>2</tpAmb><verAplic>SP_1</verAplic><nRec>351000000000009</nRec><cStat>104</cStat><xMotivo>Lote processado</xMotivo><cUF>35</cUF>" +
                     "<protNFe versao='3.10'><infProt><tpAmb>2</tpAmb><verAplic>SP_2</verAplic><chNFe>" + ChaveNFe + "</chNFe><dhRecbto>2026-12-14T10:00:00</dhRecbto><nProt>135000000000001</nProt><digVal>abc=</digVal><cStat>100</cStat><xMotivo>Autorizado</xMotivo></infProt></protNFe></retConsReciNFe>");
                 var lote = Novo<tagREG_NFERECEPCAOLOTE_RET_NFSNFEPS>();
-                Module1.dtv(a.Conexao, reci, reci.DocumentElement, lote);
+                Module1.LerRetConsReciNFe(a.Conexao, reci, reci.DocumentElement, lote);
                 Assert.Equal("SP_1", S(&lote->cOrgao));
                 Assert.Equal("351000000000009", S(&lote->Versionamento.xNomeTAGDescRespostaErroRecife));
                 Assert.Equal(104, lote->Versionamento.req_ced_orgao_erro);
@@ -439,7 +439,7 @@ namespace NFeWebService.Tests
                 foreach (string v in new[] { "2.00", "4.00" })
                 {
                     reci.LoadXml("<retConsReciNFe " + ns + " versao='" + v + "'><tpAmb>2</tpAmb><verAplic>RS_" + v + "</verAplic><nRec>431000000000007</nRec><cStat>104</cStat></retConsReciNFe>");
-                    Module1.dtv(a.Conexao, reci, reci.DocumentElement, lote);
+                    Module1.LerRetConsReciNFe(a.Conexao, reci, reci.DocumentElement, lote);
                     Assert.Equal("RS_" + v, S(&lote->cOrgao));
                     Assert.Equal("431000000000007", S(&lote->Versionamento.xNomeTAGDescRespostaErroRecife));
                 }

@@ -20,7 +20,7 @@ internal static unsafe class CGeradorDANFETexto
 		string sImpressora = new string((sbyte*)(r + 4352)), sLeiaute = new string((sbyte*)(r + 4052));
 		int iTipoArquivo = *(int*)(r + 4044), iCopias = *(int*)(r + 4022);
 		ushort iBandeja = *(ushort*)(r + 4026);
-		string Campo(string xpath) => Module1.ert(proc, "NFe", Module1.NameSpaceNFe(), xpath)?.InnerText ?? "";
+		string Campo(string xpath) => Module1.SelecionarNo(proc, "NFe", Module1.NameSpaceNFe(), xpath)?.InnerText ?? "";
 
 		var t = new StringBuilder();
 		t.AppendLine("DANFE (substituto em texto; o gerador de leiaute não faz parte deste repositório)");
@@ -29,7 +29,7 @@ internal static unsafe class CGeradorDANFETexto
 		t.AppendFormat("NF-e nº {0}  Série {1}  Emissão {2}  {3}\r\n", Campo("//NFe:ide/NFe:nNF"), Campo("//NFe:ide/NFe:serie"), Campo("//NFe:ide/NFe:dhEmi"), Campo("//NFe:ide/NFe:natOp"));
 		t.AppendFormat("Emitente: {0}  CNPJ {1}\r\n", Campo("//NFe:emit/NFe:xNome"), Campo("//NFe:emit/NFe:CNPJ"));
 		t.AppendFormat("Destinatário: {0}  CNPJ/CPF {1}{2}\r\n", Campo("//NFe:dest/NFe:xNome"), Campo("//NFe:dest/NFe:CNPJ"), Campo("//NFe:dest/NFe:CPF"));
-		foreach (XmlNode prod in Module1.eru(proc, proc.DocumentElement, "NFe", Module1.NameSpaceNFe(), "//NFe:det/NFe:prod"))
+		foreach (XmlNode prod in Module1.SelecionarNos(proc, proc.DocumentElement, "NFe", Module1.NameSpaceNFe(), "//NFe:det/NFe:prod"))
 			t.AppendFormat("  {0} {1}  {2} {3} x {4} = {5}\r\n", prod["cProd"]?.InnerText, prod["xProd"]?.InnerText, prod["qCom"]?.InnerText, prod["uCom"]?.InnerText, prod["vUnCom"]?.InnerText, prod["vProd"]?.InnerText);
 		t.AppendFormat("Valor total da nota: {0}\r\n", Campo("//NFe:total/NFe:ICMSTot/NFe:vNF"));
 		t.AppendFormat("Protocolo de autorização: {0} {1}\r\n", Campo("//NFe:protNFe/NFe:infProt/NFe:nProt"), Campo("//NFe:protNFe/NFe:infProt/NFe:dhRecbto"));

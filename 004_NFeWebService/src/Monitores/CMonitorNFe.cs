@@ -11,10 +11,10 @@ using System.Xml;
 /// One pass of each NF-e monitor that the desktop host runs (NFLNFE_MONITORRVINFE_WK*), the native
 /// halves of which are not in the repository, in managed code over the monitors' own members:
 /// - emission (CEmissaoNFeServico): takes the RVINFe requests of the watched folder into the control
-///   folder (elf, elh), sorts them by batch (elp) and per emission type (elt) checks, signs, validates
+///   folder (ListarArquivosNovos, MoverArquivosParaControle), sorts them by batch (OrdenarPorLote) and per emission type (FiltrarPorTipoEmissao) checks, signs, validates
 ///   and transmits each as its ControleExecucao says; an authorized NF-e goes as {chNFe}-procNFe.xml to
 ///   the NF-e folder (@1200 of the folders record) with the finished request, and asks there for its
-///   distribution, printing and storage (the .dat markers); a failed request goes to the log folder (emc).
+///   distribution, printing and storage (the .dat markers); a failed request goes to the log folder (GravarLogErro).
 ///   The portal's billing decides whether NF-e may be transmitted (GetStatusBloqueioNFe) and is told
 ///   each authorized NF-e (GuardaUtilizacaoNFe).
 /// - distribution, printing, storage: when their marker is in the NF-e folder, each {chNFe}-procNFe.xml
@@ -26,7 +26,7 @@ using System.Xml;
 internal unsafe class CMonitorNFe
 {
 	private const string SufixoNFe = "-procNFe.xml";
-	/// <summary>Batch layout of the library's authorization services and their reply parsers (nfeAutorizacao310, dtu).</summary>
+	/// <summary>Batch layout of the library's authorization services and their reply parsers (nfeAutorizacao310, LerRetEnviNFe).</summary>
 	private const string sVersao = "3.10";
 
 	/// <summary>Root folder (@0): wsdl.dat, NFeWKConfig.xml, NFeEmail.eml.</summary>
@@ -59,11 +59,11 @@ internal unsafe class CMonitorNFe
 	{
 		var b = (CNFeWKBase*)c;
 		Module1.LoadWebServiceSettings(b, m_pRegDiretoriosRaiz);
-		Module1.elh(c, Module1.elf(c));
+		Module1.MoverArquivosParaControle(c, Module1.ListarArquivosNovos(c));
 		var lista = new List<CWKRadarRVINFeXMLData>();
 		foreach (FileInfo fi in new DirectoryInfo(new string(c->sPastaControle)).GetFiles("RVINFe_Ctrl*.xml"))
 		{
-			if (Module1.fhj((CAutoRun*)c) || Module1.emg(c, fi.FullName))
+			if (Module1.ParadaSolicitada((CAutoRun*)c) || Module1.ArquivoPermaneceEmUso(c, fi.FullName))
 				continue;
 			var ctrl = new CWKRadarRVINFeXMLData { m_fi = fi, m_xmlDoc = new XmlDocument { PreserveWhitespace = true } };
 			try
@@ -73,18 +73,18 @@ internal unsafe class CMonitorNFe
 			}
 			catch (Exception ex)
 			{
-				Module1.emc(c, fi, "Solicitação de NF-e inválida", ex.Message);
+				Module1.GravarLogErro(c, fi, "Solicitação de NF-e inválida", ex.Message);
 				continue;
 			}
 			lista.Add(ctrl);
 		}
-		lista = Module1.elp(c, lista);
+		lista = Module1.OrdenarPorLote(c, lista);
 		int n = 0;
 		foreach (string tpEmis in lista.Select(Module1.GetTipoEmissao).Distinct().ToList())
 		{
-			foreach (CWKRadarRVINFeXMLData ctrl in Module1.elt(c, lista, tpEmis))
+			foreach (CWKRadarRVINFeXMLData ctrl in Module1.FiltrarPorTipoEmissao(c, lista, tpEmis))
 			{
-				if (Module1.fhj((CAutoRun*)c))
+				if (Module1.ParadaSolicitada((CAutoRun*)c))
 					break;
 				try
 				{
@@ -93,7 +93,7 @@ internal unsafe class CMonitorNFe
 				catch (Exception ex)
 				{
 					ctrl.m_xmlDoc.Save(ctrl.m_fi.FullName);	// the log keeps what was signed and answered
-					Module1.emc(c, ctrl.m_fi, "Erro na emissão da NF-e", ex.Message);
+					Module1.GravarLogErro(c, ctrl.m_fi, "Erro na emissão da NF-e", ex.Message);
 				}
 				ctrl.Dispose();
 				n++;
@@ -106,10 +106,10 @@ internal unsafe class CMonitorNFe
 	{
 		var b = (CNFeWKBase*)c;
 		XmlDocument doc = ctrl.m_xmlDoc;
-		var nfe = (XmlElement)Module1.ert(doc, "NFe", Module1.NameSpaceNFe(), "/descendant::NFe:NFe");
+		var nfe = (XmlElement)Module1.SelecionarNo(doc, "NFe", Module1.NameSpaceNFe(), "/descendant::NFe:NFe");
 		if (nfe == null || Module1.GetEnviosSefazNode(b, doc) == null)
 			throw new Exception("Não há NF-e em EnviosSefaz");
-		Module1.eme(c, nfe);
+		Module1.ValidarPreenchimentoCampos(c, nfe);
 		var docNFe = new XmlDocument { PreserveWhitespace = true };
 		docNFe.AppendChild(docNFe.ImportNode(nfe, true));
 		var cfg = Configuracao(b);
@@ -244,13 +244,13 @@ internal unsafe class CMonitorNFe
 	public int ExecutarDistribuicao(CDistribuicaoNFeServico* c)
 	{
 		var b = (CNFeWKBase*)c;
-		if (!Module1.eju(b, m_pRegDiretoriosNFe))
+		if (!Module1.ExisteSolicitacaoDistribuicao(b, m_pRegDiretoriosNFe))
 			return 0;
-		Module1.ejt(b, m_pRegDiretoriosNFe);
+		Module1.ApagarSolicitacaoDistribuicao(b, m_pRegDiretoriosNFe);
 		int n = 0;
 		foreach (string sArquivo in Pendentes("email"))
 		{
-			if (Module1.fhj((CAutoRun*)c))
+			if (Module1.ParadaSolicitada((CAutoRun*)c))
 				break;
 			XmlDocument proc = Ler(sArquivo);
 			CDO.IMessage modelo = Modelo();
@@ -293,21 +293,21 @@ internal unsafe class CMonitorNFe
 	public int ExecutarImpressao(CImpressaoNFeServico* c)
 	{
 		var b = (CNFeWKBase*)c;
-		if (!Module1.epx(b, m_pRegDiretoriosNFe))
+		if (!Module1.ExisteSolicitacaoImpressao(b, m_pRegDiretoriosNFe))
 			return 0;
-		Module1.epw(b, m_pRegDiretoriosNFe);
+		Module1.ApagarSolicitacaoImpressao(b, m_pRegDiretoriosNFe);
 		int n = 0;
 		byte* reg = (byte*)System.Runtime.InteropServices.Marshal.AllocHGlobal(CGeradorDANFETexto.TamanhoRegistro);
 		try
 		{
 			foreach (string sArquivo in Pendentes("danfe"))
 			{
-				if (Module1.fhj((CAutoRun*)c))
+				if (Module1.ParadaSolicitada((CAutoRun*)c))
 					break;
 				XmlDocument proc = Ler(sArquivo);
 				for (int i = 0; i < CGeradorDANFETexto.TamanhoRegistro; i++) reg[i] = 0;
 				*(int*)(reg + 4022) = 1;
-				var nfe = (XmlElement)Module1.ert(proc, "NFe", Module1.NameSpaceNFe(), "/NFe:nfeProc/NFe:NFe");
+				var nfe = (XmlElement)Module1.SelecionarNo(proc, "NFe", Module1.NameSpaceNFe(), "/NFe:nfeProc/NFe:NFe");
 				int iRegra = Module1.ApplyPrintRules(b, nfe, (tagREG_GERADANFE_NFSNFEPS*)reg, m_pRegDiretoriosRaiz);
 				string sSaida = CGeradorDANFETexto.Gerar(proc, (tagREG_GERADANFE_NFSNFEPS*)reg, sArquivo + ".danfe.txt");
 				File.WriteAllText(sArquivo + ".danfe.log", string.Format("{0:yyyy-MM-ddTHH:mm:ss} {1}; {2}\r\n", DateTime.Now, iRegra == 1 ? "regra de impressão aplicada" : "nenhuma regra de impressão", sSaida));
@@ -323,20 +323,20 @@ internal unsafe class CMonitorNFe
 
 	/// <summary>
 	/// One pass of the storage monitor: each pending NF-e goes to the portal (GuardaNFe); the portal's
-	/// answer (efp) is written to {file}.portal.log; for one not taken (other than Ok or already received)
+	/// answer (ObterDescricaoResultado) is written to {file}.portal.log; for one not taken (other than Ok or already received)
 	/// it goes to {file}.portal.erro.log instead, so that NF-e stays pending and the next pass sends it again.
 	/// </summary>
 	public int ExecutarArmazenamento(CWKPortalArmazenamento* c)
 	{
 		var b = (CNFeWKBase*)c;
-		if (!Module1.eey(b, m_pRegDiretoriosNFe))
+		if (!Module1.ExisteSolicitacaoArmazenamento(b, m_pRegDiretoriosNFe))
 			return 0;
-		Module1.eex(b, m_pRegDiretoriosNFe);
+		Module1.ApagarSolicitacaoArmazenamento(b, m_pRegDiretoriosNFe);
 		Module1.LoadWebServiceSettings(b, m_pRegDiretoriosRaiz);
 		int n = 0;
 		foreach (string sArquivo in Pendentes("portal"))
 		{
-			if (Module1.fhj((CAutoRun*)c))
+			if (Module1.ParadaSolicitada((CAutoRun*)c))
 				break;
 			nflwcf.FenriVio.ResultadoGuardaNFe r;
 			string sTexto;
@@ -344,7 +344,7 @@ internal unsafe class CMonitorNFe
 			{
 				using (var portal = Portal<CWSDL_FENRIVIO>(b, m_sEnderecoPortal))
 					r = portal.GuardaNFe(m_sUsuarioPortal, m_sSenhaPortal, new nflwcf.FenriVio.DadosXmlNFe { Xml = File.ReadAllText(sArquivo) });
-				sTexto = Module1.efp(c, (nflwcf.WKPortal.ResultadoGuardaNFe)(int)r);
+				sTexto = Module1.ObterDescricaoResultado(c, (nflwcf.WKPortal.ResultadoGuardaNFe)(int)r);
 			}
 			catch (Exception ex)
 			{

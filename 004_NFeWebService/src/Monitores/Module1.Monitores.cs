@@ -5,8 +5,8 @@ using System.Threading;
 
 /// <summary>
 /// Module1 members of the NF-e monitors that are not in the repository: the stop request of a monitor
-/// (fhj), the choice of the requests of one emission type (elt) and the folder change notifications
-/// that the emission monitor waits on (ela/elb), here over FileSystemWatcher.
+/// (ParadaSolicitada), the choice of the requests of one emission type (FiltrarPorTipoEmissao) and the folder change notifications
+/// that the emission monitor waits on (CriarEvento/AguardarEvento), here over FileSystemWatcher.
 /// </summary>
 internal unsafe partial class Module1
 {
@@ -14,14 +14,14 @@ internal unsafe partial class Module1
 	private static readonly Dictionary<IntPtr, KeyValuePair<FileSystemWatcher, AutoResetEvent>> s_Notificacoes = new Dictionary<IntPtr, KeyValuePair<FileSystemWatcher, AutoResetEvent>>();
 	private static int s_iUltimaNotificacao;
 
-	/// <summary>Asks a monitor to stop: its scan skips what is left (fhj).</summary>
+	/// <summary>Asks a monitor to stop: its scan skips what is left (ParadaSolicitada).</summary>
 	internal static void PararMonitor(CAutoRun* c)
 	{
 		lock (s_MonitoresParados) s_MonitoresParados.Add((IntPtr)c);
 	}
 
 	/// <summary>True once the monitor was asked to stop.</summary>
-	internal static bool fhj(CAutoRun* c)
+	internal static bool ParadaSolicitada(CAutoRun* c)
 	{
 		lock (s_MonitoresParados) return s_MonitoresParados.Contains((IntPtr)c);
 	}
@@ -29,7 +29,7 @@ internal unsafe partial class Module1
 	/// <summary>
 	/// The requests whose NF-e has this emission type (ide/tpEmis; none given counts as 1, normal).
 	/// </summary>
-	internal static List<CWKRadarRVINFeXMLData> elt(CEmissaoNFeServico* c, List<CWKRadarRVINFeXMLData> lista, string tpEmis, string sModelo)
+	internal static List<CWKRadarRVINFeXMLData> FiltrarPorTipoEmissao(CEmissaoNFeServico* c, List<CWKRadarRVINFeXMLData> lista, string tpEmis, string sModelo)
 	{
 		var resultado = new List<CWKRadarRVINFeXMLData>();
 		if (lista == null)
@@ -45,7 +45,7 @@ internal unsafe partial class Module1
 
 	internal static string GetTipoEmissao(CWKRadarRVINFeXMLData ctrl)
 	{
-		System.Xml.XmlNode node = ctrl.m_xmlDoc == null ? null : ert(ctrl.m_xmlDoc, "NFe", NameSpaceNFe(), "/descendant::NFe:infNFe/NFe:ide/NFe:tpEmis");
+		System.Xml.XmlNode node = ctrl.m_xmlDoc == null ? null : SelecionarNo(ctrl.m_xmlDoc, "NFe", NameSpaceNFe(), "/descendant::NFe:infNFe/NFe:ide/NFe:tpEmis");
 		return node == null || node.InnerText.Length == 0 ? "1" : node.InnerText;
 	}
 

@@ -14,10 +14,10 @@ internal static unsafe class PassosNFSe
 	{
 		switch (ServicoNFSe.De(c).Grupo)
 		{
-			case "caxias": return Module1.ccg((CConexaoCaxiasBase*)c, sArquivo);
+			case "caxias": return Module1.CriarArquivoControle((CConexaoCaxiasBase*)c, sArquivo);
 			case "ipm": return Module1.IPMBaseCriarArquivoControle((CConexaoIPMBase*)c, sArquivo);
 			case "dsf": return Module1.DSFBaseCriarArquivoControle((CConexaoDSFBase*)c, sArquivo);
-			case "saopaulo": return Module1.dgu((CConexaoProdam*)c, sArquivo);
+			case "saopaulo": return Module1.CriarArquivoControle((CConexaoProdam*)c, sArquivo);
 			case "fgmaiss": return Module1.FGMAISSBaseCriarArquivoControle((CConexaoFGMAISSBase*)c, sArquivo);
 			case "abrasf200": return Module1.CriarArquivoControle((CConexaoAbrasf200*)c, sArquivo);
 			default: return Module1.CriarArquivoControle((CConexaoAbrasf*)c, sArquivo);
@@ -33,8 +33,8 @@ internal static unsafe class PassosNFSe
 	{
 		switch (ServicoNFSe.De(c).Grupo)
 		{
-			case "caxias": return Module1.cch((CConexaoCaxiasBase*)c, sArquivo);
-			case "ipm": return Module1.cye((CConexaoIPMBase*)c, sArquivo);
+			case "caxias": return Module1.ProcessarArquivoControle((CConexaoCaxiasBase*)c, sArquivo);
+			case "ipm": return Module1.ProcessarArquivoControle((CConexaoIPMBase*)c, sArquivo);
 			case "dsf": return ProcessarDSF((CConexaoDSFBase*)c, sArquivo, RegNFSeStatus, false);
 			case "saopaulo": return ProcessarDSF((CConexaoDSFBase*)c, sArquivo, RegNFSeStatus, true);
 			case "fgmaiss": return Module1.FGMAISSBaseConsultarSituacaoLote((CConexaoFGMAISSBase*)c, sArquivo, RegNFSeStatus);
@@ -49,7 +49,7 @@ internal static unsafe class PassosNFSe
 		string grupo = ServicoNFSe.De(c).Grupo;
 		if (grupo == "dsf" || grupo == "saopaulo" || grupo == "caxias" || grupo == "ipm" || grupo == "fgmaiss")
 			return Module1.cbx((CConexaoNFSeBase*)c, null);
-		return ServicoNFSe.Tratar(c, ServicoNFSe.ConsultarSituacaoLote, Module1.dbr((CConexaoNFSeBase*)c, MensagemConsultaLote((CConexaoNFSeBase*)c, doc, "ConsultarSituacaoLoteRpsEnvio")));
+		return ServicoNFSe.Tratar(c, ServicoNFSe.ConsultarSituacaoLote, Module1.ConsultarSituacaoLote((CConexaoNFSeBase*)c, MensagemConsultaLote((CConexaoNFSeBase*)c, doc, "ConsultarSituacaoLoteRpsEnvio")));
 	}
 
 	/// <summary>The NFS-e of the batch's first RPS, the city's reply.</summary>
@@ -79,7 +79,7 @@ internal static unsafe class PassosNFSe
 			case "fgmaiss":
 				break;
 			case "saopaulo":
-				mensagem = bPorRps ? Module1.dha((CConexaoProdam*)c, sArquivoControle) : CancelamentoSaoPaulo(b, s, doc);
+				mensagem = bPorRps ? Module1.MontarMensagemConsultaNFSePorRps((CConexaoProdam*)c, sArquivoControle) : CancelamentoSaoPaulo(b, s, doc);
 				break;
 			case "dsf":
 				mensagem = Elemento(s, bPorRps ? "ReqConsultaNFSeRPS" : "ReqCancelamentoNFSe", Cabecalho(b, doc, false) + "<Lote xmlns=\"\" Id=\"lote:1\">" + (bPorRps
@@ -91,7 +91,7 @@ internal static unsafe class PassosNFSe
 				break;
 			default:
 				mensagem = bPorRps
-					? Elemento(s, "ConsultarNfseRpsEnvio", "<IdentificacaoRps>" + Module1.dbw(b, "IdentificacaoRps", doc, 0, "", true).InnerXml + "</IdentificacaoRps>" + Prestador(b, doc))
+					? Elemento(s, "ConsultarNfseRpsEnvio", "<IdentificacaoRps>" + Module1.ObterElementoObrigatorio(b, "IdentificacaoRps", doc, 0, "", true).InnerXml + "</IdentificacaoRps>" + Prestador(b, doc))
 					: CancelamentoAbrasf(b, s, doc);
 				break;
 		}
@@ -103,12 +103,12 @@ internal static unsafe class PassosNFSe
 		string inscricao = Texto(b, doc, "InscricaoPrestador"), numero = Texto(b, doc, "NumeroNFe");
 		return Elemento(s, "PedidoCancelamentoNFe", Cabecalho(b, doc, true) + "<Detalhe xmlns=\"\"><ChaveNFe><InscricaoPrestador>" + inscricao
 			+ "</InscricaoPrestador><NumeroNFe>" + numero + "</NumeroNFe></ChaveNFe><AssinaturaCancelamento>"
-			+ Module1.dhg(inscricao.PadLeft(8, '0') + numero.PadLeft(12, '0'), s.Certificado) + "</AssinaturaCancelamento></Detalhe>");
+			+ Module1.AssinarTexto(inscricao.PadLeft(8, '0') + numero.PadLeft(12, '0'), s.Certificado) + "</AssinaturaCancelamento></Detalhe>");
 	}
 
 	private static string CancelamentoAbrasf(CConexaoNFSeBase* b, ServicoNFSe s, XmlDocument doc)
 	{
-		string numero = Module1.dbw(b, "Numero", doc, 0, "InfNfse", true).InnerText;
+		string numero = Module1.ObterElementoObrigatorio(b, "Numero", doc, 0, "InfNfse", true).InnerText;
 		return Elemento(s, "CancelarNfseEnvio", "<Pedido><InfPedidoCancelamento Id=\"Cancelamento_" + numero + "\"><IdentificacaoNfse><Numero>"
 			+ numero + "</Numero><Cnpj>" + Texto(b, doc, "Cnpj") + "</Cnpj><InscricaoMunicipal>" + Texto(b, doc, "InscricaoMunicipal")
 			+ "</InscricaoMunicipal><CodigoMunicipio>" + *(int*)((byte*)b + 9512) + "</CodigoMunicipio></IdentificacaoNfse><CodigoCancelamento>1</CodigoCancelamento></InfPedidoCancelamento></Pedido>");
@@ -126,22 +126,22 @@ internal static unsafe class PassosNFSe
 		XmlDocument doc = Ler(sArquivo);
 		try
 		{
-			XmlNode raiz = Module1.dbw(b, doc.DocumentElement);
+			XmlNode raiz = Module1.ObterElementoObrigatorio(b, doc.DocumentElement);
 			if (raiz.LocalName != "LoteInfo")
 				throw new CNFSAUTOException("Elemento raiz do arquivo de controle informado está incorreto", -2147467259);
-			XmlNode enviou = Module1.dbw(b, "ConseguiuEnviarLote", doc, 0, "", true);
-			XmlNode consultou = Module1.dbw(b, "ConseguiuConsultarNFSe", doc, 0, "", true);
+			XmlNode enviou = Module1.ObterElementoObrigatorio(b, "ConseguiuEnviarLote", doc, 0, "", true);
+			XmlNode consultou = Module1.ObterElementoObrigatorio(b, "ConseguiuConsultarNFSe", doc, 0, "", true);
 			XmlDocument resposta;
 			XmlElement listaErros;
 			if (enviou.InnerText != "1")
 			{
-				resposta = Resposta(Module1.dbm(b, SemExtensoes(raiz.LastChild)));
+				resposta = Resposta(Module1.EnviarLote(b, SemExtensoes(raiz.LastChild)));
 				enviou.InnerText = "1";
 				if (Sucesso(b, resposta))
 				{
 					foreach (string tag in new[] { "NumeroLote", "ChaveNFeRPS", "ChavesNFSeRPS" })
 					{
-						XmlNode node = Module1.dbx(b, tag, resposta, 0, "");
+						XmlNode node = Module1.ObterElemento(b, tag, resposta, 0, "");
 						if (node != null) raiz.AppendChild(doc.ImportNode(node, true));
 					}
 					return 0;
@@ -151,9 +151,9 @@ internal static unsafe class PassosNFSe
 				raiz.AppendChild(listaErros);
 				return 0;
 			}
-			if (Module1.dbx(b, "ListaErrosEnvioLote", doc, 0, "") != null || consultou.InnerText == "1")
+			if (Module1.ObterElemento(b, "ListaErrosEnvioLote", doc, 0, "") != null || consultou.InnerText == "1")
 				return 0;
-			resposta = Resposta(Module1.dbn(b, Elemento(ServicoNFSe.De(c), bSaoPaulo ? "PedidoConsultaLote" : "ReqConsultaLote",
+			resposta = Resposta(Module1.ConsultarLote(b, Elemento(ServicoNFSe.De(c), bSaoPaulo ? "PedidoConsultaLote" : "ReqConsultaLote",
 				Cabecalho(b, doc, bSaoPaulo).Replace("</Cabecalho>", "<NumeroLote>" + Texto(b, doc, "NumeroLote") + "</NumeroLote></Cabecalho>"))));
 			listaErros = doc.CreateElement("ListaErrosConsultaLote");
 			if (!bSaoPaulo && Module1.DSFBaseCarregarListaErros(c, "Erros", listaErros, resposta, doc))
@@ -162,7 +162,7 @@ internal static unsafe class PassosNFSe
 			if (Sucesso(b, resposta))
 			{
 				XmlNode lista;
-				for (int i = 0; (lista = Module1.dbx(b, bSaoPaulo ? "NFe" : "ListaNFSe", resposta, i, "")) != null; i++)
+				for (int i = 0; (lista = Module1.ObterElemento(b, bSaoPaulo ? "NFe" : "ListaNFSe", resposta, i, "")) != null; i++)
 					raiz.AppendChild(doc.ImportNode(lista, true));
 			}
 			else
@@ -173,30 +173,30 @@ internal static unsafe class PassosNFSe
 			if (RegNFSeStatus != null)
 			{
 				uint iPosicao = 0;
-				Module1.DSFBaseGravarErrosStatus(c, bSaoPaulo ? listaErros : Module1.dbx(b, "Erros", resposta, 0, ""), ref iPosicao, RegNFSeStatus);
+				Module1.DSFBaseGravarErrosStatus(c, bSaoPaulo ? listaErros : Module1.ObterElemento(b, "Erros", resposta, 0, ""), ref iPosicao, RegNFSeStatus);
 				if (!bSaoPaulo)
-					Module1.DSFBaseGravarErrosStatus(c, Module1.dbx(b, "Alertas", resposta, 0, ""), ref iPosicao, RegNFSeStatus);
+					Module1.DSFBaseGravarErrosStatus(c, Module1.ObterElemento(b, "Alertas", resposta, 0, ""), ref iPosicao, RegNFSeStatus);
 			}
 			return 0;
 		}
 		finally
 		{
 			if (System.IO.File.Exists(sArquivo))
-				Module1.err(doc, sArquivo);
+				Module1.GravarXml(doc, sArquivo);
 		}
 	}
 
 	private static void CarregarErros(CConexaoDSFBase* c, XmlElement listaErros, XmlDocument resposta, XmlDocument doc, bool bSaoPaulo)
 	{
 		if (bSaoPaulo)
-			Module1.dhf((CConexaoProdam*)c, "Erro", listaErros, resposta, doc);
+			Module1.CarregarListaErros((CConexaoProdam*)c, "Erro", listaErros, resposta, doc);
 		else
 			Module1.DSFBaseCarregarListaErros(c, "Erros", listaErros, resposta, doc);
 	}
 
 	private static bool Sucesso(CConexaoNFSeBase* c, XmlDocument resposta)
 	{
-		return Module1.dbw(c, "Sucesso", resposta, 0, "", true).InnerText == "true";
+		return Module1.ObterElementoObrigatorio(c, "Sucesso", resposta, 0, "", true).InnerText == "true";
 	}
 
 	private static XmlDocument Resposta(string sResposta)
@@ -211,7 +211,7 @@ internal static unsafe class PassosNFSe
 	/// <summary>The DSF / São Paulo Cabecalho of a query: the sender's CNPJ (and DSF's city code and version).</summary>
 	private static string Cabecalho(CConexaoNFSeBase* c, XmlDocument doc, bool bSaoPaulo)
 	{
-		XmlNode remetente = Module1.dbw(c, "CPFCNPJRemetente", doc, 0, "", true);
+		XmlNode remetente = Module1.ObterElementoObrigatorio(c, "CPFCNPJRemetente", doc, 0, "", true);
 		return bSaoPaulo
 			? "<Cabecalho xmlns=\"\" Versao=\"1\">" + remetente.OuterXml + "</Cabecalho>"
 			: "<Cabecalho xmlns=\"\"><CodCidade>" + Texto(c, doc, "CodCidade") + "</CodCidade>" + remetente.OuterXml + "<Versao>1</Versao></Cabecalho>";
@@ -222,8 +222,8 @@ internal static unsafe class PassosNFSe
 	{
 		XmlDocument doc = new XmlDocument { XmlResolver = null };
 		doc.LoadXml(SemExtensoes(rps));
-		XmlElement lote = (XmlElement)Module1.dbx(c, "LoteRps", doc, 0, "");
-		XmlNode numero = Module1.dbx(c, "NumeroLote", doc, 0, "");
+		XmlElement lote = (XmlElement)Module1.ObterElemento(c, "LoteRps", doc, 0, "");
+		XmlNode numero = Module1.ObterElemento(c, "NumeroLote", doc, 0, "");
 		if (lote != null && numero != null)
 			ServicoNFSe.De(c).DefinirIdLote(lote, numero.InnerText);
 		return doc.OuterXml;
@@ -232,7 +232,7 @@ internal static unsafe class PassosNFSe
 	/// <summary>A batch query (ConsultarLoteRpsEnvio or ConsultarSituacaoLoteRpsEnvio): the provider and the batch's Protocolo.</summary>
 	internal static string MensagemConsultaLote(CConexaoNFSeBase* c, XmlDocument doc, string sRaiz)
 	{
-		string protocolo = Module1.dbw(c, "Protocolo", doc, 0, "Lote", true).InnerText;
+		string protocolo = Module1.ObterElementoObrigatorio(c, "Protocolo", doc, 0, "Lote", true).InnerText;
 		return Elemento(ServicoNFSe.De(c), sRaiz, Prestador(c, doc) + "<Protocolo>" + protocolo + "</Protocolo>");
 	}
 
@@ -248,7 +248,7 @@ internal static unsafe class PassosNFSe
 
 	private static string Texto(CConexaoNFSeBase* c, XmlDocument doc, string sTag)
 	{
-		return Module1.dbw(c, sTag, doc, 0, "", true).InnerText;
+		return Module1.ObterElementoObrigatorio(c, sTag, doc, 0, "", true).InnerText;
 	}
 
 	/// <summary>A node's XML without its Extensions element (the host's fields for the library, not for the city).</summary>

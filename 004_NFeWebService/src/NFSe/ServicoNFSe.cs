@@ -90,16 +90,16 @@ internal sealed unsafe class ServicoNFSe
 		{
 			case "abrasf": Chamar = Postar; break;
 			case "dourados":
-				Servicos(Module1.cdp((CConexaoDourados*)c), (sv, op, m) => op == EnviarLote ? Module1.cdq((CConexaoDourados*)c, sv, m) : op == ConsultarLote ? Module1.cdr((CConexaoDourados*)c, sv, m)
-					: op == ConsultarNfsePorRps ? Module1.cds((CConexaoDourados*)c, sv, m) : Module1.cdt((CConexaoDourados*)c, sv, m));
+				Servicos(Module1.CriarServico((CConexaoDourados*)c), (sv, op, m) => op == EnviarLote ? Module1.EnviarLote((CConexaoDourados*)c, sv, m) : op == ConsultarLote ? Module1.ConsultarLote((CConexaoDourados*)c, sv, m)
+					: op == ConsultarNfsePorRps ? Module1.ConsultarNFSePorRps((CConexaoDourados*)c, sv, m) : Module1.CancelarNFSe((CConexaoDourados*)c, sv, m));
 				break;
 			case "novohamburgo":
-				Servicos(Module1.dds((CConexaoNovoHamburgo*)c), (sv, op, m) => op == EnviarLote ? Module1.ddt((CConexaoNovoHamburgo*)c, sv, m) : op == ConsultarLote ? Module1.ddu((CConexaoNovoHamburgo*)c, sv, m)
-					: op == ConsultarNfsePorRps ? Module1.ddv((CConexaoNovoHamburgo*)c, sv, m) : Module1.ddw((CConexaoNovoHamburgo*)c, sv, m));
+				Servicos(Module1.CriarServico((CConexaoNovoHamburgo*)c), (sv, op, m) => op == EnviarLote ? Module1.EnviarLote((CConexaoNovoHamburgo*)c, sv, m) : op == ConsultarLote ? Module1.ConsultarLote((CConexaoNovoHamburgo*)c, sv, m)
+					: op == ConsultarNfsePorRps ? Module1.ConsultarNFSePorRps((CConexaoNovoHamburgo*)c, sv, m) : Module1.CancelarNFSe((CConexaoNovoHamburgo*)c, sv, m));
 				break;
 			case "praiagrande":
-				Servicos(Module1.dgj((CConexaoPraiaGrande*)c), (sv, op, m) => op == EnviarLote ? Module1.dgk((CConexaoPraiaGrande*)c, sv, m) : op == ConsultarLote ? Module1.dgl((CConexaoPraiaGrande*)c, sv, m)
-					: op == ConsultarNfsePorRps ? Module1.dgm((CConexaoPraiaGrande*)c, sv, m) : Module1.dgn((CConexaoPraiaGrande*)c, sv, m));
+				Servicos(Module1.CriarServico((CConexaoPraiaGrande*)c), (sv, op, m) => op == EnviarLote ? Module1.EnviarLote((CConexaoPraiaGrande*)c, sv, m) : op == ConsultarLote ? Module1.ConsultarLote((CConexaoPraiaGrande*)c, sv, m)
+					: op == ConsultarNfsePorRps ? Module1.ConsultarNFSePorRps((CConexaoPraiaGrande*)c, sv, m) : Module1.CancelarNFSe((CConexaoPraiaGrande*)c, sv, m));
 				break;
 			case "santamaria":
 				Servicos(Module1.ServicoSantaMaria((CConexaoSantaMaria*)c), (sv, op, m) => op == EnviarLote ? Module1.EnviarLoteRpsSantaMaria((CConexaoSantaMaria*)c, sv, m)
@@ -108,16 +108,16 @@ internal sealed unsafe class ServicoNFSe
 				break;
 			case "maracanau":
 				Chamar = Postar;
-				Namespace = Module1.cfs((CConexaoMaracanau*)c);
-				DefinirIdLote = (e, n) => Module1.cgg((CConexaoMaracanau*)c, e, n);
+				Namespace = Module1.ObterNamespace((CConexaoMaracanau*)c);
+				DefinirIdLote = (e, n) => Module1.DefinirIdLote((CConexaoMaracanau*)c, e, n);
 				TratarRetorno = (op, s) => Module1.TratarMensagemRetorno((CConexaoMaracanau*)c, s, op);
 				break;
 			case "fisslex":
 				Chamar = Postar;
-				Namespace = Module1.ceu((CConexaoFisslex*)c);
-				DefinirIdLote = (e, n) => Module1.cfd((CConexaoFisslex*)c, e, n);
-				TratarRetorno = (op, s) => op == ConsultarLote ? Module1.cfh((CConexaoFisslex*)c, s) : op == ConsultarNfsePorRps ? Module1.cfl((CConexaoFisslex*)c, s) : Module1.cfe((CConexaoFisslex*)c, s, op);
-				ConsultarSituacao = (ref string s) => Module1.cff((CConexaoFisslex*)c, ref s, ConsultarSituacaoLote);
+				Namespace = Module1.ObterNamespace((CConexaoFisslex*)c);
+				DefinirIdLote = (e, n) => Module1.DefinirIdLote((CConexaoFisslex*)c, e, n);
+				TratarRetorno = (op, s) => op == ConsultarLote ? Module1.TratarRetornoConsultaLoteFisslex((CConexaoFisslex*)c, s) : op == ConsultarNfsePorRps ? Module1.TratarRetornoConsultaNFSePorRpsFisslex((CConexaoFisslex*)c, s) : Module1.TratarRetornoPorOperacaoFisslex((CConexaoFisslex*)c, s, op);
+				ConsultarSituacao = (ref string s) => Module1.ConsultarSituacaoLote((CConexaoFisslex*)c, ref s, ConsultarSituacaoLote);
 				break;
 			case "ginfes":
 				Chamar = Postar;
@@ -139,10 +139,10 @@ internal sealed unsafe class ServicoNFSe
 				break;
 			case "issnet":
 				var issnet = new NFSeWebService.GO.AparecidaGoiania { Url = Url };
-				Module1.etq(issnet, Certificado, Module1.cae((CConexaoNFSeBase*)c));
-				Namespace = Module1.cdl((CConexaoISSNetOnline*)c);
-				DefinirIdLote = (e, n) => Module1.dfp((CConexaoISSNetOnline*)c, e, n);
-				TratarRetorno = (op, s) => op == EnviarLote ? Module1.dfw((CConexaoISSNetOnline*)c, s) : op == ConsultarNfsePorRps ? Module1.dfz((CConexaoISSNetOnline*)c, s) : Module1.dge((CConexaoISSNetOnline*)c, s, op);
+				Module1.ConfigurarServico(issnet, Certificado, Module1.ObterRegistroMestre((CConexaoNFSeBase*)c));
+				Namespace = Module1.ObterNamespace((CConexaoISSNetOnline*)c);
+				DefinirIdLote = (e, n) => Module1.DefinirIdLote((CConexaoISSNetOnline*)c, e, n);
+				TratarRetorno = (op, s) => op == EnviarLote ? Module1.TratarRetornoEnvioLote((CConexaoISSNetOnline*)c, s) : op == ConsultarNfsePorRps ? Module1.TratarRetornoConsultaNFSePorRps((CConexaoISSNetOnline*)c, s) : Module1.TratarRetornoPorOperacao((CConexaoISSNetOnline*)c, s, op);
 				Chamar = (op, s) => op == EnviarLote ? issnet.RecepcionarLoteRps(s) : op == ConsultarLote ? issnet.ConsultarLoteRps(s)
 					: op == ConsultarSituacaoLote ? issnet.ConsultarSituacaoLoteRPS(s) : op == ConsultarNfsePorRps ? issnet.ConsultarNFSePorRPS(s) : issnet.CancelarNfse(s);
 				break;
@@ -167,7 +167,7 @@ internal sealed unsafe class ServicoNFSe
 				Chamar = (op, s) => op == EnviarLote ? EnviarArquivoIPM((CConexaoIPM*)c, s) : Module1.cax((CConexaoNFSeBase*)c, s);
 				break;
 			case "caxias":
-				Namespace = Module1.cbm((CConexaoCaxias*)c);
+				Namespace = Module1.ObterNamespace((CConexaoCaxias*)c);
 				Chamar = (op, s) => op == EnviarLote || op == ConsultarLote ? Postar(op, s) : Module1.cay((CConexaoNFSeBase*)c, s);
 				break;
 			case "saopaulo":
@@ -176,14 +176,14 @@ internal sealed unsafe class ServicoNFSe
 				break;
 			case "itajai":
 				var itajai = new NFSeWebService.SC.Itajai { Url = Url };
-				Module1.etq(itajai, Certificado, Module1.cae((CConexaoNFSeBase*)c));
-				Namespace = Module1.cyq((CConexaoItajai*)c);
+				Module1.ConfigurarServico(itajai, Certificado, Module1.ObterRegistroMestre((CConexaoNFSeBase*)c));
+				Namespace = Module1.ObterNamespace((CConexaoItajai*)c);
 				Chamar = (op, s) => op == EnviarLote ? itajai.RecepcionarLoteRps(s) : op == ConsultarLote ? itajai.ConsultarLoteRps(s)
 					: op == ConsultarSituacaoLote ? itajai.ConsultarSituacaoLoteRps(s) : op == ConsultarNfsePorRps ? itajai.ConsultarNfsePorRps(s) : itajai.CancelarNfse(s);
 				break;
 			case "recife":
 				var recife = new NFSeWebService.PE.Recife { Url = Url };
-				Module1.etq(recife, Certificado, Module1.cae((CConexaoNFSeBase*)c));
+				Module1.ConfigurarServico(recife, Certificado, Module1.ObterRegistroMestre((CConexaoNFSeBase*)c));
 				Namespace = "http://www.abrasf.org.br/ABRASF/arquivos/nfse.xsd";
 				Chamar = (op, s) => op == EnviarLote ? recife.RecepcionarLoteRps(s) : op == ConsultarLote ? recife.ConsultarLoteRps(s)
 					: op == ConsultarSituacaoLote ? recife.ConsultarSituacaoLoteRps(s) : op == ConsultarNfsePorRps ? recife.ConsultarNfsePorRps(s) : recife.CancelarNfse(s);
@@ -191,7 +191,7 @@ internal sealed unsafe class ServicoNFSe
 			case "canoas":
 				NFSeWebService.RS.WSDL_ABACO.cAmbiente = 2;
 				var canoas = new NFSeWebService.RS.Canoas();
-				var mestre = Module1.cae((CConexaoNFSeBase*)c);
+				var mestre = Module1.ObterRegistroMestre((CConexaoNFSeBase*)c);
 				Namespace = Module1.ObterNamespace((CConexaoCanoas*)c);
 				DefinirIdLote = (e, n) => Module1.DefinirIdLote((CConexaoCanoas*)c, e, n);
 				TratarEnvio = (op, s) => { string cab = ""; return Module1.TratarMensagemEnvio((CConexaoCanoas*)c, s, op, ref cab); };
@@ -224,7 +224,7 @@ internal sealed unsafe class ServicoNFSe
 	private void Servicos(SoapHttpClientProtocol servico, Func<SoapHttpClientProtocol, int, string, string> chamar)
 	{
 		servico.Url = Url;
-		Module1.etq(servico, Certificado, Module1.cae((CConexaoNFSeBase*)Conexao));
+		Module1.ConfigurarServico(servico, Certificado, Module1.ObterRegistroMestre((CConexaoNFSeBase*)Conexao));
 		Chamar = (op, s) => op == ConsultarSituacaoLote ? Module1.caz((CConexaoNFSeBase*)Conexao, s) : chamar(servico, op, s);
 	}
 
@@ -232,7 +232,7 @@ internal sealed unsafe class ServicoNFSe
 	private void LoteRps(SoapHttpClientProtocol servico, Func<SoapHttpClientProtocol, int, string, string> chamar)
 	{
 		servico.Url = Url;
-		Module1.etq(servico, Certificado, Module1.cae((CConexaoNFSeBase*)Conexao));
+		Module1.ConfigurarServico(servico, Certificado, Module1.ObterRegistroMestre((CConexaoNFSeBase*)Conexao));
 		Namespace = Module1.ObterNamespace((CConexaoDSF*)Conexao);
 		Grupo = "dsf";
 		Chamar = (op, s) => op == ConsultarSituacaoLote ? Module1.cbx((CConexaoNFSeBase*)Conexao, s) : chamar(servico, op, s);
@@ -241,7 +241,7 @@ internal sealed unsafe class ServicoNFSe
 	/// <summary>Raw SOAP POST of the message (WSPostMethod): the families whose proxy the code does not hold.</summary>
 	private string Postar(int iOperacao, string sMensagem)
 	{
-		return WSPostMethod.Post(Url, Operacoes[iOperacao], sMensagem, Certificado, Module1.caf((CConexaoNFSeBase*)Conexao));
+		return WSPostMethod.Post(Url, Operacoes[iOperacao], sMensagem, Certificado, Module1.ObterRegistroMestreNFSe((CConexaoNFSeBase*)Conexao));
 	}
 
 	private static readonly string[] Operacoes = { "RecepcionarLoteRps", "ConsultarLoteRps", "ConsultarSituacaoLoteRps", "ConsultarNfsePorRps", "CancelarNfse" };

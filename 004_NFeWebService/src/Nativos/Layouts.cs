@@ -72,7 +72,7 @@ internal unsafe struct tagREG_EVENTONF_RETEVENTO_NFSNFEPS
     [FieldOffset(2132)] public fixed sbyte dhRegEvento[300];
 }
 
-/// <summary>infEvento of an NF-e event (filled by Module1.dtq).</summary>
+/// <summary>infEvento of an NF-e event (filled by Module1.LerEventoNFe).</summary>
 [StructLayout(LayoutKind.Explicit, Size = 4014)]
 internal unsafe struct tagREG_EVENTONF_INFEVENTO_NFSNFEPS
 {
@@ -119,7 +119,7 @@ internal unsafe struct tagREG_EVENTOCT_RETEVENTO_NFSNFEPS
     [FieldOffset(1232)] public fixed sbyte dt_dataRegistroEvento[300];
 }
 
-/// <summary>infEvento of a CT-e event (filled by Module1.duc).</summary>
+/// <summary>infEvento of a CT-e event (filled by Module1.LerEventoCTe).</summary>
 [StructLayout(LayoutKind.Explicit, Size = 2413)]
 internal unsafe struct tagREG_EVENTOCT_INFEVENTO_NFSNFEPS
 {
@@ -188,7 +188,7 @@ internal unsafe struct tagREG_NFEDISTDFEINTERESSE_RET_NFSNFEPS
     [FieldOffset(3628)] public fixed sbyte msg_mensagemResposta[300];
 }
 
-/// <summary>The NFS-e view of the master record (same memory as tagREG_NFE_MESTRE_NFSNFEPS, Module1.cae/caf).</summary>
+/// <summary>The NFS-e view of the master record (same memory as tagREG_NFE_MESTRE_NFSNFEPS, Module1.ObterRegistroMestre/ObterRegistroMestreNFSe).</summary>
 [StructLayout(LayoutKind.Explicit, Size = 647)]
 internal unsafe struct tagREG_NFE_MESTRENFSE_NFSNFEPS
 {
@@ -287,21 +287,21 @@ internal unsafe struct CDumbContainer5
 }
 
 [StructLayout(LayoutKind.Explicit, Size = 16)]
-internal unsafe struct dx
+internal unsafe struct CArrayCString
 {
-    [FieldOffset(4)] public ATL.u* pData;
+    [FieldOffset(4)] public ATL.CString* pData;
     [FieldOffset(12)] public int pArray;
 }
 
 [StructLayout(LayoutKind.Explicit, Size = 16)]
-internal unsafe struct dy
+internal unsafe struct CArrayMestreWebService
 {
     [FieldOffset(4)] public tagREG_MESTRE_WEBSERVICE_NFSNFEPS* pData;
     [FieldOffset(12)] public int pArray;
 }
 
 [StructLayout(LayoutKind.Explicit, Size = 16)]
-internal unsafe struct dz
+internal unsafe struct CArrayMestreWebService2
 {
     [FieldOffset(4)] public tagREG_MESTRE_WEBSERVICE_NFSNFEPS* pData;
     [FieldOffset(12)] public int pArray;
@@ -356,7 +356,7 @@ internal unsafe struct CConexaoWebServiceNFeBase
 }
 
 /// <summary>
-/// Reply of batch authorization and of its result. Module1.dtu writes it by field name and Module1.dtv
+/// Reply of batch authorization and of its result. Module1.LerRetEnviNFe writes it by field name and Module1.LerRetConsReciNFe
 /// by byte offset; each name sits on the offset of the same datum: nProt @3320, tMed @3328, cStat @3332,
 /// protNFe cStat @3336, versao @3344, verAplic @3352, cMsg @3952, xMsg @4252, xMotivo @4552, cUF @4852,
 /// dhRecbto @5152, nRec @5452, tpAmb @5752, protNFe Id/verAplic/chNFe/dhRecbto/digVal/xMotivo

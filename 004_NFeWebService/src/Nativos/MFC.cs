@@ -4,44 +4,44 @@ using System.Runtime.InteropServices;
 
 internal unsafe struct CFile { }
 [StructLayout(LayoutKind.Explicit, Size = 20)]
-internal unsafe struct bs { }
+internal unsafe struct CArrayNFSeRps { }
 [StructLayout(LayoutKind.Explicit, Size = 20)]
-internal unsafe struct cy { }
+internal unsafe struct CArrayChar { }
 [StructLayout(LayoutKind.Explicit, Size = 20)]
-internal unsafe struct ea { }
+internal unsafe struct CArrayMestreWebServiceUF { }
 [StructLayout(LayoutKind.Explicit, Size = 20)]
-internal unsafe struct eb { }
+internal unsafe struct CArrayMestreWebService3 { }
 [StructLayout(LayoutKind.Explicit, Size = 20)]
-internal unsafe struct ec { }
+internal unsafe struct CArrayMestreWebServiceUF2 { }
 [StructLayout(LayoutKind.Explicit, Size = 20)]
-internal unsafe struct ed { }
+internal unsafe struct CArrayByte { }
 [StructLayout(LayoutKind.Explicit, Size = 20)]
-internal unsafe struct ee { }
+internal unsafe struct CArrayMestreWebServiceUF3 { }
 [StructLayout(LayoutKind.Explicit, Size = 20)]
-internal unsafe struct ef { }
+internal unsafe struct CArrayByte2 { }
 [StructLayout(LayoutKind.Explicit, Size = 20)]
-internal unsafe struct eg { }
+internal unsafe struct CArrayProtNFe { }
 [StructLayout(LayoutKind.Explicit, Size = 20)]
-internal unsafe struct eh { }
+internal unsafe struct CArrayRetCancNFe { }
 [StructLayout(LayoutKind.Explicit, Size = 20)]
-internal unsafe struct ej { }
+internal unsafe struct CArrayRetDPEC { }
 [StructLayout(LayoutKind.Explicit, Size = 20)]
-internal unsafe struct ek { }
+internal unsafe struct CArrayInfCorrecaoCTe { }
 [StructLayout(LayoutKind.Explicit, Size = 20)]
-internal unsafe struct el { }
+internal unsafe struct CArrayProtCTe { }
 [StructLayout(LayoutKind.Explicit, Size = 20)]
-internal unsafe struct em { }
+internal unsafe struct CArrayRetCancCTe { }
 [StructLayout(LayoutKind.Explicit, Size = 20)]
-internal unsafe struct en { }
+internal unsafe struct CArrayInfCad { }
 [StructLayout(LayoutKind.Explicit, Size = 20)]
-internal unsafe struct fx { }
-internal unsafe struct gc { }
+internal unsafe struct CArrayCampoItem { }
+internal unsafe struct CMapConexoesNFSe { }
 internal unsafe struct gl { }
 internal unsafe struct gm { }
 [StructLayout(LayoutKind.Explicit, Size = 20)]
-internal unsafe struct hf { }
+internal unsafe struct CArrayInt { }
 [StructLayout(LayoutKind.Explicit, Size = 20)]
-internal unsafe struct hu { }
+internal unsafe struct CArrayDestinatarios { }
 internal unsafe struct HINSTANCE__ { }
 [StructLayout(LayoutKind.Explicit, Size = 8)]
 internal unsafe struct PostDllMain { }
@@ -50,9 +50,9 @@ internal unsafe struct PostRawDllMain { }
 namespace ATL
 {
 [StructLayout(LayoutKind.Explicit, Size = 4)]
-internal unsafe struct u { }
+internal unsafe struct CString { }
 [StructLayout(LayoutKind.Explicit, Size = 4)]
-internal unsafe struct bm { }
+internal unsafe struct CSimpleString { }
 [StructLayout(LayoutKind.Explicit, Size = 4)]
 internal unsafe struct CComBSTR { }
 internal unsafe struct ct { }
@@ -75,13 +75,13 @@ internal unsafe struct ht { }
 namespace std
 {
 [StructLayout(LayoutKind.Explicit, Size = 20)]
-internal unsafe struct cq { }
+internal unsafe struct basic_string { }
 }
 
 namespace std.tr1
 {
 [StructLayout(LayoutKind.Explicit, Size = 3408)]
-internal unsafe struct cw { }
+internal unsafe struct mersenne_twister { }
 }
 
 namespace v
@@ -91,7 +91,7 @@ internal unsafe struct CAssoc { }
 
 namespace a
 {
-internal unsafe struct ei { }
+internal unsafe struct CharArray300 { }
 }
 
 [StructLayout(LayoutKind.Explicit, Size = 16)]

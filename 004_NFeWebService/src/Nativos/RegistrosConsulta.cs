@@ -1,6 +1,6 @@
 // Layouts of the reply records of the NF-e/CT-e queries, the registry query and the cancellation, as
 // the job drivers (Servicos/CServicoSEFAZ.cs) and their parsers fill them. Offsets agree with those
-// that the code already uses: the cancellation offsets of Module1.dtw, the x86 array slots that the
+// that the code already uses: the cancellation offsets of Module1.LerRetCancNFe, the x86 array slots that the
 // RELEASE_REG_* helpers read (NF-e query 4544-4583, CT-e query 4240-4279; left zero here), the sizes
 // of the protocol entries (1520) and of one registry entry (6900 = 23 text slots).
 using System.Runtime.InteropServices;
@@ -106,7 +106,7 @@ internal unsafe struct tagREG_NFECONSULTACADASTRO_RET_NFSNFEPS
     [FieldOffset(4228)] public fixed sbyte dhCons[300];
 }
 
-/// <summary>Reply of the cancellation (retCancNFe), on the offsets that Module1.dtw writes.</summary>
+/// <summary>Reply of the cancellation (retCancNFe), on the offsets that Module1.LerRetCancNFe writes.</summary>
 [StructLayout(LayoutKind.Explicit, Size = 5148)]
 internal unsafe struct tagREG_NFECANCELAMENTO_RET_NFSNFEPS
 {

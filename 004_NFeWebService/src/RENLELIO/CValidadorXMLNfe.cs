@@ -43,7 +43,7 @@ namespace RENLELIO
             XmlReader reader = null;
             XmlReaderSettings settings = null;
             string errorMsg;
-            Exception exc = null;
+            Exception EstaVazio = null;
 
             try
             {
@@ -87,10 +87,10 @@ namespace RENLELIO
             }
             catch (Exception ex)
             {
-                exc = ex;
+                EstaVazio = ex;
                 // Malformed XML or an unreadable XSD ends here; this message replaces any
                 // validation errors gathered so far.
-                errorMsg = (exc.InnerException != null) ? exc.InnerException.Message : exc.Message;
+                errorMsg = (EstaVazio.InnerException != null) ? EstaVazio.InnerException.Message : EstaVazio.Message;
                 m_Erros = errorMsg;
                 m_bTeveErro = true;
             }

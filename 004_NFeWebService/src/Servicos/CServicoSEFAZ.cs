@@ -107,7 +107,7 @@ internal unsafe class CServicoSEFAZ
 		return Array.IndexOf(new[] { "135", "136", "155" }, retEvento.SelectSingleNode("*[local-name()='infEvento']/*[local-name()='cStat']")?.InnerText) >= 0;
 	}
 
-	/// <summary>Signs the document's signable tag (Get_TipoXML); a signature already there is replaced (dto).</summary>
+	/// <summary>Signs the document's signable tag (Get_TipoXML); a signature already there is replaced (AssinarElemento).</summary>
 	private void Assinar(XmlDocument doc)
 	{
 		Module1.AssinarDocumento(m_c, doc, Certificado());
@@ -119,12 +119,12 @@ internal unsafe class CServicoSEFAZ
 		XmlDocument pedido = Documento(string.Format("<consStatServ xmlns='{0}' versao='{1}'><tpAmb>{2}</tpAmb><cUF>{3}</cUF><xServ>STATUS</xServ></consStatServ>", NsNFe, sVersao, Ambiente, iUF));
 		XmlDocument ret = Chamar(new CChamaWebService_nfeStatusServicoNF300(Parametros()), sVersao, iUF, pedido,
 			Module1.gerarNomeArquivoXmlPedidoStatusServico(m_c), Module1.gerarNomeArquivoXmlStatusServico(m_c));
-		Module1.dtt(m_c, ret, ret.DocumentElement, pRet);
+		Module1.LerRetConsStatServNFe(m_c, ret, ret.DocumentElement, pRet);
 	}
 
 	/// <summary>
 	/// Batch authorization (enviNFe) of the NF-e files: each is checked for blank and empty fields
-	/// (Module1.eme), signed and validated against its schema; the reply goes to dtu.
+	/// (Module1.ValidarPreenchimentoCampos), signed and validated against its schema; the reply goes to LerRetEnviNFe.
 	/// </summary>
 	public void AutorizarLote(int iUF, string sVersao, string sIdLote, bool bSincrono, string[] arquivosNFe, tagREG_NFERECEPCAOLOTE_RET_NFSNFEPS* pRet)
 	{
@@ -133,7 +133,7 @@ internal unsafe class CServicoSEFAZ
 		{
 			var nfe = new XmlDocument { PreserveWhitespace = true };
 			nfe.Load(arquivo);
-			Module1.eme(null, nfe.DocumentElement);
+			Module1.ValidarPreenchimentoCampos(null, nfe.DocumentElement);
 			Assinar(nfe);
 			if (!Module1.ValidarXML(m_c, nfe.DocumentElement, out string sErros))
 				throw new Exception(sErros);
@@ -142,16 +142,16 @@ internal unsafe class CServicoSEFAZ
 		XmlDocument pedido = Documento(string.Format("<enviNFe xmlns='{0}' versao='{1}'><idLote>{2}</idLote><indSinc>{3}</indSinc>{4}</enviNFe>", NsNFe, sVersao, sIdLote, bSincrono ? 1 : 0, lote));
 		XmlDocument ret = Chamar(new CChamaWebService_nfeAutorizacao310(Parametros()), sVersao, iUF, pedido,
 			Module1.gerarNomeArquivoXmlEnvioLote(m_c, sIdLote), Module1.gerarNomeArquivoXmlRetornoLote(m_c, sIdLote));
-		Module1.dtu(m_c, ret, ret.DocumentElement, pRet);
+		Module1.LerRetEnviNFe(m_c, ret, ret.DocumentElement, pRet);
 	}
 
-	/// <summary>Result of an authorization batch (consReciNFe) into the batch record (dtv).</summary>
+	/// <summary>Result of an authorization batch (consReciNFe) into the batch record (LerRetConsReciNFe).</summary>
 	public void ConsultarRecibo(int iUF, string sVersao, string sRecibo, tagREG_NFERECEPCAOLOTE_RET_NFSNFEPS* pRet)
 	{
 		XmlDocument pedido = Documento(string.Format("<consReciNFe xmlns='{0}' versao='{1}'><tpAmb>{2}</tpAmb><nRec>{3}</nRec></consReciNFe>", NsNFe, sVersao, Ambiente, sRecibo));
 		XmlDocument ret = Chamar(new CChamaWebService_nfeRetAutorizacao310(Parametros()), sVersao, iUF, pedido,
 			Module1.gerarNomeArquivoXmlPedidoConsultaRecibo(m_c, sRecibo), Module1.gerarNomeArquivoXmlProtocoloConsultaRecibo(m_c, sRecibo));
-		Module1.dtv(m_c, ret, ret.DocumentElement, pRet);
+		Module1.LerRetConsReciNFe(m_c, ret, ret.DocumentElement, pRet);
 	}
 
 	/// <summary>NF-e query by access key (consSitNFe).</summary>
@@ -168,23 +168,23 @@ internal unsafe class CServicoSEFAZ
 	{
 		string sId = string.Format("ID{0:D2}{1}{2}{3}{4:D3}{5:D9}{6:D9}", iUF, sAno, sCNPJ, sModelo, Convert.ToInt32(sSerie), Convert.ToInt64(sNumeroInicial), Convert.ToInt64(sNumeroFinal));
 		XmlDocument pedido = Documento(string.Format("<inutNFe xmlns='{0}' versao='{1}'><infInut Id='{2}'><tpAmb>{3}</tpAmb><xServ>INUTILIZAR</xServ><cUF>{4}</cUF><ano>{5}</ano><CNPJ>{6}</CNPJ><mod>{7}</mod><serie>{8}</serie><nNFIni>{9}</nNFIni><nNFFin>{10}</nNFFin><xJust>{11}</xJust></infInut></inutNFe>",
-			NsNFe, sVersao, sId, Ambiente, iUF, sAno, sCNPJ, sModelo, sSerie, sNumeroInicial, sNumeroFinal, Module1.duk(sJustificativa, false, true)));
+			NsNFe, sVersao, sId, Ambiente, iUF, sAno, sCNPJ, sModelo, sSerie, sNumeroInicial, sNumeroFinal, Module1.EscaparTextoXml(sJustificativa, false, true)));
 		Assinar(pedido);
 		XmlDocument ret = Chamar(new CChamaWebService_nfeInutilizacaoNF310(Parametros()), sVersao, iUF, pedido,
 			Module1.gerarNomeArquivoXmlPedidoInutilizacao(m_c, (short)iUF, sAno, sCNPJ, sModelo, sSerie, sNumeroInicial, sNumeroFinal),
 			Module1.gerarNomeArquivoXmlRetornoInutlizacao(m_c, (short)iUF, sAno, sCNPJ, sModelo, sSerie, sNumeroInicial, sNumeroFinal));
-		Module1.dtx(m_c, ret, ret.DocumentElement, pRet);
+		Module1.LerRetInutNFe(m_c, ret, ret.DocumentElement, pRet);
 	}
 
 	/// <summary>Cancellation, version 2.00 (cancNFe, signed), through NfeCancelamento2.</summary>
 	public void CancelarNF(int iUF, string sChaveAcesso, string sProtocolo, string sJustificativa, tagREG_NFECANCELAMENTO_RET_NFSNFEPS* pRet)
 	{
 		XmlDocument pedido = Documento(string.Format("<cancNFe xmlns='{0}' versao='2.00'><infCanc Id='ID{1}'><tpAmb>{2}</tpAmb><xServ>CANCELAR</xServ><chNFe>{1}</chNFe><nProt>{3}</nProt><xJust>{4}</xJust></infCanc></cancNFe>",
-			NsNFe, sChaveAcesso, Ambiente, sProtocolo, Module1.duk(sJustificativa, false, true)));
+			NsNFe, sChaveAcesso, Ambiente, sProtocolo, Module1.EscaparTextoXml(sJustificativa, false, true)));
 		Assinar(pedido);
 		XmlDocument ret = Chamar(new Cancelamento2(), "2.00", iUF, pedido,
 			Module1.gerarNomeArquivoXmlPedidoCancelamentoNFe(m_c, sChaveAcesso), Module1.gerarNomeArquivoXmlRetornoCancelamentoNFe(m_c, sChaveAcesso));
-		Module1.dtw(m_c, ret, ret.DocumentElement, pRet);
+		Module1.LerRetCancNFe(m_c, ret, ret.DocumentElement, pRet);
 	}
 
 	/// <summary>NfeCancelamento2 called through CWSDL_SEFAZ_WCF.Chamar: the same settings and tries as the other calls.</summary>
@@ -210,20 +210,20 @@ internal unsafe class CServicoSEFAZ
 		return Module1.LerRetConsCad(m_c, ret, ret.DocumentElement, pRet, pInfCad, nMax);
 	}
 
-	/// <summary>DF-e distribution (distDFeInt) from the last NSU; the reply's head goes to duj.</summary>
+	/// <summary>DF-e distribution (distDFeInt) from the last NSU; the reply's head goes to LerRetDistDFeInt.</summary>
 	public void DistribuirDFe(int iUF, string sCNPJ, string sUltNSU, tagREG_NFEDISTDFEINTERESSE_RET_NFSNFEPS* pRet)
 	{
 		XmlDocument pedido = Documento(string.Format("<distDFeInt xmlns='{0}' versao='1.00'><tpAmb>{1}</tpAmb><cUFAutor>{2}</cUFAutor><CNPJ>{3}</CNPJ><distNSU><ultNSU>{4:D15}</ultNSU></distNSU></distDFeInt>", NsNFe, Ambiente, iUF, sCNPJ, Convert.ToInt64(sUltNSU)));
 		XmlDocument ret = Chamar(new CChamaWebService_nfeDistDFeInteresse100(Parametros()), "1.00", iUF, pedido,
 			Module1.GetArquivoDistDFeInt(*m_c), Module1.GetArquivoRetDistDFeInt(*m_c));
-		Module1.duj(m_c, ret, ret.DocumentElement, pRet);
+		Module1.LerRetDistDFeInt(m_c, ret, ret.DocumentElement, pRet);
 	}
 
 	/// <summary>
 	/// Event reception: the envEvento that Module1.MensagemCartaCorrecao, MensagemEventoCancelamento or
 	/// MensagemEvento built, signed; builds procEventoNFe (evento + retEvento), writes it to
 	/// {Id}-procEventoNFe.xml when the event was registered (a rejection keeps the earlier one) and parses it
-	/// with dtr. A rejection of the whole batch (no retEvento) puts retEnvEvento's status in retEvento.
+	/// with LerProcEventoNFe. A rejection of the whole batch (no retEvento) puts retEnvEvento's status in retEvento.
 	/// </summary>
 	public void EnviarEvento(int iUF, string sMensagem, tagREG_EVENTONF_PROCEVENTONFE_NFSNFEPS* pRet)
 	{
@@ -239,15 +239,15 @@ internal unsafe class CServicoSEFAZ
 		XmlNode retEvento = ret.DocumentElement.SelectSingleNode("NFe:retEvento", ns);
 		if (retEvento == null)
 		{
-			string sCStat = Module1.ert(ret, ret.DocumentElement, "NFe", NsNFe, "./NFe:cStat")?.InnerText;
+			string sCStat = Module1.SelecionarNo(ret, ret.DocumentElement, "NFe", NsNFe, "./NFe:cStat")?.InnerText;
 			pRet->retEvento.cStat = string.IsNullOrEmpty(sCStat) ? 0 : Convert.ToInt32(sCStat);
-			Module1.erd(Module1.ert(ret, ret.DocumentElement, "NFe", NsNFe, "./NFe:xMotivo")?.InnerText, pRet->retEvento.xMotivo, 300u);
+			Module1.CopiarTexto(Module1.SelecionarNo(ret, ret.DocumentElement, "NFe", NsNFe, "./NFe:xMotivo")?.InnerText, pRet->retEvento.xMotivo, 300u);
 			return;
 		}
 		XmlDocument proc = Documento(string.Format("<procEventoNFe xmlns='{0}' versao='{1}'>{2}{3}</procEventoNFe>", NsNFe, sVersao, evento.OuterXml, retEvento.OuterXml));
 		if (Registrado(retEvento))
 			proc.Save(Path.Combine(PastaTemp, sId + "-procEventoNFe.xml"));
-		Module1.dtr(m_c, proc, proc.DocumentElement, pRet);
+		Module1.LerProcEventoNFe(m_c, proc, proc.DocumentElement, pRet);
 	}
 
 	/// <summary>Query of the NF-e issued to the company (consNFeDest) from the last NSU.</summary>
@@ -266,21 +266,21 @@ internal unsafe class CServicoSEFAZ
 		XmlDocument ret = Chamar(new CWSDL_SEFAZ_NfeDownloadNF(), "1.00", iUF, pedido,
 			Module1.GetArquivoPedDownloadNFe(*m_c, sChaveAcesso), Module1.GetArquivoRetDownloadNFe(*m_c, sChaveAcesso));
 		Module1.LerRetornoDFe(m_c, ret, ret.DocumentElement, pRet);
-		foreach (XmlElement retNFe in Module1.eru(ret, ret.DocumentElement, "NFe", NsNFe, "./NFe:retNFe[NFe:procNFe]"))
+		foreach (XmlElement retNFe in Module1.SelecionarNos(ret, ret.DocumentElement, "NFe", NsNFe, "./NFe:retNFe[NFe:procNFe]"))
 		{
 			var proc = new XmlDocument { PreserveWhitespace = true };
-			proc.AppendChild(proc.ImportNode(Module1.ert(ret, retNFe, "NFe", NsNFe, "./NFe:procNFe/*"), true));
-			proc.Save(Path.Combine(m_c->m_sPathXML, Module1.ert(ret, retNFe, "NFe", NsNFe, "./NFe:chNFe").InnerText + "-procNFe.xml"));
+			proc.AppendChild(proc.ImportNode(Module1.SelecionarNo(ret, retNFe, "NFe", NsNFe, "./NFe:procNFe/*"), true));
+			proc.Save(Path.Combine(m_c->m_sPathXML, Module1.SelecionarNo(ret, retNFe, "NFe", NsNFe, "./NFe:chNFe").InnerText + "-procNFe.xml"));
 		}
 	}
 
-	/// <summary>CT-e service status (consStatServCte) into its record (dub).</summary>
+	/// <summary>CT-e service status (consStatServCte) into its record (LerRetConsStatServCTe).</summary>
 	public void StatusServicoCT(int iUF, string sVersao, tagREG_CTESTATUSSERVICOCT_RET_NFSNFEPS* pRet)
 	{
 		XmlDocument pedido = Documento(string.Format("<consStatServCte xmlns='{0}' versao='{1}'><tpAmb>{2}</tpAmb><xServ>STATUS</xServ></consStatServCte>", NsCTe, sVersao, Ambiente));
 		XmlDocument ret = Chamar(new CChamaWebService_cteStatusServicoCT200(Parametros()), sVersao, iUF, pedido,
 			Module1.GetArquivoPedStaCTe(*m_c), Module1.GetArquivoStaCTe(*m_c));
-		Module1.dub(m_c, ret, ret.DocumentElement, pRet);
+		Module1.LerRetConsStatServCTe(m_c, ret, ret.DocumentElement, pRet);
 	}
 
 	/// <summary>CT-e query by access key (consSitCTe): status and protocol.</summary>
@@ -294,20 +294,20 @@ internal unsafe class CServicoSEFAZ
 
 	/// <summary>
 	/// CT-e cancellation event (eventoCTe 110111, signed): builds procEventoCTe (eventoCTe + retEventoCTe),
-	/// writes it to {Id}-procEventoCTe.xml when the event was registered and parses it with due.
+	/// writes it to {Id}-procEventoCTe.xml when the event was registered and parses it with LerProcEventoCTe.
 	/// </summary>
 	public void CancelarCTe(int iUF, string sVersao, string sChaveAcesso, string sCNPJ, string sProtocolo, string sJustificativa, tagREG_EVENTOCT_PROCEVENTOCTE_NFSNFEPS* pRet)
 	{
 		string sId = "ID110111" + sChaveAcesso + "01";
 		XmlDocument pedido = Documento(string.Format("<eventoCTe xmlns='{0}' versao='{1}'><infEvento Id='{2}'><cOrgao>{3}</cOrgao><tpAmb>{4}</tpAmb><CNPJ>{5}</CNPJ><chCTe>{6}</chCTe><dhEvento>{7}</dhEvento><tpEvento>110111</tpEvento><nSeqEvento>1</nSeqEvento>" +
 			"<detEvento versaoEvento='{1}'><evCancCTe><descEvento>Cancelamento</descEvento><nProt>{8}</nProt><xJust>{9}</xJust></evCancCTe></detEvento></infEvento></eventoCTe>",
-			NsCTe, sVersao, sId, iUF, Ambiente, sCNPJ, sChaveAcesso, Module1.GetDataHoraAtual(true, false), sProtocolo, Module1.duk(sJustificativa, false, true)));
-		Module1.dto(m_c, pedido, pedido.DocumentElement, "infEvento", NsCTe, Certificado());
+			NsCTe, sVersao, sId, iUF, Ambiente, sCNPJ, sChaveAcesso, Module1.GetDataHoraAtual(true, false), sProtocolo, Module1.EscaparTextoXml(sJustificativa, false, true)));
+		Module1.AssinarElemento(m_c, pedido, pedido.DocumentElement, "infEvento", NsCTe, Certificado());
 		XmlDocument ret = Chamar(new CWSDL_SEFAZ_CteRecepcaoEvento(), sVersao, iUF, pedido,
 			Path.Combine(PastaTemp, sId + "-eventoCTe.xml"), Path.Combine(PastaTemp, sId + "-retEventoCTe.xml"));
 		XmlDocument proc = Documento(string.Format("<procEventoCTe xmlns='{0}' versao='{1}'>{2}{3}</procEventoCTe>", NsCTe, sVersao, pedido.DocumentElement.OuterXml, ret.DocumentElement.OuterXml));
 		if (Registrado(ret.DocumentElement))
 			proc.Save(Path.Combine(PastaTemp, sId + "-procEventoCTe.xml"));
-		Module1.due(m_c, proc, proc.DocumentElement, pRet);
+		Module1.LerProcEventoCTe(m_c, proc, proc.DocumentElement, pRet);
 	}
 }

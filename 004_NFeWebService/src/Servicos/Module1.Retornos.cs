@@ -3,7 +3,7 @@ using System.Xml;
 
 /// <summary>
 /// Reply parsers that the native half held and that are not in the repository: NF-e query, CT-e query,
-/// registry query and the head of the destination query and download replies. Like dtt and dtx, each
+/// registry query and the head of the destination query and download replies. Like LerRetConsStatServNFe and LerRetInutNFe, each
 /// reads the payload element (the reply document's root), writes a field only when its node has text,
 /// and hands any failure, or a document of unknown schema, to TrataExcecaoBasica2.
 /// </summary>
@@ -16,7 +16,7 @@ internal unsafe partial class Module1
 	{
 		string s = dtqTexto(xmlDoc, xmlElement, sPrefixo, sPrefixo == "CTe" ? NsCTe : NsNFe, sCaminho);
 		if (s != null)
-			erd(s, pDestino, 300u);
+			CopiarTexto(s, pDestino, 300u);
 	}
 
 	private static string LerValor(XmlDocument xmlDoc, XmlElement xmlElement, string sPrefixo, string sCaminho)
@@ -87,7 +87,7 @@ internal unsafe partial class Module1
 			LerTexto(xmlDoc, xmlElement, "NFe", "./NFe:infCons/NFe:xMotivo", pReg->xMotivo);
 			LerTexto(xmlDoc, xmlElement, "NFe", "./NFe:infCons/NFe:UF", pReg->UF);
 			LerTexto(xmlDoc, xmlElement, "NFe", "./NFe:infCons/NFe:dhCons", pReg->dhCons);
-			foreach (XmlElement infCad in eru(xmlDoc, xmlElement, "NFe", NsNFe, "./NFe:infCons/NFe:infCad"))
+			foreach (XmlElement infCad in SelecionarNos(xmlDoc, xmlElement, "NFe", NsNFe, "./NFe:infCons/NFe:infCad"))
 			{
 				if (n >= nMax)
 					break;

@@ -1,5 +1,5 @@
 // Clients of the suite's own portal services (storage and billing; their generated proxies are not in the
-// repository). Data classes carry the XML text; results are the codes that Module1.efp names.
+// repository). Data classes carry the XML text; results are the codes that Module1.ObterDescricaoResultado names.
 using System.Runtime.Serialization;
 using System.ServiceModel;
 using System.ServiceModel.Channels;

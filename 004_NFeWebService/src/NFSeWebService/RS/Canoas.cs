@@ -22,7 +22,7 @@ namespace NFSeWebService.RS
             WSDL_ABACO.RecepcionarLoteRPS rps = new WSDL_ABACO.RecepcionarLoteRPS(ServicoNFSe.EnderecoCanoas(sURL));
             // Must run before Execute, because it attaches the certificate and record pointer to
             // the client that will make the call.
-            Module1.etq(rps, cer, regMestre);
+            Module1.ConfigurarServico(rps, cer, regMestre);
             return(rps.Execute(sCabecalho, sMensagemXML));
         }
 
@@ -39,7 +39,7 @@ namespace NFSeWebService.RS
                 sURL = "https://www.e-nfs.com.br/e-nfs_canoas/servlet/aconsultarloterps";
 
             WSDL_ABACO.ConsultarLoteRPS lote = new WSDL_ABACO.ConsultarLoteRPS(ServicoNFSe.EnderecoCanoas(sURL));
-            Module1.etq(lote, cer, regMestre);
+            Module1.ConfigurarServico(lote, cer, regMestre);
             return(lote.Execute(sCabecalho, sMensagemXML));
         }
 
@@ -55,7 +55,7 @@ namespace NFSeWebService.RS
                 sURL = "https://www.e-nfs.com.br/e-nfs_canoas/servlet/aconsultarnfseporrps";
 
             WSDL_ABACO.ConsultarNfsePorRPS rps = new WSDL_ABACO.ConsultarNfsePorRPS(ServicoNFSe.EnderecoCanoas(sURL));
-            Module1.etq(rps, cer, regMestre);
+            Module1.ConfigurarServico(rps, cer, regMestre);
             return(rps.Execute(sCabecalho, sMensagemXML));
         }
 
@@ -71,7 +71,7 @@ namespace NFSeWebService.RS
                 sURL = "https://www.e-nfs.com.br/e-nfs_canoas/servlet/acancelarnfse";
 
             WSDL_ABACO.CancelarNFSe nfse = new WSDL_ABACO.CancelarNFSe(ServicoNFSe.EnderecoCanoas(sURL));
-            Module1.etq(nfse, cer, regMestre);
+            Module1.ConfigurarServico(nfse, cer, regMestre);
             return(nfse.Execute(sCabecalho, sMensagemXML));
         }
 
@@ -87,7 +87,7 @@ namespace NFSeWebService.RS
                 sURL = "https://www.e-nfs.com.br/e-nfs_canoas/servlet/aconsultarnfse";
 
             WSDL_ABACO.ConsultarNFSe nfse = new WSDL_ABACO.ConsultarNFSe(ServicoNFSe.EnderecoCanoas(sURL));
-            Module1.etq(nfse, cer, regMestre);
+            Module1.ConfigurarServico(nfse, cer, regMestre);
             return(nfse.Execute(sCabecalho, sMensagemXML));
         }
 
@@ -103,7 +103,7 @@ namespace NFSeWebService.RS
                 sURL = "https://www.e-nfs.com.br/e-nfs_canoas/servlet/aconsultarsituacaoloterps";
 
             WSDL_ABACO.ConsultarSituacaoLoteRPS lote = new WSDL_ABACO.ConsultarSituacaoLoteRPS(ServicoNFSe.EnderecoCanoas(sURL));
-            Module1.etq(lote, cer, regMestre);
+            Module1.ConfigurarServico(lote, cer, regMestre);
             return(lote.Execute(sCabecalho, sMensagemXML));
         }
     }
