@@ -338,7 +338,7 @@ internal unsafe struct CPtrList
 }
 
 /// <summary>
-/// The NF-e web-service connection. Module1.5 takes it by value and reads its folders as strings: the
+/// The NF-e web-service connection. Module1.ArquivosEAssinatura.cs takes it by value and reads its folders as strings: the
 /// XML folder (@1204), the message folder (@1504) and the PFX file of the certificate (@1804); the
 /// temporary folder is @904.
 /// </summary>
