@@ -150,7 +150,7 @@ internal unsafe partial class Module1
 		return sTexto;
 	}
 
-	private static string dtqTexto(XmlDocument xmlDoc, XmlElement xmlElement, string sPrefixo, string sNamespace, string sCaminho)
+	private static string ObterTextoNo(XmlDocument xmlDoc, XmlElement xmlElement, string sPrefixo, string sNamespace, string sCaminho)
 	{
 		XmlNode node = SelecionarNo(xmlDoc, xmlElement, sPrefixo, sNamespace, sCaminho);
 		return (node != null && !string.IsNullOrEmpty(node.InnerText)) ? node.InnerText : null;
@@ -161,22 +161,22 @@ internal unsafe partial class Module1
 	{
 		const string ns = "http://www.portalfiscal.inf.br/nfe";
 		string s;
-		if ((s = dtqTexto(xmlDoc, xmlElement, "NFe", ns, "./@versao")) != null) pRegEvento->versao = Convert.ToUInt16(s.Replace(".", ""));
-		if ((s = dtqTexto(xmlDoc, xmlElement, "NFe", ns, "./NFe:infEvento/@Id")) != null) CopiarTexto(s, pRegEvento->Id, 300);
-		if ((s = dtqTexto(xmlDoc, xmlElement, "NFe", ns, "./NFe:infEvento/NFe:cOrgao")) != null) pRegEvento->cOrgao = Convert.ToInt16(s);
-		if ((s = dtqTexto(xmlDoc, xmlElement, "NFe", ns, "./NFe:infEvento/NFe:tpAmb")) != null) pRegEvento->tpAmb = Convert.ToSByte(s);
-		if ((s = dtqTexto(xmlDoc, xmlElement, "NFe", ns, "./NFe:infEvento/NFe:CNPJ")) != null) CopiarTexto(s, pRegEvento->CNPJ, 300);
-		if ((s = dtqTexto(xmlDoc, xmlElement, "NFe", ns, "./NFe:infEvento/NFe:CPF")) != null) CopiarTexto(s, pRegEvento->CPF, 300);
-		if ((s = dtqTexto(xmlDoc, xmlElement, "NFe", ns, "./NFe:infEvento/NFe:chNFe")) != null) CopiarTexto(s, pRegEvento->chNFe, 300);
-		if ((s = dtqTexto(xmlDoc, xmlElement, "NFe", ns, "./NFe:infEvento/NFe:dhEvento")) != null) CopiarTexto(s, pRegEvento->dhEvento, 300);
-		if ((s = dtqTexto(xmlDoc, xmlElement, "NFe", ns, "./NFe:infEvento/NFe:tpEvento")) != null) pRegEvento->tpEvento = Convert.ToInt32(s);
-		if ((s = dtqTexto(xmlDoc, xmlElement, "NFe", ns, "./NFe:infEvento/NFe:nSeqEvento")) != null) pRegEvento->nSeqEvento = Convert.ToByte(s);
-		if ((s = dtqTexto(xmlDoc, xmlElement, "NFe", ns, "./NFe:infEvento/NFe:verEvento")) != null) CopiarTexto(s, pRegEvento->verEvento, 300);
-		if ((s = dtqTexto(xmlDoc, xmlElement, "NFe", ns, "./NFe:infEvento/NFe:detEvento/NFe:descEvento")) != null) CopiarTexto(s, pRegEvento->descEvento, 300);
-		if ((s = dtqTexto(xmlDoc, xmlElement, "NFe", ns, "./NFe:infEvento/NFe:detEvento/NFe:xCorrecao")) != null) CopiarTexto(s, pRegEvento->xCorrecao, 1001);
-		if ((s = dtqTexto(xmlDoc, xmlElement, "NFe", ns, "./NFe:infEvento/NFe:detEvento/NFe:xCondUso")) != null) CopiarTexto(s, pRegEvento->xCondUso, 300);
-		if ((s = dtqTexto(xmlDoc, xmlElement, "NFe", ns, "./NFe:infEvento/NFe:detEvento/NFe:nProt")) != null) CopiarTexto(s, pRegEvento->nProt, 300);
-		if ((s = dtqTexto(xmlDoc, xmlElement, "NFe", ns, "./NFe:infEvento/NFe:detEvento/NFe:xJust")) != null) CopiarTexto(s, pRegEvento->xJust, 300);
+		if ((s = ObterTextoNo(xmlDoc, xmlElement, "NFe", ns, "./@versao")) != null) pRegEvento->versao = Convert.ToUInt16(s.Replace(".", ""));
+		if ((s = ObterTextoNo(xmlDoc, xmlElement, "NFe", ns, "./NFe:infEvento/@Id")) != null) CopiarTexto(s, pRegEvento->Id, 300);
+		if ((s = ObterTextoNo(xmlDoc, xmlElement, "NFe", ns, "./NFe:infEvento/NFe:cOrgao")) != null) pRegEvento->cOrgao = Convert.ToInt16(s);
+		if ((s = ObterTextoNo(xmlDoc, xmlElement, "NFe", ns, "./NFe:infEvento/NFe:tpAmb")) != null) pRegEvento->tpAmb = Convert.ToSByte(s);
+		if ((s = ObterTextoNo(xmlDoc, xmlElement, "NFe", ns, "./NFe:infEvento/NFe:CNPJ")) != null) CopiarTexto(s, pRegEvento->CNPJ, 300);
+		if ((s = ObterTextoNo(xmlDoc, xmlElement, "NFe", ns, "./NFe:infEvento/NFe:CPF")) != null) CopiarTexto(s, pRegEvento->CPF, 300);
+		if ((s = ObterTextoNo(xmlDoc, xmlElement, "NFe", ns, "./NFe:infEvento/NFe:chNFe")) != null) CopiarTexto(s, pRegEvento->chNFe, 300);
+		if ((s = ObterTextoNo(xmlDoc, xmlElement, "NFe", ns, "./NFe:infEvento/NFe:dhEvento")) != null) CopiarTexto(s, pRegEvento->dhEvento, 300);
+		if ((s = ObterTextoNo(xmlDoc, xmlElement, "NFe", ns, "./NFe:infEvento/NFe:tpEvento")) != null) pRegEvento->tpEvento = Convert.ToInt32(s);
+		if ((s = ObterTextoNo(xmlDoc, xmlElement, "NFe", ns, "./NFe:infEvento/NFe:nSeqEvento")) != null) pRegEvento->nSeqEvento = Convert.ToByte(s);
+		if ((s = ObterTextoNo(xmlDoc, xmlElement, "NFe", ns, "./NFe:infEvento/NFe:verEvento")) != null) CopiarTexto(s, pRegEvento->verEvento, 300);
+		if ((s = ObterTextoNo(xmlDoc, xmlElement, "NFe", ns, "./NFe:infEvento/NFe:detEvento/NFe:descEvento")) != null) CopiarTexto(s, pRegEvento->descEvento, 300);
+		if ((s = ObterTextoNo(xmlDoc, xmlElement, "NFe", ns, "./NFe:infEvento/NFe:detEvento/NFe:xCorrecao")) != null) CopiarTexto(s, pRegEvento->xCorrecao, 1001);
+		if ((s = ObterTextoNo(xmlDoc, xmlElement, "NFe", ns, "./NFe:infEvento/NFe:detEvento/NFe:xCondUso")) != null) CopiarTexto(s, pRegEvento->xCondUso, 300);
+		if ((s = ObterTextoNo(xmlDoc, xmlElement, "NFe", ns, "./NFe:infEvento/NFe:detEvento/NFe:nProt")) != null) CopiarTexto(s, pRegEvento->nProt, 300);
+		if ((s = ObterTextoNo(xmlDoc, xmlElement, "NFe", ns, "./NFe:infEvento/NFe:detEvento/NFe:xJust")) != null) CopiarTexto(s, pRegEvento->xJust, 300);
 	}
 
 	/// <summary>Copies a CT-e event's infEvento into its record, like LerRetEventoCTe does for retEventoCTe.</summary>
@@ -184,19 +184,19 @@ internal unsafe partial class Module1
 	{
 		const string ns = "http://www.portalfiscal.inf.br/cte";
 		string s;
-		if ((s = dtqTexto(xmlDoc, xmlElement, "CTe", ns, "./@versao")) != null) pRegEvento->vs_versao = Convert.ToUInt16(s.Replace(".", ""));
-		if ((s = dtqTexto(xmlDoc, xmlElement, "CTe", ns, "./CTe:infEvento/@Id")) != null) CopiarTexto(s, pRegEvento->msg_Id, 300);
-		if ((s = dtqTexto(xmlDoc, xmlElement, "CTe", ns, "./CTe:infEvento/CTe:cOrgao")) != null) pRegEvento->em_cOrgao = Convert.ToInt16(s);
-		if ((s = dtqTexto(xmlDoc, xmlElement, "CTe", ns, "./CTe:infEvento/CTe:tpAmb")) != null) pRegEvento->em_tpAmbiente = Convert.ToSByte(s);
-		if ((s = dtqTexto(xmlDoc, xmlElement, "CTe", ns, "./CTe:infEvento/CTe:CNPJ")) != null) CopiarTexto(s, pRegEvento->msg_CNPJ, 300);
-		if ((s = dtqTexto(xmlDoc, xmlElement, "CTe", ns, "./CTe:infEvento/CTe:chCTe")) != null) CopiarTexto(s, pRegEvento->msg_chCTe, 300);
-		if ((s = dtqTexto(xmlDoc, xmlElement, "CTe", ns, "./CTe:infEvento/CTe:dhEvento")) != null) CopiarTexto(s, pRegEvento->msg_dhEvento, 300);
-		if ((s = dtqTexto(xmlDoc, xmlElement, "CTe", ns, "./CTe:infEvento/CTe:tpEvento")) != null) pRegEvento->ul_tpEvento = Convert.ToInt32(s);
-		if ((s = dtqTexto(xmlDoc, xmlElement, "CTe", ns, "./CTe:infEvento/CTe:nSeqEvento")) != null) pRegEvento->em_nSeqEvento = Convert.ToByte(s);
-		if ((s = dtqTexto(xmlDoc, xmlElement, "CTe", ns, "./CTe:infEvento/CTe:detEvento//CTe:descEvento")) != null) CopiarTexto(s, pRegEvento->msg_descEvento, 300);
-		if ((s = dtqTexto(xmlDoc, xmlElement, "CTe", ns, "./CTe:infEvento/CTe:detEvento//CTe:nProt")) != null) CopiarTexto(s, pRegEvento->msg_nProt, 300);
-		if ((s = dtqTexto(xmlDoc, xmlElement, "CTe", ns, "./CTe:infEvento/CTe:detEvento//CTe:xJust")) != null) CopiarTexto(s, pRegEvento->msg_xJust, 300);
-		if ((s = dtqTexto(xmlDoc, xmlElement, "CTe", ns, "./CTe:infEvento/CTe:detEvento//CTe:xCondUso")) != null) CopiarTexto(s, pRegEvento->msg_xCondUso, 300);
+		if ((s = ObterTextoNo(xmlDoc, xmlElement, "CTe", ns, "./@versao")) != null) pRegEvento->vs_versao = Convert.ToUInt16(s.Replace(".", ""));
+		if ((s = ObterTextoNo(xmlDoc, xmlElement, "CTe", ns, "./CTe:infEvento/@Id")) != null) CopiarTexto(s, pRegEvento->msg_Id, 300);
+		if ((s = ObterTextoNo(xmlDoc, xmlElement, "CTe", ns, "./CTe:infEvento/CTe:cOrgao")) != null) pRegEvento->em_cOrgao = Convert.ToInt16(s);
+		if ((s = ObterTextoNo(xmlDoc, xmlElement, "CTe", ns, "./CTe:infEvento/CTe:tpAmb")) != null) pRegEvento->em_tpAmbiente = Convert.ToSByte(s);
+		if ((s = ObterTextoNo(xmlDoc, xmlElement, "CTe", ns, "./CTe:infEvento/CTe:CNPJ")) != null) CopiarTexto(s, pRegEvento->msg_CNPJ, 300);
+		if ((s = ObterTextoNo(xmlDoc, xmlElement, "CTe", ns, "./CTe:infEvento/CTe:chCTe")) != null) CopiarTexto(s, pRegEvento->msg_chCTe, 300);
+		if ((s = ObterTextoNo(xmlDoc, xmlElement, "CTe", ns, "./CTe:infEvento/CTe:dhEvento")) != null) CopiarTexto(s, pRegEvento->msg_dhEvento, 300);
+		if ((s = ObterTextoNo(xmlDoc, xmlElement, "CTe", ns, "./CTe:infEvento/CTe:tpEvento")) != null) pRegEvento->ul_tpEvento = Convert.ToInt32(s);
+		if ((s = ObterTextoNo(xmlDoc, xmlElement, "CTe", ns, "./CTe:infEvento/CTe:nSeqEvento")) != null) pRegEvento->em_nSeqEvento = Convert.ToByte(s);
+		if ((s = ObterTextoNo(xmlDoc, xmlElement, "CTe", ns, "./CTe:infEvento/CTe:detEvento//CTe:descEvento")) != null) CopiarTexto(s, pRegEvento->msg_descEvento, 300);
+		if ((s = ObterTextoNo(xmlDoc, xmlElement, "CTe", ns, "./CTe:infEvento/CTe:detEvento//CTe:nProt")) != null) CopiarTexto(s, pRegEvento->msg_nProt, 300);
+		if ((s = ObterTextoNo(xmlDoc, xmlElement, "CTe", ns, "./CTe:infEvento/CTe:detEvento//CTe:xJust")) != null) CopiarTexto(s, pRegEvento->msg_xJust, 300);
+		if ((s = ObterTextoNo(xmlDoc, xmlElement, "CTe", ns, "./CTe:infEvento/CTe:detEvento//CTe:xCondUso")) != null) CopiarTexto(s, pRegEvento->msg_xCondUso, 300);
 	}
 
 	/// <summary>The bytes of the connection's certificate (its PFX file); the password is sServicoSEFAZ.</summary>

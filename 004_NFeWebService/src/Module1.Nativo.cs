@@ -13,13 +13,13 @@ internal unsafe partial class Module1
 {
 	private const string NativoNFLNFe = "NFLNFe.Nativo.dll";
 
-	internal static int bum;
-	internal static int bun;
-	internal static int bvd;
-	internal static int bzf;
-	internal static bool bzn;
-	internal static bool bzo;
-	internal static bool bzp;
+	internal static int IntervaloEspera;
+	internal static int InicioIntervalo;
+	internal static int InicioContagemTempo;
+	internal static int ContadorGlobal;
+	internal static bool InitializedPerProcess;
+	internal static bool NeedsUninitialization;
+	internal static bool InitializedNative;
 	internal static uint __native_dllmain_reason = 0xFFFFFFFF;
 	internal static uint __native_vcclrit_reason = 0xFFFFFFFF;
 	internal static __enative_startup_state __native_startup_state;

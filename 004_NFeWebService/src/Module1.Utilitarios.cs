@@ -431,11 +431,11 @@ internal partial class Module1
 
     internal static bool AguardandoIntervalo()
     {
-        // Returns false and restarts the timer once more than bum ms have passed since bun. The
-        // subtraction is done in int, so it still works after TickCount wraps.
-        if (Environment.TickCount - bun > bum)
+        // Returns false and restarts the timer once more than IntervaloEspera ms have passed since
+        // InicioIntervalo. The subtraction is done in int, so it still works after TickCount wraps.
+        if (Environment.TickCount - InicioIntervalo > IntervaloEspera)
         {
-            bun = Environment.TickCount;
+            InicioIntervalo = Environment.TickCount;
             return false;
         }
         return true;
@@ -567,7 +567,7 @@ internal partial class Module1
 
     internal static void IniciarIntervalo()
     {
-        bun = Environment.TickCount;
+        InicioIntervalo = Environment.TickCount;
     }
 
     internal unsafe static void RegistrarDestruicaoObjetoGlobal()
@@ -577,7 +577,7 @@ internal partial class Module1
 
     internal static void IniciarContagemTempo()
     {
-        bvd = Environment.TickCount;
+        InicioContagemTempo = Environment.TickCount;
     }
 
     internal static string AssinarMensagem(string mensagemXML, System.Security.Cryptography.X509Certificates.X509Certificate2 certificado)
@@ -994,7 +994,7 @@ internal partial class Module1
     internal static bool DefaultDomainNeedsInitialization()
     {
         int precisa;
-        if ((DefaultDomainHasPerProcess() && !bzn) || (DefaultDomainHasNative() && !bzp && __native_startup_state == __enative_startup_state.__uninitialized))
+        if ((DefaultDomainHasPerProcess() && !InitializedPerProcess) || (DefaultDomainHasNative() && !InitializedNative && __native_startup_state == __enative_startup_state.__uninitialized))
         {
             precisa = 1;
         }
@@ -1007,11 +1007,11 @@ internal partial class Module1
 
     internal static bool DefaultDomainNeedsUninitialization()
     {
-        return bzo;
+        return NeedsUninitialization;
     }
 
     internal static void ZerarContadorGlobal()
     {
-        bzf = 0;
+        ContadorGlobal = 0;
     }
 }

@@ -14,14 +14,14 @@ internal unsafe partial class Module1
 
 	private static void LerTexto(XmlDocument xmlDoc, XmlElement xmlElement, string sPrefixo, string sCaminho, sbyte* pDestino)
 	{
-		string s = dtqTexto(xmlDoc, xmlElement, sPrefixo, sPrefixo == "CTe" ? NsCTe : NsNFe, sCaminho);
+		string s = ObterTextoNo(xmlDoc, xmlElement, sPrefixo, sPrefixo == "CTe" ? NsCTe : NsNFe, sCaminho);
 		if (s != null)
 			CopiarTexto(s, pDestino, 300u);
 	}
 
 	private static string LerValor(XmlDocument xmlDoc, XmlElement xmlElement, string sPrefixo, string sCaminho)
 	{
-		return dtqTexto(xmlDoc, xmlElement, sPrefixo, sPrefixo == "CTe" ? NsCTe : NsNFe, sCaminho);
+		return ObterTextoNo(xmlDoc, xmlElement, sPrefixo, sPrefixo == "CTe" ? NsCTe : NsNFe, sCaminho);
 	}
 
 	private static void ValidarTipoRetorno(CConexaoWebServiceNFeBase* c, XmlElement xmlElement)
