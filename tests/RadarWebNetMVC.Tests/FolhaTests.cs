@@ -20,7 +20,7 @@ using Xunit;
 namespace RadarWebNetMVC.Tests
 {
     /// <summary>
-    /// Issue 7: payslips and the income statement, viewed and sent by e-mail (through the SMTP stand-in,
+    /// Payslips and the income statement, viewed and sent by e-mail (through the SMTP stand-in,
     /// Debian's python3-aiosmtpd); then the INSS base by payroll type and the base-salary rule.
     /// </summary>
     public class FolhaTests

@@ -20,7 +20,7 @@ using Quiosque = RadarWebNetMVC.Areas.QuiosqueMarcacao.Controllers.HomeControlle
 namespace RadarWebNetMVC.Tests
 {
     /// <summary>
-    /// Issue 8: time-clock query, web marking, the kiosk, and the web-marking window.
+    /// Time-clock query, web marking, the kiosk, and the web-marking window.
     /// </summary>
     public class PontoTests
     {

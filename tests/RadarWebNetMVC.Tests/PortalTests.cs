@@ -14,7 +14,7 @@ using Xunit;
 namespace RadarWebNetMVC.Tests
 {
     /// <summary>
-    /// Issue 6: log in and out, menu, my data, password change, restricted area; then the filters and roles.
+    /// Log in and out, menu, my data, password change, restricted area; then the filters and roles.
     /// </summary>
     public class PortalTests
     {
